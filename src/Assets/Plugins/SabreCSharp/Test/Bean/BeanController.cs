@@ -1,0 +1,19 @@
+using UnityEngine;
+
+public class BeanController : NPC_Event
+{
+	[SerializeField] private float activationDistance;
+	[SerializeField] private float moveSpeed;
+	private bool isMoving;
+
+	public override void DoEvent()
+	{
+		isMoving = true;
+	}
+
+	// Update is called once per frame
+	void Update()
+    {
+        
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class LockPauseWhileEnabled : MonoBehaviour {
+
+	// Update is called once per frame
+	void Update () {
+        PauseController_2D.LockPause();
+	}
+}

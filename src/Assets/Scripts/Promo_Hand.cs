@@ -1,0 +1,30 @@
+using UnityEngine;
+
+public class Promo_Hand : MonoBehaviour
+{
+
+    [SerializeField]
+    private float handSpeed;
+
+    private bool moving;
+
+    // Use this for initialization
+    void Start()
+    {
+
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        if (Input.GetKeyDown(KeyCode.T))
+        {
+            moving = true;
+        }
+
+        if (moving)
+        {
+            transform.Translate(Vector3.right * Time.deltaTime * handSpeed);
+        }
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class DisableObjectOnNPC : MonoBehaviour
+{
+    public bool forceBuddy;
+
+    public bool disableBuddy;
+}

@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+using UnityEngine;
+using System;
+
+[Serializable]
+public class DefaultInteraction
+{
+    public List<NPCMessage> npcDialouge;
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class SpriteLayerInfo : MonoBehaviour
+{
+    public float yOffset;
+    public int layerDifference;
+    public bool playerIgnore;
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class Player2DItemEvent : MonoBehaviour {
+  public virtual void DoEvent()
+  {
+
+  }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class MessageBoxFixer3D : MonoBehaviour
+{
+    private void Start()
+    {
+        GetComponent<Renderer>().material.renderQueue = 4001;
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class Event_PlaceSa : NPC_Event {
+
+public override void DoEvent () {
+        base.DoEvent();
+    }
+}
