@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using EasyMobile;
 using UnityEngine.SceneManagement;
 
 public class SnoodleCaveLeverController : MonoBehaviour {

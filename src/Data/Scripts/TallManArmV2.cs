@@ -1,6 +1,5 @@
 using UnityEngine;
 using Kino;
-using EasyMobile;
 using UnityEngine.SceneManagement;
 
 public class TallManArmV2 : MonoBehaviour {

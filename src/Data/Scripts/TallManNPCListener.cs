@@ -1,5 +1,4 @@
 using UnityEngine;
-using EasyMobile;
 using UnityEngine.SceneManagement;
 
 public class TallManNPCListener : MonoBehaviour {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
-using EasyMobile;
 using UnityEngine.SceneManagement;
 
 public class TortleyGlitchDisable : NPC_Event {

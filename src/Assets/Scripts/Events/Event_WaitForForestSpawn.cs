@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using TMPro;
 
 public class Event_WaitForForestSpawn : MonoBehaviour
 {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Globalization;
 using UnityEngine;
-using XNode;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using System.Linq;

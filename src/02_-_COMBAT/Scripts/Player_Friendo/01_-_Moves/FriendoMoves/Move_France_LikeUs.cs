@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using XboxCtrlrInput;
 
 public class Move_France_LikeUs : FriendlyEncounterMove
 {

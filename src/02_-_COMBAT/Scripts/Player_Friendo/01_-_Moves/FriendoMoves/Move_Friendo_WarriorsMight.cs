@@ -1,5 +1,4 @@
 using UnityEngine;
-using XboxCtrlrInput;
 
 public class Move_Friendo_WarriorsMight : FriendlyEncounterMove
 {

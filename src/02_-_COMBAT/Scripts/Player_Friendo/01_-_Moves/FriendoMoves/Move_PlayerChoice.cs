@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using XboxCtrlrInput;
 
 public class Move_PlayerChoice : FriendlyEncounterMove
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using XboxCtrlrInput;
 
 public class PaladinsMight_HealthTarget : MonoBehaviour
 {
