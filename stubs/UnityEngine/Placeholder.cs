@@ -14,7 +14,6 @@ namespace UnityEngine {
  public class Collider2D : UnityEngine.MonoBehaviour {}
  public class Collision : UnityEngine.MonoBehaviour {}
  public class Collision2D : UnityEngine.MonoBehaviour {}
- public class Color : UnityEngine.MonoBehaviour {}
  public class Component : UnityEngine.MonoBehaviour {}
  public class Coroutine : UnityEngine.MonoBehaviour {}
  public class CreditsController : UnityEngine.MonoBehaviour {}
@@ -26,17 +25,14 @@ namespace UnityEngine {
  public class GameObject : UnityEngine.MonoBehaviour {}
  public class Header : UnityEngine.MonoBehaviour {}
  public class HeaderAttribute : System.Attribute { public HeaderAttribute(params object[] a){} }
- public class KeyCode : UnityEngine.MonoBehaviour {}
  public class Kino : UnityEngine.MonoBehaviour {}
  public class Light : UnityEngine.MonoBehaviour {}
  public class Material : UnityEngine.MonoBehaviour {}
- public class Matrix4x4 : UnityEngine.MonoBehaviour {}
  public class MemoryManager : UnityEngine.MonoBehaviour {}
  public class Mesh : UnityEngine.MonoBehaviour {}
  public class MeshRenderer : UnityEngine.MonoBehaviour {}
  public class ObjectShaker : UnityEngine.MonoBehaviour {}
  public class ParticleSystem : UnityEngine.MonoBehaviour {}
- public class Quaternion : UnityEngine.MonoBehaviour {}
  public class QuestName : UnityEngine.MonoBehaviour {}
  public class Range : UnityEngine.MonoBehaviour {}
  public class RangeAttribute : System.Attribute { public RangeAttribute(params object[] a){} }
@@ -60,8 +56,6 @@ namespace UnityEngine {
  public class Texture2D : UnityEngine.MonoBehaviour {}
  public class Transform : UnityEngine.MonoBehaviour {}
  public class UnityStandardAssets : UnityEngine.MonoBehaviour {}
- public class Vector2 : UnityEngine.MonoBehaviour {}
- public class Vector3 : UnityEngine.MonoBehaviour {}
  public class XNode : UnityEngine.MonoBehaviour {}
  public class XboxCtrlrInput : UnityEngine.MonoBehaviour {}
 }
