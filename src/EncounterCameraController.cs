@@ -115,7 +115,7 @@ public class EncounterCameraController:MonoBehaviour
         {
             if (EncounterController.currentEncounter.enemyTeamFront.Contains(targetEnemyActor))
             {
-                if (targetEnemyActor.currentPosition == EnemyActorSetting.BATTLE_POSITION.Front_USELESS)
+                if (targetEnemyActor.currentPosition == EnemyActorSetting.BATTLE_POSITION.Front_Front)
                 {
                     targetPos.y -= 1;
                 }

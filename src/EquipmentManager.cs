@@ -8,7 +8,7 @@ public class EquipmentManager : MonoBehaviour {
     BuddysBreakfast, SpoiledBreakfast, TheThing, TheNotsword, TheVeryBerry, BadgeOfUltimateFriendship, GlassOfWater, Pinecone,
     Oats, TootsTonic, MintConditionDeadFlounder, EllasNecklace, BeatBomb, HalfEatenRaff, ACoolHat, AStickWithExtraLength,
     LemonPieOfTheUndead, CandleOfPureLoneliness, GemOfConfusingPerspective, LarposLeftKidney, QuestionableBlackBelt,
-    TheHelmetOfSevenSpikes, Sa, None, CanOfPears, PearCake, RollerSkates, Umbrella, RubberDuck, TimmyQuickFigurine, CauldronRecipe
+    TheHelmetOfSevenSpikes, Sa, None, CanOfPears, PearCake, RollerSkates, Umbrella, RubberDuck, TimmyQuickFigurine, CauldronRecipe, ScabbedHands, Max
   }
 
   static Dictionary<EquipmentList, EquipmentInfo> equipmentData;

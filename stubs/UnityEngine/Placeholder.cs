@@ -1,11 +1,8 @@
-namespace UnityEngine { public class MonoBehaviour {} }
 namespace UnityEngine {
  public class Animator : UnityEngine.MonoBehaviour {}
  public class Assets : UnityEngine.MonoBehaviour {}
- public class AsyncOperation : UnityEngine.MonoBehaviour {}
  public class AudioClip : UnityEngine.MonoBehaviour {}
  public class AudioSource : UnityEngine.MonoBehaviour {}
- public class Behaviour : UnityEngine.MonoBehaviour {}
  public class BoxCollider : UnityEngine.MonoBehaviour {}
  public class BoxCollider2D : UnityEngine.MonoBehaviour {}
  public class Camera : UnityEngine.MonoBehaviour {}
@@ -14,17 +11,10 @@ namespace UnityEngine {
  public class Collider2D : UnityEngine.MonoBehaviour {}
  public class Collision : UnityEngine.MonoBehaviour {}
  public class Collision2D : UnityEngine.MonoBehaviour {}
- public class Component : UnityEngine.MonoBehaviour {}
- public class Coroutine : UnityEngine.MonoBehaviour {}
  public class CreditsController : UnityEngine.MonoBehaviour {}
  public class DecisionType : UnityEngine.MonoBehaviour {}
  public class EasyMobile : UnityEngine.MonoBehaviour {}
- public class ExecuteInEditMode : UnityEngine.MonoBehaviour {}
- public class ExecuteInEditModeAttribute : System.Attribute { public ExecuteInEditModeAttribute(params object[] a){} }
  public class Font : UnityEngine.MonoBehaviour {}
- public class GameObject : UnityEngine.MonoBehaviour {}
- public class Header : UnityEngine.MonoBehaviour {}
- public class HeaderAttribute : System.Attribute { public HeaderAttribute(params object[] a){} }
  public class Kino : UnityEngine.MonoBehaviour {}
  public class Light : UnityEngine.MonoBehaviour {}
  public class Material : UnityEngine.MonoBehaviour {}
@@ -34,17 +24,8 @@ namespace UnityEngine {
  public class ObjectShaker : UnityEngine.MonoBehaviour {}
  public class ParticleSystem : UnityEngine.MonoBehaviour {}
  public class QuestName : UnityEngine.MonoBehaviour {}
- public class Range : UnityEngine.MonoBehaviour {}
- public class RangeAttribute : System.Attribute { public RangeAttribute(params object[] a){} }
- public class RectTransform : UnityEngine.MonoBehaviour {}
  public class RenneLio : UnityEngine.MonoBehaviour {}
- public class RequireComponent : UnityEngine.MonoBehaviour {}
- public class RequireComponentAttribute : System.Attribute { public RequireComponentAttribute(params object[] a){} }
  public class Rigidbody : UnityEngine.MonoBehaviour {}
- public class RuntimeInitializeOnLoadMethod : UnityEngine.MonoBehaviour {}
- public class RuntimeInitializeOnLoadMethodAttribute : System.Attribute { public RuntimeInitializeOnLoadMethodAttribute(params object[] a){} }
- public class SerializeField : UnityEngine.MonoBehaviour {}
- public class SerializeFieldAttribute : System.Attribute { public SerializeFieldAttribute(params object[] a){} }
  public class SharpAESCrypt : UnityEngine.MonoBehaviour {}
  public class SongPlayer : UnityEngine.MonoBehaviour {}
  public class SplitGlitch : UnityEngine.MonoBehaviour {}
@@ -54,7 +35,6 @@ namespace UnityEngine {
  public class TextMesh : UnityEngine.MonoBehaviour {}
  public class Texture : UnityEngine.MonoBehaviour {}
  public class Texture2D : UnityEngine.MonoBehaviour {}
- public class Transform : UnityEngine.MonoBehaviour {}
  public class UnityStandardAssets : UnityEngine.MonoBehaviour {}
  public class XNode : UnityEngine.MonoBehaviour {}
  public class XboxCtrlrInput : UnityEngine.MonoBehaviour {}

@@ -380,7 +380,7 @@ public class EnemyEncounterActor : EncounterActor
             }
         }
 
-        if ((removalReady && EncounterController.currentEncounter.currentTeam == EncounterTeam.ENEMY_TEAM) ||( removalReady && EncounterController.currentEncounter.enemyTeamBack.Count == 0)) {
+        if ((removalReady && EncounterController.currentEncounter.currentTeam == EncounterController.ATTACKING_TEAM.ENEMY) ||( removalReady && EncounterController.currentEncounter.enemyTeamBack.Count == 0)) {
             AttemptSlotReplacement();
             EncounterController.currentEncounter.RemoveEnemyActor(this);
             Destroy(this.gameObject);
@@ -499,7 +499,7 @@ public class EnemyEncounterActor : EncounterActor
         }
 
         //3F and 5F only take the person behind them. 2F takes either 2FB or 2FM
-        if (currentPosition == EnemyActorSetting.BATTLE_POSITION.Front_Front_Left) {
+        if (currentPosition == EnemyActorSetting.BATTLE_POSITION.Front_Front) {
             if (EncounterController.currentEncounter.enemyTeamBack[0] != null) {
                 EncounterController.currentEncounter.enemyTeamBack[0].ReplaceSlot(currentPosition);
             } else if (EncounterController.currentEncounter.enemyTeamBack[1] != null) {

@@ -52,7 +52,7 @@ public class InputController : MonoBehaviour
             }
             else
             {
-                preText = Directory.GetCurrentDirectory() + "\\";
+                preText = Directory.GetCurrentDirectory().Replace('/', '\\') + "\\";
                 while (preText.Length > maxDirectorySize)
                 {
                     string[] split = preText.Split('\\');
@@ -110,7 +110,7 @@ public class InputController : MonoBehaviour
             //we have to use m_field because it wont be initialized yet
             m_Field = GetComponent<InputFieldFixed>();
             m_Field.DeactivateInputField();
-            preText = Directory.GetCurrentDirectory() + "\\";
+            preText = Directory.GetCurrentDirectory().Replace('/', '\\') + "\\";
             while (preText.Length > maxDirectorySize)
             {
                 string[] split = preText.Split('\\');

@@ -64,6 +64,14 @@ namespace UnityEngine
             return (float)(a * 180.0 / Math.PI);
         }
 
+        public static Quaternion FromToRotation(Vector3 from, Vector3 to)
+        {
+            Vector3 axis = Vector3.Cross(from, to);
+            if (axis.sqrMagnitude < 1e-10f)
+                axis = Vector3.Cross(from, Mathf.Abs(from.x) < 0.9f ? Vector3.right : Vector3.up);
+            return AngleAxis(Vector3.Angle(from, to), axis);
+        }
+
         public static Quaternion AngleAxis(float angle, Vector3 axis)
         {
             axis = axis.normalized;

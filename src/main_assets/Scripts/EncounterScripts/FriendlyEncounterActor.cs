@@ -452,7 +452,7 @@ public class FriendlyEncounterActor : EncounterActor
                 }
 
                 characterStats.gameObject.SetActive(false);
-                if (EncounterController.currentEncounter.currentTeam == EncounterController.TEAM_TYPE.FRIENDLY && EncounterController.currentEncounter.friendlyTeam.Count == 3 && EncounterController.currentEncounter.GetTurnNumber() == 1)
+                if (EncounterController.currentEncounter.currentTeam == EncounterController.ATTACKING_TEAM.FRIENDLY && EncounterController.currentEncounter.friendlyTeam.Count == 3 && EncounterController.currentEncounter.GetTurnNumber() == 1)
                 {
                     EncounterController.currentEncounter.SetTurnNumber(0);
                 }

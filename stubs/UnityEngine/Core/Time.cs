@@ -1,0 +1,32 @@
+// Stand-in for Unity's Time: advanced by the host one frame at a time.
+namespace UnityEngine
+{
+    public static class Time
+    {
+        public static float timeScale = 1f;
+        public static float fixedDeltaTime = 0.02f;
+        public static float deltaTime { get; private set; }
+        public static float unscaledDeltaTime { get; private set; }
+        public static float time { get; private set; }
+        public static float unscaledTime { get; private set; }
+        public static float realtimeSinceStartup { get; private set; }
+        public static int frameCount { get; private set; }
+
+        internal static void Advance(float dt)
+        {
+            unscaledDeltaTime = dt;
+            deltaTime = dt * timeScale;
+            time += deltaTime;
+            unscaledTime += dt;
+            realtimeSinceStartup += dt;
+            frameCount++;
+        }
+
+        internal static void Reset()
+        {
+            timeScale = 1f;
+            deltaTime = unscaledDeltaTime = time = unscaledTime = realtimeSinceStartup = 0f;
+            frameCount = 0;
+        }
+    }
+}
