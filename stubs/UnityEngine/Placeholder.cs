@@ -17,7 +17,6 @@ namespace UnityEngine {
  public class Color : UnityEngine.MonoBehaviour {}
  public class Component : UnityEngine.MonoBehaviour {}
  public class Coroutine : UnityEngine.MonoBehaviour {}
- public class CreditsController : UnityEngine.MonoBehaviour {}
  public class DecisionType : UnityEngine.MonoBehaviour {}
  public class EasyMobile : UnityEngine.MonoBehaviour {}
  public class ExecuteInEditMode : UnityEngine.MonoBehaviour {}
@@ -31,7 +30,6 @@ namespace UnityEngine {
  public class Light : UnityEngine.MonoBehaviour {}
  public class Material : UnityEngine.MonoBehaviour {}
  public class Matrix4x4 : UnityEngine.MonoBehaviour {}
- public class MemoryManager : UnityEngine.MonoBehaviour {}
  public class Mesh : UnityEngine.MonoBehaviour {}
  public class MeshRenderer : UnityEngine.MonoBehaviour {}
  public class ObjectShaker : UnityEngine.MonoBehaviour {}
@@ -50,7 +48,6 @@ namespace UnityEngine {
  public class SerializeField : UnityEngine.MonoBehaviour {}
  public class SerializeFieldAttribute : System.Attribute { public SerializeFieldAttribute(params object[] a){} }
  public class SharpAESCrypt : UnityEngine.MonoBehaviour {}
- public class SongPlayer : UnityEngine.MonoBehaviour {}
  public class SplitGlitch : UnityEngine.MonoBehaviour {}
  public class Sprite : UnityEngine.MonoBehaviour {}
  public class SpriteRenderer : UnityEngine.MonoBehaviour {}
