@@ -11,14 +11,12 @@ namespace UnityEngine {
  public class Collider2D : UnityEngine.MonoBehaviour {}
  public class Collision : UnityEngine.MonoBehaviour {}
  public class Collision2D : UnityEngine.MonoBehaviour {}
- public class CreditsController : UnityEngine.MonoBehaviour {}
  public class DecisionType : UnityEngine.MonoBehaviour {}
  public class EasyMobile : UnityEngine.MonoBehaviour {}
  public class Font : UnityEngine.MonoBehaviour {}
  public class Kino : UnityEngine.MonoBehaviour {}
  public class Light : UnityEngine.MonoBehaviour {}
  public class Material : UnityEngine.MonoBehaviour {}
- public class MemoryManager : UnityEngine.MonoBehaviour {}
  public class Mesh : UnityEngine.MonoBehaviour {}
  public class MeshRenderer : UnityEngine.MonoBehaviour {}
  public class ObjectShaker : UnityEngine.MonoBehaviour {}
@@ -27,7 +25,6 @@ namespace UnityEngine {
  public class RenneLio : UnityEngine.MonoBehaviour {}
  public class Rigidbody : UnityEngine.MonoBehaviour {}
  public class SharpAESCrypt : UnityEngine.MonoBehaviour {}
- public class SongPlayer : UnityEngine.MonoBehaviour {}
  public class SplitGlitch : UnityEngine.MonoBehaviour {}
  public class Sprite : UnityEngine.MonoBehaviour {}
  public class SpriteRenderer : UnityEngine.MonoBehaviour {}
