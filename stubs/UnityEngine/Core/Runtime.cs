@@ -28,6 +28,8 @@ namespace UnityEngine
         static float fixedTime;
 
         static partial void StepPhysics();
+        // Per-frame work of built-in components that are not MonoBehaviours (e.g. NavMeshAgent moving), after Update.
+        static partial void StepBuiltins();
 
         internal static void Reset()
         {
@@ -149,6 +151,7 @@ namespace UnityEngine
                 foreach (MonoBehaviour b in fresh)
                     if (!b.started && Runs(b)) { b.started = true; Call(b, "Start"); }
             Each("Update");
+            StepBuiltins();
             RunInvokes();
             RunCoroutines(false);
             Each("LateUpdate");
