@@ -5,7 +5,6 @@ namespace UnityEngine {
  public class AudioSource : UnityEngine.MonoBehaviour {}
  public class BoxCollider : UnityEngine.MonoBehaviour {}
  public class BoxCollider2D : UnityEngine.MonoBehaviour {}
- public class Camera : UnityEngine.MonoBehaviour {}
  public class Choice : UnityEngine.MonoBehaviour {}
  public class Collider : UnityEngine.MonoBehaviour {}
  public class Collider2D : UnityEngine.MonoBehaviour {}
@@ -13,12 +12,7 @@ namespace UnityEngine {
  public class Collision2D : UnityEngine.MonoBehaviour {}
  public class DecisionType : UnityEngine.MonoBehaviour {}
  public class EasyMobile : UnityEngine.MonoBehaviour {}
- public class Font : UnityEngine.MonoBehaviour {}
  public class Kino : UnityEngine.MonoBehaviour {}
- public class Light : UnityEngine.MonoBehaviour {}
- public class Material : UnityEngine.MonoBehaviour {}
- public class Mesh : UnityEngine.MonoBehaviour {}
- public class MeshRenderer : UnityEngine.MonoBehaviour {}
  public class ObjectShaker : UnityEngine.MonoBehaviour {}
  public class ParticleSystem : UnityEngine.MonoBehaviour {}
  public class QuestName : UnityEngine.MonoBehaviour {}
@@ -26,12 +20,7 @@ namespace UnityEngine {
  public class Rigidbody : UnityEngine.MonoBehaviour {}
  public class SharpAESCrypt : UnityEngine.MonoBehaviour {}
  public class SplitGlitch : UnityEngine.MonoBehaviour {}
- public class Sprite : UnityEngine.MonoBehaviour {}
- public class SpriteRenderer : UnityEngine.MonoBehaviour {}
  public class TMPro : UnityEngine.MonoBehaviour {}
- public class TextMesh : UnityEngine.MonoBehaviour {}
- public class Texture : UnityEngine.MonoBehaviour {}
- public class Texture2D : UnityEngine.MonoBehaviour {}
  public class UnityStandardAssets : UnityEngine.MonoBehaviour {}
  public class XNode : UnityEngine.MonoBehaviour {}
  public class XboxCtrlrInput : UnityEngine.MonoBehaviour {}
