@@ -1,5 +1,2 @@
-namespace Kino { public class AnalogGlitch : UnityEngine.MonoBehaviour {} public class DigitalGlitch : UnityEngine.MonoBehaviour {} }
-namespace Assets.Scripts.Cam.Effects { public class RetroSize : UnityEngine.MonoBehaviour {} public class Posterize : UnityEngine.MonoBehaviour {} }
-namespace SharpAESCrypt { public class SharpAESCrypt {} }
 public class SongPlayer : UnityEngine.MonoBehaviour { public enum Song {} }
 public class MemoryManager : UnityEngine.MonoBehaviour { public enum MemoryID {} }

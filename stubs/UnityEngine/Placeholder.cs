@@ -1,7 +1,6 @@
 namespace UnityEngine { public class MonoBehaviour {} }
 namespace UnityEngine {
  public class Animator : UnityEngine.MonoBehaviour {}
- public class Assets : UnityEngine.MonoBehaviour {}
  public class AsyncOperation : UnityEngine.MonoBehaviour {}
  public class AudioClip : UnityEngine.MonoBehaviour {}
  public class AudioSource : UnityEngine.MonoBehaviour {}
@@ -19,7 +18,6 @@ namespace UnityEngine {
  public class Coroutine : UnityEngine.MonoBehaviour {}
  public class CreditsController : UnityEngine.MonoBehaviour {}
  public class DecisionType : UnityEngine.MonoBehaviour {}
- public class EasyMobile : UnityEngine.MonoBehaviour {}
  public class ExecuteInEditMode : UnityEngine.MonoBehaviour {}
  public class ExecuteInEditModeAttribute : System.Attribute { public ExecuteInEditModeAttribute(params object[] a){} }
  public class Font : UnityEngine.MonoBehaviour {}
@@ -27,7 +25,6 @@ namespace UnityEngine {
  public class Header : UnityEngine.MonoBehaviour {}
  public class HeaderAttribute : System.Attribute { public HeaderAttribute(params object[] a){} }
  public class KeyCode : UnityEngine.MonoBehaviour {}
- public class Kino : UnityEngine.MonoBehaviour {}
  public class Light : UnityEngine.MonoBehaviour {}
  public class Material : UnityEngine.MonoBehaviour {}
  public class Matrix4x4 : UnityEngine.MonoBehaviour {}
@@ -41,7 +38,6 @@ namespace UnityEngine {
  public class Range : UnityEngine.MonoBehaviour {}
  public class RangeAttribute : System.Attribute { public RangeAttribute(params object[] a){} }
  public class RectTransform : UnityEngine.MonoBehaviour {}
- public class RenneLio : UnityEngine.MonoBehaviour {}
  public class RequireComponent : UnityEngine.MonoBehaviour {}
  public class RequireComponentAttribute : System.Attribute { public RequireComponentAttribute(params object[] a){} }
  public class Rigidbody : UnityEngine.MonoBehaviour {}
@@ -49,21 +45,16 @@ namespace UnityEngine {
  public class RuntimeInitializeOnLoadMethodAttribute : System.Attribute { public RuntimeInitializeOnLoadMethodAttribute(params object[] a){} }
  public class SerializeField : UnityEngine.MonoBehaviour {}
  public class SerializeFieldAttribute : System.Attribute { public SerializeFieldAttribute(params object[] a){} }
- public class SharpAESCrypt : UnityEngine.MonoBehaviour {}
  public class SongPlayer : UnityEngine.MonoBehaviour {}
  public class SplitGlitch : UnityEngine.MonoBehaviour {}
  public class Sprite : UnityEngine.MonoBehaviour {}
  public class SpriteRenderer : UnityEngine.MonoBehaviour {}
- public class TMPro : UnityEngine.MonoBehaviour {}
  public class TextMesh : UnityEngine.MonoBehaviour {}
  public class Texture : UnityEngine.MonoBehaviour {}
  public class Texture2D : UnityEngine.MonoBehaviour {}
  public class Transform : UnityEngine.MonoBehaviour {}
- public class UnityStandardAssets : UnityEngine.MonoBehaviour {}
  public class Vector2 : UnityEngine.MonoBehaviour {}
  public class Vector3 : UnityEngine.MonoBehaviour {}
- public class XNode : UnityEngine.MonoBehaviour {}
- public class XboxCtrlrInput : UnityEngine.MonoBehaviour {}
 }
 namespace UnityEngine.UI {
  public class Image : UnityEngine.MonoBehaviour {}
