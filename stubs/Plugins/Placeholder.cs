@@ -1,2 +1,0 @@
-public class SongPlayer : UnityEngine.MonoBehaviour { public enum Song {} }
-public class MemoryManager : UnityEngine.MonoBehaviour { public enum MemoryID {} }
