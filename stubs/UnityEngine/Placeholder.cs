@@ -1,6 +1,5 @@
 namespace UnityEngine {
  public class Animator : UnityEngine.MonoBehaviour {}
- public class Assets : UnityEngine.MonoBehaviour {}
  public class AudioClip : UnityEngine.MonoBehaviour {}
  public class AudioSource : UnityEngine.MonoBehaviour {}
  public class BoxCollider : UnityEngine.MonoBehaviour {}
@@ -12,9 +11,7 @@ namespace UnityEngine {
  public class Collision : UnityEngine.MonoBehaviour {}
  public class Collision2D : UnityEngine.MonoBehaviour {}
  public class DecisionType : UnityEngine.MonoBehaviour {}
- public class EasyMobile : UnityEngine.MonoBehaviour {}
  public class Font : UnityEngine.MonoBehaviour {}
- public class Kino : UnityEngine.MonoBehaviour {}
  public class Light : UnityEngine.MonoBehaviour {}
  public class Material : UnityEngine.MonoBehaviour {}
  public class Mesh : UnityEngine.MonoBehaviour {}
@@ -22,19 +19,13 @@ namespace UnityEngine {
  public class ObjectShaker : UnityEngine.MonoBehaviour {}
  public class ParticleSystem : UnityEngine.MonoBehaviour {}
  public class QuestName : UnityEngine.MonoBehaviour {}
- public class RenneLio : UnityEngine.MonoBehaviour {}
  public class Rigidbody : UnityEngine.MonoBehaviour {}
- public class SharpAESCrypt : UnityEngine.MonoBehaviour {}
  public class SplitGlitch : UnityEngine.MonoBehaviour {}
  public class Sprite : UnityEngine.MonoBehaviour {}
  public class SpriteRenderer : UnityEngine.MonoBehaviour {}
- public class TMPro : UnityEngine.MonoBehaviour {}
  public class TextMesh : UnityEngine.MonoBehaviour {}
  public class Texture : UnityEngine.MonoBehaviour {}
  public class Texture2D : UnityEngine.MonoBehaviour {}
- public class UnityStandardAssets : UnityEngine.MonoBehaviour {}
- public class XNode : UnityEngine.MonoBehaviour {}
- public class XboxCtrlrInput : UnityEngine.MonoBehaviour {}
 }
 namespace UnityEngine.UI {
  public class Image : UnityEngine.MonoBehaviour {}
