@@ -30,7 +30,7 @@ public class Move_Arbor_BubbleBlast : FriendlyEncounterMove
 
 	private void PerformBubbleBlastEvent()
 	{
-		base.InitiateButtonTap((KeyCode)UnityEngine.Random.Range(97, 123), this.DefaultTapTime);
+		base.InitiateButtonTap((KeyCode)UnityEngine.Random.Range(97, 123), DefaultTapTime);
 	}
 
 	private void PlayBubbleParticleSounds()

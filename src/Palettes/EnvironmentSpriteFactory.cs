@@ -81,7 +81,7 @@ public class EnvironmentSpriteFactory : MonoBehaviour
         newTexture.filterMode = FilterMode.Point;
         newTexture.wrapMode = TextureWrapMode.Clamp;
         Vector2 defaultCenterPivot;
-        if (pivot == SpriteColorUpdater.PivotPoint.BottomCenter)
+        if (pivot == SpriteColorUpdater.PivotPoint.Bottom)
             defaultCenterPivot = new Vector2(0.5f, 0);
         else
             defaultCenterPivot = new Vector2(0.5f, 0.5f);
@@ -135,7 +135,7 @@ public class EnvironmentSpriteFactory : MonoBehaviour
 
         newTexture.wrapMode = TextureWrapMode.Clamp;
         Vector2 defaultCenterPivot;
-        if (pivot == SpriteColorUpdater.PivotPoint.BottomCenter)
+        if (pivot == SpriteColorUpdater.PivotPoint.Bottom)
             defaultCenterPivot = new Vector2(0.5f, 0);
         else if (pivot == SpriteColorUpdater.PivotPoint.BottomRight)
         {
@@ -342,7 +342,7 @@ public class EnvironmentSpriteFactory : MonoBehaviour
         newTexture.filterMode = FilterMode.Point;
         newTexture.wrapMode = TextureWrapMode.Clamp;
         Vector2 defaultCenterPivot;
-        if (pivot == SpriteColorUpdater.PivotPoint.BottomCenter)
+        if (pivot == SpriteColorUpdater.PivotPoint.Bottom)
             defaultCenterPivot = new Vector2(0.5f, 0);
         else
             defaultCenterPivot = new Vector2(0.5f, 0.5f);

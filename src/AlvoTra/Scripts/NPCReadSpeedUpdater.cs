@@ -18,7 +18,7 @@ public class NPCReadSpeedUpdater : MonoBehaviour {
 
     void run()
     {
-        NpcDialougeChain[] d = GetComponent<NPCDialougeCustomizer>().dialougeList;
+        List<NpcDialougeChain> d = GetComponent<NPCDialougeCustomizer>().dialougeList;
 
         foreach(NpcDialougeChain e in d)
         {

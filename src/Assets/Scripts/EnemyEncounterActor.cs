@@ -623,7 +623,7 @@ public class EnemyEncounterActor : EncounterActor
             {
                 currentFriendshipPoints = 0;
             }
-            base.Heal(amount);
+            base.Heal(amount, playerHealing);
 
             this.gameObject.GetComponent<CharacterSpriteInterpolater>().SetInterpolation(currentFriendshipPoints / maxFriendshipMeter);
             if (extraInterpolators != null) {

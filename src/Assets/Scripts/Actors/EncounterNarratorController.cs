@@ -132,6 +132,6 @@ public class NarratorEvent
 
     public enum TurnEvent
     {
-        Beginning, FriendlyTurn, EnemyTurn, End
+        Beginning, FriendlyTurn, EnemyTurn, End, AfterTurn
     }
 }

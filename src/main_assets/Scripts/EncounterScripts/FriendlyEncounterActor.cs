@@ -807,7 +807,7 @@ public class FriendlyEncounterActor : EncounterActor
         {
             gameObject.GetComponent<CharacterSpriteInterpolater>().SetInterpolation(currentFriendshipPoints / GetStartFP());
         }
-        base.Heal(amount);
+        base.Heal(amount, playerHealing);
     }
 
     //After a successful block, the game briefly pauses before continuing!

@@ -62,7 +62,7 @@ public class CharacterSpriteInterpolater : MonoBehaviour
         characterSprites = new Dictionary<string, Sprite>();
     }
 
-    public void SetStartInterpolation(float interpolation)
+    public void SetStartInterpolation(float interpolation = 1)
     {
         previousInterpolation = interpolation;
         currentInterpolation = interpolation;

@@ -121,7 +121,7 @@ public class Move_Raff_RaffAttack : EnemyEncounterMove
 		{
 			PlaySound(impactSound);
 		}
-		PerformDamage(crunchSound: true);
+		PerformDamage();
 	}
 
 	private void ResetBiteTimer()
