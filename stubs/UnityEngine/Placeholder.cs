@@ -36,19 +36,7 @@ namespace UnityEngine {
  public class XNode : UnityEngine.MonoBehaviour {}
  public class XboxCtrlrInput : UnityEngine.MonoBehaviour {}
 }
-namespace UnityEngine.UI {
- public class Image : UnityEngine.MonoBehaviour {}
- public class InputField : UnityEngine.MonoBehaviour {}
- public class ScrollRect : UnityEngine.MonoBehaviour { public virtual void OnBeginDrag(UnityEngine.EventSystems.PointerEventData e){} public virtual void OnDrag(UnityEngine.EventSystems.PointerEventData e){} public virtual void OnEndDrag(UnityEngine.EventSystems.PointerEventData e){} }
- public class Text : UnityEngine.MonoBehaviour {}
-}
-namespace UnityEngine.EventSystems {
- public class PointerEventData : UnityEngine.MonoBehaviour {}
-}
-namespace UnityEngine.UI { class _X{} }
 namespace UnityEngine.SceneManagement { class _X{} }
 namespace UnityEngine.AI { class _X{} }
-namespace UnityEngine.Events { class _X{} }
-namespace UnityEngine.EventSystems { class _X{} }
 namespace UnityEngine.Playables { class _X{} }
 namespace UnityEngine.Rendering.PostProcessing { class _X{} }
