@@ -1,7 +1,4 @@
 namespace UnityEngine {
- public class Animator : UnityEngine.MonoBehaviour {}
- public class AudioClip : UnityEngine.MonoBehaviour {}
- public class AudioSource : UnityEngine.MonoBehaviour {}
  public class BoxCollider : UnityEngine.MonoBehaviour {}
  public class BoxCollider2D : UnityEngine.MonoBehaviour {}
  public class Camera : UnityEngine.MonoBehaviour {}
@@ -17,7 +14,6 @@ namespace UnityEngine {
  public class Mesh : UnityEngine.MonoBehaviour {}
  public class MeshRenderer : UnityEngine.MonoBehaviour {}
  public class ObjectShaker : UnityEngine.MonoBehaviour {}
- public class ParticleSystem : UnityEngine.MonoBehaviour {}
  public class QuestName : UnityEngine.MonoBehaviour {}
  public class Rigidbody : UnityEngine.MonoBehaviour {}
  public class SplitGlitch : UnityEngine.MonoBehaviour {}
@@ -38,8 +34,5 @@ namespace UnityEngine.EventSystems {
 }
 namespace UnityEngine.UI { class _X{} }
 namespace UnityEngine.SceneManagement { class _X{} }
-namespace UnityEngine.AI { class _X{} }
 namespace UnityEngine.Events { class _X{} }
 namespace UnityEngine.EventSystems { class _X{} }
-namespace UnityEngine.Playables { class _X{} }
-namespace UnityEngine.Rendering.PostProcessing { class _X{} }

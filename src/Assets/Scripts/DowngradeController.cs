@@ -1,6 +1,5 @@
 using UnityEngine;
 using Kino;
-using UnityEngine.Rendering.PostProcessing;
 
 public class DowngradeController : MonoBehaviour
 {

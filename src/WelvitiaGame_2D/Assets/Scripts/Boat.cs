@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using UnityEngine.Playables;
 using UnityEngine;
 
 // Starts the boat arrival dialogue in the area Nibbley_Mines
