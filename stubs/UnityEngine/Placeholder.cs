@@ -1,7 +1,4 @@
 namespace UnityEngine {
- public class Animator : UnityEngine.MonoBehaviour {}
- public class AudioClip : UnityEngine.MonoBehaviour {}
- public class AudioSource : UnityEngine.MonoBehaviour {}
  public class BoxCollider : UnityEngine.MonoBehaviour {}
  public class BoxCollider2D : UnityEngine.MonoBehaviour {}
  public class Camera : UnityEngine.MonoBehaviour {}
@@ -17,7 +14,6 @@ namespace UnityEngine {
  public class Mesh : UnityEngine.MonoBehaviour {}
  public class MeshRenderer : UnityEngine.MonoBehaviour {}
  public class ObjectShaker : UnityEngine.MonoBehaviour {}
- public class ParticleSystem : UnityEngine.MonoBehaviour {}
  public class QuestName : UnityEngine.MonoBehaviour {}
  public class Rigidbody : UnityEngine.MonoBehaviour {}
  public class SplitGlitch : UnityEngine.MonoBehaviour {}
@@ -27,7 +23,3 @@ namespace UnityEngine {
  public class Texture : UnityEngine.MonoBehaviour {}
  public class Texture2D : UnityEngine.MonoBehaviour {}
 }
-namespace UnityEngine.SceneManagement { class _X{} }
-namespace UnityEngine.AI { class _X{} }
-namespace UnityEngine.Playables { class _X{} }
-namespace UnityEngine.Rendering.PostProcessing { class _X{} }
