@@ -13,6 +13,7 @@ namespace UnityEngine
 
     public static class Resources
     {
-        public static T[] FindObjectsOfTypeAll<T>() where T : Object { return Runtime.All(typeof(T), true, true).Cast<T>().ToArray(); }
+        public static T[] FindObjectsOfTypeAll<T>() where T : Object { return FindObjectsOfTypeAll(typeof(T)).Cast<T>().ToArray(); }
+        public static Object[] FindObjectsOfTypeAll(Type type) { return Runtime.All(type, true, true).ToArray(); }
     }
 }

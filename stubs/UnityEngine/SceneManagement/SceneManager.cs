@@ -24,9 +24,9 @@ namespace UnityEngine.SceneManagement
 
         public static void LoadScene(int sceneBuildIndex) { pending = sceneBuildIndex; }
         public static void LoadScene(string sceneName) { pending = IndexOf(sceneName); }
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
+        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode)
         {
-            LoadScene(sceneName);
+            LoadScene(sceneBuildIndex);
             return pendingOperation = new AsyncOperation();
         }
 
