@@ -3,14 +3,8 @@ namespace UnityEngine {
  public class Assets : UnityEngine.MonoBehaviour {}
  public class AudioClip : UnityEngine.MonoBehaviour {}
  public class AudioSource : UnityEngine.MonoBehaviour {}
- public class BoxCollider : UnityEngine.MonoBehaviour {}
- public class BoxCollider2D : UnityEngine.MonoBehaviour {}
  public class Camera : UnityEngine.MonoBehaviour {}
  public class Choice : UnityEngine.MonoBehaviour {}
- public class Collider : UnityEngine.MonoBehaviour {}
- public class Collider2D : UnityEngine.MonoBehaviour {}
- public class Collision : UnityEngine.MonoBehaviour {}
- public class Collision2D : UnityEngine.MonoBehaviour {}
  public class DecisionType : UnityEngine.MonoBehaviour {}
  public class EasyMobile : UnityEngine.MonoBehaviour {}
  public class Font : UnityEngine.MonoBehaviour {}
@@ -23,7 +17,6 @@ namespace UnityEngine {
  public class ParticleSystem : UnityEngine.MonoBehaviour {}
  public class QuestName : UnityEngine.MonoBehaviour {}
  public class RenneLio : UnityEngine.MonoBehaviour {}
- public class Rigidbody : UnityEngine.MonoBehaviour {}
  public class SharpAESCrypt : UnityEngine.MonoBehaviour {}
  public class SplitGlitch : UnityEngine.MonoBehaviour {}
  public class Sprite : UnityEngine.MonoBehaviour {}
