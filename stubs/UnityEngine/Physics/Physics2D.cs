@@ -35,7 +35,7 @@ namespace UnityEngine
     public struct RaycastHit2D
     {
         public Collider2D collider;
-        public Vector2 point, normal;
+        public Vector2 point;
         public float distance;
 
         public static implicit operator bool(RaycastHit2D hit) { return hit.collider != null; }
@@ -51,7 +51,7 @@ namespace UnityEngine
         internal virtual bool Ray(Vector3 origin, Vector3 direction, out RaycastHit2D hit)
         {
             Vector3 n;
-            hit = new RaycastHit2D { distance = Collider.RayBox(origin, direction, bounds, 2, out n), normal = n };
+            hit = new RaycastHit2D { distance = Collider.RayBox(origin, direction, bounds, 2, out n) };
             return hit.distance >= 0f;
         }
 
@@ -97,10 +97,7 @@ namespace UnityEngine
                 float den = direction.x * e.y - direction.y * e.x;
                 if (System.Math.Abs(den) < 1e-9f) continue;
                 float t = (ao.x * e.y - ao.y * e.x) / den, u = (ao.x * direction.y - ao.y * direction.x) / den;
-                if (t < 0f || u < 0f || u > 1f || (hit.distance >= 0f && t >= hit.distance)) continue;
-                Vector3 n = new Vector3(-e.y, e.x).normalized;
-                hit.distance = t;
-                hit.normal = Vector3.Dot(n, direction) > 0f ? -n : n;
+                if (t >= 0f && u >= 0f && u <= 1f && (hit.distance < 0f || t < hit.distance)) hit.distance = t;
             }
             return hit.distance >= 0f;
         }
