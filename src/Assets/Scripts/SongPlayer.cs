@@ -12,8 +12,8 @@ public class SongPlayer : MonoBehaviour
     // Titles as the player types them after "Play", in Song order
     private static string[] titles = { "You and I", "Scared of You", "Our Happy Ending", "Gone" };
 
-    // Length of each song in seconds
-    private static float[] lengths = { 24f, 24f, 24f, 16f };
+    // The song files, in Song order
+    [SerializeField] AudioClip[] songs;
 
     // Lyrics of each song (placeholder lines)
     private static LyricData[][] lyrics =
@@ -44,10 +44,10 @@ public class SongPlayer : MonoBehaviour
     {
         currentLyrics = lyrics[(int)song];
         nextLyric = 0;
-        source.clip = Resources.Load<AudioClip>("Songs/" + song);
+        source.clip = songs[(int)song];
         source.Play();
         startTime = Time.time;
-        endTime = startTime + lengths[(int)song];
+        endTime = startTime + source.clip.length;
         playing = true;
     }
 
