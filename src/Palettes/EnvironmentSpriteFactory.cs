@@ -49,6 +49,11 @@ public class EnvironmentSpriteFactory : MonoBehaviour
         return currentPalette.Colors[colorIndex].newColor;
     }
 
+    public static Color GetColor(EnvironmentSprite color)
+    {
+        return GetColor((int)color);
+    }
+
     public static Color GetFavoriteColor()
     {
         return currentPalette.favoriteColor;

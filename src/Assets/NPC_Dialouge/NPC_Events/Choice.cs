@@ -1,0 +1,6 @@
+// The option picked in a decision box: its index, 0 for the first
+public enum Choice
+{
+    ChoiceA,
+    ChoiceB
+}

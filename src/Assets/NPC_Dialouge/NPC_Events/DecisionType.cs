@@ -1,0 +1,5 @@
+// Which pair of options a decision box shows
+public enum DecisionType
+{
+    YES_NO
+}

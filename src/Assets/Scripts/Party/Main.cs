@@ -1,0 +1,8 @@
+public class Main
+{
+    // Scene build indices
+    public enum SceneID
+    {
+        PARTY = 4
+    }
+}
