@@ -17,7 +17,7 @@ public static class Program
     // A text is shown once it has stopped changing for this long: the game prints its lines one character at a time.
     const float Settle = 0.5f;
 
-    class Shown { public string text = "", printed = ""; public float since; }
+    class Shown { public string text = "", printed; public float changed, resized; }
 
     public static int Main(string[] args)
     {
@@ -38,34 +38,40 @@ public static class Program
         while (!Host.HasQuit)
         {
             Thread.Sleep(15);
-            double now = clock.Elapsed.TotalSeconds;
+            float now = (float)clock.Elapsed.TotalSeconds;
             Host.Step((float)(now - last));
             last = now;
             if (pressed > 0 && --pressed == 0) Host.Release(KeyCode.Return);
 
+            // Lines are shown in the order the game made them; a line still being typed holds back the lines after it.
             InputField field = UnityEngine.Object.FindObjectsOfType<InputField>().FirstOrDefault(f => f.isFocused);
+            var waiting = new HashSet<Transform>();
             foreach (Text text in UnityEngine.Object.FindObjectsOfType<Text>())
             {
                 InputField owner = text.GetComponentInParent<InputField>();
                 if (owner != null && (owner == field || prompted.Contains(owner))) continue;
                 Shown s;
-                if (!shown.TryGetValue(text, out s)) shown[text] = s = new Shown();
-                if (s.text != text.text) { s.text = text.text; s.since = (float)now; }
-                else if (now - s.since >= Settle && s.printed != s.text)
+                if (!shown.TryGetValue(text, out s)) shown[text] = s = new Shown { changed = now, resized = now };
+                if (s.text.Length != text.text.Length) s.resized = now;
+                if (s.text != text.text) { s.text = text.text; s.changed = now; }
+                bool first = s.printed == null && now - s.resized >= Settle && !waiting.Contains(text.transform.parent);
+                if (first || s.printed != null && s.printed != s.text && now - s.changed >= Settle)
                 {
                     s.printed = s.text;
                     Console.WriteLine(s.text);
                 }
+                else if (s.printed == null) waiting.Add(text.transform.parent);
             }
             foreach (Text gone in shown.Keys.Where(t => t == null).ToList()) shown.Remove(gone);
             prompted.RemoveWhere(f => f == null);
 
             // Typing waits until every line the game printed so far has been shown.
-            if (field == null || shown.Values.Any(s => s.printed != s.text && now - s.since < Settle + 0.1f)) continue;
+            if (field == null || waiting.Count > 0) continue;
             if (prompted.Add(field)) Console.Write(field.text);
             string line;
             if (typed.TryTake(out line))
             {
+                if (Console.IsInputRedirected) Console.WriteLine(line);
                 Host.Type(line);
                 Host.Press(KeyCode.Return);
                 pressed = 1;

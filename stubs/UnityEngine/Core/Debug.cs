@@ -1,4 +1,4 @@
-// Stand-in for Unity's Debug: messages go to Player.log in the persistent data folder, errors also to standard error.
+// Stand-in for Unity's Debug: messages go to Player.log in the persistent data folder, as in a player build.
 using System;
 using System.IO;
 
@@ -20,7 +20,6 @@ namespace UnityEngine
         public static void LogError(object message)
         {
             Write("Error: ", message);
-            Console.Error.WriteLine("Error: " + message);
             StandIn.Host.Errors.Add(Convert.ToString(message));
         }
         public static void LogException(Exception exception) { LogError(exception); }
