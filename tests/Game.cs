@@ -1,0 +1,78 @@
+// Plays the host's part for the tests as the start does: boots the game's boot scene, steps frames, types answers, reads the terminal.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public static class Game
+{
+    public const float Frame = 0.05f;
+
+    public static string Data { get; private set; }
+
+    public static void Boot()
+    {
+        Data = Path.Combine(Path.GetTempPath(), "program-tests", Guid.NewGuid().ToString("N"));
+        Host.Reset(Data, Data);
+        Host.RunInitializers(typeof(global::Boot).Assembly);
+        BootScene.Register();
+        Host.LoadScene(BootScene.BuildIndex);
+    }
+
+    public static void Run(float seconds)
+    {
+        for (float t = 0; t < seconds; t += Frame) Host.Step(Frame);
+    }
+
+    public static InputField Focused() { return UnityEngine.Object.FindObjectsOfType<InputField>().FirstOrDefault(f => f.isFocused); }
+
+    // Steps until the game waits for typed input and its lines have stopped printing.
+    public static InputField WaitForInput(float seconds = 120f)
+    {
+        string shown = null;
+        float still = 0f;
+        for (float t = 0; t < seconds; t += Frame)
+        {
+            string now = string.Join("\n", Lines());
+            still = now == shown ? still + Frame : 0f;
+            shown = now;
+            InputField field = Focused();
+            if (field != null && still >= 0.5f) return field;
+            Host.Step(Frame);
+        }
+        throw new TimeoutException("The game did not ask for input. Last lines: " + string.Join(" | ", Lines().Skip(Math.Max(0, Lines().Count - 5))));
+    }
+
+    // Types a line into the focused input field and presses Return, as a keyboard would.
+    public static void Answer(string line)
+    {
+        WaitForInput();
+        Host.Type(line);
+        Host.Press(KeyCode.Return);
+        Host.Step(Frame);
+        Host.Release(KeyCode.Return);
+        Host.Step(Frame);
+    }
+
+    public static Transform Output { get { return GameObject.Find("Canvas/ScrollRectFixed/Viewport/Content/Output").transform; } }
+
+    // The terminal's lines as the screen shows them, input lines included.
+    public static List<string> Lines()
+    {
+        var lines = new List<string>();
+        foreach (Transform line in Output)
+        {
+            InputField field = line.GetComponent<InputField>();
+            lines.Add(field != null ? field.text : line.GetComponent<Text>().text);
+        }
+        return lines;
+    }
+
+    public static bool Shows(string text) { return Lines().Any(l => l.Contains(text)); }
+}
