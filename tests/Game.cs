@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
@@ -16,8 +17,21 @@ public static class Game
 
     public static string Data { get; private set; }
 
+    // Each test is a new run of the program: the game's and the add-ons' static fields start over.
+    static void FreshStatics(Assembly assembly)
+    {
+        foreach (Type type in assembly.GetTypes().Where(t => !t.ContainsGenericParameters))
+        {
+            foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).Where(f => !f.IsLiteral))
+                f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+            if (type.TypeInitializer != null) type.TypeInitializer.Invoke(null, null);
+        }
+    }
+
     public static void Boot()
     {
+        FreshStatics(typeof(global::Boot).Assembly);
+        FreshStatics(typeof(ZPlayerPrefs).Assembly);
         Data = Path.Combine(Path.GetTempPath(), "program-tests", Guid.NewGuid().ToString("N"));
         Host.Reset(Data, Data);
         Host.RunInitializers(typeof(global::Boot).Assembly);
@@ -46,7 +60,7 @@ public static class Game
             if (field != null && still >= 0.5f) return field;
             Host.Step(Frame);
         }
-        throw new TimeoutException("The game did not ask for input. Last lines: " + string.Join(" | ", Lines().Skip(Math.Max(0, Lines().Count - 5))));
+        throw new TimeoutException("The game did not ask for input. Last lines: " + string.Join(" | ", Lines().Skip(Math.Max(0, Lines().Count - 5))) + " Errors: " + string.Join(" | ", Host.Errors));
     }
 
     // Types a line into the focused input field and presses Return, as a keyboard would.

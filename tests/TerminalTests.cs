@@ -1,5 +1,6 @@
 using System.Linq;
 using UnityEngine;
+using UnityEngine.StandIn;
 using Xunit;
 
 public class TerminalTests
@@ -23,5 +24,67 @@ public class TerminalTests
         Assert.Equal("Bob", ZPlayerPrefs.GetString("Buddy_Name"));
         Assert.Equal(1, ZPlayerPrefs.GetInt("buddyExists"));
         Assert.True(Game.Shows("...hello?"));
+    }
+
+    [Fact]
+    public void AnUnlockedSongIsAnnouncedListedAndPlayedWithItsLyrics()
+    {
+        Game.Boot();
+        Host.Step(Game.Frame);
+        SongPlayer.UnlockSong(SongPlayer.Song.YouAndI);
+        Game.WaitForInput();
+        Assert.True(Game.Shows("NEW SONG IS NOW AVAILABLE."));
+
+        Game.Answer("view songs");
+        Game.WaitForInput();
+        Assert.Contains("1 Songs Found", Game.Lines());
+        Assert.Contains("You and I", Game.Lines());
+
+        Game.Answer("play you and i");
+        Game.Run(5f);
+        Assert.True(Game.Shows("[You and I]"));
+        Game.WaitForInput(60f);
+        Assert.Contains("Enter HELP for more assistance.", Game.Lines());
+        Assert.False(SongPlayer.player.SongEnded());
+    }
+
+    [Fact]
+    public void CommandsTheTerminalDoesNotKnowAreRefused()
+    {
+        Game.Boot();
+        Game.Answer("dance");
+        Game.Answer("run pong");
+        Game.Answer("play gone");
+        Game.Answer("play");
+        Game.WaitForInput();
+        Assert.Contains("'dance' is not a recognized command.", Game.Lines());
+        Assert.Contains("ROM [pong] not found.", Game.Lines());
+        Assert.Contains("Song [gone] not found.", Game.Lines());
+        Assert.Contains("'Play' by itself is not valid. Please use 'Play' followed by the title of a song you want to play.", Game.Lines());
+    }
+
+    [Fact]
+    public void ResetClearsTheSaveButKeepsSongsAndRestartsTheBootScene()
+    {
+        Game.Boot();
+        Host.Step(Game.Frame);
+        ZPlayerPrefs.SetString("Buddy_Name", "Bob");
+        SongPlayer.UnlockSong(SongPlayer.Song.Gone);
+        Game.Answer("reset");
+        Game.Answer("yes");
+        Game.WaitForInput();
+        Assert.False(ZPlayerPrefs.HasKey("Buddy_Name"));
+        Assert.Equal(1, ZPlayerPrefs.GetInt("UnlockedSong_3"));
+        Assert.Equal("Ralleren Official OS [Version 3.2.4]", Game.Lines().First());
+    }
+
+    [Fact]
+    public void QuitSavesTheTimeAndEndsTheGame()
+    {
+        Game.Boot();
+        Game.Answer("quit");
+        Game.Run(1f);
+        Assert.True(Host.HasQuit);
+        Assert.True(ZPlayerPrefs.HasKey("PreviousDate_Year"));
     }
 }
