@@ -56,6 +56,7 @@ namespace UnityEngine
         internal Component Attach(Type type)
         {
             Component c = (Component)Activator.CreateInstance(type, true);
+            Runtime.InitSerialized(c, type, 0);
             c.owner = this;
             components.Add(c);
             return c;
