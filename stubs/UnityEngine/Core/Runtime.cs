@@ -346,15 +346,16 @@ namespace UnityEngine
             return g;
         }
 
-        // Unity's serializer leaves no serialized list, array or [Serializable] class field null on a component.
+        // Unity's serializer leaves no serialized string, list, array or [Serializable] class field null on a component.
         internal static void InitSerialized(object target, Type type, int depth)
         {
             for (Type t = type; depth <= 10 && t != null && t != typeof(Object) && t != typeof(object); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     Type ft = f.FieldType;
-                    if (!Serialized(f) || f.GetValue(target) != null || typeof(Object).IsAssignableFrom(ft) || ft == typeof(string)) continue;
-                    if (ft.IsArray) f.SetValue(target, Array.CreateInstance(ft.GetElementType(), 0));
+                    if (!Serialized(f) || f.GetValue(target) != null || typeof(Object).IsAssignableFrom(ft)) continue;
+                    if (ft == typeof(string)) f.SetValue(target, "");
+                    else if (ft.IsArray) f.SetValue(target, Array.CreateInstance(ft.GetElementType(), 0));
                     else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(target, Activator.CreateInstance(ft));
                     else if (ft.IsClass && ft.IsDefined(typeof(SerializableAttribute), false) && !typeof(Delegate).IsAssignableFrom(ft)
                         && ft.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)

@@ -1,0 +1,54 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+public class GameHubTests
+{
+    // A save that stopped at the game hub's checkpoint: the buddy resumes there.
+    static void BootAtTheGameHub()
+    {
+        Game.Boot();
+        Host.Step(Game.Frame);
+        ZPlayerPrefs.SetInt("buddyExists", 1);
+        ZPlayerPrefs.SetString("Buddy_Name", "Bob");
+        ZPlayerPrefs.SetString("Player_Name", "Ann");
+        ZPlayerPrefs.SetInt("Checkpoint", 50);
+        Game.Answer("run buddy simulator 1984");
+        Game.WaitForInput();
+    }
+
+    [Fact]
+    public void GuessTheNumberAnswersEachGuessUntilItIsRight()
+    {
+        BootAtTheGameHub();
+        Assert.Contains("[1] - Guess the Number", Game.Lines());
+        Game.Answer("1");
+        Game.Answer("start");
+        Game.Answer("ten");
+        Game.WaitForInput();
+        Assert.True(Game.Shows("I don't think that's a number."));
+        for (int guess = 1; guess < 10 && !Game.Shows("You got it!"); guess++)
+        {
+            Game.Answer(guess.ToString());
+            Game.WaitForInput();
+        }
+        Assert.True(Game.Shows("You got it!"));
+        Assert.False(Game.Shows("Nope, too high!"));
+    }
+
+    [Fact]
+    public void RockPaperScissorsIsWonThreeToTwoAndKeptAsAMemory()
+    {
+        BootAtTheGameHub();
+        Game.Answer("3");
+        Game.Answer("start");
+        for (int round = 0; round < 6; round++) Game.Answer("rock");
+        Game.WaitForInput();
+        Assert.True(Game.Shows("Oof, you got lucky on that one!"));
+        Assert.Equal("Ann\nRounds won: 3", GameObject.Find("PlayerScore").GetComponent<UnityEngine.UI.Text>().text);
+        Assert.Equal("Bob\nRounds won: 2", GameObject.Find("BuddyScore").GetComponent<UnityEngine.UI.Text>().text);
+        Assert.NotNull(MemoryManager.GetMemoryTexture(MemoryManager.MemoryID.RockPaperScissors));
+    }
+}
