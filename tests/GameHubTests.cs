@@ -51,4 +51,26 @@ public class GameHubTests
         Assert.Equal("Bob\nRounds won: 2", GameObject.Find("BuddyScore").GetComponent<UnityEngine.UI.Text>().text);
         Assert.NotNull(MemoryManager.GetMemoryTexture(MemoryManager.MemoryID.RockPaperScissors));
     }
+
+    [Fact]
+    public void HangmanCountsWrongLettersAndIsSolvedWithThePlayersName()
+    {
+        BootAtTheGameHub();
+        Game.Answer("2");
+        Game.Answer("start");
+        Game.Answer("zz");
+        Game.WaitForInput();
+        Assert.Contains("Just one letter please!", Game.Lines());
+        Game.Answer("z");
+        Game.WaitForInput();
+        Assert.Contains("Sorry that's not it!", Game.Lines());
+        Assert.Contains("Lives left: 5", Game.Lines());
+        foreach (char letter in "anismyfred")
+        {
+            Game.Answer(letter.ToString());
+            Game.WaitForInput();
+        }
+        Assert.Contains("That was so quick! How did you know?", Game.Lines());
+        Assert.Contains("A N N   I S   M Y   F R I E N D ", Game.Lines());
+    }
 }
