@@ -73,4 +73,38 @@ public class GameHubTests
         Assert.Contains("That was so quick! How did you know?", Game.Lines());
         Assert.Contains("A N N   I S   M Y   F R I E N D ", Game.Lines());
     }
+
+    [Fact]
+    public void TheSpreadsheetSwipesInTakesArrowKeysAndHandsBackToTheBuddy()
+    {
+        Game.Boot();
+        Host.Step(Game.Frame);
+        ZPlayerPrefs.SetInt("buddyExists", 1);
+        ZPlayerPrefs.SetString("Buddy_Name", "Bob");
+        ZPlayerPrefs.SetString("Player_Name", "Ann");
+        ZPlayerPrefs.SetString("Player_Color", "red");
+        ZPlayerPrefs.SetInt("GamesPlayedCount", 3);
+        ZPlayerPrefs.SetInt("Checkpoint", 128);
+        Game.Answer("run buddy simulator 1984");
+        Game.WaitForInput();
+        Assert.Contains("[4] - Monday, April 2nd", Game.Lines());
+        Game.Answer("4");
+        Game.Answer("start");
+        Game.Run(9f);
+        Transform sheet = GameObject.Find("SpreadSheet(Clone)").transform;
+        Assert.False(sheet.Find("Swiper").gameObject.activeSelf);
+        Assert.True(sheet.Find("Row0/Cell0/Highlight").gameObject.activeSelf);
+        foreach (KeyCode key in new[] { KeyCode.RightArrow, KeyCode.DownArrow })
+        {
+            Host.Press(key);
+            Host.Step(Game.Frame);
+            Host.Release(key);
+            Host.Step(Game.Frame);
+        }
+        Assert.False(sheet.Find("Row0/Cell0/Highlight").gameObject.activeSelf);
+        Assert.True(sheet.Find("Row1/Cell1/Highlight").gameObject.activeSelf);
+        Assert.Equal(Color.red, sheet.Find("Row1/Cell1/Highlight").GetComponent<UnityEngine.UI.Image>().color);
+        for (float t = 0; t < 20f && !Game.Shows("Wow! That was so fun! I think. "); t += Game.Frame) Host.Step(Game.Frame);
+        Assert.True(Game.Shows("Wow! That was so fun! I think. "));
+    }
 }
