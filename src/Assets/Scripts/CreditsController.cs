@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-// Rolls the credits on its screen one line at a time, then ends the game
+// Rolls the credits on its screen one line at a time
 public class CreditsController : MonoBehaviour
 {
     [SerializeField] Text creditsText;
@@ -26,8 +26,6 @@ public class CreditsController : MonoBehaviour
             else
             {
                 enabled = false;
-                Terminal.canQuit = true;
-                Application.Quit();
             }
         }
     }
