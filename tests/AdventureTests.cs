@@ -7,12 +7,13 @@ public class AdventureTests
     // The save as the buddy's chapter leaves it: the adventure's ROM is installed.
     static void BootAfterChapterOne()
     {
-        Game.Boot();
-        Host.Step(Game.Frame);
-        ZPlayerPrefs.SetInt("GameSection", 1);
-        ZPlayerPrefs.SetString("Player_Name", "Ann");
-        ZPlayerPrefs.SetString("Buddy_Name", "Bob");
-        ZPlayerPrefs.SetString("Player_Season", "summer");
+        Game.Boot(() =>
+        {
+            ZPlayerPrefs.SetInt("GameSection", 1);
+            ZPlayerPrefs.SetString("Player_Name", "Ann");
+            ZPlayerPrefs.SetString("Buddy_Name", "Bob");
+            ZPlayerPrefs.SetString("Player_Season", "summer");
+        });
     }
 
     [Fact]

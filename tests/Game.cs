@@ -39,6 +39,14 @@ public static class Game
         Host.LoadScene(BootScene.BuildIndex);
     }
 
+    // Boots with a save as an earlier session left it: Boot opens the prefs in the first frame.
+    public static void Boot(Action save)
+    {
+        Boot();
+        Host.Step(Frame);
+        save();
+    }
+
     public static void Run(float seconds)
     {
         for (float t = 0; t < seconds; t += Frame) Host.Step(Frame);

@@ -6,15 +6,18 @@ using Xunit;
 
 public class GameHubTests
 {
-    // A save that stopped at the game hub's checkpoint: the buddy resumes there.
-    static void BootAtTheGameHub()
+    // A save that stopped at one of the buddy's checkpoints: the buddy resumes there.
+    static void BootAtCheckpoint(int checkpoint, int gamesPlayed = 0)
     {
-        Game.Boot();
-        Host.Step(Game.Frame);
-        ZPlayerPrefs.SetInt("buddyExists", 1);
-        ZPlayerPrefs.SetString("Buddy_Name", "Bob");
-        ZPlayerPrefs.SetString("Player_Name", "Ann");
-        ZPlayerPrefs.SetInt("Checkpoint", 50);
+        Game.Boot(() =>
+        {
+            ZPlayerPrefs.SetInt("buddyExists", 1);
+            ZPlayerPrefs.SetString("Buddy_Name", "Bob");
+            ZPlayerPrefs.SetString("Player_Name", "Ann");
+            ZPlayerPrefs.SetString("Player_Color", "red");
+            ZPlayerPrefs.SetInt("GamesPlayedCount", gamesPlayed);
+            ZPlayerPrefs.SetInt("Checkpoint", checkpoint);
+        });
         Game.Answer("run buddy simulator 1984");
         Game.WaitForInput();
     }
@@ -22,7 +25,7 @@ public class GameHubTests
     [Fact]
     public void GuessTheNumberAnswersEachGuessUntilItIsRight()
     {
-        BootAtTheGameHub();
+        BootAtCheckpoint(50);
         Assert.Contains("[1] - Guess the Number", Game.Lines());
         Game.Answer("1");
         Game.Answer("start");
@@ -41,7 +44,7 @@ public class GameHubTests
     [Fact]
     public void RockPaperScissorsIsWonThreeToTwoAndKeptAsAMemory()
     {
-        BootAtTheGameHub();
+        BootAtCheckpoint(50);
         Game.Answer("3");
         Game.Answer("start");
         for (int round = 0; round < 6; round++) Game.Answer("rock");
@@ -55,7 +58,7 @@ public class GameHubTests
     [Fact]
     public void HangmanCountsWrongLettersAndIsSolvedWithThePlayersName()
     {
-        BootAtTheGameHub();
+        BootAtCheckpoint(50);
         Game.Answer("2");
         Game.Answer("start");
         Game.Answer("zz");
@@ -77,16 +80,7 @@ public class GameHubTests
     [Fact]
     public void TheSpreadsheetSwipesInTakesArrowKeysAndHandsBackToTheBuddy()
     {
-        Game.Boot();
-        Host.Step(Game.Frame);
-        ZPlayerPrefs.SetInt("buddyExists", 1);
-        ZPlayerPrefs.SetString("Buddy_Name", "Bob");
-        ZPlayerPrefs.SetString("Player_Name", "Ann");
-        ZPlayerPrefs.SetString("Player_Color", "red");
-        ZPlayerPrefs.SetInt("GamesPlayedCount", 3);
-        ZPlayerPrefs.SetInt("Checkpoint", 128);
-        Game.Answer("run buddy simulator 1984");
-        Game.WaitForInput();
+        BootAtCheckpoint(128, 3);
         Assert.Contains("[4] - Monday, April 2nd", Game.Lines());
         Game.Answer("4");
         Game.Answer("start");

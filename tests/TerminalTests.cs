@@ -29,9 +29,7 @@ public class TerminalTests
     [Fact]
     public void AnUnlockedSongIsAnnouncedListedAndPlayedWithItsLyrics()
     {
-        Game.Boot();
-        Host.Step(Game.Frame);
-        SongPlayer.UnlockSong(SongPlayer.Song.YouAndI);
+        Game.Boot(() => SongPlayer.UnlockSong(SongPlayer.Song.YouAndI));
         Game.WaitForInput();
         Assert.True(Game.Shows("NEW SONG IS NOW AVAILABLE."));
 
@@ -66,10 +64,11 @@ public class TerminalTests
     [Fact]
     public void ResetClearsTheSaveButKeepsSongsAndRestartsTheBootScene()
     {
-        Game.Boot();
-        Host.Step(Game.Frame);
-        ZPlayerPrefs.SetString("Buddy_Name", "Bob");
-        SongPlayer.UnlockSong(SongPlayer.Song.Gone);
+        Game.Boot(() =>
+        {
+            ZPlayerPrefs.SetString("Buddy_Name", "Bob");
+            SongPlayer.UnlockSong(SongPlayer.Song.Gone);
+        });
         Game.Answer("reset");
         Game.Answer("yes");
         Game.WaitForInput();
