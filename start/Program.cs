@@ -32,6 +32,7 @@ public static class Program
 
         var shown = new Dictionary<Text, Shown>();
         var prompted = new HashSet<InputField>();
+        string typing = null;
         int pressed = 0;
         Stopwatch clock = Stopwatch.StartNew();
         double last = 0;
@@ -42,6 +43,13 @@ public static class Program
             Host.Step((float)(now - last));
             last = now;
             if (pressed > 0 && --pressed == 0) Host.Release(KeyCode.Return);
+            // A line is typed as a keyboard types it, a character a frame, then Return.
+            if (typing != null)
+            {
+                if (typing.Length > 0) { Host.Type(typing.Substring(0, 1)); typing = typing.Substring(1); }
+                else { Host.Press(KeyCode.Return); pressed = 1; typing = null; }
+                continue;
+            }
 
             // Lines are shown in the order the game made them; a line still being typed holds back the lines after it.
             InputField field = UnityEngine.Object.FindObjectsOfType<InputField>().FirstOrDefault(f => f.isFocused);
@@ -72,9 +80,7 @@ public static class Program
             if (typed.TryTake(out line))
             {
                 if (Console.IsInputRedirected) Console.WriteLine(line);
-                Host.Type(line);
-                Host.Press(KeyCode.Return);
-                pressed = 1;
+                typing = line;
             }
             else if (typed.IsCompleted) break;
         }

@@ -22,12 +22,12 @@ public class AdventureTests
         BootAfterChapterOne();
         Game.Answer("run the adventure of ann");
         Game.WaitForInput();
-        Assert.True(Game.Shows("It’s dry. The only water you’ve seen has been your own sweat."));
-        Assert.True(Game.Shows("Will you GO LEFT or GO RIGHT?"));
+        Game.AssertShows("It’s dry. The only water you’ve seen has been your own sweat.");
+        Game.AssertShows("Will you GO LEFT or GO RIGHT?");
 
         Game.Answer("go left");
         Game.WaitForInput();
-        Assert.True(Game.Shows("As you get closer you realize it’s a LANTERN, hung on a tree."));
+        Game.AssertShows("As you get closer you realize it’s a LANTERN, hung on a tree.");
         Game.Answer("take lantern");
         Game.WaitForInput();
         Assert.Contains("(LANTERN added to inventory)", Game.Lines());

@@ -71,11 +71,15 @@ public static class Game
         throw new TimeoutException("The game did not ask for input. Last lines: " + string.Join(" | ", Lines().Skip(Math.Max(0, Lines().Count - 5))) + " Errors: " + string.Join(" | ", Host.Errors));
     }
 
-    // Types a line into the focused input field and presses Return, as a keyboard would.
+    // Types a line into the focused input field a character a frame and presses Return, as a keyboard would.
     public static void Answer(string line)
     {
         WaitForInput();
-        Host.Type(line);
+        foreach (char c in line)
+        {
+            Host.Type(c.ToString());
+            Host.Step(Frame);
+        }
         Host.Press(KeyCode.Return);
         Host.Step(Frame);
         Host.Release(KeyCode.Return);
@@ -97,4 +101,6 @@ public static class Game
     }
 
     public static bool Shows(string text) { return Lines().Any(l => l.Contains(text)); }
+
+    public static void AssertShows(string text) { Assert.Contains(text, string.Join("\n", Lines())); }
 }

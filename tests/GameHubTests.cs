@@ -31,13 +31,13 @@ public class GameHubTests
         Game.Answer("start");
         Game.Answer("ten");
         Game.WaitForInput();
-        Assert.True(Game.Shows("I don't think that's a number."));
+        Game.AssertShows("I don't think that's a number.");
         for (int guess = 1; guess < 10 && !Game.Shows("You got it!"); guess++)
         {
             Game.Answer(guess.ToString());
             Game.WaitForInput();
         }
-        Assert.True(Game.Shows("You got it!"));
+        Game.AssertShows("You got it!");
         Assert.False(Game.Shows("Nope, too high!"));
     }
 
@@ -49,7 +49,7 @@ public class GameHubTests
         Game.Answer("start");
         for (int round = 0; round < 6; round++) Game.Answer("rock");
         Game.WaitForInput();
-        Assert.True(Game.Shows("Oof, you got lucky on that one!"));
+        Game.AssertShows("Oof, you got lucky on that one!");
         Assert.Equal("Ann\nRounds won: 3", GameObject.Find("PlayerScore").GetComponent<UnityEngine.UI.Text>().text);
         Assert.Equal("Bob\nRounds won: 2", GameObject.Find("BuddyScore").GetComponent<UnityEngine.UI.Text>().text);
         Assert.NotNull(MemoryManager.GetMemoryTexture(MemoryManager.MemoryID.RockPaperScissors));
@@ -99,6 +99,24 @@ public class GameHubTests
         Assert.True(sheet.Find("Row1/Cell1/Highlight").gameObject.activeSelf);
         Assert.Equal(Color.red, sheet.Find("Row1/Cell1/Highlight").GetComponent<UnityEngine.UI.Image>().color);
         for (float t = 0; t < 20f && !Game.Shows("Wow! That was so fun! I think. "); t += Game.Frame) Host.Step(Game.Frame);
-        Assert.True(Game.Shows("Wow! That was so fun! I think. "));
+        Game.AssertShows("Wow! That was so fun! I think. ");
+    }
+
+    [Fact]
+    public void GrantingSystemAccessEndsTheChapterAndInstallsTheAdventure()
+    {
+        BootAtCheckpoint(157);
+        Assert.Contains("Do you trust me?", Game.Lines());
+        Game.Answer("yes");
+        Game.WaitForInput();
+        Game.AssertShows("You would just have to type \"bob.system_access = true\".");
+        Game.Answer("bob.system_access = true");
+        Game.Answer("quit");
+        Game.WaitForInput();
+        Game.AssertShows("thank you for waking me up Ann. :)");
+        Assert.Equal(1, ZPlayerPrefs.GetInt("GameSection"));
+        Game.Answer("quit");
+        Game.Run(5f);
+        Assert.True(Host.HasQuit);
     }
 }

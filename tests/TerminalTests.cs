@@ -15,15 +15,15 @@ public class TerminalTests
 
         Game.Answer("run buddy simulator 1984");
         Game.WaitForInput();
-        Assert.True(Game.Shows("To begin, please enter the name of your new buddy below."));
+        Game.AssertShows("To begin, please enter the name of your new buddy below.");
         Game.Answer("Bob");
         Game.WaitForInput();
-        Assert.True(Game.Shows("You are about to name your buddy Bob. Is this correct?"));
+        Game.AssertShows("You are about to name your buddy Bob. Is this correct?");
         Game.Answer("yes");
         Game.WaitForInput();
         Assert.Equal("Bob", ZPlayerPrefs.GetString("Buddy_Name"));
         Assert.Equal(1, ZPlayerPrefs.GetInt("buddyExists"));
-        Assert.True(Game.Shows("...hello?"));
+        Game.AssertShows("...hello?");
     }
 
     [Fact]
@@ -31,7 +31,7 @@ public class TerminalTests
     {
         Game.Boot(() => SongPlayer.UnlockSong(SongPlayer.Song.YouAndI));
         Game.WaitForInput();
-        Assert.True(Game.Shows("NEW SONG IS NOW AVAILABLE."));
+        Game.AssertShows("NEW SONG IS NOW AVAILABLE.");
 
         Game.Answer("view songs");
         Game.WaitForInput();
@@ -40,7 +40,7 @@ public class TerminalTests
 
         Game.Answer("play you and i");
         Game.Run(5f);
-        Assert.True(Game.Shows("[You and I]"));
+        Game.AssertShows("[You and I]");
         Game.WaitForInput(60f);
         Assert.Contains("Enter HELP for more assistance.", Game.Lines());
         Assert.False(SongPlayer.player.SongEnded());
