@@ -28,13 +28,19 @@ public static class Game
         }
     }
 
-    public static void Boot()
+    // A new run of the program, with its data folders in a new temporary folder.
+    public static void Start()
     {
         FreshStatics(typeof(global::Boot).Assembly);
         FreshStatics(typeof(ZPlayerPrefs).Assembly);
         Data = Path.Combine(Path.GetTempPath(), "program-tests", Guid.NewGuid().ToString("N"));
-        Host.Reset(Data, Data);
+        Host.Reset(Path.Combine(Data, "Game_Data"), Data);
         Host.RunInitializers(typeof(global::Boot).Assembly);
+    }
+
+    public static void Boot()
+    {
+        Start();
         BootScene.Register();
         Host.LoadScene(BootScene.BuildIndex);
     }
