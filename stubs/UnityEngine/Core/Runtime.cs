@@ -34,7 +34,7 @@ namespace UnityEngine
         internal static void Reset()
         {
             foreach (GameObject g in all) { g.destroyed = true; foreach (Component c in g.components) c.destroyed = true; }
-            all.Clear(); invokes.Clear(); coroutines.Clear(); destroyQueue.Clear(); deferred.Clear();
+            all.Clear(); invokes.Clear(); coroutines.Clear(); destroyQueue.Clear(); deferred.Clear(); touching.Clear(); ignored.Clear();
             buildingAssets = deferring = false;
             fixedTime = 0f;
         }
