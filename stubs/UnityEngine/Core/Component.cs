@@ -17,7 +17,6 @@ namespace UnityEngine
 
         public T GetComponent<T>() { return owner.GetComponent<T>(); }
         public Component GetComponent(Type type) { return owner.GetComponent(type); }
-        public Component GetComponent(string type) { return owner.GetComponent(type); }
         public T[] GetComponents<T>() { return owner.GetComponents<T>(); }
         public T GetComponentInChildren<T>(bool includeInactive = false) { return owner.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return owner.GetComponentsInChildren<T>(includeInactive); }
@@ -44,23 +43,9 @@ namespace UnityEngine
     {
         public static void print(object message) { Debug.Log(message); }
 
-        public void Invoke(string methodName, float time) { Runtime.AddInvoke(this, methodName, time, -1f); }
-        public void InvokeRepeating(string methodName, float time, float repeatRate) { Runtime.AddInvoke(this, methodName, time, repeatRate); }
-        public void CancelInvoke() { Runtime.invokes.RemoveAll(i => i.target == this); }
-        public void CancelInvoke(string methodName) { Runtime.invokes.RemoveAll(i => i.target == this && i.method == methodName); }
-        public bool IsInvoking() { return Runtime.invokes.Any(i => i.target == this); }
-        public bool IsInvoking(string methodName) { return Runtime.invokes.Any(i => i.target == this && i.method == methodName); }
+        public void Invoke(string methodName, float time) { Runtime.invokes.Add(new InvokeEntry { target = this, method = methodName, time = Time.time + time }); }
 
         public Coroutine StartCoroutine(IEnumerator routine) { return Runtime.StartCoroutine(this, routine); }
-        public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
-        public Coroutine StartCoroutine(string methodName, object value)
-        {
-            var m = Runtime.Method(GetType(), methodName);
-            return StartCoroutine((IEnumerator)m.Invoke(this, m.GetParameters().Length == 0 ? null : new[] { value }));
-        }
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.stopped = true; }
-        public void StopCoroutine(IEnumerator routine) { foreach (Coroutine c in Runtime.coroutines.Where(c => c.routine == routine)) c.stopped = true; }
-        public void StopCoroutine(string methodName) { foreach (Coroutine c in Runtime.coroutines.Where(c => c.owner == this && c.methodName == methodName)) c.stopped = true; }
         public void StopAllCoroutines() { foreach (Coroutine c in Runtime.coroutines.Where(c => c.owner == this)) c.stopped = true; }
     }
 }

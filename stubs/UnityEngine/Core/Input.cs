@@ -1,4 +1,4 @@
-// Stand-in for Unity's Input: keys, typed text, mouse and axes, fed by the host one frame at a time.
+// Stand-in for Unity's Input: keys and typed text, fed by the host one frame at a time; no mouse.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -8,10 +8,9 @@ namespace UnityEngine
     {
         static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
         static readonly List<KeyValuePair<KeyCode, bool>> queued = new List<KeyValuePair<KeyCode, bool>>();
-        internal static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
         internal static string typed = "";
         public static string inputString { get; private set; } = "";
-        public static Vector3 mousePosition { get; internal set; }
+        public static Vector3 mousePosition { get { return Vector3.zero; } }
 
         internal static void Queue(KeyCode key, bool press) { queued.Add(new KeyValuePair<KeyCode, bool>(key, press)); }
 
@@ -34,16 +33,15 @@ namespace UnityEngine
             inputString = "";
         }
 
-        internal static void Reset() { EndFrame(); held.Clear(); queued.Clear(); axes.Clear(); typed = ""; }
+        internal static void Reset() { EndFrame(); held.Clear(); queued.Clear(); typed = ""; }
 
         public static bool GetKey(KeyCode key) { return held.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
-        public static bool anyKey { get { return held.Count > 0; } }
         public static bool anyKeyDown { get { return down.Count > 0 || inputString.Length > 0; } }
-        public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
-        public static float GetAxis(string axisName) { float v; return axes.TryGetValue(axisName, out v) ? v : 0f; }
+        // The host has no mouse: its axes stay at rest.
+        public static float GetAxis(string axisName) { return 0f; }
     }
 }

@@ -13,7 +13,7 @@ namespace UnityEngine
     {
         public MonoBehaviour target;
         public string method;
-        public float time, repeat;
+        public float time;
     }
 
     internal static partial class Runtime
@@ -153,10 +153,9 @@ namespace UnityEngine
             Each("Update");
             StepBuiltins();
             RunInvokes();
-            RunCoroutines(false);
+            RunCoroutines();
             Each("LateUpdate");
             Each("OnGUI");
-            RunCoroutines(true);
             foreach (var d in destroyQueue.Where(d => d.Value <= Time.time).ToList())
             {
                 destroyQueue.Remove(d);
@@ -182,31 +181,25 @@ namespace UnityEngine
         }
 
         // ---- Invoke ----
-        internal static void AddInvoke(MonoBehaviour target, string method, float time, float repeat)
-        {
-            invokes.Add(new InvokeEntry { target = target, method = method, time = Time.time + time, repeat = repeat });
-        }
-
         static void RunInvokes()
         {
             foreach (InvokeEntry i in invokes.Where(i => i.time <= Time.time).OrderBy(i => i.time).ToList())
             {
                 if (!invokes.Contains(i)) continue;
-                if (i.target.destroyed) { invokes.Remove(i); continue; }
-                if (i.repeat > 0f) i.time += i.repeat; else invokes.Remove(i);
-                Call(i.target, i.method);
+                invokes.Remove(i);
+                if (!i.target.destroyed) Call(i.target, i.method);
             }
         }
 
         // ---- coroutines ----
-        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName = null)
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
             if (!owner.gameObject.activeInHierarchy)
             {
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
                 return null;
             }
-            Coroutine c = new Coroutine { owner = owner, routine = routine, methodName = methodName };
+            Coroutine c = new Coroutine { owner = owner };
             c.stack.Push(routine);
             coroutines.Add(c);
             Advance(c);
@@ -223,7 +216,7 @@ namespace UnityEngine
                 catch (Exception ex) { Debug.LogException(ex); c.stopped = true; break; }
                 if (!moved) { c.stack.Pop(); continue; }
                 object y = top.Current;
-                if (y is IEnumerator nested && !(y is CustomYieldInstruction)) { c.stack.Push(nested); continue; }
+                if (y is IEnumerator nested) { c.stack.Push(nested); continue; }
                 c.waiting = y;
                 c.frame = Time.frameCount;
                 if (y is WaitForSeconds w) c.resumeAt = Time.time + w.seconds;
@@ -233,24 +226,22 @@ namespace UnityEngine
             coroutines.Remove(c);
         }
 
-        static bool Ready(Coroutine c, bool endOfFrame)
+        static bool Ready(Coroutine c)
         {
             object y = c.waiting;
-            if (y is WaitForEndOfFrame) return endOfFrame;
-            if (endOfFrame || c.frame >= Time.frameCount) return false;
+            if (c.frame >= Time.frameCount) return false;
             if (y is WaitForSeconds) return Time.time >= c.resumeAt;
             if (y is Coroutine other) return other.done || other.stopped;
             if (y is AsyncOperation op) return op.isDone;
-            if (y is CustomYieldInstruction cy) return !cy.keepWaiting;
             return true;
         }
 
-        static void RunCoroutines(bool endOfFrame)
+        static void RunCoroutines()
         {
             foreach (Coroutine c in coroutines.ToList())
             {
                 if (c.stopped || c.owner.destroyed) { coroutines.Remove(c); continue; }
-                if (Ready(c, endOfFrame)) Advance(c);
+                if (Ready(c)) Advance(c);
             }
         }
 

@@ -60,7 +60,5 @@ namespace UnityEngine.StandIn
         public static void Press(KeyCode key) { Input.Queue(key, true); }
         public static void Release(KeyCode key) { Input.Queue(key, false); }
         public static void Type(string text) { Input.typed += text; }
-        public static void MoveMouse(Vector3 position) { Input.mousePosition = position; }
-        public static void SetAxis(string axisName, float value) { Input.axes[axisName] = value; }
     }
 }
