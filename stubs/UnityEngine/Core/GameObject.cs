@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
@@ -12,19 +11,16 @@ namespace UnityEngine
         internal bool activeSelfState = true;
         internal bool isAsset;
         internal bool dontDestroyOnLoad;
-        internal Scene sceneOf;
         public string tag = "Untagged";
         public int layer;
         public Transform transform { get; internal set; }
         public GameObject gameObject { get { return this; } }
-        public Scene scene { get { return sceneOf; } }
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name, params Type[] components)
         {
             this.name = name;
             isAsset = Runtime.buildingAssets;
-            sceneOf = SceneManager.GetActiveScene();
             transform = (Transform)Attach(components.Contains(typeof(RectTransform)) ? typeof(RectTransform) : typeof(Transform));
             Runtime.Register(this);
             foreach (Type t in components)

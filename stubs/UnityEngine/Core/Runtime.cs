@@ -67,7 +67,6 @@ namespace UnityEngine
             return methods[key] = m;
         }
 
-        internal static bool Has(Component c, string name) { return Method(c.GetType(), name) != null; }
 
         internal static void Call(Component c, string name, object arg = null)
         {
@@ -304,7 +303,7 @@ namespace UnityEngine
                     Quaternion rot = source.transform.rotation;
                     t.parentTransform = parent;
                     parent.children.Add(t);
-                    foreach (GameObject g in Tree(root)) { g.isAsset = parent.gameObject.isAsset; g.sceneOf = parent.gameObject.sceneOf; }
+                    foreach (GameObject g in Tree(root)) g.isAsset = parent.gameObject.isAsset;
                     if (worldSpace) { t.position = pos; t.rotation = rot; }
                 }
                 else if (at == null) { t.localPosition = source.transform.position; t.localRotation = source.transform.rotation; }

@@ -95,7 +95,7 @@ namespace UnityEngine
             if (p != null)
             {
                 p.children.Add(this);
-                foreach (GameObject g in tree) { g.isAsset = p.gameObject.isAsset; g.sceneOf = p.gameObject.sceneOf; }
+                foreach (GameObject g in tree) g.isAsset = p.gameObject.isAsset;
             }
             if (worldPositionStays)
             {
