@@ -35,7 +35,17 @@ public static class Game
         FreshStatics(typeof(ZPlayerPrefs).Assembly);
         Data = Path.Combine(Path.GetTempPath(), "program-tests", Guid.NewGuid().ToString("N"));
         Host.Reset(Path.Combine(Data, "Game_Data"), Data);
+        // The game's data, as the start has it beside its own data folder
+        Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "StreamingAssets"), Path.Combine(Data, "Game_Data", "StreamingAssets"));
+        Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Language Sheets"), Path.Combine(Data, "Language Sheets"));
         Host.RunInitializers(typeof(global::Boot).Assembly);
+    }
+
+    static void Copy(string from, string to)
+    {
+        Directory.CreateDirectory(to);
+        foreach (string file in Directory.GetFiles(from)) File.Copy(file, Path.Combine(to, Path.GetFileName(file)));
+        foreach (string folder in Directory.GetDirectories(from)) Copy(folder, Path.Combine(to, Path.GetFileName(folder)));
     }
 
     public static void Boot()
