@@ -50,6 +50,48 @@ public class TerminalJobTests
         loader.AddComponent<WorldLoader_2_5>();
     }
 
+    // A buddy saved at a checkpoint (none: a new user), run from the OS prompt; the test watches the lines that follow.
+    static void RunBuddyFrom(int checkpoint, int gamesPlayed = 0)
+    {
+        Game.Boot(() =>
+        {
+            if (checkpoint == 0) return;
+            ZPlayerPrefs.SetInt("buddyExists", 1);
+            ZPlayerPrefs.SetString("Buddy_Name", "Bob");
+            ZPlayerPrefs.SetString("Player_Name", "Ann");
+            ZPlayerPrefs.SetString("Player_Color", "blue");
+            ZPlayerPrefs.SetString("Player_Animal", "polar bear");
+            ZPlayerPrefs.SetInt("GamesPlayedCount", gamesPlayed);
+            ZPlayerPrefs.SetInt("Checkpoint", checkpoint);
+        });
+        Game.Answer("run buddy simulator 1984");
+    }
+
+    // Steps until a line shows the text; gives back every line shown on the way, cleared ones too.
+    static HashSet<string> RunUntilShows(string text, float seconds = 60f)
+    {
+        var seen = new HashSet<string>();
+        for (float t = 0; t < seconds && !seen.Any(l => l.Contains(text)); t += Game.Frame)
+        {
+            Host.Step(Game.Frame);
+            seen.UnionWith(Game.Lines());
+        }
+        Assert.Contains(seen, l => l.Contains(text));
+        return seen;
+    }
+
+    // The triggers the camera's animator holds (its controller would play them).
+    static bool Triggered(string trigger)
+    {
+        var triggers = (HashSet<string>)typeof(Animator).GetField("triggers", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(Camera.main.GetComponent<Animator>());
+        return triggers.Contains(trigger);
+    }
+
+    static void AssertNear(Color expected, Color actual)
+    {
+        Assert.True(Mathf.Abs(expected.r - actual.r) < 0.05f && Mathf.Abs(expected.g - actual.g) < 0.05f && Mathf.Abs(expected.b - actual.b) < 0.05f, expected + " != " + actual);
+    }
+
     static void RunUntilLoaded(float seconds = 30f)
     {
         for (float t = 0; t < seconds && SceneManager.GetActiveScene().buildIndex != WorldScene; t += Game.Frame) Host.Step(Game.Frame);
@@ -83,5 +125,36 @@ public class TerminalJobTests
         Assert.Equal(WorldScene, SceneManager.GetActiveScene().buildIndex);
         Assert.NotNull(GameObject.Find("Room"));
         Assert.False(WorldLoader_2_5.worldLoader.GetComponent<NPC>().initiated);
+    }
+
+    [Theory]
+    [InlineData(0, "To begin, please enter the name of your new buddy below.", false, false)]
+    [InlineData(12, "...hello?", false, false)]
+    [InlineData(24, "I am excited to begin playing games with you.", true, false)]
+    [InlineData(50, "[loading GAME HUB]", true, true)]
+    public void TheBuddyGreetsANewUserOrResumesAtTheCheckpoint(int checkpoint, string resumed, bool welcomed, bool shaken)
+    {
+        RunBuddyFrom(checkpoint);
+        HashSet<string> seen = RunUntilShows(resumed);
+        Assert.Contains(checkpoint == 0 ? "WELCOME TO..." : "WELCOME BACK TO...", seen);
+        Assert.Equal(checkpoint == 0, seen.Contains("GREETINGS NEW USER!"));
+        Assert.Equal(welcomed, seen.Contains("Oh, welcome back, Ann!"));
+        Assert.Equal(welcomed, seen.Contains("Oh right!"));
+        Assert.Equal(shaken, Triggered("ColorShake"));
+    }
+
+    [Fact]
+    public void TheSurpriseShakesTheScreenIntoTheFavouriteColourAndGoesOnToTheGameHub()
+    {
+        RunBuddyFrom(41);
+        Game.Answer("Rex");
+        RunUntilShows("It’s your favorite color!");
+        Assert.True(Triggered("ColorShake"));
+        ColorChanger colors = GameObject.Find("Terminal").GetComponent<ColorChanger>();
+        AssertNear(colors.textColors[1], colors.currentTextColor);
+        AssertNear(colors.textColors[1], Game.Output.GetChild(Game.Output.childCount - 1).GetComponent<UnityEngine.UI.Text>().color);
+        Game.WaitForInput();
+        Game.AssertShows("Which one should we try out?");
+        Assert.Equal(50, ZPlayerPrefs.GetInt("Checkpoint"));
     }
 }
