@@ -51,7 +51,7 @@ public class TerminalJobTests
     }
 
     // A buddy saved at a checkpoint (none: a new user), run from the OS prompt; the test watches the lines that follow.
-    static void RunBuddyFrom(int checkpoint, int gamesPlayed = 0)
+    static void RunBuddyFrom(int checkpoint, int gamesPlayed = 0, string played = "none")
     {
         Game.Boot(() =>
         {
@@ -62,6 +62,7 @@ public class TerminalJobTests
             ZPlayerPrefs.SetString("Player_Color", "blue");
             ZPlayerPrefs.SetString("Player_Animal", "polar bear");
             ZPlayerPrefs.SetInt("GamesPlayedCount", gamesPlayed);
+            ZPlayerPrefs.SetInt(played, 1);
             ZPlayerPrefs.SetInt("Checkpoint", checkpoint);
         });
         Game.Answer("run buddy simulator 1984");
@@ -156,5 +157,37 @@ public class TerminalJobTests
         Game.WaitForInput();
         Game.AssertShows("Which one should we try out?");
         Assert.Equal(50, ZPlayerPrefs.GetInt("Checkpoint"));
+    }
+
+    [Theory]
+    [InlineData(0, "Player_Season", "summer", "That was fun. What should we play now?", "summer")]
+    [InlineData(1, "Having_Fun", "yes", "That was fun. What should we play now?", "yes")]
+    [InlineData(2, "Player_Friend", "Sam", "Do you want to keep playing these games?", "yes", "sam")]
+    public void AfterAGameTheBuddyAsksASavedQuestionAndCountsTheGame(int gamesPlayed, string key, string value, string next, params string[] answers)
+    {
+        RunBuddyFrom(50, gamesPlayed);
+        Game.Answer("3");
+        Game.Answer("start");
+        for (int round = 0; round < 6; round++) Game.Answer("rock");
+        foreach (string answer in answers) Game.Answer(answer);
+        Game.WaitForInput();
+        Assert.Equal(value, ZPlayerPrefs.GetString(key));
+        Assert.Equal(gamesPlayed + 1, ZPlayerPrefs.GetInt("GamesPlayedCount"));
+        Assert.Equal(1, ZPlayerPrefs.GetInt("hasPlayedRock"));
+        Game.AssertShows(next);
+    }
+
+    [Fact]
+    public void TheGameHubRefusesAGamePlayedAndHasNoFourthGameBeforeThree()
+    {
+        RunBuddyFrom(50, 1, "hasPlayedGuess");
+        Game.Answer("1");
+        Game.Answer("4");
+        Game.WaitForInput();
+        Game.AssertShows("We already played Guess the Number. We should play a different one!");
+        Game.AssertShows("Game [4] does not exist.");
+        Game.Answer("hangman");
+        Game.WaitForInput();
+        Game.AssertShows("To begin type START");
     }
 }
