@@ -190,4 +190,25 @@ public class TerminalJobTests
         Game.WaitForInput();
         Game.AssertShows("To begin type START");
     }
+
+    // The window's close button asks to quit as Application.Quit does: the terminal answers through Application.wantsToQuit.
+    [Theory]
+    [InlineData(0, "")]
+    [InlineData(12, "hello", "Ok bye!")]
+    [InlineData(50, "", "Ok bye Ann!", "Come back soon! :)")]
+    public void ClosingTheWindowQuitsAtOnceOrAfterTheBuddySaysBye(int checkpoint, string answer, params string[] byes)
+    {
+        if (checkpoint == 0) Game.Boot();
+        else RunBuddyFrom(checkpoint);
+        if (answer.Length > 0) Game.Answer(answer);
+        Game.WaitForInput();
+        Application.Quit();
+        Host.Step(Game.Frame);
+        Host.Step(Game.Frame);
+        Assert.Equal(byes.Length == 0, Host.HasQuit);
+        for (float t = 0; t < 10f && !Host.HasQuit; t += Game.Frame) Host.Step(Game.Frame);
+        Assert.True(Host.HasQuit);
+        Assert.Equal(byes.Length > 0, Game.Lines().Any(l => byes.Contains(l)));
+        Assert.True(ZPlayerPrefs.HasKey("PreviousDate_Year"));
+    }
 }
