@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
@@ -51,7 +52,7 @@ public class TerminalJobTests
     }
 
     // A buddy saved at a checkpoint (none: a new user), run from the OS prompt; the test watches the lines that follow.
-    static void RunBuddyFrom(int checkpoint, int gamesPlayed = 0, string played = "none")
+    static void RunBuddyFrom(int checkpoint, int gamesPlayed = 0, string played = null)
     {
         Game.Boot(() =>
         {
@@ -62,7 +63,7 @@ public class TerminalJobTests
             ZPlayerPrefs.SetString("Player_Color", "blue");
             ZPlayerPrefs.SetString("Player_Animal", "polar bear");
             ZPlayerPrefs.SetInt("GamesPlayedCount", gamesPlayed);
-            ZPlayerPrefs.SetInt(played, 1);
+            if (played != null) ZPlayerPrefs.SetInt(played, 1);
             ZPlayerPrefs.SetInt("Checkpoint", checkpoint);
         });
         Game.Answer("run buddy simulator 1984");
@@ -84,8 +85,8 @@ public class TerminalJobTests
     // The triggers the camera's animator holds (its controller would play them).
     static bool Triggered(string trigger)
     {
-        var triggers = (HashSet<string>)typeof(Animator).GetField("triggers", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(Camera.main.GetComponent<Animator>());
-        return triggers.Contains(trigger);
+        FieldInfo triggers = typeof(Animator).GetField("triggers", BindingFlags.Instance | BindingFlags.NonPublic);
+        return ((HashSet<string>)triggers.GetValue(Camera.main.GetComponent<Animator>())).Contains(trigger);
     }
 
     static void AssertNear(Color expected, Color actual)
