@@ -11,13 +11,19 @@ namespace UnityEngine
         [SerializeField] internal Vector3 localPositionValue;
         [SerializeField] internal Quaternion localRotationValue = Quaternion.identity;
         [SerializeField] internal Vector3 localScaleValue = Vector3.one;
+        [SerializeField] internal Vector3 localEulerValue;   // the angles last set, read back while the rotation is theirs, as Unity's editor keeps them
         internal Transform parentTransform;
         internal readonly List<Transform> children = new List<Transform>();
 
         public Vector3 localPosition { get { return localPositionValue; } set { localPositionValue = value; } }
         public Quaternion localRotation { get { return localRotationValue; } set { localRotationValue = value; } }
         public Vector3 localScale { get { return localScaleValue; } set { localScaleValue = value; } }
-        public Vector3 localEulerAngles { get { return localRotationValue.eulerAngles; } set { localRotationValue = Quaternion.Euler(value); } }
+        public Vector3 localEulerAngles
+        {
+            get { return localRotationValue.Equals(Quaternion.Euler(localEulerValue)) ? new Vector3(Degrees(localEulerValue.x), Degrees(localEulerValue.y), Degrees(localEulerValue.z)) : localRotationValue.eulerAngles; }
+            set { localEulerValue = value; localRotationValue = Quaternion.Euler(value); }
+        }
+        static float Degrees(float a) { return (a % 360f + 360f) % 360f; }
 
         public Vector3 lossyScale { get { return parentTransform == null ? localScaleValue : Vector3.Scale(parentTransform.lossyScale, localScaleValue); } }
         public Vector3 position
@@ -81,7 +87,8 @@ namespace UnityEngine
         public Transform root { get { return parentTransform == null ? this : parentTransform.root; } }
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
-        public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
+        // By index, as Unity's: a child removed while enumerating moves the next one into its place.
+        public IEnumerator GetEnumerator() { for (int i = 0; i < children.Count; i++) yield return children[i]; }
 
         public void SetParent(Transform p) { SetParent(p, true); }
         public void SetParent(Transform p, bool worldPositionStays)
