@@ -1,6 +1,8 @@
 // Scenes for the [ExecuteInEditMode] tools and the language sheet exporters: the objects a tool reads, its toggle set as in the inspector.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -59,6 +61,12 @@ public static class EditorToolScene
         g.transform.SetParent(parent, false);
         g.transform.localPosition = localPosition;
         return g;
+    }
+
+    // A position to the thousandth, for comparing positions the tools worked out.
+    public static string At(Vector3 v)
+    {
+        return string.Join(" ", new[] { v.x, v.y, v.z }.Select(f => ((float)Math.Round(f, 3) + 0f).ToString(CultureInfo.InvariantCulture)));
     }
 
     public static Sprite Blank(string name, params Color[] pixels)

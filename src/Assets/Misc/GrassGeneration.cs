@@ -52,7 +52,7 @@ public class GrassGenerator : MonoBehaviour
     }
 
     void Clean() {
-        foreach(Transform trans in FoliageParent) {
+        foreach(Transform trans in ((IEnumerable)FoliageParent).Cast<Transform>().ToList()) {
             if(!trans.gameObject.activeSelf) {
                 DestroyImmediate(trans.gameObject);
             }
