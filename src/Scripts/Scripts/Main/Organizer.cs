@@ -31,7 +31,7 @@ public class Organizer : MonoBehaviour
         {
             GameObject go = (GameObject)o;
 
-            if (tagCheck.Length > 0 && go.tag == tagCheck || go.name.Contains(nameCheck))
+            if (tagCheck.Length > 0 && go.tag == tagCheck || nameCheck.Length > 0 && go.name.Contains(nameCheck))
             {
                 go.name = newName;
             }
