@@ -45,7 +45,7 @@ public class Ch3Characters_TextToSpreadsheet : MonoBehaviour {
         package = new OfficeOpenXml.ExcelPackage(dialogueFile);
 
         while(package.Workbook.Worksheets.Count > 0) {
-            package.Workbook.Worksheets.Delete(0);
+            package.Workbook.Worksheets.Delete(1);
         }
 
         dialogueBook = package.Workbook;
