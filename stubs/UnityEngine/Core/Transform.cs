@@ -11,7 +11,7 @@ namespace UnityEngine
         [SerializeField] internal Vector3 localPositionValue;
         [SerializeField] internal Quaternion localRotationValue = Quaternion.identity;
         [SerializeField] internal Vector3 localScaleValue = Vector3.one;
-        [SerializeField] internal Vector3 localEulerValue;   // the angles last set, read back while the rotation is theirs, as Unity's editor keeps them
+        [SerializeField] internal Vector3 localEulerValue;   // the angles last set: read back (in 0..360) while the rotation is still the one they made
         internal Transform parentTransform;
         internal readonly List<Transform> children = new List<Transform>();
 
