@@ -77,7 +77,7 @@ public class NPC : MonoBehaviour
         animal = ZPlayerPrefs.GetString("Player_Animal");
         animalName = ZPlayerPrefs.GetString("Animal_Name");
         season = ZPlayerPrefs.GetString("Player_Season");
-        greeting = ZPlayerPrefs.GetString("Player_Greeting").ToLower();
+        greeting = ZPlayerPrefs.GetString("Player_Greet").ToLower();
 
         friendName = ZPlayerPrefs.GetString("Player_Friend");
 

@@ -730,7 +730,7 @@ public class MessageBox : MonoBehaviour
             }
             else
             {
-                speakingNPC = null;
+                speakingNPC = npc;
             }
             messages[currentMessage].specificMessageBox.gameObject.SetActive(true);
             messages[currentMessage].specificMessageBox.speakingNPC = speakingNPC;

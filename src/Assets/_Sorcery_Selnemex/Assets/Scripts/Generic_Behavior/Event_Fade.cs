@@ -44,10 +44,13 @@ public class Event_Fade : NPC_Event
     /// </summary>
     public void Transition()
     {
-        Player2D.player.gameObject.GetComponent<Player2D>().FreezePlayer(null);
-        Player2D.player.gameObject.GetComponent<Player2D>().enabled = false;
+        if (Player2D.player != null)
+        {
+            Player2D.player.gameObject.GetComponent<Player2D>().FreezePlayer(null);
+            Player2D.player.gameObject.GetComponent<Player2D>().enabled = false;
+            Player2D.player.gameObject.GetComponent<BoxCollider2D>().enabled = false;
+        }
         Camera.main.transform.parent = null;
-        Player2D.player.gameObject.GetComponent<BoxCollider2D>().enabled = false;
 
         if (fade.GetComponent<SceneFade>() != null)
         {

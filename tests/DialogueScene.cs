@@ -1,0 +1,193 @@
+// The host's part of a 2D overworld scene (build index 3) with NPCs to talk to: Camera.main, Player2D with its inventory menu and
+// buddy box, and each NPC with its MessageBox hierarchy, built through the engine stand-in as the code walks them.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Kino;
+using UnityEngine;
+using UnityEngine.StandIn;
+
+public static class DialogueScene
+{
+    public const int BuildIndex = 3;
+
+    public static Camera Camera { get; private set; }
+    public static Player2DInventory Menu { get; private set; }
+
+    // A new run with the 2D scene loaded from a save as an earlier session left it: the camera and the player at the origin
+    // facing down, then what build adds (NPCs made with Npc and lines given with Say). Steps one frame so every Start has run.
+    public static void Load(Action build, Action save = null)
+    {
+        Game.Start();
+        SecureSaveSetup.Unlock();
+        if (save != null) save();
+        Host.RegisterScene(BuildIndex, "Overworld2D", () =>
+        {
+            Player2D player = Player(Vector3.zero);
+            Camera = MainCamera(player.transform);
+            build();
+        });
+        Host.LoadScene(BuildIndex);
+        Host.Step(Game.Frame);
+    }
+
+    public static AudioClip Blank(string name, float seconds = 0.1f) { return AudioClip.Create(name, (int)(44100 * seconds), 1, 44100, false); }
+
+    public static TextMesh Text(string name, Transform parent)
+    {
+        GameObject g = new GameObject(name);
+        g.transform.SetParent(parent, false);
+        g.AddComponent<MeshRenderer>();
+        return g.AddComponent<TextMesh>();
+    }
+
+    static Camera MainCamera(Transform player)
+    {
+        GameObject camera = new GameObject("Main Camera");
+        camera.tag = "MainCamera";
+        camera.transform.position = new Vector3(0f, 0f, -10f);
+        Camera cam = camera.AddComponent<Camera>();
+        cam.orthographic = true;
+        camera.AddComponent<AnalogGlitch>();
+        camera.AddComponent<Camera2D>().playerTransform = player;
+        return cam;
+    }
+
+    // A MessageBox as MessageBox.Start walks it: Container > Text, Box, HouseText, Waiter ("..."), Portrait; inactive until spoken.
+    public static MessageBox Box(string name, Transform parent)
+    {
+        GameObject box = new GameObject(name);
+        box.transform.SetParent(parent, false);
+        box.SetActive(false);
+        box.AddComponent<AudioSource>();
+        MessageBox messageBox = box.AddComponent<MessageBox>();
+        Transform container = new GameObject("Container").transform;
+        container.SetParent(box.transform, false);
+        Text("Text", container);
+        new GameObject("Box", typeof(SpriteRenderer)).transform.SetParent(container, false);
+        Text("HouseText", container);
+        TextMesh waiter = Text("Waiter", container);
+        waiter.gameObject.AddComponent<MessageWaiter>();
+        waiter.gameObject.SetActive(false);
+        new GameObject("Portrait").transform.SetParent(container, false);
+        messageBox.messageWaiter = waiter.gameObject;
+        BootScene.Set(messageBox, "textSound", Blank("Talk"));
+        return messageBox;
+    }
+
+    // The player with its sprite, its inventory menu (Menu) and the buddy's message box.
+    static Player2D Player(Vector3 position)
+    {
+        GameObject playerObject = new GameObject("Player");
+        playerObject.transform.position = position;
+        playerObject.AddComponent<Animator>();
+        playerObject.AddComponent<BoxCollider2D>().size = new Vector2(0.3f, 0.3f);
+        new GameObject("Sprite", typeof(SpriteRenderer)).transform.SetParent(playerObject.transform, false);
+        Player2D player = playerObject.AddComponent<Player2D>();
+        BootScene.Set(player, "collisionPointOffset", 0.16f);
+        Menu = Inventory(player);
+        BootScene.Set(player, "inventoryMenu", Menu.gameObject);
+        BootScene.Set(player, "buddyBox", Box("BuddyBox", null).gameObject);
+        return player;
+    }
+
+    // The inventory menu as Player2DInventory walks it: Slots (the items), SubMenu (Use, Examine, Cancel), arrows, its message box.
+    static Player2DInventory Inventory(Player2D player)
+    {
+        GameObject menu = new GameObject("Inventory");
+        menu.AddComponent<AudioSource>();
+        new GameObject("Slots").transform.SetParent(menu.transform, false);
+        GameObject subMenu = new GameObject("SubMenu");
+        subMenu.transform.SetParent(menu.transform, false);
+        foreach (Player2DSubInventorySlot.action a in Enum.GetValues(typeof(Player2DSubInventorySlot.action)))
+            Text(a.ToString(), subMenu.transform).gameObject.AddComponent<Player2DSubInventorySlot>().buttonAction = a;
+        subMenu.SetActive(false);
+        ItemDictionary dictionary = menu.AddComponent<ItemDictionary>();
+        dictionary.allItems = Enumerable.Range(0, 3).Select(i => new ItemIDObjectPair { item = (ItemDictionary.item)i, id = ((ItemDictionary.item)i).ToString() }).ToList();
+        Player2DInventory inventory = menu.AddComponent<Player2DInventory>();
+        foreach (var f in new (string, object)[] { ("subMenu", subMenu), ("inventoryAudioSource", menu.GetComponent<AudioSource>()),
+            ("topArrow", new GameObject("TopArrow")), ("bottomArrow", new GameObject("BottomArrow")),
+            ("openSound", Blank("Open")), ("closeSound", Blank("Close")), ("moveSound", Blank("Move")), ("useSound", Blank("Use")) })
+            BootScene.Set(inventory, f.Item1, f.Item2);
+        inventory.player = player;
+        inventory.itemMessageBoxObject = Box("ItemBox", null).gameObject;
+        inventory.randomDefaultInteractions = new List<DefaultInteraction>();
+        return inventory;
+    }
+
+    // An NPC standing at the position with its MessageBox as first child; its lines are given with Say.
+    public static NPC Npc(string name, Vector3 position)
+    {
+        GameObject npcObject = new GameObject(name);
+        npcObject.transform.position = position;
+        npcObject.AddComponent<SpriteRenderer>();
+        npcObject.AddComponent<Animator>();
+        npcObject.AddComponent<AudioSource>().playOnAwake = false;
+        npcObject.AddComponent<BoxCollider2D>().size = new Vector2(0.32f, 0.32f);
+        NPC npc = npcObject.AddComponent<NPC>();
+        npc.voicePitches = new[] { 1f };
+        npc.MessageBoxObject = Box("MessageBox", npcObject.transform).gameObject;
+        return npc;
+    }
+
+    // The NPC standing just below the player, the way the player faces at the start.
+    public static NPC Npc(string name = "Blug") { return Npc(name, new Vector3(0f, -0.4f, 0f)); }
+
+    public static void Say(NPC npc, params NPCMessage[] lines) { BootScene.Set(npc, "npcDialouge", lines.ToList()); }
+
+    public static NPCMessage Line(string text, float postPauseTime = 0f)
+    {
+        return new NPCMessage { text = text, readSpeed = 0.025f, postPauseTime = postPauseTime, usesPlayerVariable = true };
+    }
+
+    // A line that performs an event component added to the NPC, its serialized fields set as the scene would.
+    public static NPCMessage Do<T>(NPC npc, params (string, object)[] fields) where T : NPC_Event
+    {
+        T e = npc.gameObject.AddComponent<T>();
+        foreach (var f in fields) BootScene.Set(e, f.Item1, f.Item2);
+        return new NPCMessage { text = "", eventToPerform = e };
+    }
+
+    public static TextMesh Shown(MessageBox box) { return box.transform.GetChild(0).GetChild(0).GetComponent<TextMesh>(); }
+    public static bool Open(MessageBox box) { return box.gameObject.activeInHierarchy && box.transform.GetChild(0).gameObject.activeInHierarchy; }
+    public static bool Waiting(MessageBox box) { return box.messageWaiter.activeInHierarchy; }
+
+    // Presses a key for one frame, as the player does.
+    public static void Press(KeyCode key)
+    {
+        Host.Press(key);
+        Host.Step(Game.Frame);
+        Host.Release(key);
+        Host.Step(Game.Frame);
+    }
+
+    // Steps until the box has typed its line and shows "...", and gives the line typed.
+    public static string Typed(MessageBox box, float seconds = 5f)
+    {
+        for (float t = 0; t < seconds && !Waiting(box); t += Game.Frame) Host.Step(Game.Frame);
+        Assert(Waiting(box), "The line was not typed out: " + Shown(box).text + " Errors: " + string.Join(" | ", Host.Errors));
+        return Shown(box).text.TrimEnd();
+    }
+
+    // Pages through a dialogue: each line typed, then Space; gives the lines shown.
+    public static List<string> ReadAll(MessageBox box)
+    {
+        var lines = new List<string>();
+        while (Open(box))
+        {
+            lines.Add(Typed(box));
+            Press(KeyCode.Space);
+        }
+        return lines;
+    }
+
+    // Whether the Animator holds the trigger the code set (the stand-in's triggers, read as the animation would).
+    public static bool Holds(Animator animator, string trigger)
+    {
+        var triggers = (HashSet<string>)typeof(Animator).GetField("triggers", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(animator);
+        return triggers.Contains(trigger);
+    }
+
+    static void Assert(bool condition, string message) { if (!condition) throw new Xunit.Sdk.XunitException(message); }
+}
