@@ -189,5 +189,11 @@ public static class DialogueScene
         return triggers.Contains(trigger);
     }
 
+    // Fires an animation event: the named method of the component, called as the Animator calls it.
+    public static void AnimationEvent(Component target, string method)
+    {
+        target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(target, null);
+    }
+
     static void Assert(bool condition, string message) { if (!condition) throw new Xunit.Sdk.XunitException(message); }
 }

@@ -25,4 +25,83 @@ public class DialogueTests
         Assert.False(npc.initiated);
         Assert.Empty(Host.Errors);
     }
+
+    [Theory]
+    [InlineData(null, "hey, Rob! Ask Palchum about the\nlong road north.")]
+    [InlineData("Sam", "hey, Rob! Ask Sam about the long\nroad north.")]
+    public void LinesFillThePlayersAnswersAndWrapAt32(string friend, string shown)
+    {
+        NPC npc = null;
+        Load(() =>
+        {
+            npc = Npc();
+            Say(npc, Line("[GREET], [PLAYER]! Ask [MAYOR] about the long road north."));
+        }, () =>
+        {
+            ZPlayerPrefs.SetString("Player_Name", "Rob");
+            ZPlayerPrefs.SetString("Player_Greet", "Hey");
+            if (friend != null) ZPlayerPrefs.SetString("Player_Friend", friend);
+        });
+        Press(KeyCode.Space);
+        Assert.Equal(shown, Typed(npc.MessageBoxObject.GetComponent<MessageBox>()));
+    }
+
+    // A timed line goes on by itself while the player walks free; a frozen player pages it. Empty lines always go on alone.
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public void TimedLinesGoOnAloneUnlessThePlayerIsFrozen(bool ignoreFreeze)
+    {
+        NPC npc = null;
+        Load(() =>
+        {
+            npc = Npc();
+            npc.ignoreFreeze = ignoreFreeze;
+            NPCMessage empty = Line("");
+            empty.isEmpty = true;
+            empty.postPauseTime = 0.3f;
+            Say(npc, Line("Wait.", 0.3f), empty, Line("Done."));
+        });
+        MessageBox box = npc.MessageBoxObject.GetComponent<MessageBox>();
+        Press(KeyCode.Space);
+        Assert.Equal(!ignoreFreeze, Player2D.player.Frozen());
+        Game.Run(1.5f);
+        Assert.Equal(ignoreFreeze ? "Done." : "Wait.", Shown(box).text.TrimEnd());
+        if (ignoreFreeze) return;
+        Press(KeyCode.Return);
+        Assert.Equal("Done.", Typed(box));
+    }
+
+    // Lines given a box of their own are spoken there: the first in a narrator's box (the speaker kept), then another NPC's.
+    [Fact]
+    public void LinesGoToTheirOwnBoxesAndTheDialogueEndsInTheLast()
+    {
+        NPC npc = null, other = null;
+        MessageBox narrator = null;
+        Load(() =>
+        {
+            npc = Npc();
+            other = Npc("Raff", new Vector3(2f, 0f, 0f));
+            narrator = Box("NarratorBox", new GameObject("Narrator").transform);
+            NPCMessage told = Line("Long ago...");
+            told.specificMessageBox = narrator;
+            NPCMessage answered = Line("Hm?");
+            answered.specificMessageBox = other.MessageBoxObject.GetComponent<MessageBox>();
+            Say(npc, told, Line("Hello."), answered);
+        });
+        MessageBox box = npc.MessageBoxObject.GetComponent<MessageBox>(), otherBox = other.MessageBoxObject.GetComponent<MessageBox>();
+
+        AnimationEvent(npc, "StartDialougeFromAnimation");
+        Assert.True(Player2D.player.Frozen());
+        Assert.Equal("Long ago...", Typed(narrator));
+        Press(KeyCode.Space);
+        Assert.Equal("Hello.", Typed(box));
+        Assert.False(Open(narrator));
+        Press(KeyCode.Space);
+        Assert.Equal("Hm?", Typed(otherBox));
+        Press(KeyCode.Space);
+        Assert.False(Open(otherBox));
+        Assert.False(Player2D.player.Frozen());
+        Assert.Empty(Host.Errors);
+    }
 }
