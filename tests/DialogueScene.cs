@@ -29,6 +29,8 @@ public static class DialogueScene
             build();
         });
         Host.LoadScene(BuildIndex);
+        // The scene's pause menu (PauseController_2D, not built here) allows pausing from its Start, which opens the inventory to Tab.
+        PauseController_2D.canPause = true;
         Host.Step(Game.Frame);
     }
 
@@ -132,7 +134,24 @@ public static class DialogueScene
     }
 
     // The NPC standing just below the player, the way the player faces at the start.
-    public static NPC Npc(string name = "Blug") { return Npc(name, new Vector3(0f, -0.4f, 0f)); }
+    public static NPC Npc(string name = "Blug") { return Npc(name, new Vector3(0f, -0.35f, 0f)); }
+
+    // An inventory item as its prefab holds it: its name's TextMesh, the NPC that speaks its lines, the item.
+    public static GameObject Item(string name, ItemDictionary.item id)
+    {
+        return Host.Prefab(() =>
+        {
+            GameObject itemObject = new GameObject(name);
+            itemObject.AddComponent<NPC>().voicePitches = new[] { 1f };
+            Player2DInventoryItem item = itemObject.AddComponent<Player2DInventoryItem>();
+            BootScene.Set(item, "textMesh", Text("Name", itemObject.transform));
+            item.itemName = name;
+            item.itemID = id;
+            return itemObject;
+        });
+    }
+
+    public static NpcDialougeChain Chain(params NPCMessage[] lines) { return new NpcDialougeChain { dialogue = lines.ToList() }; }
 
     public static void Say(NPC npc, params NPCMessage[] lines) { BootScene.Set(npc, "npcDialouge", lines.ToList()); }
 
@@ -152,6 +171,18 @@ public static class DialogueScene
     public static TextMesh Shown(MessageBox box) { return box.transform.GetChild(0).GetChild(0).GetComponent<TextMesh>(); }
     public static bool Open(MessageBox box) { return box.gameObject.activeInHierarchy && box.transform.GetChild(0).gameObject.activeInHierarchy; }
     public static bool Waiting(MessageBox box) { return box.messageWaiter.activeInHierarchy; }
+
+    // Walks the player a frame toward what it faces (so the inventory knows what to use an item with), opens the inventory
+    // (Tab), opens the first item's menu and picks Use.
+    public static void UseFirstItem()
+    {
+        Host.Press(KeyCode.DownArrow);
+        Host.Step(Game.Frame);
+        Host.Release(KeyCode.DownArrow);
+        Press(KeyCode.Tab);
+        Press(KeyCode.Space);
+        Press(KeyCode.Space);
+    }
 
     // Presses a key for one frame, as the player does.
     public static void Press(KeyCode key)

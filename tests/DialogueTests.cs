@@ -104,4 +104,77 @@ public class DialogueTests
         Assert.False(Player2D.player.Frozen());
         Assert.Empty(Host.Errors);
     }
+
+    [Fact]
+    public void ASwappedChainIsSavedAndSpokenNextTime()
+    {
+        NPC npc = null;
+        Load(() =>
+        {
+            npc = Npc();
+            NPCDialougeCustomizer chains = npc.gameObject.AddComponent<NPCDialougeCustomizer>();
+            chains.dialougeList = new List<NpcDialougeChain> { Chain(Line("First time?"), Do<Event_SwapDialougeChain>(npc, ("targetChainID", 1))), Chain(Line("You again.")) };
+        });
+        MessageBox box = npc.MessageBoxObject.GetComponent<MessageBox>();
+
+        Press(KeyCode.Space);
+        Assert.Equal(new[] { "First time?" }, ReadAll(box));
+        Assert.Equal(1, ZPlayerPrefs.GetInt("Blug_DialougeID"));
+        Press(KeyCode.Space);
+        Assert.Equal(new[] { "You again." }, ReadAll(box));
+    }
+
+    // The NPC's reply to the item, when its pref gate is met; else one of its default replies.
+    [Theory]
+    [InlineData(2, "A shovel! Dig here.")]
+    [InlineData(0, "What's that for?")]
+    public void AnItemUsedOnAnNpcGetsItsReplyOrADefault(int quest, string reply)
+    {
+        NPC npc = null;
+        Load(() =>
+        {
+            npc = Npc();
+            NPCDialougeCustomizer chains = npc.gameObject.AddComponent<NPCDialougeCustomizer>();
+            chains.dialougeList = new List<NpcDialougeChain> { Chain(Line("Hello.")) };
+            chains.specificItemInteraction = new List<Usable> { new Usable { otherObjectName = "Shovel", interactionDialouge = new List<NPCMessage> { Line("A shovel! Dig here.") },
+                requiresPlayerPref = true, playerPref = "Blug_Quest", newID = 2 } };
+            chains.defaultItemInteractions = new List<NpcDialougeChain> { Chain(Line("What's that for?")) };
+            Menu.inventoryItems.Add(Item("Shovel", ItemDictionary.item.shovel));
+        }, () => ZPlayerPrefs.SetInt("Blug_Quest", quest));
+        MessageBox box = npc.MessageBoxObject.GetComponent<MessageBox>();
+
+        Game.Run(1f);
+        UseFirstItem();
+        Assert.Equal(new[] { reply }, ReadAll(box));
+        Assert.False(Player2D.player.Frozen());
+    }
+
+    [Fact]
+    public void AnNpcWakesWhenThePlayerComesNearAndIdlesByTime()
+    {
+        NPC npc = null;
+        Load(() =>
+        {
+            npc = Npc("Blug", new Vector3(0f, -5f, 0f));
+            npc.enabled = false;
+            npc.gameObject.AddComponent<NPCEnabler>();
+            NPCIdleController idle = npc.gameObject.AddComponent<NPCIdleController>();
+            BootScene.Set(idle, "idleWaitDelay", 1f);
+            BootScene.Set(idle, "idlePlayDelay", 0.5f);
+            idle.IdleAnimationTrigger = "blug_idle";
+            idle.DefaultAnimationTrigger = "default";
+        });
+        Animator animator = npc.GetComponent<Animator>();
+
+        Game.Run(0.5f);
+        Assert.False(npc.enabled);
+        Host.Press(KeyCode.DownArrow);
+        Game.Run(0.5f);
+        Host.Release(KeyCode.DownArrow);
+        Assert.True(npc.enabled);
+        Assert.True(Holds(animator, "blug_idle"));
+        Assert.False(Holds(animator, "default"));
+        Game.Run(0.5f);
+        Assert.True(Holds(animator, "default"));
+    }
 }
