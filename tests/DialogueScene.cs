@@ -151,6 +151,24 @@ public static class DialogueScene
         });
     }
 
+    // The player's dog (DogFollow) with its bark, idling near the player (it runs back, finding its path, once 3-4 units away).
+    public static DogFollow Dog(Vector3 position)
+    {
+        GameObject dogObject = new GameObject("Dog");
+        dogObject.tag = "Dog";
+        dogObject.transform.position = position;
+        dogObject.AddComponent<SpriteRenderer>();
+        dogObject.AddComponent<Animator>();
+        AudioSource bark = dogObject.AddComponent<AudioSource>();
+        bark.playOnAwake = false;
+        bark.clip = Blank("Bark", 0.5f);
+        DogFollow dog = dogObject.AddComponent<DogFollow>();
+        foreach (var f in new (string, object)[] { ("player", GameObject.Find("Player")), ("minCatchUpTriggerDistance", 3f), ("maxCatchUpTriggerDistance", 4f),
+            ("minIdleTriggerDistance", 1f), ("maxIdleTriggerDistance", 2f) })
+            BootScene.Set(dog, f.Item1, f.Item2);
+        return dog;
+    }
+
     public static NpcDialougeChain Chain(params NPCMessage[] lines) { return new NpcDialougeChain { dialogue = lines.ToList() }; }
 
     public static void Say(NPC npc, params NPCMessage[] lines) { BootScene.Set(npc, "npcDialouge", lines.ToList()); }
@@ -193,10 +211,15 @@ public static class DialogueScene
         Host.Step(Game.Frame);
     }
 
-    // Steps until the box has typed its line and shows "...", and gives the line typed.
+    // Steps until the box shows "..." under a line it has stopped typing, and gives the line typed.
     public static string Typed(MessageBox box, float seconds = 5f)
     {
-        for (float t = 0; t < seconds && !Waiting(box); t += Game.Frame) Host.Step(Game.Frame);
+        string last = null;
+        for (float t = 0; t < seconds && !(Waiting(box) && Shown(box).text == last); t += Game.Frame)
+        {
+            last = Shown(box).text;
+            Host.Step(Game.Frame);
+        }
         Assert(Waiting(box), "The line was not typed out: " + Shown(box).text + " Errors: " + string.Join(" | ", Host.Errors));
         return Shown(box).text.TrimEnd();
     }
@@ -225,6 +248,8 @@ public static class DialogueScene
     {
         target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(target, null);
     }
+
+    public static void AssertNoErrors() { Assert(Host.Errors.Count == 0, string.Join("\n", Host.Errors)); }
 
     static void Assert(bool condition, string message) { if (!condition) throw new Xunit.Sdk.XunitException(message); }
 }

@@ -23,7 +23,7 @@ public class DialogueTests
         Assert.False(box.gameObject.activeSelf);
         Assert.False(Player2D.player.Frozen());
         Assert.False(npc.initiated);
-        Assert.Empty(Host.Errors);
+        AssertNoErrors();
     }
 
     [Theory]
@@ -102,7 +102,7 @@ public class DialogueTests
         Press(KeyCode.Space);
         Assert.False(Open(otherBox));
         Assert.False(Player2D.player.Frozen());
-        Assert.Empty(Host.Errors);
+        AssertNoErrors();
     }
 
     [Fact]

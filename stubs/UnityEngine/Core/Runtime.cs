@@ -142,8 +142,10 @@ namespace UnityEngine
             for (int n = 0; fixedTime >= Time.fixedDeltaTime && n < 20; n++)
             {
                 fixedTime -= Time.fixedDeltaTime;
+                Time.Fixed(true);
                 Each("FixedUpdate");
                 StepPhysics();
+                Time.Fixed(false);
             }
             List<MonoBehaviour> fresh;
             while ((fresh = Behaviours(false)).Count > 0)

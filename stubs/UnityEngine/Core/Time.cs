@@ -20,6 +20,9 @@ namespace UnityEngine
             frameCount++;
         }
 
+        // Inside FixedUpdate deltaTime is the fixed step, as in Unity.
+        internal static void Fixed(bool inside) { deltaTime = inside ? fixedDeltaTime : unscaledDeltaTime * timeScale; }
+
         internal static void Reset()
         {
             timeScale = 1f;

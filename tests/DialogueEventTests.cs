@@ -1,0 +1,150 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+using static DialogueScene;
+
+// Jobs 4-9: a dialogue per job holding its events, each performed when Read reaches its line.
+public class DialogueEventTests
+{
+    [Fact]
+    public void FlowEventsLockSkipAndWaitForThePlayerAndOthers()
+    {
+        NPC npc = null, raff = null;
+        GameObject gate = null;
+        Load(() =>
+        {
+            npc = Npc();
+            raff = Npc("Raff", new Vector3(2f, 0f, 0f));
+            Say(raff, Line("Psst."));
+            gate = new GameObject("Gate");
+            Say(npc, Line("Hi."), Do<Event_RandomizeMessageBox>(npc), Do<Event_LockNPC>(npc),
+                Do<Event_InitiateDialouge>(npc, ("npcToInitiate", raff)), Do<Event_WaitForNPC>(npc, ("msgBoxToWaitFor", raff.MessageBoxObject.GetComponent<MessageBox>())),
+                Line("Walk a bit."), Do<Event_WaitForMove>(npc), Line("Good."), Do<Event_WaitForObjectDisable>(npc, ("targetObject", gate)),
+                Do<Event_WaitForKey>(npc, ("targetKey", KeyCode.K)), Line("Press K."), Do<Event_JumpToDialogueLine>(npc, ("jumpCount", 1)), Line("Skipped."), Line("Bye."));
+        });
+        MessageBox box = npc.MessageBoxObject.GetComponent<MessageBox>(), raffBox = raff.MessageBoxObject.GetComponent<MessageBox>();
+
+        Press(KeyCode.Space);
+        Assert.Equal("Hi.", Typed(box));
+        Press(KeyCode.Space);
+        Assert.True(npc.locked);
+        Vector3 jiggled = box.transform.localPosition;
+        Assert.True(jiggled != Vector3.zero && Mathf.Abs(jiggled.x) <= 0.0125f && Mathf.Abs(jiggled.y) <= 0.025f);
+        Assert.Equal("Psst.", Typed(raffBox));
+        Assert.False(Open(box));
+        Press(KeyCode.Space);
+        Assert.False(Open(raffBox));
+        Assert.Equal("Walk a bit.", Typed(box));
+
+        Press(KeyCode.Space);
+        Assert.False(Player2D.player.interactEnabled);
+        Host.Press(KeyCode.LeftArrow);
+        Game.Run(0.5f);
+        Host.Release(KeyCode.LeftArrow);
+        Assert.True(Player2D.player.interactEnabled);
+        Assert.False(Player2DInventory.Inventory.locked);
+        Assert.Equal("Good.", Typed(box));
+
+        Press(KeyCode.Space);
+        Game.Run(0.3f);
+        Assert.False(Open(box));
+        gate.SetActive(false);
+        Assert.Equal("Press K.", Typed(box));
+        Press(KeyCode.K);
+        Assert.Equal("Bye.", Typed(box));
+        Press(KeyCode.Space);
+        Assert.False(Open(box));
+        AssertNoErrors();
+    }
+
+    // A jump skips the lines after the event; removing takes out the event's line and those before it (jumping back over them).
+    [Theory]
+    [InlineData(1, 0, "A B D", "A B D")]
+    [InlineData(-2, 2, "A B C D", "A C D")]
+    public void JumpsSkipLinesAndRemovalsDropThem(int jumpCount, int removeCount, string spoken, string next)
+    {
+        NPC npc = null;
+        Load(() =>
+        {
+            npc = Npc();
+            Say(npc, Line("A"), Line("B"), Do<Event_JumpToDialogueLine>(npc, ("jumpCount", jumpCount), ("removeLines", removeCount > 0), ("removeCount", removeCount)), Line("C"), Line("D"));
+        });
+        MessageBox box = npc.MessageBoxObject.GetComponent<MessageBox>();
+        Press(KeyCode.Space);
+        Assert.Equal(spoken, string.Join(" ", ReadAll(box)));
+        Press(KeyCode.Space);
+        Assert.Equal(next, string.Join(" ", ReadAll(box)));
+    }
+
+    [Fact]
+    public void SceneObjectEventsMoveShowHideAndAnimateThings()
+    {
+        NPC npc = null;
+        GameObject crate = null, shelf = null, rock = null, lamp = null, ghost = null;
+        DogFollow dog = null;
+        Sprite smile = Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), new Vector2(0.5f, 0.5f), 4f);
+        Load(() =>
+        {
+            npc = Npc();
+            dog = Dog(new Vector3(-1f, 1f, 0f));
+            crate = new GameObject("Crate", typeof(SpriteRenderer), typeof(Animator));
+            crate.transform.position = new Vector3(3f, 3f, 0f);
+            shelf = new GameObject("Shelf", typeof(ObjectShaker));
+            rock = new GameObject("Rock");
+            lamp = new GameObject("Lamp", typeof(Light));
+            ghost = new GameObject("Ghost", typeof(SpriteRenderer));
+            Say(npc, Line("Watch."),
+                Do<Event_SetPosition>(npc, ("targetObject", crate), ("newPosition", new Vector3(4f, 5f, 0f))),
+                Do<Event_SetScale>(npc, ("targetObject", crate), ("newScale", new Vector3(2f, 2f, 1f))),
+                Do<Event_SetAnimation>(npc, ("targetObject", crate), ("triggerName", "open")),
+                Do<Event_SwapSprite>(npc, ("newSprite", smile)),
+                Do<Event_FlipSprite>(npc),
+                Do<Event_HideSprite>(npc, ("spriteToHide", crate.GetComponent<SpriteRenderer>())),
+                Do<Event_ChangeParent>(npc, ("targetObject", crate.transform), ("newParent", shelf.transform)),
+                Do<Event_DestroyObject>(npc, ("objectToDestroy", rock)),
+                Do<Event_DisableComponent>(npc, ("setting", Event_DisableComponent.Setting.Disable), ("componentToModify", lamp.GetComponent<Light>())),
+                Do<Event_EnableDisableObject>(npc, ("setting", Event_EnableDisableObject.Setting.Disable), ("objectToModify", lamp), ("delay", 0.2f)),
+                Do<Event_DogBark>(npc),
+                Do<Event_ShakeObject>(npc, ("target", shelf.GetComponent<ObjectShaker>())),
+                Do<Event_SetPlayerDirection>(npc, ("dir2D", Player2D.direction.LEFT)),
+                Do<Event_SetPlayerSpeed>(npc, ("speed", 5f)),
+                Do<Event_FadeColorInterpolation>(npc, ("target", ghost.GetComponent<SpriteRenderer>()), ("changeSpeed", 2f)),
+                Do<Event_WalkTo>(npc, ("targetWalker", npc.gameObject), ("targetValue", 1f)),
+                Line("Done."));
+        });
+        MessageBox box = npc.MessageBoxObject.GetComponent<MessageBox>();
+
+        Press(KeyCode.Space);
+        Assert.Equal("Watch.", Typed(box));
+        Press(KeyCode.Space);
+        Assert.Equal(new Vector3(4f, 5f, 0f), crate.transform.localPosition);
+        Assert.Equal(new Vector3(2f, 2f, 1f), crate.transform.localScale);
+        Assert.True(Holds(crate.GetComponent<Animator>(), "open"));
+        Assert.Same(smile, npc.GetComponent<SpriteRenderer>().sprite);
+        Assert.True(npc.GetComponent<SpriteRenderer>().flipX);
+        Assert.False(crate.GetComponent<SpriteRenderer>().enabled);
+        Assert.Same(shelf.transform, crate.transform.parent);
+        Assert.True(rock == null);
+        Assert.False(lamp.GetComponent<Light>().enabled);
+        Assert.True(Holds(dog.GetComponent<Animator>(), "bark"));
+        Assert.True(dog.GetComponent<AudioSource>().isPlaying);
+        Assert.True(shelf.GetComponent<ObjectShaker>().isShaking);
+        Assert.Equal(Player2D.direction.LEFT, Player2D.player.currentDir);
+        Assert.False(Open(box));
+
+        Game.Run(0.3f);
+        Assert.False(lamp.activeSelf);
+        Assert.Equal("Done.", Typed(box));
+        Assert.Equal(0f, ghost.GetComponent<SpriteRenderer>().color.a, 2);
+        Assert.True(npc.transform.position.x >= 1f);
+        Assert.True(Holds(npc.GetComponent<Animator>(), "blug_walkr"));
+
+        Press(KeyCode.Space);
+        Host.Press(KeyCode.UpArrow);
+        Game.Run(0.5f);
+        Assert.InRange(Player2D.player.transform.position.y, 2.3f, 2.7f);
+        AssertNoErrors();
+    }
+}
