@@ -147,4 +147,68 @@ public class DialogueEventTests
         Assert.InRange(Player2D.player.transform.position.y, 2.3f, 2.7f);
         AssertNoErrors();
     }
+
+    [Fact]
+    public void CameraAndScreenEventsPanGlitchDarkenFreezeAndFade()
+    {
+        NPC npc = null;
+        GameObject roomA = null, roomB = null, fade = null;
+        SpriteRenderer darkness = null;
+        Load(() =>
+        {
+            npc = Npc();
+            roomA = new GameObject("RoomA");
+            roomB = new GameObject("RoomB");
+            roomB.SetActive(false);
+            fade = new GameObject("SceneFade", typeof(Animator), typeof(SceneFade));
+            fade.SetActive(false);
+            GameObject dark = new GameObject("Darkness", typeof(SpriteRenderer));
+            new GameObject("Lantern").transform.SetParent(dark.transform, false);
+            new GameObject("Light").transform.SetParent(dark.transform.GetChild(0), false);
+            BootScene.Set(dark.AddComponent<DarknessController>(), "playerDarkness", GameObject.Find("Player").transform.GetChild(0).GetChild(0).GetComponent<SpriteRenderer>());
+            darkness = dark.GetComponent<SpriteRenderer>();
+            Say(npc, Line("Look."),
+                Do<Event_PanCamera>(npc, ("targetPosition", new Vector3(3f, 2f, -10f)), ("panSpeed", 20f), ("targetZoom", 3f), ("zoomSpeed", 0.5f)),
+                Do<Event_SetAnalogEffect>(npc, ("amount", 0.3f)),
+                Do<Event_SetDarkness>(npc, ("darknesss", 0.8f)),
+                Line("Dark."),
+                Do<Event_PanCamera>(npc, ("toPlayer", true), ("panSpeed", 20f), ("targetZoom", 5f), ("zoomSpeed", 0.5f)),
+                Do<Event_FreezeTime>(npc, ("freezeTime", 0.5f)),
+                Do<Event_Fade>(npc, ("objectToHide", roomA), ("objectToShow", roomB), ("fade", fade)),
+                Line("Bye."));
+        });
+        MessageBox box = npc.MessageBoxObject.GetComponent<MessageBox>();
+        Camera camera = Camera.main;
+
+        Press(KeyCode.Space);
+        Assert.Equal("Look.", Typed(box));
+        Press(KeyCode.Space);
+        Assert.False(camera.GetComponent<Camera2D>().enabled);
+        Assert.Equal("Dark.", Typed(box));
+        Assert.True(Vector3.Distance(new Vector3(3f, 2f, -10f), camera.transform.position) <= 0.1f);
+        Assert.Equal(3f, camera.orthographicSize, 1);
+        Assert.Equal(0.3f, camera.GetComponent<Kino.AnalogGlitch>().horizontalShake);
+        Assert.Equal(0.8f, darkness.color.a, 2);
+
+        Press(KeyCode.Space);
+        for (int i = 0; i < 40 && !camera.GetComponent<Camera2D>().enabled; i++) Host.Step(Game.Frame);
+        Assert.Equal(0.01f, Time.timeScale);
+        Game.Run(0.6f);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.True(fade.activeSelf);
+        Assert.False(Player2D.player.enabled);
+
+        AnimationEvent(fade.GetComponent<SceneFade>(), "UpdateObjects");
+        Assert.False(roomA.activeSelf);
+        Assert.True(roomB.activeSelf);
+        AnimationEvent(fade.GetComponent<SceneFade>(), "hideSelf");
+        Game.Run(0.5f);
+        Assert.False(fade.activeSelf);
+        Assert.True(Player2D.player.enabled);
+        Assert.False(Open(box));
+        Assert.Equal("Bye.", Typed(box));
+        Press(KeyCode.Space);
+        Assert.False(Player2D.player.Frozen());
+        AssertNoErrors();
+    }
 }

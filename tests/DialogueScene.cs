@@ -12,7 +12,6 @@ public static class DialogueScene
 {
     public const int BuildIndex = 3;
 
-    public static Camera Camera { get; private set; }
     public static Player2DInventory Menu { get; private set; }
 
     // A new run with the 2D scene loaded from a save as an earlier session left it: the camera and the player at the origin
@@ -25,7 +24,7 @@ public static class DialogueScene
         Host.RegisterScene(BuildIndex, "Overworld2D", () =>
         {
             Player2D player = Player(Vector3.zero);
-            Camera = MainCamera(player.transform);
+            MainCamera(player.transform);
             build();
         });
         Host.LoadScene(BuildIndex);
@@ -78,14 +77,18 @@ public static class DialogueScene
         return messageBox;
     }
 
-    // The player with its sprite, its inventory menu (Menu) and the buddy's message box.
+    // The player with its sprite (and the lantern's light in it), its inventory menu (Menu) and the buddy's message box.
     static Player2D Player(Vector3 position)
     {
         GameObject playerObject = new GameObject("Player");
         playerObject.transform.position = position;
         playerObject.AddComponent<Animator>();
         playerObject.AddComponent<BoxCollider2D>().size = new Vector2(0.3f, 0.3f);
-        new GameObject("Sprite", typeof(SpriteRenderer)).transform.SetParent(playerObject.transform, false);
+        GameObject sprite = new GameObject("Sprite", typeof(SpriteRenderer));
+        sprite.transform.SetParent(playerObject.transform, false);
+        GameObject lantern = new GameObject("Lantern", typeof(SpriteRenderer));
+        lantern.transform.SetParent(sprite.transform, false);
+        lantern.SetActive(false);
         Player2D player = playerObject.AddComponent<Player2D>();
         BootScene.Set(player, "collisionPointOffset", 0.16f);
         Menu = Inventory(player);
