@@ -211,4 +211,54 @@ public class DialogueEventTests
         Assert.False(Player2D.player.Frozen());
         AssertNoErrors();
     }
+
+    [Fact]
+    public void StateEventsFreeThePlayerLockMenusAndCountBuddyPoints()
+    {
+        NPC npc = null;
+        Load(() =>
+        {
+            npc = Npc();
+            Say(npc, Line("Hi."), Do<Event_UnfreezePlayer>(npc), Do<Event_LockInventory>(npc, ("type", "LOCK")), Do<Event_ModifyBuddyPoints>(npc, ("amount", 3)),
+                Do<Event_LockPartyMenuInteraction>(npc, ("myType", "Unlock")), Do<Event_TrackThemDecisions>(npc, ("amount", 2)), Line("Locked."),
+                Do<Event_LockPause>(npc, ("unlock", true)), Do<Event_TrackThemDecisions>(npc, ("amount", 5)), Do<Event_ApplyThemDecisions>(npc), Line("Bye."));
+        }, () => ZPlayerPrefs.SetInt("Buddy_Points", 10));
+        MessageBox box = npc.MessageBoxObject.GetComponent<MessageBox>();
+
+        Press(KeyCode.Space);
+        Assert.Equal("Hi.", Typed(box));
+        Press(KeyCode.Space);
+        Assert.Equal("Locked.", Typed(box));
+        Assert.False(Player2D.player.Frozen());
+        Assert.True(Player2DInventory.Inventory.locked);
+        Assert.False(PauseController_2D.canPause);
+        Assert.True(PartyMenu_CharacterSelect.CanInteract);
+        Assert.Equal(13, ZPlayerPrefs.GetInt("Buddy_Points"));
+        Press(KeyCode.Space);
+        Assert.Equal("Bye.", Typed(box));
+        Assert.True(PauseController_2D.canPause);
+        Assert.Equal(20, ZPlayerPrefs.GetInt("Buddy_Points"));
+        AssertNoErrors();
+    }
+
+    // The player is frozen by the talk unless the NPC ignores freezing.
+    [Theory]
+    [InlineData("UnFreeze", false, false, true, true)]
+    [InlineData("Freeze", true, true, true, true)]
+    [InlineData("LockInteraction", false, true, false, true)]
+    [InlineData("UnInitiate", false, false, true, false)]
+    public void UnfreezePlayerSettingsFreeFreezeLockOrLetTheNpcGo(string setting, bool ignoreFreeze, bool frozen, bool interact, bool initiated)
+    {
+        NPC npc = null;
+        Load(() =>
+        {
+            npc = Npc();
+            npc.ignoreFreeze = ignoreFreeze;
+            Say(npc, Line("A"), Do<Event_UnfreezePlayer>(npc, ("setting", setting)), Line("B"));
+        });
+        Press(KeyCode.Space);
+        Typed(npc.MessageBoxObject.GetComponent<MessageBox>());
+        Press(KeyCode.Space);
+        Assert.Equal((frozen, interact, initiated), (Player2D.player.Frozen(), Player2D.player.interactEnabled, npc.initiated));
+    }
 }

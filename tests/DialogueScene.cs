@@ -181,11 +181,16 @@ public static class DialogueScene
         return new NPCMessage { text = text, readSpeed = 0.025f, postPauseTime = postPauseTime, usesPlayerVariable = true };
     }
 
-    // A line that performs an event component added to the NPC, its serialized fields set as the scene would.
+    // A line that performs an event component added to the NPC, its serialized fields set as the scene would
+    // (a private enum's value given by its name).
     public static NPCMessage Do<T>(NPC npc, params (string, object)[] fields) where T : NPC_Event
     {
         T e = npc.gameObject.AddComponent<T>();
-        foreach (var f in fields) BootScene.Set(e, f.Item1, f.Item2);
+        foreach (var f in fields)
+        {
+            Type type = typeof(T).GetField(f.Item1, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.FieldType;
+            BootScene.Set(e, f.Item1, type != null && type.IsEnum && f.Item2 is string name ? Enum.Parse(type, name) : f.Item2);
+        }
         return new NPCMessage { text = "", eventToPerform = e };
     }
 
