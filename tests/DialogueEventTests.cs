@@ -261,4 +261,49 @@ public class DialogueEventTests
         Press(KeyCode.Space);
         Assert.Equal((frozen, interact, initiated), (Player2D.player.Frozen(), Player2D.player.interactEnabled, npc.initiated));
     }
+
+    [Fact]
+    public void SoundEventsChangePauseAndTuneMusicSoundsAndAmbience()
+    {
+        NPC npc = null;
+        AudioSource music = null, radio = null, ambience = null;
+        AudioClip song = Blank("Song", 30f);
+        Load(() =>
+        {
+            npc = Npc();
+            music = new GameObject("Music").AddComponent<AudioSource>();
+            BootScene.Set(music.gameObject.AddComponent<MusicController>(), "startClip", Blank("Town", 30f));
+            radio = new GameObject("Radio").AddComponent<AudioSource>();
+            ambience = new GameObject("Ambience").AddComponent<AudioSource>();
+            ambience.gameObject.AddComponent<AmbienceSoundController>();
+            NPCMessage pause = Do<Event_PauseMusic>(npc);
+            Say(npc, Line("Listen."), Do<Event_PlayMusic>(npc, ("clipToPlay", song), ("instant", true)), Line("Nice song."),
+                pause, Do<Event_PlaySound>(npc, ("sound", Blank("Ding", 3f))), Do<Event_UpdateAudio>(npc, ("source", radio), ("newVolume", 0.5f)),
+                Do<Event_SetPitch>(npc, ("target", radio), ("pitch", 0.5f)), Do<Event_PauseAmbience>(npc), Line("Quiet."),
+                new NPCMessage { text = "", eventToPerform = pause.eventToPerform }, Line("Again."),
+                Do<Event_PlayMusic>(npc, ("isNoMusic", true), ("instant", true)), Line("Bye."));
+        });
+        MessageBox box = npc.MessageBoxObject.GetComponent<MessageBox>();
+
+        Press(KeyCode.Space);
+        Assert.Equal("Listen.", Typed(box));
+        Press(KeyCode.Space);
+        Assert.Equal("Nice song.", Typed(box));
+        Assert.Same(song, music.clip);
+        Assert.True(music.isPlaying);
+        Press(KeyCode.Space);
+        Assert.Equal("Quiet.", Typed(box));
+        Assert.False(music.isPlaying);
+        Assert.True(npc.GetComponent<AudioSource>().isPlaying);
+        Assert.Equal((0.5f, 0.5f), (radio.volume, radio.pitch));
+        Assert.Equal(0f, ambience.volume);
+        Press(KeyCode.Space);
+        Assert.Equal("Again.", Typed(box));
+        Assert.True(music.isPlaying);
+        Press(KeyCode.Space);
+        Assert.Equal("Bye.", Typed(box));
+        Assert.False(music.isPlaying);
+        Assert.Null(music.clip);
+        AssertNoErrors();
+    }
 }
