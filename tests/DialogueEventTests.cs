@@ -1,6 +1,10 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using OfficeOpenXml;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
 using Xunit;
 using static DialogueScene;
@@ -304,6 +308,124 @@ public class DialogueEventTests
         Assert.Equal("Bye.", Typed(box));
         Assert.False(music.isPlaying);
         Assert.Null(music.clip);
+        AssertNoErrors();
+    }
+
+    const int NextLevel = 5;
+
+    // The level the dialogue leaves for, registered by its build index: its camera and a marker.
+    static void RegisterNextLevel()
+    {
+        Host.RegisterScene(NextLevel, "Next Level", () =>
+        {
+            new GameObject("Main Camera", typeof(Camera)).tag = "MainCamera";
+            new GameObject("Arrived");
+        });
+    }
+
+    // The language sheet the level fade reads its loading line from, beside the data folder.
+    static void LevelLoadingSheet()
+    {
+        string book = Path.Combine(Game.Data, "Language Sheets", "Level Loading.xlsx");
+        Directory.CreateDirectory(Path.GetDirectoryName(book));
+        using (var package = new ExcelPackage(new FileInfo(book)))
+        {
+            ExcelWorksheet sheet = package.Workbook.Worksheets.Add("Level Loading");
+            sheet.Cells[1, 1].Value = "ENGLISH";
+            sheet.Cells[2, 1].Value = "Load Text";
+            sheet.Cells[2, 1].Style.Font.Bold = true;
+            sheet.Cells[3, 1].Value = "Loading [LEVEL NAME]";
+            package.Save();
+        }
+    }
+
+    // The level fade (LevelFade) with its loading text, fade sound and ambience source, kept across loads.
+    static LevelFade LevelFader()
+    {
+        GameObject fadeObject = new GameObject("LevelFade", typeof(SpriteRenderer), typeof(Animator), typeof(AudioSource));
+        TextMesh loading = Text("LoadingText", fadeObject.transform);
+        AudioSource fadeSource = new GameObject("FadeSound", typeof(AudioSource)).GetComponent<AudioSource>();
+        fadeSource.transform.SetParent(fadeObject.transform, false);
+        new GameObject("Ambience", typeof(AudioSource)).transform.SetParent(fadeObject.transform, false);
+        LevelFade fade = fadeObject.AddComponent<LevelFade>();
+        foreach (var f in new (string, object)[] { ("loadingText", loading), ("fadeSrc", fadeSource), ("fadeSound", Blank("Fade")), ("textSound", Blank("Type")) })
+            BootScene.Set(fade, f.Item1, f.Item2);
+        return fade;
+    }
+
+    static bool Arrived(float seconds)
+    {
+        for (float t = 0; t < seconds && GameObject.Find("Arrived") == null; t += Game.Frame) Host.Step(Game.Frame);
+        return SceneManager.GetActiveScene().buildIndex == NextLevel && GameObject.Find("Arrived") != null;
+    }
+
+    [Fact]
+    public void LeavingByADoorThenToTheNextLevelSavesWhereToAndLoadsItByIndex()
+    {
+        NPC npc = null;
+        GameObject inside = null, outside = null, fade = null;
+        LevelFade levelFade = null;
+        Load(() =>
+        {
+            npc = Npc();
+            outside = new GameObject("Outside");
+            inside = new GameObject("Inside");
+            inside.SetActive(false);
+            fade = new GameObject("SceneFade", typeof(Animator), typeof(SceneFade));
+            fade.SetActive(false);
+            Door door = new GameObject("Door", typeof(Animator)).AddComponent<Door>();
+            foreach (var f in new (string, object)[] { ("fade", fade), ("objectToHide", outside), ("objectToShow", inside), ("newPlayerPos", new Vector2(2f, 3f)), ("openDistance", 1f) })
+                BootScene.Set(door, f.Item1, f.Item2);
+            new GameObject("Music", typeof(AudioSource)).AddComponent<MusicController>();
+            levelFade = LevelFader();
+            Say(npc, Line("Come in."), Do<Event_UseDoor>(npc, ("doorToUse", door)), Line("Off you go."),
+                Do<Event_TransitionLevel>(npc, ("sceneId", NextLevel), ("setNewPlayerPos", true), ("newPlayerPos", new Vector3(1f, 2f, 0f)), ("newDogPos", new Vector3(1f, 1f, 0f))),
+                Line("Bye."));
+        });
+        RegisterNextLevel();
+        LevelLoadingSheet();
+        MessageBox box = npc.MessageBoxObject.GetComponent<MessageBox>();
+
+        Press(KeyCode.Space);
+        Assert.Equal("Come in.", Typed(box));
+        Press(KeyCode.Space);
+        Assert.True(fade.activeSelf);
+        Assert.False(Player2D.player.enabled);
+        AnimationEvent(fade.GetComponent<SceneFade>(), "UpdateObjects");
+        AnimationEvent(fade.GetComponent<SceneFade>(), "hideSelf");
+        Assert.Equal("Off you go.", Typed(box));
+        Assert.Equal((false, true), (outside.activeSelf, inside.activeSelf));
+        Assert.Equal(new Vector3(2f, 3f, 1f), Player2D.player.transform.position);
+        Assert.True(Player2D.player.enabled);
+
+        Press(KeyCode.Space);
+        Assert.Equal("Bye.", Typed(box));
+        Assert.Equal((NextLevel, "1/2/0", "1/1/0"), (ZPlayerPrefs.GetInt("SceneID"), ZPlayerPrefs.GetString("PlayerPosition"), ZPlayerPrefs.GetString("DogPosition")));
+        Assert.True(Holds(levelFade.GetComponent<Animator>(), "FadeIn"));
+        Assert.False(PauseController_2D.canPause);
+        Press(KeyCode.Space);
+        AnimationEvent(levelFade, "ChangeScene");
+        Assert.True(Arrived(3f));
+        Assert.True(Holds(levelFade.GetComponent<Animator>(), "FadeOut"));
+        AssertNoErrors();
+    }
+
+    [Theory]
+    [InlineData(typeof(Even_ChangeScene), "sceneIndex")]
+    [InlineData(typeof(Event_ASyncLoad), "sceneToLoad")]
+    public void SceneChangeEventsLoadTheLevelByIndex(Type leave, string index)
+    {
+        NPC npc = null;
+        Load(() =>
+        {
+            npc = Npc();
+            Say(npc, Line("Go."), Do(npc, leave, (index, NextLevel)), Line("Gone."));
+        });
+        RegisterNextLevel();
+        Press(KeyCode.Space);
+        Typed(npc.MessageBoxObject.GetComponent<MessageBox>());
+        Press(KeyCode.Space);
+        Assert.True(Arrived(1f));
         AssertNoErrors();
     }
 }

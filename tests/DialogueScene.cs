@@ -183,12 +183,14 @@ public static class DialogueScene
 
     // A line that performs an event component added to the NPC, its serialized fields set as the scene would
     // (a private enum's value given by its name).
-    public static NPCMessage Do<T>(NPC npc, params (string, object)[] fields) where T : NPC_Event
+    public static NPCMessage Do<T>(NPC npc, params (string, object)[] fields) where T : NPC_Event { return Do(npc, typeof(T), fields); }
+
+    public static NPCMessage Do(NPC npc, Type eventType, params (string, object)[] fields)
     {
-        T e = npc.gameObject.AddComponent<T>();
+        NPC_Event e = (NPC_Event)npc.gameObject.AddComponent(eventType);
         foreach (var f in fields)
         {
-            Type type = typeof(T).GetField(f.Item1, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.FieldType;
+            Type type = eventType.GetField(f.Item1, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.FieldType;
             BootScene.Set(e, f.Item1, type != null && type.IsEnum && f.Item2 is string name ? Enum.Parse(type, name) : f.Item2);
         }
         return new NPCMessage { text = "", eventToPerform = e };
