@@ -428,4 +428,74 @@ public class DialogueEventTests
         Assert.True(Arrived(1f));
         AssertNoErrors();
     }
+
+    // Positions set in the parent's space, the world or by an offset; the player's and the dog's saved, loaded or set.
+    [Fact]
+    public void SetPositionSetsSavesAndLoadsPositions()
+    {
+        NPC npc = null;
+        DogFollow dog = null;
+        GameObject sign = null;
+        Load(() =>
+        {
+            npc = Npc();
+            dog = Dog(new Vector3(-1f, 1f, 0f));
+            sign = new GameObject("Sign");
+            sign.transform.SetParent(new GameObject("Yard").transform, false);
+            sign.transform.parent.position = new Vector3(10f, 0f, 0f);
+            GameObject player = GameObject.Find("Player");
+            Say(npc, Line("A"), Do<Event_SetPosition>(npc, ("type", "SAVE")), Do<Event_SetPosition>(npc, ("type", "SAVE_DOG")),
+                Do<Event_SetPosition>(npc, ("type", "LOCAL"), ("targetObject", sign), ("newPosition", new Vector3(1f, 1f, 0f))),
+                Do<Event_SetPosition>(npc, ("type", "WORLD"), ("targetObject", player), ("newPosition", new Vector3(3f, 3f, 0f))),
+                Do<Event_SetPosition>(npc, ("type", "OFFSET"), ("targetObject", player), ("newPosition", new Vector3(1f, 0f, 0f))), Line("B"),
+                Do<Event_SetPosition>(npc, ("type", "LOAD")), Do<Event_SetPosition>(npc, ("type", "SAVE_DOG_SET"), ("newPosition", new Vector3(7f, 8f, 9f))), Line("C"));
+        });
+        MessageBox box = npc.MessageBoxObject.GetComponent<MessageBox>();
+        Press(KeyCode.Space);
+        Typed(box);
+        Vector3 dogAt = dog.transform.position;
+        Press(KeyCode.Space);
+        Assert.Equal("B", Typed(box));
+        Assert.Equal(new Vector3(11f, 1f, 0f), sign.transform.position);
+        Assert.Equal(new Vector3(4f, 3f, 0f), Player2D.player.transform.position);
+        Assert.Equal("0/0/0", ZPlayerPrefs.GetString("PlayerPosition"));
+        Assert.Equal(dogAt.x + "/" + dogAt.y + "/" + dogAt.z, ZPlayerPrefs.GetString("DogPosition"));
+        dog.transform.position = new Vector3(5f, 5f, 0f);
+        Press(KeyCode.Space);
+        Assert.Equal(new Vector3(0f, 0f, 15f), Player2D.player.transform.position);
+        Assert.True(Vector3.Distance(dogAt, dog.transform.position) < 0.5f);
+        Assert.Equal("7/8/9", ZPlayerPrefs.GetString("DogPosition"));
+        AssertNoErrors();
+    }
+
+    // In 2.5D (no 2D player) a fade uses the 2.5D fader and the dialogue goes on after it.
+    [Fact]
+    public void AFadeIn25DUsesThe25DFaderAndGoesOn()
+    {
+        NPC npc = null;
+        GameObject fade = null, roomB = null;
+        LoadScene(() =>
+        {
+            MainCamera();
+            GameObject player = new GameObject("Player", typeof(Animator), typeof(AudioSource), typeof(BoxCollider));
+            new GameObject("Sprite", typeof(SpriteRenderer)).transform.SetParent(player.transform, false);
+            player.AddComponent<Player2_5D>().locked = true;
+            npc = Npc();
+            roomB = new GameObject("RoomB");
+            roomB.SetActive(false);
+            fade = new GameObject("SceneFader", typeof(Animator), typeof(SceneFader_2_5));
+            fade.SetActive(false);
+            Say(npc, Line("Sleep."), Do<Event_Fade>(npc, ("objectToShow", roomB), ("fade", fade)), Line("Morning."));
+        });
+        MessageBox box = npc.MessageBoxObject.GetComponent<MessageBox>();
+        AnimationEvent(npc, "StartDialougeFromAnimation");
+        Assert.Equal("Sleep.", Typed(box));
+        Press(KeyCode.Space);
+        Assert.True(fade.activeSelf);
+        Assert.False(PauseController_2D.canPause);
+        Game.Run(2.4f);
+        Assert.False(Open(box));
+        Assert.Equal("Morning.", Typed(box));
+        AssertNoErrors();
+    }
 }

@@ -18,15 +18,21 @@ public static class DialogueScene
     // facing down, then what build adds (NPCs made with Npc and lines given with Say). Steps one frame so every Start has run.
     public static void Load(Action build, Action save = null)
     {
+        LoadScene(() =>
+        {
+            Player2D player = Player(Vector3.zero);
+            MainCamera().AddComponent<Camera2D>().playerTransform = player.transform;
+            build();
+        }, save);
+    }
+
+    // The same with only the camera and what build adds (e.g. another kind of player).
+    public static void LoadScene(Action build, Action save = null)
+    {
         Game.Start();
         SecureSaveSetup.Unlock();
         if (save != null) save();
-        Host.RegisterScene(BuildIndex, "Overworld2D", () =>
-        {
-            Player2D player = Player(Vector3.zero);
-            MainCamera(player.transform);
-            build();
-        });
+        Host.RegisterScene(BuildIndex, "Overworld2D", build);
         Host.LoadScene(BuildIndex);
         // The scene's pause menu (PauseController_2D, not built here) allows pausing from its Start, which opens the inventory to Tab.
         PauseController_2D.canPause = true;
@@ -43,16 +49,14 @@ public static class DialogueScene
         return g.AddComponent<TextMesh>();
     }
 
-    static Camera MainCamera(Transform player)
+    public static GameObject MainCamera()
     {
         GameObject camera = new GameObject("Main Camera");
         camera.tag = "MainCamera";
         camera.transform.position = new Vector3(0f, 0f, -10f);
-        Camera cam = camera.AddComponent<Camera>();
-        cam.orthographic = true;
+        camera.AddComponent<Camera>().orthographic = true;
         camera.AddComponent<AnalogGlitch>();
-        camera.AddComponent<Camera2D>().playerTransform = player;
-        return cam;
+        return camera;
     }
 
     // A MessageBox as MessageBox.Start walks it: Container > Text, Box, HouseText, Waiter ("..."), Portrait; inactive until spoken.
@@ -154,7 +158,7 @@ public static class DialogueScene
         });
     }
 
-    // The player's dog (DogFollow) with its bark, idling near the player (it runs back, finding its path, once 3-4 units away).
+    // The player's dog (DogFollow) with its bark, idling near the player; once 3-4 units away it runs back on the path it finds.
     public static DogFollow Dog(Vector3 position)
     {
         GameObject dogObject = new GameObject("Dog");
@@ -165,6 +169,7 @@ public static class DialogueScene
         AudioSource bark = dogObject.AddComponent<AudioSource>();
         bark.playOnAwake = false;
         bark.clip = Blank("Bark", 0.5f);
+        dogObject.AddComponent<AIPathController>();
         DogFollow dog = dogObject.AddComponent<DogFollow>();
         foreach (var f in new (string, object)[] { ("player", GameObject.Find("Player")), ("minCatchUpTriggerDistance", 3f), ("maxCatchUpTriggerDistance", 4f),
             ("minIdleTriggerDistance", 1f), ("maxIdleTriggerDistance", 2f) })
