@@ -498,4 +498,59 @@ public class DialogueEventTests
         Assert.Equal("Morning.", Typed(box));
         AssertNoErrors();
     }
+
+    // The 2.5D party (build index 4): the party manager with the player and two members, its black bars and menu, and its camera.
+    [Fact]
+    public void PartyEventsHideThePartyUiPlaceMembersAndPanTheCamera()
+    {
+        NPC npc = null;
+        GameObject party = null, bars = null, menu = null, camera = null;
+        LoadScene(() =>
+        {
+            party = new GameObject("Party");
+            GameObject player = new GameObject("Friendo", typeof(Animator), typeof(AudioSource));
+            player.transform.SetParent(party.transform, false);
+            new GameObject("Sprite", typeof(SpriteRenderer)).transform.SetParent(player.transform, false);
+            player.AddComponent<Player2_5D>().locked = true;
+            foreach (string member in new[] { "Grin", "Bana" })
+                new GameObject(member, typeof(SpriteRenderer), typeof(Animator), typeof(PartyFollower)).transform.SetParent(party.transform, false);
+            bars = new GameObject("BlackBars");
+            new GameObject("Bottom").transform.SetParent(bars.transform, false);
+            new GameObject("Top").transform.SetParent(bars.transform, false);
+            menu = new GameObject("PartyMenu");
+            PartyManager manager = party.AddComponent<PartyManager>();
+            BootScene.Set(manager, "blackBars", bars);
+            BootScene.Set(manager, "partyMenu", menu);
+            camera = MainCamera();
+            BootScene.Set(camera.AddComponent<PartyCameraFollower>(), "blackBars", bars.transform);
+            npc = Npc();
+            Say(npc, Line("Hi."), Do<Event_ToggleUI>(npc),
+                Do<Event_SetPartyMemberPositions>(npc, ("partyMemberAPosition", new Vector3(1f, 0f, 2f)), ("memberADir", PartyFollowData.Direction.LEFT),
+                    ("partyMemberBPosition", new Vector3(2f, 0f, 2f)), ("memberBDir", PartyFollowData.Direction.UP)),
+                Do<Event_PanCameraV2>(npc, ("targetPosition", new Vector3(5f, 5f, -10f)), ("cameraPanSpeed", 20f)), Line("Look."),
+                Do<Event_PanCameraV2>(npc, ("toPlayer", true)), Do<Event_ToggleUI>(npc, ("type", "Enable")), Line("Bye."));
+        }, null, 4);
+        MessageBox box = npc.MessageBoxObject.GetComponent<MessageBox>();
+        Transform grin = party.transform.GetChild(1), bana = party.transform.GetChild(2);
+
+        AnimationEvent(npc, "StartDialougeFromAnimation");
+        Assert.Equal("Hi.", Typed(box));
+        Press(KeyCode.Space);
+        Assert.True(PartyManager.UILocked);
+        Assert.False(bars.activeSelf);
+        Assert.False(menu.activeSelf);
+        Assert.Equal((new Vector3(1f, 0f, 2f), new Vector3(2f, 0f, 2f)), (grin.localPosition, bana.localPosition));
+        Assert.True(Holds(grin.GetComponent<Animator>(), "grin_idlel"));
+        Assert.True(Holds(bana.GetComponent<Animator>(), "bana_idleb"));
+        Assert.False(camera.GetComponent<PartyCameraFollower>().following);
+        Assert.Equal("Look.", Typed(box));
+        Assert.True(Vector3.Distance(new Vector3(5f, 5f, -10f), camera.transform.position) < 0.015f);
+        Press(KeyCode.Space);
+        Assert.Equal("Bye.", Typed(box));
+        Assert.Same(party.transform.GetChild(0), camera.transform.parent);
+        Assert.True(camera.GetComponent<PartyCameraFollower>().following);
+        Assert.False(PartyManager.UILocked);
+        Assert.True(bars.activeSelf);
+        AssertNoErrors();
+    }
 }

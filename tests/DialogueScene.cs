@@ -26,14 +26,14 @@ public static class DialogueScene
         }, save);
     }
 
-    // The same with only the camera and what build adds (e.g. another kind of player).
-    public static void LoadScene(Action build, Action save = null)
+    // A scene of just what build adds (e.g. another kind of player), by default at the 2D scene's build index.
+    public static void LoadScene(Action build, Action save = null, int buildIndex = BuildIndex)
     {
         Game.Start();
         SecureSaveSetup.Unlock();
         if (save != null) save();
-        Host.RegisterScene(BuildIndex, "Overworld2D", build);
-        Host.LoadScene(BuildIndex);
+        Host.RegisterScene(buildIndex, "Overworld", build);
+        Host.LoadScene(buildIndex);
         // The scene's pause menu (PauseController_2D, not built here) allows pausing from its Start, which opens the inventory to Tab.
         PauseController_2D.canPause = true;
         Host.Step(Game.Frame);
