@@ -63,6 +63,30 @@ public class DialogueEventTests
         AssertNoErrors();
     }
 
+    // One NPC's line starts another's talk (here waiting on a gate) and a later line stops it.
+    [Fact]
+    public void AnNpcsTalkIsStartedAndStoppedFromAnotherDialogue()
+    {
+        NPC npc = null, raff = null;
+        Load(() =>
+        {
+            npc = Npc();
+            raff = Npc("Raff", new Vector3(2f, 0f, 0f));
+            Say(raff, Do<Event_WaitForObjectDisable>(raff, ("targetObject", new GameObject("Gate"))), Line("Never."));
+            Say(npc, Do<Event_InitiateDialouge>(npc, ("npcToInitiate", raff)), Line("Raff, stop."),
+                Do<Event_InitiateDialouge>(npc, ("npcToInitiate", raff), ("endDialouge", true)), Line("Better."));
+        });
+        Press(KeyCode.Space);
+        Assert.Equal("Raff, stop.", Typed(npc.MessageBoxObject.GetComponent<MessageBox>()));
+        Assert.True(raff.initiated);
+        Assert.True(raff.MessageBoxObject.activeSelf);
+        Press(KeyCode.Space);
+        Assert.Equal("Better.", Typed(npc.MessageBoxObject.GetComponent<MessageBox>()));
+        Assert.False(raff.initiated);
+        Assert.False(raff.MessageBoxObject.activeSelf);
+        AssertNoErrors();
+    }
+
     // A jump skips the lines after the event; removing takes out the event's line and those before it (jumping back over them).
     [Theory]
     [InlineData(1, 0, "A B D", "A B D")]
