@@ -1,5 +1,7 @@
 // The host's part of a 2D overworld scene (build index 3) with NPCs to talk to: Camera.main, Player2D with its inventory menu and
-// buddy box, and each NPC with its MessageBox hierarchy, built through the engine stand-in as the code walks them.
+// buddy box, and each NPC with its MessageBox hierarchy, built through the engine stand-in as the code walks them. A test loads it
+// with Load(() => { npc = Npc(); Say(npc, Line("Hi."), Do<Event_LockNPC>(npc)); }), talks with Press(KeyCode.Space) and reads
+// the box with Typed/ReadAll.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -7,6 +9,7 @@ using System.Reflection;
 using Kino;
 using UnityEngine;
 using UnityEngine.StandIn;
+using Xunit;
 
 public static class DialogueScene
 {
@@ -177,10 +180,13 @@ public static class DialogueScene
         return dog;
     }
 
+    // A chain of lines for an NPCDialougeCustomizer.
     public static NpcDialougeChain Chain(params NPCMessage[] lines) { return new NpcDialougeChain { dialogue = lines.ToList() }; }
 
+    // The NPC's lines, as its scene holds them.
     public static void Say(NPC npc, params NPCMessage[] lines) { BootScene.Set(npc, "npcDialouge", lines.ToList()); }
 
+    // A line typed at the game's usual speed, its placeholders ([PLAYER]...) filled; a timed line goes on after postPauseTime.
     public static NPCMessage Line(string text, float postPauseTime = 0f)
     {
         return new NPCMessage { text = text, readSpeed = 0.025f, postPauseTime = postPauseTime, usesPlayerVariable = true };
@@ -201,6 +207,7 @@ public static class DialogueScene
         return new NPCMessage { text = "", eventToPerform = e };
     }
 
+    // What the box shows, whether it is open, and whether it waits under a typed line with "...".
     public static TextMesh Shown(MessageBox box) { return box.transform.GetChild(0).GetChild(0).GetComponent<TextMesh>(); }
     public static bool Open(MessageBox box) { return box.gameObject.activeInHierarchy && box.transform.GetChild(0).gameObject.activeInHierarchy; }
     public static bool Waiting(MessageBox box) { return box.messageWaiter.activeInHierarchy; }
@@ -235,7 +242,7 @@ public static class DialogueScene
             last = Shown(box).text;
             Host.Step(Game.Frame);
         }
-        Assert(Waiting(box), "The line was not typed out: " + Shown(box).text + " Errors: " + string.Join(" | ", Host.Errors));
+        Assert.True(Waiting(box), "The line was not typed out: " + Shown(box).text + " Errors: " + string.Join(" | ", Host.Errors));
         return Shown(box).text.TrimEnd();
     }
 
@@ -264,7 +271,5 @@ public static class DialogueScene
         target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(target, null);
     }
 
-    public static void AssertNoErrors() { Assert(Host.Errors.Count == 0, string.Join("\n", Host.Errors)); }
-
-    static void Assert(bool condition, string message) { if (!condition) throw new Xunit.Sdk.XunitException(message); }
+    public static void AssertNoErrors() { Assert.True(Host.Errors.Count == 0, string.Join("\n", Host.Errors)); }
 }
