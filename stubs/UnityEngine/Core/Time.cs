@@ -20,8 +20,14 @@ namespace UnityEngine
             frameCount++;
         }
 
-        // Inside FixedUpdate deltaTime is the fixed step, as in Unity.
-        internal static void Fixed(bool inside) { deltaTime = inside ? fixedDeltaTime : unscaledDeltaTime * timeScale; }
+        static float frameDeltaTime;
+
+        // Inside FixedUpdate deltaTime is the fixed step, as in Unity; after it, the frame's again.
+        internal static void Fixed(bool inside)
+        {
+            if (inside) frameDeltaTime = deltaTime;
+            deltaTime = inside ? fixedDeltaTime : frameDeltaTime;
+        }
 
         internal static void Reset()
         {
