@@ -1,7 +1,5 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using OfficeOpenXml;
 using UnityEngine;
 using UnityEngine.SceneManagement;
