@@ -20,6 +20,15 @@ namespace UnityEngine
             frameCount++;
         }
 
+        static float frameDeltaTime;
+
+        // Inside FixedUpdate deltaTime is the fixed step, as in Unity; after it, the frame's again.
+        internal static void Fixed(bool inside)
+        {
+            if (inside) frameDeltaTime = deltaTime;
+            deltaTime = inside ? fixedDeltaTime : frameDeltaTime;
+        }
+
         internal static void Reset()
         {
             timeScale = 1f;
