@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using OfficeOpenXml;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
@@ -345,22 +344,6 @@ public class DialogueEventTests
         });
     }
 
-    // The language sheet the level fade reads its loading line from, beside the data folder.
-    static void LevelLoadingSheet()
-    {
-        string book = Path.Combine(Game.Data, "Language Sheets", "Level Loading.xlsx");
-        Directory.CreateDirectory(Path.GetDirectoryName(book));
-        using (var package = new ExcelPackage(new FileInfo(book)))
-        {
-            ExcelWorksheet sheet = package.Workbook.Worksheets.Add("Level Loading");
-            sheet.Cells[1, 1].Value = "ENGLISH";
-            sheet.Cells[2, 1].Value = "Load Text";
-            sheet.Cells[2, 1].Style.Font.Bold = true;
-            sheet.Cells[3, 1].Value = "Loading [LEVEL NAME]";
-            package.Save();
-        }
-    }
-
     // The level fade (LevelFade) with its loading text, fade sound and ambience source, kept across loads.
     static LevelFade LevelFader()
     {
@@ -405,7 +388,6 @@ public class DialogueEventTests
                 Line("Bye."));
         });
         RegisterNextLevel();
-        LevelLoadingSheet();
         MessageBox box = npc.MessageBoxObject.GetComponent<MessageBox>();
 
         Press(KeyCode.Space);
