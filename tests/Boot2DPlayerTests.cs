@@ -1,0 +1,18 @@
+using UnityEngine.StandIn;
+using Xunit;
+
+public class Boot2DPlayerTests
+{
+    [Fact]
+    public void BootHidesThe2DPlayerAndLocksItsInventoryWithNoError()
+    {
+        Game.Boot();
+        Game.Run(0.3f);
+        Assert.True(Player2D.player.gameObject.activeSelf);
+        Game.Run(0.3f);
+        Assert.False(Player2D.player.gameObject.activeSelf);
+        Game.WaitForInput();
+        Assert.True(Player2DInventory.Inventory.locked);
+        Assert.Empty(Host.Errors);
+    }
+}
