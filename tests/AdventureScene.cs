@@ -17,6 +17,52 @@ public static class AdventureScene
             save?.Invoke();
         });
         Game.Answer("run the adventure of ann");
+    }
+
+    // Steps until the screen shows the text.
+    public static void WaitFor(string text, float seconds = 60f)
+    {
+        for (float t = 0; t < seconds && !Game.Shows(text); t += Game.Frame) Host.Step(Game.Frame);
+        Game.AssertShows(text);
+    }
+
+    // Runs the adventure from a checkpoint the game saved, with the inventory and keys saved along with it.
+    public static void Resume(int checkpoint, string inventory = null, Action save = null)
+    {
+        Run(() =>
+        {
+            ZPlayerPrefs.SetInt("Adventure_Checkpoint", checkpoint);
+            if (inventory != null) ZPlayerPrefs.SetString("Inventory", inventory);
+            save?.Invoke();
+        });
         Game.WaitForInput();
+    }
+
+    // Types each line as the player does, each once the game asks, holding Space to read faster until the game asks again.
+    public static void Say(params string[] lines)
+    {
+        foreach (string line in lines)
+        {
+            Game.Answer(line);
+            Host.Press(KeyCode.Space);
+            for (float t = 0; t < 120f && Game.Focused() == null && !Host.HasQuit; t += Game.Frame) Host.Step(Game.Frame);
+            Host.Release(KeyCode.Space);
+        }
+        Game.WaitForInput();
+    }
+
+    public static TextAdventure Adventure { get { return GameObject.Find("Terminal").GetComponent<TextAdventure>(); } }
+
+    // The bedroom's glitch, as the demo's message box ends the game with it: a sprite, its sound and animator.
+    public static GlitchEffect Glitch()
+    {
+        GameObject glitch = new GameObject("GlitchEffect");
+        glitch.AddComponent<SpriteRenderer>();
+        glitch.AddComponent<AudioSource>();
+        glitch.AddComponent<Animator>();
+        GlitchEffect effect = glitch.AddComponent<GlitchEffect>();
+        BootScene.Set(effect, "glitchSprites", new[] { Sprite.Create(new Texture2D(16, 16), new Rect(0, 0, 16, 16), new Vector2(8, 8), 16) });
+        BootScene.Set(effect, "glitchSound", AudioClip.Create("Glitch", 4410, 1, 44100, false));
+        return effect;
     }
 }

@@ -114,7 +114,7 @@ public class TextAdventure : MonoBehaviour
         debugText.GetComponent<Text>().text = "Line: " + currentLine;
 
         // If player wants to quit
-        if(isQuitting)
+        if(isQuitting || Terminal.isQuitting)
         {
             int quit = UnityEngine.Random.Range(0, 2);
 
@@ -128,7 +128,7 @@ public class TextAdventure : MonoBehaviour
             }
 
             currentLine = -666;
-            isQuitting = false;
+            isQuitting = Terminal.isQuitting = false;
             Terminal.canQuit = true;
         }
 
@@ -326,6 +326,9 @@ public class TextAdventure : MonoBehaviour
 
                         case 17:
                             ZPlayerPrefs.SetInt("Adventure_Checkpoint", currentLine);
+                            Camera.main.GetComponent<AnalogGlitch>().scanLineJitter = 0f;
+                            tunnelSource.volume = 0f;
+                            tunnelSource.enabled = false;
                             printLine("Moving onward, you eventually come to a wall. There are two tunnels cut into it, one LEFT and one RIGHT.", 0.15f, READ_SPEED, true);
                         break;
 
@@ -3515,6 +3518,7 @@ public class TextAdventure : MonoBehaviour
                                     }
                                     else if(subject.Equals("house"))
                                     {
+                                        ZPlayerPrefs.SetInt("previousLine", currentLine);
                                         currentLine = 519;
                                         canChangeLine = true;
                                     }
@@ -4807,7 +4811,7 @@ public class TextAdventure : MonoBehaviour
                     {
                         actionType = "move";
                         this.action = moveAction;
-                        subject = words[i + 2];
+                        subject = i + 2 < words.Length ? words[i + 2] : string.Empty;
                     }
                 }
 
@@ -4818,7 +4822,7 @@ public class TextAdventure : MonoBehaviour
                     {
                         actionType = "grab";
                         this.action = grabAction;
-                        subject = words[i+2];
+                        subject = i + 2 < words.Length ? words[i + 2] : string.Empty;
                     }
                 }
 
@@ -4829,7 +4833,7 @@ public class TextAdventure : MonoBehaviour
                     {
                         actionType = "observe";
                         this.action = observeAction;
-                        subject = words[i+2];
+                        subject = i + 2 < words.Length ? words[i + 2] : string.Empty;
                     }
                 }
             }
