@@ -264,4 +264,30 @@ public class AdventureJobTests
         Assert.Equal("lantern,shovel", ZPlayerPrefs.GetString("Inventory"));
         Assert.True(Host.HasQuit);
     }
+
+    [Fact]
+    public void TheHandsMapLeadsToTheHiddenBoxWhoseCodeUnlocksACollectable()
+    {
+        string found = System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments), "Buddy Simulator 1984", "[R] DATA FOUND");
+        if (System.IO.Directory.Exists(found)) System.IO.Directory.Delete(found, true);
+        AdventureScene.Resume(70, "hand", () => ZPlayerPrefs.SetString("keyCode", "123"));
+        AdventureScene.Say("use hand", "where am i", "where am i", "where am i", "where am i", "where am i");
+        Game.AssertShows("Dropping it to the ground, the hand scurries away.");
+        Assert.Equal(1, ZPlayerPrefs.GetInt("handTurns"));
+        Assert.False(ZPlayerPrefs.HasKey("lookedAtMap"));
+        AdventureScene.Say("where am i");
+        Game.AssertShows("It shows you how to get to a HIDDEN PLACE.");
+        Assert.Equal(1, ZPlayerPrefs.GetInt("lookedAtMap"));
+        Assert.Equal("hand", ZPlayerPrefs.GetString("Inventory"));
+
+        AdventureScene.Say("go hidden", "use keypad", "123", "use box");
+        Assert.Equal(1, ZPlayerPrefs.GetInt("hiddenBoxUnlocked"));
+        Game.AssertShows("You wake up back in the front lawn with no memory of what happened.");
+        Assert.Equal(2, ZPlayerPrefs.GetInt("lookedAtMap"));
+        Assert.Equal(1, ZPlayerPrefs.GetInt("Unlocked_17"));
+        Assert.True(System.IO.File.Exists(System.IO.Path.Combine(found, "R.bat")));
+        Assert.Contains(SteamAchievementUnlock.Achievement.COLLECTABLE, SteamAchievementUnlock.unlocked);
+        Assert.Equal(71, TextAdventure.currentLine);
+        Assert.Empty(Host.Errors);
+    }
 }
