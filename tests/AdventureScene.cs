@@ -45,13 +45,11 @@ public static class AdventureScene
         {
             Game.Answer(line);
             Host.Press(KeyCode.Space);
-            for (float t = 0; t < 120f && Game.Focused() == null && !Host.HasQuit; t += Game.Frame) Host.Step(Game.Frame);
+            for (float t = 0; t < 120f && Game.Focused() == null; t += Game.Frame) Host.Step(Game.Frame);
             Host.Release(KeyCode.Space);
         }
         Game.WaitForInput();
     }
-
-    public static TextAdventure Adventure { get { return GameObject.Find("Terminal").GetComponent<TextAdventure>(); } }
 
     // The bedroom's glitch, as the demo's message box ends the game with it: a sprite, its sound and animator.
     public static GlitchEffect Glitch()
