@@ -1,0 +1,221 @@
+// The objects the endings' and glitches' code reads, built as their scenes hold them; and the crash boxes, closed and recorded.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Kino;
+using UnityEngine;
+using UnityEngine.StandIn;
+
+public static class EndingScene
+{
+    // Reads a serialized field as the scene file holds it, private ones included.
+    public static T Get<T>(object target, string field)
+    {
+        for (Type t = target.GetType(); t != null; t = t.BaseType)
+        {
+            FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+            if (f != null) return (T)f.GetValue(target);
+        }
+        throw new MissingFieldException(target.GetType().Name, field);
+    }
+
+    public static AudioClip Blank(string name = "Sound", float seconds = 0.5f) { return AudioClip.Create(name, (int)(44100 * seconds), 1, 44100, false); }
+
+    // An object built inactive, so that its components wake with their serialized fields already set (call SetActive(true) after).
+    public static GameObject Sleeping(string name, Transform parent = null)
+    {
+        GameObject g = new GameObject(name);
+        g.SetActive(false);
+        if (parent != null) g.transform.SetParent(parent, false);
+        return g;
+    }
+
+    public static GameObject Child(string name, Transform parent, bool active = true)
+    {
+        GameObject g = new GameObject(name);
+        g.transform.SetParent(parent, false);
+        g.SetActive(active);
+        return g;
+    }
+
+    // The main camera of the 2D/2.5D scenes: glitch effect, shaker, animator and a first child the boxes hang from.
+    public static Camera MainCamera(Transform parent = null)
+    {
+        GameObject g = Sleeping("Main Camera", parent);
+        g.tag = "MainCamera";
+        Camera cam = g.AddComponent<Camera>();
+        g.AddComponent<AnalogGlitch>();
+        g.AddComponent<ObjectShaker>();
+        g.AddComponent<Animator>();
+        Child("BoxHolder", g.transform);
+        g.SetActive(true);
+        return cam;
+    }
+
+    public static AudioSource Music()
+    {
+        GameObject g = Sleeping("MusicController");
+        AudioSource src = g.AddComponent<AudioSource>();
+        src.clip = Blank("Song", 60f);
+        g.AddComponent<MusicController>();
+        g.SetActive(true);
+        src.Play();
+        return src;
+    }
+
+    public static NPCMessage Line(string text, NPC_Event eventToPerform = null, float postPauseTime = 0.1f)
+    {
+        return new NPCMessage { text = text, readSpeed = 0.01f, postPauseTime = postPauseTime, eventToPerform = eventToPerform, isEmpty = eventToPerform != null };
+    }
+
+    public static List<NPCMessage> Lines(int count, string text = "Hi")
+    {
+        return Enumerable.Range(0, count).Select(i => Line(text)).ToList();
+    }
+
+    // A message box as the code walks it: Container (Text, Box, HouseText) and a talking sound.
+    public static MessageBox Box(GameObject g)
+    {
+        g.AddComponent<AudioSource>();
+        MessageBox box = g.AddComponent<MessageBox>();
+        Transform container = Child("Container", g.transform, false).transform;
+        Child("Text", container).AddComponent<TextMesh>().gameObject.AddComponent<MeshRenderer>();
+        Child("Box", container).AddComponent<SpriteRenderer>();
+        Child("HouseText", container).AddComponent<TextMesh>().gameObject.AddComponent<MeshRenderer>();
+        BootScene.Set(box, "textSound", Blank("Talk", 0.05f));
+        return box;
+    }
+
+    public static TextMesh Text(MessageBox box) { return box.transform.GetChild(0).GetChild(0).GetComponent<TextMesh>(); }
+
+    // An NPC with its dialogue and its message box (a hidden child, or on the NPC itself); built asleep when wake is false.
+    public static NPC Npc(string name, List<NPCMessage> lines, Transform parent = null, bool ownBox = false, bool wake = true)
+    {
+        GameObject g = Sleeping(name, parent);
+        NPC npc = g.AddComponent<NPC>();
+        npc.voicePitches = new[] { 1f };
+        GameObject boxObject = g;
+        if (!ownBox)
+        {
+            boxObject = Sleeping("MessageBox", g.transform);
+        }
+        Box(boxObject);
+        npc.MessageBoxObject = boxObject;
+        BootScene.Set(npc, "npcDialouge", lines);
+        if (wake) g.SetActive(true);
+        return npc;
+    }
+
+    public static MessageBox BoxOf(NPC npc) { return npc.MessageBoxObject.GetComponent<MessageBox>(); }
+
+    // The first-person player: Camera (Hand, LowResCam, the black-and-white box, …, Windows at 8, EndingBlack at 10).
+    public static Player3D Player3D()
+    {
+        GameObject g = Sleeping("Player3D");
+        g.AddComponent<Rigidbody>();
+        Player3D player = g.AddComponent<Player3D>();
+        BootScene.Set(player, "interactUI", Child("InteractUI", g.transform, false).AddComponent<SpriteRenderer>().gameObject);
+        BootScene.Set(player, "narratorBox", Child("NarratorBox", g.transform, false));
+        GameObject cam = Sleeping("Camera", g.transform);
+        cam.transform.SetSiblingIndex(0);
+        cam.tag = "MainCamera";
+        cam.AddComponent<Camera>();
+        cam.AddComponent<AnalogGlitch>();
+        cam.AddComponent<ObjectShaker>();
+        cam.AddComponent<Assets.Scripts.Cam.Effects.RetroSize>();
+        FPSCamera fps = cam.AddComponent<FPSCamera>();
+        Child("Hand", cam.transform);
+        fps.lowResCam = Child("LowResCam", cam.transform).AddComponent<Camera>();
+        Transform bw = Child("BWBox", Child("BW", cam.transform).transform).transform;
+        Child("BWText", bw).AddComponent<ObjectShaker>();
+        Child("BWMessageBox", bw).AddComponent<ObjectShaker>();
+        for (int i = 3; i < 8; i++) Child("Effect" + i, cam.transform);
+        Child("Windows", cam.transform);
+        Child("Effect9", cam.transform);
+        Child("EndingBlack", cam.transform, false);
+        cam.SetActive(true);
+        g.SetActive(true);
+        return player;
+    }
+
+    public static Transform PlayerCamera() { return global::Player3D.player.transform.GetChild(0); }
+
+    // The party of the 2.5D world: the player at child 0 (Sprite, Shadow sprite), two followers; black bars and party menu for the UI.
+    public static Player2_5D Party()
+    {
+        GameObject g = Sleeping("PartyManager");
+        PartyManager manager = g.AddComponent<PartyManager>();
+        BootScene.Set(manager, "blackBars", Child("BlackBars", g.transform));
+        BootScene.Set(manager, "partyMenu", Child("PartyMenu", g.transform, false));
+        GameObject p = Child("Player", g.transform);
+        p.SetActive(false);
+        p.transform.SetSiblingIndex(0);
+        p.tag = "Player";
+        p.AddComponent<Animator>();
+        Child("Sprite", p.transform);
+        Child("Shadow", p.transform).AddComponent<SpriteRenderer>();
+        Player2_5D player = p.AddComponent<Player2_5D>();
+        GameObject buddyBox = Child("BuddyBox", p.transform, false);
+        Child("Container", buddyBox.transform, false);
+        BootScene.Set(player, "buddyBox", buddyBox.AddComponent<MessageBox>());
+        BootScene.Set(player, "partyMenu", Child("PartyMenu", p.transform, false));
+        p.SetActive(true);
+        for (int i = 1; i <= 2; i++)
+        {
+            GameObject member = Child("Member" + i, g.transform);
+            member.transform.SetSiblingIndex(i);
+            member.AddComponent<PartyFollower>().enabled = false;
+        }
+        g.SetActive(true);
+        return player;
+    }
+
+    // The colour palette the player's favourite colour picks.
+    public static void Palette(Color favourite, Color camera)
+    {
+        ZPlayerPrefs.SetString("Player_Color", "Red");
+        GameObject g = Sleeping("EnvironmentSpriteFactory");
+        BootScene.Set(g.AddComponent<EnvironmentSpriteFactory>(), "environmentPalettes",
+            new List<SpritePaletteData> { new SpritePaletteData { colorName = "Red", favoriteColor = favourite, cameraColor = camera, Colors = new List<ColorSwapPair>() } });
+        g.SetActive(true);
+    }
+
+    public static void Frames(int count)
+    {
+        for (int i = 0; i < count; i++) Host.Step(Game.Frame);
+    }
+
+    // Steps until the condition holds, failing after the given seconds.
+    public static void Until(Func<bool> condition, float seconds = 30f)
+    {
+        for (float t = 0; t < seconds; t += Game.Frame)
+        {
+            if (condition()) return;
+            Host.Step(Game.Frame);
+        }
+        throw new TimeoutException("Still waiting after " + seconds + " s. Errors: " + string.Join(" | ", Host.Errors));
+    }
+}
+
+// The real Windows Forms boxes the crashes show: each is closed as soon as it is up, its caption and text recorded.
+public sealed class CrashBoxes : IDisposable
+{
+    public readonly List<string[]> Shown = new List<string[]>();
+    readonly System.Windows.Forms.Timer closer = new System.Windows.Forms.Timer { Interval = 50 };
+
+    public CrashBoxes()
+    {
+        closer.Tick += (s, e) =>
+        {
+            foreach (System.Windows.Forms.Form box in System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().ToList())
+            {
+                Shown.Add(new[] { box.Text, EndingScene.Get<string>(box, "msgbox_text") });
+                box.Close();
+            }
+        };
+        closer.Start();
+    }
+
+    public void Dispose() { closer.Stop(); closer.Dispose(); }
+}
