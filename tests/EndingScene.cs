@@ -69,9 +69,9 @@ public static class EndingScene
         return new NPCMessage { text = text, readSpeed = 0.01f, postPauseTime = postPauseTime, eventToPerform = eventToPerform, isEmpty = eventToPerform != null };
     }
 
-    public static List<NPCMessage> Lines(int count, string text = "Hi")
+    public static List<NPCMessage> Lines(int count, string text = ".", float postPauseTime = 0.05f)
     {
-        return Enumerable.Range(0, count).Select(i => Line(text)).ToList();
+        return Enumerable.Range(0, count).Select(i => Line(text, null, postPauseTime)).ToList();
     }
 
     // A message box as the code walks it: Container (Text, Box, HouseText) and a talking sound.
@@ -137,6 +137,32 @@ public static class EndingScene
         cam.SetActive(true);
         g.SetActive(true);
         return player;
+    }
+
+    // The buddy's arm of the 3D world (ArmChunk/BuddyArm/Sub/Spot/BuddyHand/Model), awake and hidden until the ending shows it.
+    public static BuddyHandController3D BuddyHand()
+    {
+        GameObject arm = Sleeping("BuddyArm", Child("ArmChunk", Child("Arms", null).transform).transform);
+        Transform t = arm.transform;
+        foreach (string name in new[] { "Sub", "Spot", "BuddyHand", "Model" }) t = Child(name, t).transform;
+        BuddyHandController3D hand = arm.AddComponent<BuddyHandController3D>();
+        hand.enabled = false;
+        BootScene.Set(hand, "humController", Sleeping("Hum").AddComponent<ThemHumController>());
+        arm.SetActive(true);
+        arm.SetActive(false);
+        return hand;
+    }
+
+    // Them, giant, over the 3D ending world: a glitching mesh under a parent.
+    public static GiantThem Them()
+    {
+        GameObject g = Sleeping("GiantThem", Child("ThemRoot", null).transform);
+        g.AddComponent<MeshFilter>();
+        g.AddComponent<MeshRenderer>();
+        g.AddComponent<CharacterGlitch3D>();
+        GiantThem them = g.AddComponent<GiantThem>();
+        g.SetActive(true);
+        return them;
     }
 
     public static Transform PlayerCamera() { return global::Player3D.player.transform.GetChild(0); }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
@@ -117,5 +118,92 @@ public class EndingTests
         EndingScene.Until(() => Host.HasQuit, 2.5f);
         Assert.Equal(1, ZPlayerPrefs.GetInt("UnlockedSong_" + (int)SongPlayer.Song.Gone));
         Assert.Equal(4, ZPlayerPrefs.GetInt("GameSection"));
+    }
+
+    [Fact]
+    public void TheBadEndingGlitchesByLineCrashesIntoTalkingWindowsAndStopsFreezingAfterwards()
+    {
+        Game.Start();
+        EndingScene.Player3D();
+        Transform cam = EndingScene.PlayerCamera();
+        EndingScene.BuddyHand();
+        GiantThem them = EndingScene.Them();
+        var windows = new List<NPC>();
+        for (int i = 0; i < 2; i++)
+        {
+            windows.Add(EndingScene.Npc("Window" + i, EndingScene.Lines(1, "Help", 99f), cam.GetChild(8), true));
+            windows[i].GetComponent<MessageBox>().enabled = false;
+        }
+        GameObject errors = EndingScene.Sleeping("BadEndingErrors");
+        for (int i = 0; i < 3; i++) EndingScene.Child("Error" + i, errors.transform, false).AddComponent<ObjectShaker>();
+        errors.AddComponent<BadEndingErrorManager>();
+        errors.SetActive(true);
+
+        var lines = EndingScene.Lines(57);
+        lines[50].postPauseTime = 9f;
+        lines.Add(EndingScene.Line(""));
+        NPC npc = EndingScene.Npc("Them", lines, null, false, false);
+        npc.MessageBoxObject.AddComponent<MessageBoxBreaker>().enabled = false;
+        BadEndingEffectManager effects = npc.gameObject.AddComponent<BadEndingEffectManager>();
+        lines[57].eventToPerform = effects;
+        AudioSource buzz = npc.gameObject.AddComponent<AudioSource>(), hum = npc.gameObject.AddComponent<AudioSource>(), stat = npc.gameObject.AddComponent<AudioSource>();
+        stat.enabled = false;
+        foreach (var f in new (string, object)[] { ("glitchBuzzSrc", buzz), ("staticSrc", stat), ("humSrc", hum), ("audioList", new[] { buzz, hum }) })
+            BootScene.Set(effects, f.Item1, f.Item2);
+        npc.gameObject.SetActive(true);
+        Game.Run(0.4f);
+        Assert.Equal(2, errors.transform.Cast<Transform>().Count(e => e.gameObject.activeSelf));
+        Assert.True(BuddyHandController3D.buddyHand.gameObject.activeSelf);
+
+        npc.InitiateDialouge();
+        MessageBox box = EndingScene.BoxOf(npc);
+        EndingScene.Until(() => box.currentMessage > 11);
+        Assert.True(buzz.volume > 0 && hum.volume == buzz.volume);
+        Assert.InRange(cam.GetComponent<Kino.AnalogGlitch>().scanLineJitter, 0.05f, 0.2f);
+        EndingScene.Until(() => box.currentMessage > 48);
+        Assert.True(stat.enabled);
+        Assert.Equal(500f, OldAssetManager.spinSpeed);
+        Assert.Equal(1f, them.GetComponent<CharacterGlitch3D>().meshShatterPointOffset);
+        bool froze = false;
+        EndingScene.Until(() => { froze |= Time.timeScale == 0; return box.currentMessage > 55; }, 60f);
+        Assert.True(froze);
+        Assert.True(npc.MessageBoxObject.GetComponent<MessageBoxBreaker>().enabled);
+        EndingScene.Until(() => box.currentMessage == 57);
+        Assert.Equal(0f, Time.timeScale);
+
+        Game.Run(5.5f);
+        Assert.False(Player3D.player.enabled);
+        Assert.False(FPSCamera.cam.enabled);
+        Assert.Equal(600, cam.GetComponent<Assets.Scripts.Cam.Effects.RetroSize>().horizontalResolution);
+        Assert.Equal(400, cam.GetComponent<Assets.Scripts.Cam.Effects.RetroSize>().verticalResolution);
+        Assert.All(windows, w => Assert.True(w.initiated && w.GetComponent<MessageBox>().enabled));
+        Assert.False(errors.activeSelf);
+        Assert.True(cam.GetChild(10).gameObject.activeSelf);
+        Assert.Contains(SteamAchievementUnlock.Achievement.FORGIVE_ME, SteamAchievementUnlock.unlocked);
+        float after = Time.timeScale;
+        Assert.True(after > 0);
+        Game.Run(10f);
+        Assert.Equal(after, Time.timeScale);
+        Assert.Empty(Host.Errors);
+    }
+
+    [Theory]
+    [InlineData(9, SongPlayer.Song.ScaredOfYou)]
+    [InlineData(10, SongPlayer.Song.YouAndI)]
+    [InlineData(11, null)]
+    public void TheBadAndNeutralEndingsQuitWithTheSongOfTheirScene(int buildIndex, SongPlayer.Song? song)
+    {
+        Game.Start();
+        Host.RegisterScene(buildIndex, "Ending", () => { });
+        Host.LoadScene(buildIndex);
+        var lines = new List<NPCMessage> { EndingScene.Line("Bye"), EndingScene.Line("") };
+        NPC npc = EndingScene.Npc("Buddy", lines, null, false, false);
+        lines[1].eventToPerform = npc.gameObject.AddComponent<Event_EndBadEnding>();
+        npc.gameObject.SetActive(true);
+        npc.InitiateDialouge();
+        EndingScene.Until(() => Host.HasQuit, 2f);
+        Assert.Equal(4, ZPlayerPrefs.GetInt("GameSection"));
+        foreach (SongPlayer.Song s in System.Enum.GetValues(typeof(SongPlayer.Song)))
+            Assert.Equal(s == song ? 1 : 0, ZPlayerPrefs.GetInt("UnlockedSong_" + (int)s));
     }
 }

@@ -79,6 +79,7 @@ public class BadEndingEffectManager : NPC_Event
 
     void Crash()
     {
+        crashing = true;
         Time.timeScale = 0;
         StartCoroutine(CrashCountdown(5));
     }
