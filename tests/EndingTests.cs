@@ -206,4 +206,56 @@ public class EndingTests
         foreach (SongPlayer.Song s in System.Enum.GetValues(typeof(SongPlayer.Song)))
             Assert.Equal(s == song ? 1 : 0, ZPlayerPrefs.GetInt("UnlockedSong_" + (int)s));
     }
+
+    [Fact]
+    public void TheNeutralEndingCrashHidesThePlaygroundFreezesThePlayerNamesTheCrashLogAndGlitchesByLine()
+    {
+        Game.Start();
+        SecureSaveSetup.Unlock();
+        ZPlayerPrefs.SetString("Player_Name", "Sam");
+        ZPlayerPrefs.SetString("Buddy_Name", "Bob");
+        Transform swing = EndingScene.Child("Swing", null).transform;
+        Player3D player = EndingScene.Player3D();
+        player.transform.SetParent(swing, false);
+        Camera cam = EndingScene.PlayerCamera().GetComponent<Camera>();
+        GameObject glitches = EndingScene.Sleeping("Game3DGlitchManager");
+        glitches.AddComponent<Game3DGlitchManager>().enabled = false;
+        glitches.SetActive(true);
+
+        NPC npc = EndingScene.Npc("Crasher", EndingScene.Lines(53), null, false, false);
+        GameObject screen = EndingScene.Child("CrashScreen", npc.transform, false);
+        screen.transform.SetSiblingIndex(0);
+        TextMesh log = EndingScene.Child("CrashLog", screen.transform).AddComponent<TextMesh>();
+        log.text = "[PLAYER] and [BUDDY] stopped responding.";
+        NeutralEndCrash crasher = npc.gameObject.AddComponent<NeutralEndCrash>();
+        var playground = new[] { EndingScene.Child("Seesaw", null), EndingScene.Child("Ball", null), EndingScene.Child("Swings", null) };
+        Kino.AnalogGlitch original = EndingScene.Child("OriginalCam", null).AddComponent<Kino.AnalogGlitch>();
+        original.scanLineJitter = 0.3f;
+        foreach (var f in new (string, object)[] { ("crashLogText", log), ("seesaw", playground[0]), ("ball", playground[1]), ("swings", playground[2]),
+            ("endColorCam", EndingScene.Child("EndColorCam", null).AddComponent<Camera>()), ("originalGlitcher", original) })
+            BootScene.Set(crasher, f.Item1, f.Item2);
+        npc.gameObject.SetActive(true);
+        Host.Step(Game.Frame);
+
+        crasher.Crash();
+        Assert.All(playground, g => Assert.False(g.activeSelf));
+        Assert.Equal(0f, original.scanLineJitter);
+        Assert.Null(player.transform.parent);
+        Assert.Equal(new Vector3(-2.25f, 0.06f, -0.29f), player.transform.localPosition);
+        Assert.True(Player3D.Frozen());
+        Assert.True(screen.activeSelf);
+        Assert.Equal("Sam and Bob stopped responding.", log.text);
+        EndingScene.Until(() => npc.GetCurrentIndex() >= 30);
+        Assert.InRange(cam.GetComponent<Kino.AnalogGlitch>().scanLineJitter, 0.09f, 0.11f);
+        Assert.True(Game3DGlitchManager.manager.canTear);
+        EndingScene.Until(() => npc.GetCurrentIndex() > 50);
+        Host.Step(Game.Frame);
+        Assert.Equal(0.7f, cam.GetComponent<ObjectShaker>().contstantShakeAmount);
+        Assert.Equal(300f, SpriteFaller.fallSpeed);
+        EndingScene.Until(() => !npc.initiated);
+        Host.Step(Game.Frame);
+        Assert.Equal(0f, cam.GetComponent<Kino.AnalogGlitch>().scanLineJitter);
+        Assert.Equal(0f, cam.GetComponent<ObjectShaker>().contstantShakeAmount);
+        Assert.Empty(Host.Errors);
+    }
 }
