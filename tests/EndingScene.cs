@@ -172,11 +172,9 @@ public static class EndingScene
     {
         GameObject g = Sleeping("PartyManager");
         PartyManager manager = g.AddComponent<PartyManager>();
-        BootScene.Set(manager, "blackBars", Child("BlackBars", g.transform));
-        BootScene.Set(manager, "partyMenu", Child("PartyMenu", g.transform, false));
-        GameObject p = Child("Player", g.transform);
-        p.SetActive(false);
-        p.transform.SetSiblingIndex(0);
+        BootScene.Set(manager, "blackBars", Child("BlackBars", null));
+        BootScene.Set(manager, "partyMenu", Child("PartyMenu", null, false));
+        GameObject p = Child("Player", g.transform, false);
         p.tag = "Player";
         p.AddComponent<Animator>();
         Child("Sprite", p.transform);
@@ -189,12 +187,24 @@ public static class EndingScene
         p.SetActive(true);
         for (int i = 1; i <= 2; i++)
         {
-            GameObject member = Child("Member" + i, g.transform);
-            member.transform.SetSiblingIndex(i);
-            member.AddComponent<PartyFollower>().enabled = false;
+            Child("Member" + i, g.transform).AddComponent<PartyFollower>().enabled = false;
         }
         g.SetActive(true);
         return player;
+    }
+
+    // Serialized entries of a class the game keeps to itself, made as the scene file gives them.
+    public static Array Entries(string type, params object[][] fields)
+    {
+        Type t = typeof(NPC).Assembly.GetType(type);
+        Array entries = Array.CreateInstance(t, fields.Length);
+        for (int i = 0; i < fields.Length; i++)
+        {
+            object e = Activator.CreateInstance(t);
+            for (int f = 0; f < fields[i].Length; f += 2) BootScene.Set(e, (string)fields[i][f], fields[i][f + 1]);
+            entries.SetValue(e, i);
+        }
+        return entries;
     }
 
     // The colour palette the player's favourite colour picks.
