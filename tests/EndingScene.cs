@@ -22,6 +22,8 @@ public static class EndingScene
 
     public static AudioClip Blank(string name = "Sound", float seconds = 0.5f) { return AudioClip.Create(name, (int)(44100 * seconds), 1, 44100, false); }
 
+    public static Sprite BlankSprite() { return Sprite.Create(new Texture2D(2, 2), new Rect(0, 0, 2, 2), new Vector2(1, 1), 100); }
+
     // An object built inactive, so that its components wake with their serialized fields already set (call SetActive(true) after).
     public static GameObject Sleeping(string name, Transform parent = null)
     {
@@ -39,16 +41,22 @@ public static class EndingScene
         return g;
     }
 
-    // The main camera of the 2D/2.5D scenes: glitch effect, shaker, animator and a first child the boxes hang from.
-    public static Camera MainCamera(Transform parent = null)
+    // The main camera of the 2.5D scenes, with the palette it takes its colour from: glitch effect, shaker, animator,
+    // the party follower and its black bars, and a first child the boxes hang from.
+    public static Camera MainCamera()
     {
-        GameObject g = Sleeping("Main Camera", parent);
+        Palette(Color.red, Color.gray);
+        GameObject g = Sleeping("Main Camera");
         g.tag = "MainCamera";
         Camera cam = g.AddComponent<Camera>();
         g.AddComponent<AnalogGlitch>();
         g.AddComponent<ObjectShaker>();
         g.AddComponent<Animator>();
         Child("BoxHolder", g.transform);
+        Transform bars = Child("BlackBars", null).transform;
+        Child("Bottom", bars);
+        Child("Top", bars);
+        BootScene.Set(g.AddComponent<PartyCameraFollower>(), "blackBars", bars);
         g.SetActive(true);
         return cam;
     }
@@ -86,6 +94,11 @@ public static class EndingScene
         BootScene.Set(box, "textSound", Blank("Talk", 0.05f));
         return box;
     }
+
+    // A material of its own, as a renderer gives one; and the dissolve value the shaders read from it.
+    public static Material Material() { return Child("Material", null).AddComponent<MeshRenderer>().material; }
+
+    public static float Dissolve(Material m) { return (float)Get<Dictionary<string, object>>(m, "values")["_DissolveValue"]; }
 
     public static TextMesh Text(MessageBox box) { return box.transform.GetChild(0).GetChild(0).GetComponent<TextMesh>(); }
 
@@ -210,6 +223,7 @@ public static class EndingScene
     // The colour palette the player's favourite colour picks.
     public static void Palette(Color favourite, Color camera)
     {
+        SecureSaveSetup.Unlock();
         ZPlayerPrefs.SetString("Player_Color", "Red");
         GameObject g = Sleeping("EnvironmentSpriteFactory");
         BootScene.Set(g.AddComponent<EnvironmentSpriteFactory>(), "environmentPalettes",

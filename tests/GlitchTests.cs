@@ -92,4 +92,86 @@ public class GlitchTests
         Game.Run(0.3f);
         Assert.Equal(text, EndingScene.Get<TextMesh>(reader, "textMesh").text);
     }
+
+    [Fact]
+    public void GronchosEndShakesAndGlitchesFromLine45ThenCrashesWithABoxAndTheFightGoesOn()
+    {
+        Game.Start();
+        Camera cam = EndingScene.MainCamera();
+        var shakers = new[] { EndingScene.Child("Groncho", null).AddComponent<ObjectShaker>() };
+        var buddyShakers = new[] { EndingScene.Child("BuddyBox", null).AddComponent<ObjectShaker>() };
+        Transform masks = EndingScene.Child("Masks", null).transform;
+        EndingScene.Child("Mask", masks);
+        GameObject crashed = EndingScene.Child("Crashed", null, false), fill = EndingScene.Child("FavoriteColorFill", null, false), stage = EndingScene.Child("Stage", null);
+        fill.AddComponent<SpriteRenderer>();
+        AudioSource bass = EndingScene.Child("Bass", null).AddComponent<AudioSource>();
+        Material dissolve = EndingScene.Material();
+        NPC fight = EndingScene.Npc("EndingFight", EndingScene.Lines(1, "Fight", 99f));
+
+        var lines = EndingScene.Lines(50);
+        lines.Add(EndingScene.Line(""));
+        NPC npc = EndingScene.Npc("Groncho", lines, null, false, false);
+        GronchoEndGlitch glitch = npc.gameObject.AddComponent<GronchoEndGlitch>();
+        lines[50].eventToPerform = glitch;
+        foreach (var f in new (string, object)[] { ("shakeables", shakers), ("buddyBoxShakeables", buddyShakers), ("glitchParent", masks), ("crashedGameobject", crashed),
+            ("favoriteColorFill", fill), ("dissolveMat", dissolve), ("bassEffect", bass), ("blackScreen", EndingScene.Child("Black", null, false)),
+            ("disableDuringCrash", new[] { stage }), ("endingFightNPC", fight) })
+            BootScene.Set(glitch, f.Item1, f.Item2);
+        npc.gameObject.SetActive(true);
+        Host.Step(Game.Frame);
+        Assert.Equal(Color.red, fill.GetComponent<SpriteRenderer>().color);
+        Assert.Equal(0.35f, EndingScene.Dissolve(dissolve));
+        Assert.True(shakers[0].isShaking);
+        Vector3 mask = masks.GetChild(0).localPosition;
+        Game.Run(0.1f);
+        Assert.NotEqual(mask, masks.GetChild(0).localPosition);
+
+        npc.InitiateDialouge();
+        EndingScene.Until(() => EndingScene.BoxOf(npc).currentMessage == 44);
+        Assert.Equal(1f, bass.pitch);
+        Assert.False(buddyShakers[0].isShaking);
+        EndingScene.Until(() => EndingScene.BoxOf(npc).currentMessage == 48);
+        Host.Step(Game.Frame);
+        Assert.InRange(bass.pitch, 1.4f, 1.7f);
+        Assert.InRange(cam.GetComponent<Kino.AnalogGlitch>().scanLineJitter, 0.15f, 0.25f);
+        Assert.True(buddyShakers[0].isShaking);
+        EndingScene.Until(() => EndingScene.BoxOf(npc).currentMessage == 50);
+        Game.Run(1f);
+        Assert.Equal(0f, Time.timeScale);
+        Assert.True(crashed.activeSelf);
+        Assert.False(bass.gameObject.activeSelf);
+        using (var boxes = new CrashBoxes())
+        {
+            Game.Run(5.5f);
+            Assert.Equal(new[] { "CRITICAL ERROR" }, boxes.Shown.Select(b => b[0]));
+            Assert.False(fight.initiated);
+            Game.Run(5.5f);
+        }
+        Assert.Equal(1f, Time.timeScale);
+        Assert.True(fill.activeSelf);
+        Assert.False(stage.activeSelf);
+        Assert.True(fight.initiated);
+        Assert.True(Terminal.canQuit);
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void AGlitchMaskCyclesItsSprites()
+    {
+        Game.Start();
+        GameObject g = EndingScene.Sleeping("GlitchMask");
+        SpriteMask mask = g.AddComponent<SpriteMask>();
+        GlitchMask glitch = g.AddComponent<GlitchMask>();
+        var sprites = new[] { EndingScene.BlankSprite(), EndingScene.BlankSprite() };
+        BootScene.Set(glitch, "glitchUpdateTime", 0.1f);
+        BootScene.Set(glitch, "sprites", sprites);
+        g.SetActive(true);
+        var shown = new List<Sprite>();
+        for (int i = 0; i < 14; i++)
+        {
+            Host.Step(Game.Frame);
+            if (shown.LastOrDefault() != mask.sprite) shown.Add(mask.sprite);
+        }
+        Assert.Equal(new[] { sprites[0], sprites[1], sprites[0], sprites[1] }, shown.Take(4));
+    }
 }
