@@ -174,4 +174,30 @@ public class GlitchTests
         }
         Assert.Equal(new[] { sprites[0], sprites[1], sprites[0], sprites[1] }, shown.Take(4));
     }
+
+    [Fact]
+    public void TheGlitchIslandShowsItsPiecesOneTimerAfterAnotherThenTheEndNpcTalks()
+    {
+        Game.Start();
+        NPC end = EndingScene.Npc("EndGlitch", EndingScene.Lines(1, "Oh", 99f));
+        GameObject g = EndingScene.Sleeping("GlitchIsland");
+        for (int i = 0; i < 3; i++) EndingScene.Child("Piece" + i, g.transform, false);
+        GlitchIslandController island = g.AddComponent<GlitchIslandController>();
+        BootScene.Set(island, "waitTimers", new List<float> { 0.5f, 1f, 0.5f });
+        BootScene.Set(island, "endGlitchNPC", end);
+        g.SetActive(true);
+        System.Func<int> shown = () => g.transform.Cast<Transform>().Count(t => t.gameObject.activeSelf);
+        Game.Run(0.4f);
+        Assert.Equal(0, shown());
+        Game.Run(0.2f);
+        Assert.Equal(1, shown());
+        Game.Run(0.8f);
+        Assert.Equal(1, shown());
+        Game.Run(0.3f);
+        Assert.Equal(2, shown());
+        Assert.False(end.initiated);
+        Game.Run(0.5f);
+        Assert.Equal(3, shown());
+        Assert.True(end.initiated);
+    }
 }
