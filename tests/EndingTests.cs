@@ -258,4 +258,75 @@ public class EndingTests
         Assert.Equal(0f, cam.GetComponent<ObjectShaker>().contstantShakeAmount);
         Assert.Empty(Host.Errors);
     }
+
+    [Fact]
+    public void TheEndingWorldsOldSpritesTeleportSwapSnapAndSpinRoundTortleyAsThemsJitterDecays()
+    {
+        Game.Start();
+        EndingScene.Player3D();
+        Kino.AnalogGlitch glitch = EndingScene.PlayerCamera().GetComponent<Kino.AnalogGlitch>();
+        EndingScene.BuddyHand();
+        Transform tortley = EndingScene.Child("Tortley", null).transform;
+        tortley.position = new Vector3(100, 0, 0);
+        GameObject assets = EndingScene.Sleeping("OldAssets");
+        OldAssetManager manager = assets.AddComponent<OldAssetManager>();
+        var sprites = new[] { EndingScene.BlankSprite(), EndingScene.BlankSprite() };
+        BootScene.Set(manager, "oldSprites", sprites);
+        BootScene.Set(manager, "tortley", tortley);
+        var olds = new List<OldAssetBreaker>();
+        for (int i = 0; i < 2; i++)
+        {
+            GameObject old = EndingScene.Child("Old" + i, assets.transform);
+            old.AddComponent<SpriteRenderer>();
+            olds.Add(old.AddComponent<OldAssetBreaker>());
+            BootScene.Set(olds[i], "tortley", tortley);
+        }
+        assets.SetActive(true);
+        EndingScene.Them();
+        Host.Step(Game.Frame);
+        Assert.InRange(glitch.scanLineJitter, 0.45f, 0.5f);
+        Assert.True(BuddyHandController3D.buddyHand.gameObject.activeSelf);
+        System.Func<OldAssetBreaker, float> round = o => new Vector2(o.transform.position.x - 100, o.transform.position.z).magnitude;
+        foreach (OldAssetBreaker o in olds)
+        {
+            Assert.Contains(o.GetComponent<SpriteRenderer>().sprite, sprites);
+            Assert.InRange(round(o), 14f, 85f);
+            Assert.InRange(o.transform.position.y, 0f, 40f);
+        }
+        float before = round(olds[0]);
+        Vector3 at = olds[0].transform.position;
+        Host.Step(Game.Frame);
+        Assert.NotEqual(at, olds[0].transform.position);
+        Assert.Equal(before, round(olds[0]), 2);
+        var seen = new HashSet<Vector3>();
+        for (int i = 0; i < 30; i++)
+        {
+            Host.Step(Game.Frame);
+            seen.Add(olds[0].transform.localEulerAngles);
+        }
+        Assert.True(seen.Count >= 3);
+        Assert.DoesNotContain(Vector3.zero, seen);
+        Assert.InRange(glitch.scanLineJitter, 0.12f, 0.15f);
+    }
+
+    [Fact]
+    public void Them3DMakesItsColliderATriggerAndItsShakeAnimationEventJittersTheCamera()
+    {
+        Game.Start();
+        Camera cam = EndingScene.Child("Camera", null).AddComponent<Camera>();
+        Kino.AnalogGlitch glitch = cam.gameObject.AddComponent<Kino.AnalogGlitch>();
+        GameObject g = EndingScene.Sleeping("Them");
+        MeshFilter filter = g.AddComponent<MeshFilter>();
+        BoxCollider box = g.AddComponent<BoxCollider>();
+        ThemAnimator3D them = g.AddComponent<ThemAnimator3D>();
+        BootScene.Set(them, "useScanLines", true);
+        BootScene.Set(them, "targetCam", cam);
+        g.SetActive(true);
+        Assert.True(box.isTrigger);
+        Host.Step(Game.Frame);
+        typeof(ThemAnimator3D).GetMethod("AttemptShake", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(them, null);
+        Assert.Equal(0.5f, glitch.scanLineJitter);
+        Game.Run(0.5f);
+        Assert.InRange(glitch.scanLineJitter, 0.2f, 0.3f);
+    }
 }
