@@ -200,4 +200,133 @@ public class GlitchTests
         Assert.Equal(3, shown());
         Assert.True(end.initiated);
     }
+
+    [Fact]
+    public void TheEndColorTearTearsWithASoundNowAndThen()
+    {
+        Game.Start();
+        Material mat = EndingScene.Material();
+        GameObject g = EndingScene.Sleeping("EndColorTear");
+        AudioSource src = g.AddComponent<AudioSource>();
+        EndColorTear tear = g.AddComponent<EndColorTear>();
+        BootScene.Set(tear, "mat", mat);
+        BootScene.Set(tear, "breakSounds", new[] { EndingScene.Blank("Break", 3f) });
+        g.SetActive(true);
+        float t = 0, began = -1, ended = -1;
+        for (; t < 7f && ended < 0; t += Game.Frame)
+        {
+            Host.Step(Game.Frame);
+            float value = EndingScene.Dissolve(mat);
+            if (began < 0 && src.isPlaying) began = t;
+            if (began >= 0 && t > began + 0.1f)
+            {
+                if (src.isPlaying) Assert.InRange(value, 0.2f, 0.45f);
+                else ended = t;
+            }
+            if (began < 0) Assert.Equal(0f, value);
+        }
+        Assert.InRange(began, 1.7f, 4.8f);
+        Assert.InRange(ended - began, 0.7f, 1.8f);
+        Host.Step(Game.Frame);
+        Assert.Equal(0f, EndingScene.Dissolve(mat));
+    }
+
+    [Fact]
+    public void TheRallerenGlitchLoopKeepsBreakingItsDissolve()
+    {
+        Game.Start();
+        Material mat = EndingScene.Material();
+        GameObject g = EndingScene.Sleeping("RallerenGlitchLoop");
+        g.AddComponent<AudioSource>();
+        BootScene.Set(g.AddComponent<RallerenGlitchLoop>(), "dissolveMat", mat);
+        g.SetActive(true);
+        var values = new HashSet<float>();
+        for (int i = 0; i < 10; i++)
+        {
+            Game.Run(0.1f);
+            values.Add(EndingScene.Dissolve(mat));
+        }
+        Assert.True(values.Count > 5);
+        Assert.All(values, v => Assert.InRange(v, 0.6f, 1f));
+    }
+
+    [Fact]
+    public void TheChangelogIsTypedThenHiddenWithAColourDrift()
+    {
+        Game.Start();
+        Camera cam = EndingScene.MainCamera();
+        GameObject log = EndingScene.Child("Changelog", null);
+        GameObject g = EndingScene.Sleeping("Printer", log.transform);
+        TextMesh text = g.AddComponent<TextMesh>();
+        g.AddComponent<AudioSource>();
+        ChangelogPrinter printer = g.AddComponent<ChangelogPrinter>();
+        BootScene.Set(printer, "changeLines", new List<string> { "v1.1", "Fixed" });
+        BootScene.Set(printer, "textSound", EndingScene.Blank("Type", 0.05f));
+        BootScene.Set(printer, "characterTime", 0.05f);
+        g.SetActive(true);
+        Host.Step(Game.Frame);
+        Assert.Equal(0.15f, cam.GetComponent<Kino.AnalogGlitch>().scanLineJitter);
+        Assert.Equal("v", text.text);
+        Assert.True(g.GetComponent<AudioSource>().isPlaying);
+        EndingScene.Until(() => !log.activeSelf, 2f);
+        Assert.Equal("v1.1\nFixed\n", text.text);
+        Assert.Equal(0.25f, cam.GetComponent<Kino.AnalogGlitch>().colorDrift);
+        Assert.Equal(0f, cam.GetComponent<Kino.AnalogGlitch>().scanLineJitter);
+    }
+
+    [Theory]
+    [InlineData(0)]
+    [InlineData(1)]
+    public void AGlitchEventPulsesColourDriftOrShakeAndHandsTheCameraBackToItsAnimator(int type)
+    {
+        Game.Start();
+        Camera cam = EndingScene.MainCamera();
+        Kino.AnalogGlitch glitch = cam.GetComponent<Kino.AnalogGlitch>();
+        var lines = new List<NPCMessage> { EndingScene.Line(""), EndingScene.Line("Huh", null, 99f) };
+        NPC npc = EndingScene.Npc("Glitcher", lines, null, false, false);
+        Event_PerformGlitchEffect effect = npc.gameObject.AddComponent<Event_PerformGlitchEffect>();
+        lines[0].eventToPerform = effect;
+        BootScene.Set(effect, "mType", System.Enum.ToObject(typeof(Event_PerformGlitchEffect).GetNestedType("glitchEffectType", System.Reflection.BindingFlags.NonPublic), type));
+        BootScene.Set(effect, "postIntensity", 0.05f);
+        npc.gameObject.SetActive(true);
+        Host.Step(Game.Frame);
+        npc.InitiateDialouge();
+        System.Func<float> value = () => type == 0 ? glitch.colorDrift : glitch.horizontalShake;
+        Assert.False(cam.GetComponent<Animator>().enabled);
+        Assert.Equal(1, EndingScene.BoxOf(npc).currentMessage);
+        Game.Run(0.3f);
+        Assert.Equal(0.25f, value());
+        Assert.Equal(0f, type == 0 ? glitch.horizontalShake : glitch.colorDrift);
+        Game.Run(0.5f);
+        Assert.Equal(0.05f, value());
+        Assert.True(cam.GetComponent<Animator>().enabled);
+    }
+
+    [Fact]
+    public void TheScreenTearOverlayComesOnForOneToThreeSecondsAndGoesOffForFiveToNine()
+    {
+        Game.Start();
+        GameObject g = EndingScene.Sleeping("ScreenTear");
+        GameObject overlay = EndingScene.Child("Tear", null, false);
+        BootScene.Set(g.AddComponent<ScreenTearController>(), "tearParent", overlay);
+        g.SetActive(true);
+        var spells = new List<float>();
+        bool on = false;
+        float spell = 0;
+        for (int i = 0; i < 400; i++)
+        {
+            Host.Step(Game.Frame);
+            spell += Game.Frame;
+            if (overlay.activeSelf == on) continue;
+            spells.Add(spell);
+            on = overlay.activeSelf;
+            spell = 0;
+        }
+        Assert.True(spells.Count >= 4);
+        for (int i = 1; i < spells.Count; i++)
+        {
+            if (i % 2 == 1) Assert.InRange(spells[i], 0.95f, 3.85f);
+            else Assert.InRange(spells[i], 4.7f, 8.85f);
+        }
+    }
 }
