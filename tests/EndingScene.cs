@@ -126,7 +126,7 @@ public static class EndingScene
     public static Player3D Player3D()
     {
         GameObject g = Sleeping("Player3D");
-        g.AddComponent<Rigidbody>();
+        g.AddComponent<Rigidbody>().useGravity = false;
         Player3D player = g.AddComponent<Player3D>();
         BootScene.Set(player, "interactUI", Child("InteractUI", g.transform, false).AddComponent<SpriteRenderer>().gameObject);
         BootScene.Set(player, "narratorBox", Child("NarratorBox", g.transform, false));
@@ -190,6 +190,8 @@ public static class EndingScene
         GameObject p = Child("Player", g.transform, false);
         p.tag = "Player";
         p.AddComponent<Animator>();
+        p.AddComponent<Rigidbody>().useGravity = false;
+        p.AddComponent<BoxCollider>().size = new Vector3(0.5f, 1f, 0.5f);
         Child("Sprite", p.transform);
         Child("Shadow", p.transform).AddComponent<SpriteRenderer>();
         Player2_5D player = p.AddComponent<Player2_5D>();

@@ -102,7 +102,7 @@ public class MayorHallwayGlitch : MonoBehaviour {
 
                 if (Input.GetKey(KeyCode.S) == true || Input.GetKey(KeyCode.DownArrow) == true) { 
 
-                    if (forwardTimer >= 0.5f) {
+                    if (backTimer >= 0.5f) {
 
                         UpdateDistance();
                         UpdateFloorShake();
