@@ -329,4 +329,109 @@ public class GlitchTests
             else Assert.InRange(spells[i], 4.7f, 8.85f);
         }
     }
+
+    [Fact]
+    public void TheTallMansArmReachesForThePlayerGrabsWhenItsHandShowsAndHoldsThemFiveSeconds()
+    {
+        Game.Start();
+        Camera cam = EndingScene.MainCamera();
+        Kino.AnalogGlitch glitch = cam.GetComponent<Kino.AnalogGlitch>();
+        Player2_5D player = EndingScene.Party();
+        GameObject abyss = EndingScene.Sleeping("AbyssDoor");
+        AbyssDoorGlitch abyssGlitch = abyss.AddComponent<AbyssDoorGlitch>();
+        GameObject body = EndingScene.Sleeping("TallMan");
+        DissolveController dissolve = body.AddComponent<DissolveController>();
+        BootScene.Set(dissolve, "mat", EndingScene.Material());
+        GameObject shoulder = EndingScene.Child("Shoulder", body.transform);
+        shoulder.AddComponent<SpriteRenderer>();
+        GameObject arm = EndingScene.Child("Arm", shoulder.transform);
+        arm.transform.position = new Vector3(0, 0.5f, 5);
+        GameObject reach = EndingScene.Child("Reach", arm.transform, false);
+        GameObject hand = EndingScene.Child("Hand", reach.transform, false);
+        EndingScene.Child("Fingers", hand.transform);
+        EndingScene.Child("Palm", hand.transform);
+        TallManArmV2 tallArm = arm.AddComponent<TallManArmV2>();
+        Material plain = EndingScene.Material();
+        foreach (var f in new (string, object)[] { ("hand", hand.transform), ("defaultSpriteMat", plain), ("abyssGlitch", abyssGlitch) })
+            BootScene.Set(tallArm, f.Item1, f.Item2);
+        body.SetActive(true);
+        Game.Run(0.5f);
+        Assert.Equal(5f - 0.6f, arm.transform.localScale.z, 3);
+        Assert.False(hand.activeSelf);
+
+        reach.SetActive(true);
+        Host.Step(Game.Frame);
+        Assert.True(hand.activeSelf);
+        Assert.Same(hand.transform, player.transform.parent);
+        Assert.True(player.Frozen());
+        Assert.False(abyssGlitch.enabled);
+        Assert.True(dissolve.dissolveOut);
+        Assert.Equal(0.1f, glitch.scanLineJitter);
+        Assert.Equal(0.3f, glitch.colorDrift);
+        Game.Run(0.2f);
+        Assert.Equal(new Vector3(-0.52f, 0.15f, -0.017f), player.transform.localPosition);
+        Assert.False(cam.GetComponent<PartyCameraFollower>().enabled);
+        Assert.Equal(Player2_5D.direction.DOWN, player.currentDir);
+        Game.Run(4.5f);
+        Assert.Equal(0.1f, glitch.scanLineJitter);
+        Game.Run(1f);
+        Assert.Equal(0f, glitch.scanLineJitter);
+        Assert.InRange(glitch.colorDrift, 0.05f, 0.2f);
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void TheTallMansListenerMirrorsTheLineOfItsTargetOverDeepMusic()
+    {
+        Game.Start();
+        AudioSource music = EndingScene.Music();
+        AudioSource hum = EndingScene.Child("Hum", null).AddComponent<AudioSource>();
+        hum.pitch = 1f;
+        NPC target = EndingScene.Npc("TallMan", new List<NPCMessage> { EndingScene.Line("A", null, 0.5f), EndingScene.Line("B", null, 0.5f), EndingScene.Line("C", null, 0.5f) });
+        var lines = new List<NPCMessage> { EndingScene.Line("a"), EndingScene.Line("b"), EndingScene.Line("") };
+        NPC listener = EndingScene.Npc("Echo", lines, null, false, false);
+        lines[2].eventToPerform = listener.gameObject.AddComponent<NPC_Event>();
+        TallManNPCListener echo = listener.gameObject.AddComponent<TallManNPCListener>();
+        foreach (var f in new (string, object)[] { ("targetNPC", target), ("humSrc", hum), ("music", EndingScene.Blank("Deep", 30f)) })
+            BootScene.Set(echo, f.Item1, f.Item2);
+        listener.gameObject.SetActive(true);
+        Host.Step(Game.Frame);
+        Assert.Equal("PAUSE", lines[2].text);
+        Assert.Null(lines[2].eventToPerform);
+        target.InitiateDialouge();
+        listener.InitiateDialouge();
+        Host.Step(Game.Frame);
+        Assert.Equal(-0.75f, music.pitch);
+        Assert.Equal(0.4f, hum.volume);
+        Assert.Equal(1.5f, hum.pitch);
+        EndingScene.Until(() => target.GetCurrentIndex() == 1);
+        Game.Run(0.2f);
+        Assert.Equal(1, EndingScene.BoxOf(listener).currentMessage);
+        Assert.StartsWith("b", EndingScene.Text(EndingScene.BoxOf(listener)).text);
+        EndingScene.Until(() => !target.initiated, 5f);
+        Host.Step(Game.Frame);
+        Assert.False(listener.initiated);
+        Assert.False(listener.MessageBoxObject.activeSelf);
+    }
+
+    [Fact]
+    public void EachFloaterTalksAndAddsDriftAndShake()
+    {
+        Game.Start();
+        Camera cam = EndingScene.MainCamera();
+        var floaters = new List<NPC>();
+        for (int i = 0; i < 3; i++)
+        {
+            NPC npc = EndingScene.Npc("Floater" + i, EndingScene.Lines(1, "Up", 99f), null, false, false);
+            npc.gameObject.AddComponent<ObjectShaker>();
+            npc.gameObject.AddComponent<NPCFloater>();
+            npc.gameObject.SetActive(true);
+            floaters.Add(npc);
+            Host.Step(Game.Frame);
+            Assert.Equal(Mathf.Lerp(0f, 0.15f, (i + 1) / 12f), cam.GetComponent<Kino.AnalogGlitch>().colorDrift);
+        }
+        Assert.All(floaters, f => Assert.True(f.initiated));
+        Assert.All(floaters, f => Assert.Equal(0.025f, f.GetComponent<ObjectShaker>().contstantShakeAmount, 4));
+        Assert.True(cam.GetComponent<ObjectShaker>().isShaking);
+    }
 }
