@@ -222,6 +222,8 @@ public static class EndingScene
         return entries;
     }
 
+    public static bool Triggered(Animator animator, string trigger) { return Get<HashSet<string>>(animator, "triggers").Contains(trigger); }
+
     // The colour palette the player's favourite colour picks.
     public static void Palette(Color favourite, Color camera)
     {
