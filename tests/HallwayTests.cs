@@ -73,9 +73,8 @@ public class HallwayTests
         Assert.All(hallway.transform.Cast<Transform>(), c => Assert.True(c.gameObject.activeSelf));
         Assert.True(PartyManager.UILocked);
         EndingScene.Until(() => !talk.initiated);
+        EndingScene.Until(() => hallway.transform.Cast<Transform>().Max(c => c.position.z) >= 50f, 2f);
         Game.Run(3f);
-        Assert.True(hallway.transform.Cast<Transform>().Max(c => c.position.z) >= 40f);
-        Assert.True(hallway.transform.Cast<Transform>().Max(c => c.position.z) > player.transform.position.z);
         Assert.True(hallway.transform.Cast<Transform>().Any(c => c.GetChild(4).gameObject.activeSelf));
         Assert.True(hallway.transform.Cast<Transform>().Any(c => c.GetChild(2).GetComponent<SplitGlitch>().intensity > 0));
         EndingScene.Until(() => house.activeSelf, 20f);
@@ -94,6 +93,8 @@ public class HallwayTests
         MayorHallwayGlitch hallway = InTheHallway(out reset);
         Hold(key, 1.5f);
         Assert.InRange(EndingScene.Get<float>(hallway, "currentDistance"), 0.9f, 1.1f);
+        var cells = hallway.transform.Cast<Transform>().Select(c => c.position.z).ToList();
+        Assert.True(key == KeyCode.W ? cells.Max() >= 50f : cells.Min() <= 0f);
     }
 
     [Fact]
