@@ -307,6 +307,7 @@ public class EndingTests
         Assert.True(seen.Count >= 3);
         Assert.DoesNotContain(Vector3.zero, seen);
         Assert.InRange(glitch.scanLineJitter, 0.12f, 0.15f);
+        EndingScene.Until(() => System.Math.Abs(round(olds[0]) - before) > 0.01f, 6f);
     }
 
     [Fact]
