@@ -83,7 +83,7 @@ public static class EndingScene
     }
 
     // A message box as the code walks it: Container (Text, Box, HouseText) and a talking sound.
-    public static MessageBox Box(GameObject g)
+    static MessageBox Box(GameObject g)
     {
         g.AddComponent<AudioSource>();
         MessageBox box = g.AddComponent<MessageBox>();
@@ -225,7 +225,7 @@ public static class EndingScene
     public static bool Triggered(Animator animator, string trigger) { return Get<HashSet<string>>(animator, "triggers").Contains(trigger); }
 
     // The colour palette the player's favourite colour picks.
-    public static void Palette(Color favourite, Color camera)
+    static void Palette(Color favourite, Color camera)
     {
         SecureSaveSetup.Unlock();
         ZPlayerPrefs.SetString("Player_Color", "Red");
@@ -233,11 +233,6 @@ public static class EndingScene
         BootScene.Set(g.AddComponent<EnvironmentSpriteFactory>(), "environmentPalettes",
             new List<SpritePaletteData> { new SpritePaletteData { colorName = "Red", favoriteColor = favourite, cameraColor = camera, Colors = new List<ColorSwapPair>() } });
         g.SetActive(true);
-    }
-
-    public static void Frames(int count)
-    {
-        for (int i = 0; i < count; i++) Host.Step(Game.Frame);
     }
 
     // Steps until the condition holds, failing after the given seconds.
