@@ -25,6 +25,7 @@ public class CollectableTests : IDisposable
     public void StartLaysOutTheInvalidFoldersAndDecryptsTheUnlockedOnes()
     {
         Game.Start();
+        SecureSaveSetup.Unlock();
         ZPlayerPrefs.SetInt("Unlocked_3", 1);
         LoadManager();
         LoadManager();

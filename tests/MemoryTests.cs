@@ -1,0 +1,93 @@
+using System.IO;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+public class MemoryTests
+{
+    static string Kept(MemoryManager.MemoryID id) { return Path.Combine(Application.persistentDataPath, "Memory_" + id + ".png"); }
+
+    // A scene with the picture frame that shows the memory.
+    static SpriteRenderer Frame(MemoryManager.MemoryID id, Sprite sprite)
+    {
+        SpriteRenderer frame = null;
+        Host.RegisterScene(5, "Memories", () =>
+        {
+            frame = new GameObject("Memory").AddComponent<SpriteRenderer>();
+            frame.sprite = sprite;
+            BootScene.Set(frame.gameObject.AddComponent<MemoryGrabber>(), "id", id);
+        });
+        Host.LoadScene(5);
+        Host.Step(Game.Frame);
+        return frame;
+    }
+
+    [Fact]
+    public void TheBuddysHelloIsKeptAndShownInTheFrameLater()
+    {
+        Game.Boot();
+        Game.Answer("run buddy simulator 1984");
+        Game.Answer("Bob");
+        Game.Answer("yes");
+        Game.Answer("hello");
+        Game.Run(8f);
+        Assert.True(File.Exists(Kept(MemoryManager.MemoryID.Hello)));
+
+        SpriteRenderer frame = Frame(MemoryManager.MemoryID.Hello, null);
+        Assert.Equal(Screen.width, frame.sprite.texture.width);
+        Assert.Equal(20f, frame.sprite.pixelsPerUnit);
+    }
+
+    [Fact]
+    public void WithoutTheMemoryTheFrameKeepsItsSprite()
+    {
+        Game.Start();
+        Sprite empty = Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), new Vector2(0.5f, 0.5f), 100);
+        Assert.Same(empty, Frame(MemoryManager.MemoryID.MortonQuest, empty).sprite);
+    }
+
+    [Fact]
+    public void TheCaptureEventKeepsItsMemoryOnlyOnce()
+    {
+        Game.Start();
+        GameObject talker = new GameObject("Morton");
+        Event_CaptureMemory capture = talker.AddComponent<Event_CaptureMemory>();
+        BootScene.Set(capture, "id", MemoryManager.MemoryID.MortonQuest);
+        NPC npc = CollectableScene.Npc(talker, CollectableScene.Line("Say cheese!"), CollectableScene.Line("", capture), CollectableScene.Line("Thanks!"));
+        Host.Step(Game.Frame);
+
+        npc.InitiateDialouge();
+        CollectableScene.Next();
+        Assert.True(File.Exists(Kept(MemoryManager.MemoryID.MortonQuest)));
+        File.Delete(Kept(MemoryManager.MemoryID.MortonQuest));
+        CollectableScene.Next();
+
+        npc.InitiateDialouge();
+        CollectableScene.Next();
+        CollectableScene.Next();
+        Assert.False(File.Exists(Kept(MemoryManager.MemoryID.MortonQuest)));
+        Assert.False(npc.initiated);
+    }
+
+    [Fact]
+    public void TheMemoryIsTakenWhenItsLineHasPrinted()
+    {
+        Game.Start();
+        SecureSaveSetup.Unlock();
+        ZPlayerPrefs.SetString("Player_Name", "Ann");
+        GameObject talker = new GameObject("Dejo");
+        NPC npc = CollectableScene.Npc(talker, CollectableScene.Line("Smile for the picture,"), CollectableScene.Line("Ann, and hold still!"));
+        WaitForMemoryCapture wait = talker.AddComponent<WaitForMemoryCapture>();
+        BootScene.Set(wait, "id", MemoryManager.MemoryID.DejoBravisaQuest);
+        BootScene.Set(wait, "targetText", npc.MessageBoxObject.transform.GetChild(0).GetChild(0).GetComponent<TextMesh>());
+        BootScene.Set(wait, "targetString", "[PLAYER], and hold still!");
+        Host.Step(Game.Frame);
+
+        npc.InitiateDialouge();
+        Game.Run(1f);
+        Assert.False(File.Exists(Kept(MemoryManager.MemoryID.DejoBravisaQuest)));
+        CollectableScene.Next();
+        Game.Run(1f);
+        Assert.True(File.Exists(Kept(MemoryManager.MemoryID.DejoBravisaQuest)));
+    }
+}
