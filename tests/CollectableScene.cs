@@ -45,15 +45,86 @@ public static class CollectableScene
         return npc;
     }
 
+    // The pause menu of the 2D and 2.5D scenes: Menu (Pause: title, resume, quit; Quit: question, yes, no); its Start lets the game pause.
+    public static PauseController_2D Pause()
+    {
+        GameObject pause = new GameObject("Pause");
+        pause.AddComponent<AudioSource>();
+        GameObject menu = new GameObject("Menu");
+        menu.transform.SetParent(pause.transform);
+        foreach (string page in new[] { "Pause", "Quit" })
+        {
+            GameObject p = new GameObject(page);
+            p.transform.SetParent(menu.transform);
+            for (int i = 0; i < 3; i++) Text(p.transform, page + i);
+        }
+        menu.SetActive(false);
+        PauseController_2D controller = pause.AddComponent<PauseController_2D>();
+        BootScene.Set(controller, "BuddyGoodbyes", new List<NpcDialougeChain>());
+        return controller;
+    }
+
+    public static Player2_5D Player25D(Vector3 position)
+    {
+        new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+        new GameObject("Party").AddComponent<PartyManager>();
+        GameObject player = new GameObject("Player") { tag = "Player" };
+        player.transform.position = position;
+        new GameObject("Sprite").transform.SetParent(player.transform);
+        player.AddComponent<Animator>();
+        Rigidbody body = player.AddComponent<Rigidbody>();
+        body.useGravity = false;
+        player.AddComponent<BoxCollider>();
+        GameObject partyMenu = new GameObject("PartyMenu");
+        partyMenu.SetActive(false);
+        Player2_5D player25 = player.AddComponent<Player2_5D>();
+        BootScene.Set(player25, "partyMenu", partyMenu);
+        BootScene.Set(player25, "buddyBox", Box("BuddyBox"));
+        return player25;
+    }
+
+    // The digging NPC: its tug lines end by letting the game pause again, its unlock lines unlock the spot's collectable.
+    public static DigController Digging()
+    {
+        GameObject digger = new GameObject("DigController");
+        Event_LockPause unlockPause = digger.AddComponent<Event_LockPause>();
+        BootScene.Set(unlockPause, "unlock", true);
+        Event_UnlockCollectable unlock = digger.AddComponent<Event_UnlockCollectable>();
+        Npc(digger);
+        DigController controller = digger.AddComponent<DigController>();
+        BootScene.Set(controller, "tugResponse", new List<NPCMessage> { Line("Something is buried here."), Line("", unlockPause) });
+        BootScene.Set(controller, "digResponse", new List<NPCMessage> { Line("Nothing here.") });
+        BootScene.Set(controller, "unlockResponse", new List<NPCMessage> { Line("You dug something up!"), Line("", unlock) });
+        Npc(new GameObject("CollectableManager"));
+        GameObject.Find("CollectableManager").AddComponent<CollectableManager>();
+        return controller;
+    }
+
+    public static DigSpot Spot(Vector3 position, Event_UnlockCollectable.Collectable file)
+    {
+        GameObject spot = new GameObject("DigSpot");
+        spot.transform.position = position;
+        new GameObject("Mound").transform.SetParent(spot.transform);
+        spot.AddComponent<BoxCollider>().isTrigger = true;
+        DigSpot dig = spot.AddComponent<DigSpot>();
+        dig.fileID = file;
+        return dig;
+    }
+
+    public static void Press(KeyCode key)
+    {
+        Host.Press(key);
+        Host.Step(Game.Frame);
+        Host.Release(key);
+        Host.Step(Game.Frame);
+    }
+
     public static string Shown(MessageBox box) { return box.transform.GetChild(0).GetChild(0).GetComponent<TextMesh>().text; }
 
     // Presses Space once the box has printed its line, then lets a frame pass.
     public static void Next()
     {
-        Game.Run(1f);
-        Host.Press(KeyCode.Space);
-        Host.Step(Game.Frame);
-        Host.Release(KeyCode.Space);
-        Host.Step(Game.Frame);
+        Game.Run(2f);
+        Press(KeyCode.Space);
     }
 }

@@ -37,4 +37,68 @@ public class CollectableTests : IDisposable
         Assert.Contains("FILE D OF 21", File.ReadAllText(Path.Combine(Folder, "[D] DATA FOUND", "D.bat")));
         Assert.Empty(Host.Errors);
     }
+
+    // A 2.5D scene (build index 6) with the player, the pause menu, the digging NPC, the collectable manager and Milo's spot away from the player.
+    static void LoadDigScene()
+    {
+        Host.RegisterScene(6, "Level 3", () =>
+        {
+            CollectableScene.Pause();
+            CollectableScene.Player25D(Vector3.zero);
+            CollectableScene.Digging();
+            CollectableScene.Spot(new Vector3(5, 0, 0), Event_UnlockCollectable.Collectable.Milo);
+        });
+        Host.LoadScene(6);
+        Game.Run(0.5f);
+    }
+
+    static MessageBox BoxOf(string talker) { return GameObject.Find(talker).GetComponent<NPC>().MessageBoxObject.GetComponent<MessageBox>(); }
+
+    [Fact]
+    public void DiggingUpMilosSpotRestoresItsFileForGood()
+    {
+        Game.Start();
+        SecureSaveSetup.Unlock();
+        ZPlayerPrefs.SetInt("CanDig", 1);
+        LoadDigScene();
+        Assert.True(Directory.Exists(Path.Combine(Folder, "[E] INVALID DATA")));
+
+        Player2_5D.player.transform.position = new Vector3(5, 0, 0);
+        Host.Step(Game.Frame);
+        Game.Run(2f);
+        Assert.Equal("Something is buried here. ", CollectableScene.Shown(BoxOf("DigController")));
+        CollectableScene.Press(KeyCode.Space);
+        Assert.True(PauseController_2D.canPause);
+
+        CollectableScene.Press(KeyCode.K);
+        Game.Run(2f);
+        Assert.Equal("You dug something up! ", CollectableScene.Shown(BoxOf("DigController")));
+        Assert.Null(GameObject.Find("DigSpot"));
+        CollectableScene.Press(KeyCode.Space);
+        Game.Run(2f);
+        Assert.Contains("[E] INVALID DATA", CollectableScene.Shown(BoxOf("CollectableManager")).Replace('\n', ' '));
+        Assert.Equal(1, ZPlayerPrefs.GetInt("Unlocked_4"));
+        Assert.False(Directory.Exists(Path.Combine(Folder, "[E] INVALID DATA")));
+        Assert.Contains("FILE E OF 21", File.ReadAllText(Path.Combine(Folder, "[E] DATA FOUND", "E.bat")));
+        Assert.Contains(SteamAchievementUnlock.Achievement.COLLECTABLE, SteamAchievementUnlock.unlocked);
+        Assert.True(Host.Errors.Count == 0, string.Join("\n", Host.Errors));
+
+        LoadDigScene();
+        Assert.Null(GameObject.Find("DigSpot"));
+    }
+
+    [Fact]
+    public void DiggingOffASpotOnlyGivesTheDigLines()
+    {
+        Game.Start();
+        SecureSaveSetup.Unlock();
+        ZPlayerPrefs.SetInt("CanDig", 1);
+        LoadDigScene();
+
+        CollectableScene.Press(KeyCode.K);
+        Game.Run(2f);
+        Assert.Equal("Nothing here. ", CollectableScene.Shown(BoxOf("DigController")));
+        Assert.NotNull(GameObject.Find("DigSpot"));
+        Assert.Equal(0, ZPlayerPrefs.GetInt("Unlocked_4"));
+    }
 }

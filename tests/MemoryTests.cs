@@ -87,7 +87,7 @@ public class MemoryTests
         Game.Run(1f);
         Assert.False(File.Exists(Kept(MemoryManager.MemoryID.DejoBravisaQuest)));
         CollectableScene.Next();
-        Game.Run(1f);
+        Game.Run(2f);
         Assert.True(File.Exists(Kept(MemoryManager.MemoryID.DejoBravisaQuest)));
     }
 }
