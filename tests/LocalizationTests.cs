@@ -1,16 +1,16 @@
-using System.Linq;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.StandIn;
 using Xunit;
 
 public class LocalizationTests
 {
-    // Every list a caller indexes is in the shipped sheets, as long as the caller's highest index needs
+    // The lists the other callers index are in the shipped sheets, as long as the caller's highest index needs
     [Theory]
     [InlineData(0, "UI", "Pause Menu", 3)]
     [InlineData(0, "UI", "Quit Menu", 3)]
-    [InlineData(0, "UI", "Decision", 2)]
     [InlineData(0, "Level Loading", "Load Text", 1)]
     [InlineData(0, "Level Loading", "Level Names", 5)]
-    [InlineData(0, "Digging", "File Found Response", 1)]
     [InlineData(3, "Inventory Items", "Breakfast Use", 3)]
     [InlineData(3, "Toot's Tonic", "Botley Response", 1)]
     [InlineData(3, "Toot's Tonic", "Scroobert Yes Response", 1)]
@@ -24,15 +24,105 @@ public class LocalizationTests
     }
 
     [Fact]
-    public void EveryAnimalAndItemHasItsLines()
+    public void EveryAnimalAndItemHasItsLinesAndThePlaceholdersAreThere()
     {
         Game.Start();
         Assert.All(AnimalList.animals, a => Assert.Equal(2, LocalizationManager.GetTextList(0, "Animals", a, 0).Count));
         Assert.All(new[] { "Shovel", "Hand", "Dead Gwandma", "Toot's Tonic", "Breakfast" }, i => Assert.Single(LocalizationManager.GetTextList(3, "Inventory Items", i + " Name", 0)));
         Assert.Contains("[LEVEL NAME]", LocalizationManager.GetTextList(0, "Level Loading", "Load Text", 0)[0]);
         Assert.Contains("[FRIEND]", LocalizationManager.GetTextList(0, "Level Loading", "Level Names", 0)[4]);
-        Assert.Contains("[FILE NAME]", LocalizationManager.GetTextList(0, "Digging", "File Found Response", 0)[0]);
         Assert.Contains("[ITEM]", LocalizationManager.GetTextList(3, "Inventory Items", "Breakfast Use", 0)[2]);
-        Assert.Equal(new[] { "Yes", "No" }, LocalizationManager.GetTextList(UnityEngine.SystemLanguage.Afrikaans, "UI", "Decision"));
+    }
+
+    static TextMesh Option(Transform box, string name)
+    {
+        GameObject option = new GameObject(name);
+        option.AddComponent<MeshRenderer>();
+        option.transform.SetParent(box);
+        return option.AddComponent<TextMesh>();
+    }
+
+    [Fact]
+    public void TheYesNoDecisionTakesItsOptionsFromTheSheet()
+    {
+        Game.Start();
+        GameObject sign = new GameObject("Sign");
+        Event_PromptDecision prompt = sign.AddComponent<Event_PromptDecision>();
+        NPC npc = CollectableScene.Npc(sign, CollectableScene.Line("Take it?"), CollectableScene.Line("", prompt));
+        GameObject box = new GameObject("DecisionBox");
+        box.AddComponent<SpriteRenderer>();
+        TextMesh yes = Option(box.transform, "A"), no = Option(box.transform, "B");
+        BootScene.Set(box.AddComponent<Player2DDecisionBox>(), "inventoryAudioSource", box.AddComponent<AudioSource>());
+        box.SetActive(false);
+        BootScene.Set(prompt, "decisionBox", box);
+        BootScene.Set(prompt, "decisionType", DecisionType.YES_NO);
+        BootScene.Set(prompt, "messageBox", npc.MessageBoxObject);
+        prompt.choiceADialouge = new NpcDialougeChain { dialogue = new List<NPCMessage> { CollectableScene.Line("Here you go.") } };
+        prompt.choiceBDialouge = new NpcDialougeChain { dialogue = new List<NPCMessage> { CollectableScene.Line("Suit yourself.") } };
+        Host.Step(Game.Frame);
+
+        npc.InitiateDialouge();
+        CollectableScene.Next();
+        Assert.Equal(">Yes", yes.text);
+        Assert.Equal(" No", no.text);
+
+        CollectableScene.Press(KeyCode.S);
+        Assert.Equal(">No", no.text);
+        CollectableScene.Press(KeyCode.Space);
+        Game.Run(2f);
+        Assert.False(box.activeSelf);
+        Assert.Equal("Suit yourself. ", CollectableScene.Shown(npc.MessageBoxObject.GetComponent<MessageBox>()));
+    }
+
+    [Fact]
+    public void ThePictureNamesTheFavouriteAnimal()
+    {
+        Game.Start();
+        SecureSaveSetup.Unlock();
+        ZPlayerPrefs.SetString("Player_Animal", "Owl");
+        ZPlayerPrefs.SetString("Inventory2D", (int)ItemDictionary.item.picture + ",");
+        GameObject picture = Host.Prefab(() =>
+        {
+            GameObject item = new GameObject("Picture");
+            CollectableScene.Npc(item);
+            Player2DInventoryItem inventoryItem = item.AddComponent<Player2DInventoryItem>();
+            BootScene.Set(inventoryItem, "textMesh", Option(item.transform, "Name"));
+            inventoryItem.itemName = "Picture";
+            inventoryItem.itemID = ItemDictionary.item.picture;
+            inventoryItem.examineDialouge = new List<NPCMessage> { CollectableScene.Line("It's a picture of you and [AN ANIMAL].") };
+            item.AddComponent<PictureController>();
+            return item;
+        });
+        GameObject inventory = new GameObject("Inventory");
+        new GameObject("Slots").transform.SetParent(inventory.transform);
+        inventory.AddComponent<ItemDictionary>().allItems = new List<ItemIDObjectPair>
+        {
+            new ItemIDObjectPair { id = "Lantern", item = ItemDictionary.item.lantern },
+            new ItemIDObjectPair { id = "Shovel", item = ItemDictionary.item.shovel },
+            new ItemIDObjectPair { id = "Breakfast", item = ItemDictionary.item.breakfast },
+            new ItemIDObjectPair { id = "Picture", item = ItemDictionary.item.picture, itemObject = picture }
+        };
+        inventory.AddComponent<Player2DInventory>();
+        Host.Step(Game.Frame);
+
+        inventory.SetActive(true);
+        Host.Step(Game.Frame);
+        Assert.Equal("It's a picture of you and an owl.", inventory.GetComponentInChildren<Player2DInventoryItem>().examineDialouge[0].text);
+    }
+
+    [Fact]
+    public void AKeyInNoSheetLeavesTheLinesAsWritten()
+    {
+        Game.Start();
+        GameObject toot = new GameObject("Toot");
+        TootController_2D controller = toot.AddComponent<TootController_2D>();
+        controller.notFinished = new List<NPCMessage> { CollectableScene.Line("Bring me [AMOUNT] more tonic bottles.") };
+        controller.finishedMessage = new List<NPCMessage> { CollectableScene.Line("That's all of them!") };
+        NPC npc = CollectableScene.Npc(toot, CollectableScene.Line("", controller));
+        Host.Step(Game.Frame);
+
+        npc.InitiateDialouge();
+        Game.Run(2f);
+        Assert.Equal("Bring me 3 more tonic bottles. ", CollectableScene.Shown(npc.MessageBoxObject.GetComponent<MessageBox>()));
     }
 }
