@@ -1,4 +1,5 @@
 // Builds the dialogue objects that the collectable, memory, ending and achievement jobs read: message boxes and the NPCs that talk through them.
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -100,12 +101,65 @@ public static class CollectableScene
         return controller;
     }
 
+    // An inventory item as its prefab holds it: the item, its NPC and its name text.
+    public static GameObject Item(string name, ItemDictionary.item id, Action<Player2DInventoryItem> setup = null)
+    {
+        return Host.Prefab(() =>
+        {
+            GameObject item = new GameObject(name);
+            Npc(item);
+            Player2DInventoryItem inventoryItem = item.AddComponent<Player2DInventoryItem>();
+            GameObject text = new GameObject("Name");
+            text.AddComponent<MeshRenderer>();
+            text.transform.SetParent(item.transform);
+            BootScene.Set(inventoryItem, "textMesh", text.AddComponent<TextMesh>());
+            inventoryItem.itemName = name;
+            inventoryItem.itemID = id;
+            if (setup != null) setup(inventoryItem);
+            return item;
+        });
+    }
+
+    // The 2D inventory (hidden once it has loaded the saved "Inventory2D"), its dictionary holding the given item prefabs.
+    public static Player2DInventory Inventory(params GameObject[] items)
+    {
+        GameObject inventory = new GameObject("Inventory");
+        new GameObject("Slots").transform.SetParent(inventory.transform);
+        List<ItemIDObjectPair> all = new List<ItemIDObjectPair>
+        {
+            new ItemIDObjectPair { id = "Lantern", item = ItemDictionary.item.lantern },
+            new ItemIDObjectPair { id = "Shovel", item = ItemDictionary.item.shovel },
+            new ItemIDObjectPair { id = "Breakfast", item = ItemDictionary.item.breakfast }
+        };
+        all.AddRange(items.Select(i => new ItemIDObjectPair { id = i.name, item = i.GetComponent<Player2DInventoryItem>().itemID, itemObject = i }));
+        inventory.AddComponent<ItemDictionary>().allItems = all;
+        Player2DInventory controller = inventory.AddComponent<Player2DInventory>();
+        BootScene.Set(controller, "inventoryAudioSource", inventory.AddComponent<AudioSource>());
+        return controller;
+    }
+
+    public static Player2D Player2D(Vector3 position, Player2DInventory inventory)
+    {
+        new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+        GameObject player = new GameObject("Player") { tag = "Player" };
+        player.transform.position = position;
+        new GameObject("Sprite").transform.SetParent(player.transform);
+        player.AddComponent<Animator>();
+        player.AddComponent<Rigidbody2D>();
+        player.AddComponent<BoxCollider2D>();
+        Player2D player2D = player.AddComponent<Player2D>();
+        BootScene.Set(player2D, "inventoryMenu", inventory.gameObject);
+        BootScene.Set(player2D, "buddyBox", Box("BuddyBox").gameObject);
+        return player2D;
+    }
+
     public static DigSpot Spot(Vector3 position, Event_UnlockCollectable.Collectable file)
     {
         GameObject spot = new GameObject("DigSpot");
         spot.transform.position = position;
         new GameObject("Mound").transform.SetParent(spot.transform);
         spot.AddComponent<BoxCollider>().isTrigger = true;
+        spot.AddComponent<BoxCollider2D>();
         DigSpot dig = spot.AddComponent<DigSpot>();
         dig.fileID = file;
         return dig;

@@ -101,4 +101,56 @@ public class CollectableTests : IDisposable
         Assert.NotNull(GameObject.Find("DigSpot"));
         Assert.Equal(0, ZPlayerPrefs.GetInt("Unlocked_4"));
     }
+
+    // A 2D scene (The Hub, build index 1): the player with the inventory the save holds, the digging NPC, a shovel whose line digs, and Milo's spot.
+    static GameObject LoadDigScene2D(string inventory)
+    {
+        ZPlayerPrefs.SetString("Inventory2D", inventory);
+        GameObject shovel = null;
+        Host.RegisterScene(1, "The Hub", () =>
+        {
+            CollectableScene.Pause();
+            CollectableScene.Player2D(Vector3.zero, CollectableScene.Inventory(CollectableScene.Item("Hand", ItemDictionary.item.hand)));
+            CollectableScene.Digging();
+            CollectableScene.Spot(new Vector3(5, 0, 0), Event_UnlockCollectable.Collectable.Milo);
+            shovel = new GameObject("Shovel");
+            CollectableScene.Npc(shovel, CollectableScene.Line("You dig with the shovel."), CollectableScene.Line("", shovel.AddComponent<ShovelDig_2D>()));
+        });
+        Host.LoadScene(1);
+        Game.Run(0.5f);
+        Player2D.player.transform.position = new Vector3(5, 0, 0);
+        Game.Run(2f);
+        return shovel;
+    }
+
+    [Theory]
+    [InlineData("4,", "Something is buried here. ")]
+    [InlineData("", "")]
+    public void In2DOnlyTheHandTugsAtTheSpot(string inventory, string shown)
+    {
+        Game.Start();
+        SecureSaveSetup.Unlock();
+        LoadDigScene2D(inventory);
+        Assert.Equal(shown, CollectableScene.Shown(BoxOf("DigController")));
+        Assert.Equal(shown == "", PauseController_2D.canPause);
+    }
+
+    [Fact]
+    public void In2DTheShovelDigsUpTheSpot()
+    {
+        Game.Start();
+        SecureSaveSetup.Unlock();
+        GameObject shovel = LoadDigScene2D("");
+
+        shovel.GetComponent<NPC>().InitiateDialouge();
+        CollectableScene.Next();
+        Game.Run(2f);
+        Assert.Equal("You dug something up! ", CollectableScene.Shown(BoxOf("DigController")));
+        Assert.Null(GameObject.Find("DigSpot"));
+        CollectableScene.Next();
+        Game.Run(1f);
+        Assert.Equal(1, ZPlayerPrefs.GetInt("Unlocked_4"));
+        Assert.True(File.Exists(Path.Combine(Folder, "[E] DATA FOUND", "E.bat")));
+        Assert.True(Host.Errors.Count == 0, string.Join("\n", Host.Errors));
+    }
 }

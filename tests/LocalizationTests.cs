@@ -81,28 +81,11 @@ public class LocalizationTests
         SecureSaveSetup.Unlock();
         ZPlayerPrefs.SetString("Player_Animal", "Owl");
         ZPlayerPrefs.SetString("Inventory2D", (int)ItemDictionary.item.picture + ",");
-        GameObject picture = Host.Prefab(() =>
+        GameObject inventory = CollectableScene.Inventory(CollectableScene.Item("Picture", ItemDictionary.item.picture, picture =>
         {
-            GameObject item = new GameObject("Picture");
-            CollectableScene.Npc(item);
-            Player2DInventoryItem inventoryItem = item.AddComponent<Player2DInventoryItem>();
-            BootScene.Set(inventoryItem, "textMesh", Option(item.transform, "Name"));
-            inventoryItem.itemName = "Picture";
-            inventoryItem.itemID = ItemDictionary.item.picture;
-            inventoryItem.examineDialouge = new List<NPCMessage> { CollectableScene.Line("It's a picture of you and [AN ANIMAL].") };
-            item.AddComponent<PictureController>();
-            return item;
-        });
-        GameObject inventory = new GameObject("Inventory");
-        new GameObject("Slots").transform.SetParent(inventory.transform);
-        inventory.AddComponent<ItemDictionary>().allItems = new List<ItemIDObjectPair>
-        {
-            new ItemIDObjectPair { id = "Lantern", item = ItemDictionary.item.lantern },
-            new ItemIDObjectPair { id = "Shovel", item = ItemDictionary.item.shovel },
-            new ItemIDObjectPair { id = "Breakfast", item = ItemDictionary.item.breakfast },
-            new ItemIDObjectPair { id = "Picture", item = ItemDictionary.item.picture, itemObject = picture }
-        };
-        inventory.AddComponent<Player2DInventory>();
+            picture.examineDialouge = new List<NPCMessage> { CollectableScene.Line("It's a picture of you and [AN ANIMAL].") };
+            picture.gameObject.AddComponent<PictureController>();
+        })).gameObject;
         Host.Step(Game.Frame);
 
         inventory.SetActive(true);
