@@ -5,14 +5,11 @@ using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
 
-// The collectables live in the Documents folder Mono gives (its $HOME, read at the process's start); each test clears the game's folder there.
-public class CollectableTests : IDisposable
+// The collectables live in the Documents folder Mono gives (its $HOME, read once at the process's start, so a test cannot move it):
+// the tests leave the folder as the game leaves it and only assert what each run makes of it.
+public class CollectableTests
 {
     static readonly string Folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "Buddy Simulator 1984");
-
-    public CollectableTests() { Dispose(); }
-
-    public void Dispose() { if (Directory.Exists(Folder)) Directory.Delete(Folder, true); }
 
     static void LoadManager()
     {
@@ -30,8 +27,7 @@ public class CollectableTests : IDisposable
         LoadManager();
         LoadManager();
 
-        Assert.Equal(20, Directory.GetDirectories(Folder, "* INVALID DATA").Length);
-        Assert.True(File.Exists(Path.Combine(Folder, "[A] INVALID DATA", "INVALID DATA")));
+        Assert.All("ABCEFGHIJKLMNOPQRSTU", letter => Assert.True(File.Exists(Path.Combine(Folder, "[" + letter + "] INVALID DATA", "INVALID DATA"))));
         Assert.False(Directory.Exists(Path.Combine(Folder, "[D] INVALID DATA")));
         Assert.Equal(new[] { "D.bat" }, Directory.GetFiles(Path.Combine(Folder, "[D] DATA FOUND")).Select(Path.GetFileName));
         Assert.Contains("FILE D OF 21", File.ReadAllText(Path.Combine(Folder, "[D] DATA FOUND", "D.bat")));
