@@ -97,4 +97,47 @@ public class AchievementTests
         Assert.Equal(20, ZPlayerPrefs.GetInt("BuddyButtonCount"));
         Assert.True(Unlocked(SteamAchievementUnlock.Achievement.MY_BUTTON));
     }
+
+    // The Hub with the New Recipe quest started: the cauldron eats what the player uses on it, here the dead gwandma from the inventory.
+    [Fact]
+    public void FeedingTheCauldronDeadGwandmaTastesLikeHer()
+    {
+        Game.Start();
+        SecureSaveSetup.Unlock();
+        ZPlayerPrefs.SetInt("NewRecipe", 1);
+        ZPlayerPrefs.SetString("Inventory2D", (int)ItemDictionary.item.dead_grandma + ",");
+        GameObject cauldron = null;
+        Host.RegisterScene(1, "The Hub", () =>
+        {
+            CollectableScene.Pause();
+            GameObject quests = new GameObject("Quests");
+            quests.AddComponent<AudioSource>();
+            CollectableScene.Npc(quests);
+            BootScene.Set(quests.AddComponent<QuestController>(), "TheNorth", new GameObject("The North"));
+            CollectableScene.Player2D(Vector3.zero, CollectableScene.Inventory(CollectableScene.Item("Dead Gwandma", ItemDictionary.item.dead_grandma)));
+            cauldron = new GameObject("Cauldron");
+            cauldron.AddComponent<Animator>();
+            cauldron.AddComponent<NPCIdleController>();
+            CauldronController_2D eat = cauldron.AddComponent<CauldronController_2D>();
+            BootScene.Set(eat, "firstItemReaction", new List<NPCMessage> { CollectableScene.Line("[ITEM]!"), CollectableScene.Line("Tastes like [ITEM].") });
+            CollectableScene.Npc(cauldron);
+            NPCDialougeCustomizer customizer = cauldron.AddComponent<NPCDialougeCustomizer>();
+            customizer.dialougeList = new List<NpcDialougeChain> { new NpcDialougeChain { dialogue = new List<NPCMessage> { CollectableScene.Line("Feed me.") } } };
+            customizer.specificItemInteraction = new List<Usable> { new Usable { otherObjectName = "Dead Gwandma", interactionDialouge = new List<NPCMessage> { CollectableScene.Line("", eat) } } };
+        });
+        Host.LoadScene(1);
+        Game.Run(0.5f);
+        Assert.False(Unlocked(SteamAchievementUnlock.Achievement.TASTES_LIKE_GWANDMA));
+
+        Game.Run(1f);
+        Player2DInventory.Inventory.SetInteractableToUseWith(cauldron);
+        CollectableScene.Press(KeyCode.Tab);
+        CollectableScene.Press(KeyCode.Space);
+        CollectableScene.Press(KeyCode.Space);
+        Game.Run(2f);
+        Assert.True(Unlocked(SteamAchievementUnlock.Achievement.TASTES_LIKE_GWANDMA));
+        Assert.Equal("DEAD GWANDMA! ", CollectableScene.Shown(cauldron.GetComponent<NPC>().MessageBoxObject.GetComponent<MessageBox>()));
+        Assert.Equal("Dead Gwandma", ZPlayerPrefs.GetString("CauldronItem1"));
+        Assert.False(Player2DInventory.Inventory.containsItem(ItemDictionary.item.dead_grandma));
+    }
 }

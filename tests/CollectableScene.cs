@@ -120,7 +120,7 @@ public static class CollectableScene
         });
     }
 
-    // The 2D inventory (hidden once it has loaded the saved "Inventory2D"), its dictionary holding the given item prefabs.
+    // The 2D inventory (hidden once it has loaded the saved "Inventory2D") with its Use sub-menu, its dictionary holding the given item prefabs.
     public static Player2DInventory Inventory(params GameObject[] items)
     {
         GameObject inventory = new GameObject("Inventory");
@@ -133,8 +133,17 @@ public static class CollectableScene
         };
         all.AddRange(items.Select(i => new ItemIDObjectPair { id = i.name, item = i.GetComponent<Player2DInventoryItem>().itemID, itemObject = i }));
         inventory.AddComponent<ItemDictionary>().allItems = all;
+        GameObject subMenu = new GameObject("SubMenu");
+        subMenu.transform.SetParent(inventory.transform);
+        subMenu.SetActive(false);
+        GameObject use = new GameObject("Use");
+        use.transform.SetParent(subMenu.transform);
+        use.AddComponent<TextMesh>();
+        use.AddComponent<MeshRenderer>();
+        use.AddComponent<Player2DSubInventorySlot>().buttonAction = Player2DSubInventorySlot.action.use;
         Player2DInventory controller = inventory.AddComponent<Player2DInventory>();
         BootScene.Set(controller, "inventoryAudioSource", inventory.AddComponent<AudioSource>());
+        BootScene.Set(controller, "subMenu", subMenu);
         return controller;
     }
 
