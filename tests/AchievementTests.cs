@@ -140,4 +140,59 @@ public class AchievementTests
         Assert.Equal("Dead Gwandma", ZPlayerPrefs.GetString("CauldronItem1"));
         Assert.False(Player2DInventory.Inventory.containsItem(ItemDictionary.item.dead_grandma));
     }
+
+    static Transform Node(string name, Transform parent, bool text = false)
+    {
+        GameObject node = new GameObject(name);
+        node.transform.SetParent(parent);
+        if (text) node.AddComponent<TextMesh>();
+        return node.transform;
+    }
+
+    // The mayor asks for the town's name in the input box (Box: name tag, typed text with its blinker, the player's portrait).
+    [Fact]
+    public void NamingTheTownIsOurNewTown()
+    {
+        Game.Start();
+        NPC mayor = null;
+        Host.RegisterScene(6, "Level 3", () =>
+        {
+            CollectableScene.Pause();
+            Player2_5D player = CollectableScene.Player25D(Vector3.zero);
+            GameObject sprite = player.transform.GetChild(0).gameObject;
+            sprite.AddComponent<SpriteRenderer>();
+            BootScene.Set(player.gameObject.AddComponent<PartyMember>(), "charInterpolater", sprite.AddComponent<CharacterSpriteInterpolater>());
+            GameObject inputBox = new GameObject("InputBox");
+            Transform box = Node("Box", inputBox.transform);
+            Node("Name", Node("Tag", Node("NameTag", box)), true);
+            Node("Blinker", Node("Text", box, true), true);
+            Transform portrait = Node("Portrait", box);
+            portrait.gameObject.AddComponent<Animator>();
+            portrait.gameObject.AddComponent<SpriteRenderer>();
+            inputBox.SetActive(false);
+            GameObject talker = new GameObject("Mayor");
+            Event_OpenInputBox ask = talker.AddComponent<Event_OpenInputBox>();
+            ask.inputBox = inputBox;
+            ask.inputEvent = Event_OpenInputBox.InputBoxEvents.TownName;
+            List<NPCMessage> lines = new List<NPCMessage> { CollectableScene.Line("What shall we call our town?"), CollectableScene.Line("", ask) };
+            for (int i = 2; i < 10; i++) lines.Add(CollectableScene.Line("..."));
+            mayor = CollectableScene.Npc(talker, lines.ToArray());
+        });
+        Host.LoadScene(6);
+        Game.Run(0.5f);
+
+        mayor.InitiateDialouge();
+        CollectableScene.Next();
+        foreach (char c in "Bobville")
+        {
+            Host.Type(c.ToString());
+            Host.Step(Game.Frame);
+        }
+        Assert.False(Unlocked(SteamAchievementUnlock.Achievement.OUR_NEW_TOWN));
+        CollectableScene.Press(KeyCode.Return);
+        Assert.True(Unlocked(SteamAchievementUnlock.Achievement.OUR_NEW_TOWN));
+        Assert.Equal("Bobville", ZPlayerPrefs.GetString("Town_Name"));
+        Assert.Equal("What a wonderful name! Bobville. I love it!", mayor.GetDialogue()[9].text);
+        Assert.True(Host.Errors.Count == 0, string.Join("\n", Host.Errors));
+    }
 }

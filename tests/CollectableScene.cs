@@ -69,7 +69,7 @@ public static class CollectableScene
     {
         new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
         new GameObject("Party").AddComponent<PartyManager>();
-        GameObject player = new GameObject("Player") { tag = "Player" };
+        GameObject player = new GameObject("Friendo") { tag = "Player" };
         player.transform.position = position;
         new GameObject("Sprite").transform.SetParent(player.transform);
         player.AddComponent<Animator>();
