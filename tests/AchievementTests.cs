@@ -195,4 +195,51 @@ public class AchievementTests
         Assert.Equal("What a wonderful name! Bobville. I love it!", mayor.GetDialogue()[9].text);
         Assert.True(Host.Errors.Count == 0, string.Join("\n", Host.Errors));
     }
+
+    // The bad ending's last line crashes the game: five real seconds later the screen goes black and the buddy asks forgiveness.
+    [Fact]
+    public void TheBadEndingCrashAsksForgiveness()
+    {
+        Game.Start();
+        NPC them = null;
+        GameObject black = null;
+        Host.RegisterScene(10, "Bad Ending", () =>
+        {
+            new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+            GameObject player = new GameObject("Player");
+            player.AddComponent<Rigidbody>();
+            player.AddComponent<Player3D>().enabled = false;
+            Transform view = Node("Camera", player.transform);
+            view.gameObject.AddComponent<FPSCamera>().enabled = false;
+            view.gameObject.AddComponent<Kino.AnalogGlitch>();
+            view.gameObject.AddComponent<Assets.Scripts.Cam.Effects.RetroSize>();
+            view.gameObject.AddComponent<ObjectShaker>();
+            for (int i = 0; i < 11; i++) Node("View" + i, view);
+            Transform bw = Node("BW", view.GetChild(2));
+            Node("Text", bw).gameObject.AddComponent<ObjectShaker>();
+            Node("Box", bw).gameObject.AddComponent<ObjectShaker>();
+            black = view.GetChild(10).gameObject;
+            black.SetActive(false);
+            new GameObject("Errors").AddComponent<BadEndingErrorManager>();
+            GameObject talker = new GameObject("Them");
+            BadEndingEffectManager crash = talker.AddComponent<BadEndingEffectManager>();
+            BootScene.Set(crash, "glitchBuzzSrc", talker.AddComponent<AudioSource>());
+            BootScene.Set(crash, "staticSrc", talker.AddComponent<AudioSource>());
+            BootScene.Set(crash, "humSrc", talker.AddComponent<AudioSource>());
+            BootScene.Set(crash, "audioList", new AudioSource[0]);
+            them = CollectableScene.Npc(talker, CollectableScene.Line("Goodbye."), CollectableScene.Line("", crash));
+        });
+        Host.LoadScene(10);
+        Host.Step(Game.Frame);
+
+        them.InitiateDialouge();
+        CollectableScene.Next();
+        Assert.Equal(0f, Time.timeScale);
+        Game.Run(4.5f);
+        Assert.False(Unlocked(SteamAchievementUnlock.Achievement.FORGIVE_ME));
+        Game.Run(1f);
+        Assert.True(Unlocked(SteamAchievementUnlock.Achievement.FORGIVE_ME));
+        Assert.True(black.activeSelf);
+        Assert.True(Host.Errors.Count == 0, string.Join("\n", Host.Errors));
+    }
 }
