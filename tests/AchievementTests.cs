@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
@@ -69,33 +70,53 @@ public class AchievementTests
         Assert.Equal(20, drum.transform.childCount);
     }
 
-    [Fact]
-    public void TheTwentiethBuddyButtonPressIsMyButton()
+    static NpcDialougeChain Chain(params string[] lines)
+    {
+        return new NpcDialougeChain { dialogue = lines.Select(l => CollectableScene.Line(l)).ToList() };
+    }
+
+    // The buddy button (B): in 2D in The North (build index 3), in 2.5D in a level (build index 6).
+    [Theory]
+    [InlineData(3)]
+    [InlineData(6)]
+    public void TheTwentiethBuddyButtonPressIsMyButton(int buildIndex)
     {
         Game.Start();
         SecureSaveSetup.Unlock();
         ZPlayerPrefs.SetInt("BuddyButtonCount", 18);
-        Host.RegisterScene(6, "Level 3", () =>
+        ZPlayerPrefs.SetInt("FirstBuddyButton", 1);
+        Host.RegisterScene(buildIndex, "Level", () =>
         {
             CollectableScene.Pause();
-            CollectableScene.Player25D(Vector3.zero);
             GameObject buddy = new GameObject("BuddyButton");
             CollectableScene.Npc(buddy);
-            BuddyButtonController_2_5 button = buddy.AddComponent<BuddyButtonController_2_5>();
-            BootScene.Set(button, "generalConversations", new List<NpcDialougeChain> { new NpcDialougeChain { dialogue = new List<NPCMessage> { CollectableScene.Line("Hi!") } } });
+            if (buildIndex == 3)
+            {
+                CollectableScene.Player2D(Vector3.zero, CollectableScene.Inventory());
+                BuddyButtonController button = buddy.AddComponent<BuddyButtonController>();
+                BootScene.Set(button, "DEFAULT", new List<NpcDialougeChain> { Chain("Hi!", "Nice weather."), Chain("Hi!", "Hm."), Chain("Hi!", "Ho."), Chain("I like [COLOR].") });
+                BootScene.Set(button, "SeasonReplies", Chain("Cold!", "Warm!", "Fresh!", "Leaves!").dialogue);
+            }
+            else
+            {
+                CollectableScene.Player25D(Vector3.zero);
+                BootScene.Set(buddy.AddComponent<BuddyButtonController_2_5>(), "generalConversations", new List<NpcDialougeChain> { Chain("Hi!") });
+            }
         });
-        Host.LoadScene(6);
+        Host.LoadScene(buildIndex);
         Game.Run(0.5f);
 
         CollectableScene.Press(KeyCode.B);
         Assert.Equal(19, ZPlayerPrefs.GetInt("BuddyButtonCount"));
         Assert.False(Unlocked(SteamAchievementUnlock.Achievement.MY_BUTTON));
         CollectableScene.Next();
+        CollectableScene.Next();
         Game.Run(0.5f);
 
         CollectableScene.Press(KeyCode.B);
         Assert.Equal(20, ZPlayerPrefs.GetInt("BuddyButtonCount"));
         Assert.True(Unlocked(SteamAchievementUnlock.Achievement.MY_BUTTON));
+        Assert.True(Host.Errors.Count == 0, string.Join("\n", Host.Errors));
     }
 
     // The Hub with the New Recipe quest started: the cauldron eats what the player uses on it, here the dead gwandma from the inventory.
