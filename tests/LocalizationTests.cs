@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
@@ -7,8 +8,6 @@ public class LocalizationTests
 {
     // The lists the other callers index are in the shipped sheets, as long as the caller's highest index needs
     [Theory]
-    [InlineData(0, "UI", "Pause Menu", 3)]
-    [InlineData(0, "UI", "Quit Menu", 3)]
     [InlineData(0, "Level Loading", "Load Text", 1)]
     [InlineData(0, "Level Loading", "Level Names", 5)]
     [InlineData(3, "Inventory Items", "Breakfast Use", 3)]
@@ -107,5 +106,24 @@ public class LocalizationTests
         npc.InitiateDialouge();
         Game.Run(2f);
         Assert.Equal("Bring me 3 more tonic bottles. ", CollectableScene.Shown(npc.MessageBoxObject.GetComponent<MessageBox>()));
+    }
+
+    [Fact]
+    public void ThePauseMenuReadsItsOptionsFromTheSheet()
+    {
+        Game.Start();
+        PauseController_2D pause = null;
+        Host.RegisterScene(6, "Level 3", () =>
+        {
+            pause = CollectableScene.Pause();
+            CollectableScene.Player25D(Vector3.zero);
+        });
+        Host.LoadScene(6);
+        Game.Run(0.5f);
+
+        CollectableScene.Press(KeyCode.Escape);
+        Assert.True(PauseController_2D.paused);
+        Transform menu = pause.transform.GetChild(0);
+        Assert.Equal(new[] { ">Resume", " Quit", ">Yes", " No" }, new[] { menu.GetChild(0).GetChild(1), menu.GetChild(0).GetChild(2), menu.GetChild(1).GetChild(1), menu.GetChild(1).GetChild(2) }.Select(t => t.GetComponent<TextMesh>().text));
     }
 }
