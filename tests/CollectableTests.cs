@@ -28,6 +28,7 @@ public class CollectableTests
         LoadManager();
 
         Assert.All("ABCEFGHIJKLMNOPQRSTU", letter => Assert.True(File.Exists(Path.Combine(Folder, "[" + letter + "] INVALID DATA", "INVALID DATA"))));
+        Assert.Equal(File.ReadAllLines(Path.Combine(Application.streamingAssetsPath, "0001")).Skip(1), File.ReadAllLines(Path.Combine(Folder, "[A] INVALID DATA", "INVALID DATA")));
         Assert.False(Directory.Exists(Path.Combine(Folder, "[D] INVALID DATA")));
         Assert.Equal(new[] { "D.bat" }, Directory.GetFiles(Path.Combine(Folder, "[D] DATA FOUND")).Select(Path.GetFileName));
         Assert.Contains("FILE D OF 21", File.ReadAllText(Path.Combine(Folder, "[D] DATA FOUND", "D.bat")));
