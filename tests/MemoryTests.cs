@@ -90,4 +90,32 @@ public class MemoryTests
         Game.Run(2f);
         Assert.True(File.Exists(Kept(MemoryManager.MemoryID.DejoBravisaQuest)));
     }
+
+    // Dundee's hand: shown by the first event, reached out by the second, which keeps the moment 0.75 s in and hides the hand when it is back.
+    [Fact]
+    public void DundeesHandIsKeptAsItReachesOut()
+    {
+        Game.Start();
+        GameObject dundee = new GameObject("Dundee");
+        dundee.transform.position = new Vector3(1, 0, 0);
+        GameObject hand = new GameObject("Hand");
+        hand.AddComponent<Animator>();
+        hand.SetActive(false);
+        Event_DundeeHand reach = dundee.AddComponent<Event_DundeeHand>();
+        BootScene.Set(reach, "hand", hand);
+        BootScene.Set(reach, "fakePlayer", new GameObject("Player").transform);
+        NPC npc = CollectableScene.Npc(dundee, CollectableScene.Line("", reach), CollectableScene.Line("Dundee holds out a hand."), CollectableScene.Line("", reach), CollectableScene.Line("Thanks."));
+        Host.Step(Game.Frame);
+
+        npc.InitiateDialouge();
+        Assert.True(hand.activeSelf);
+        CollectableScene.Next();
+        Game.Run(0.5f);
+        Assert.False(File.Exists(Kept(MemoryManager.MemoryID.DundeeQuest)));
+        Game.Run(0.5f);
+        Assert.True(File.Exists(Kept(MemoryManager.MemoryID.DundeeQuest)));
+        Game.Run(5f);
+        Assert.False(hand.activeSelf);
+        Assert.Equal("Thanks. ", CollectableScene.Shown(npc.MessageBoxObject.GetComponent<MessageBox>()));
+    }
 }
