@@ -131,10 +131,7 @@ public class AchievementTests
         Host.RegisterScene(1, "The Hub", () =>
         {
             CollectableScene.Pause();
-            GameObject quests = new GameObject("Quests");
-            quests.AddComponent<AudioSource>();
-            CollectableScene.Npc(quests);
-            BootScene.Set(quests.AddComponent<QuestController>(), "TheNorth", new GameObject("The North"));
+            CollectableScene.Quests();
             CollectableScene.Player2D(Vector3.zero, CollectableScene.Inventory(CollectableScene.Item("Dead Gwandma", ItemDictionary.item.dead_grandma)));
             cauldron = new GameObject("Cauldron");
             cauldron.AddComponent<Animator>();

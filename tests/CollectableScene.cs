@@ -162,6 +162,18 @@ public static class CollectableScene
         return player2D;
     }
 
+    // The Hub's quest keeper, loading the quests' state from the save.
+    public static QuestController Quests()
+    {
+        GameObject quests = new GameObject("Quests");
+        quests.AddComponent<AudioSource>();
+        Npc(quests);
+        QuestController controller = quests.AddComponent<QuestController>();
+        BootScene.Set(controller, "TheNorth", new GameObject("The North"));
+        BootScene.Set(controller, "questResponses", new List<QuestCompleteResponse>());
+        return controller;
+    }
+
     public static DigSpot Spot(Vector3 position, Event_UnlockCollectable.Collectable file)
     {
         GameObject spot = new GameObject("DigSpot");

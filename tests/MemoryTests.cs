@@ -118,4 +118,31 @@ public class MemoryTests
         Assert.False(hand.activeSelf);
         Assert.Equal("Thanks. ", CollectableScene.Shown(npc.MessageBoxObject.GetComponent<MessageBox>()));
     }
+
+    [Fact]
+    public void CompletingAHardPlaceKeepsMortonsMemory()
+    {
+        Game.Start();
+        SecureSaveSetup.Unlock();
+        ZPlayerPrefs.SetInt("AHardPlace", 1);
+        NPC morton = null;
+        Host.RegisterScene(1, "The Hub", () =>
+        {
+            CollectableScene.Pause();
+            CollectableScene.Quests();
+            CollectableScene.Player2D(Vector3.zero, CollectableScene.Inventory());
+            GameObject talker = new GameObject("Morton");
+            Event_QuestComplete complete = talker.AddComponent<Event_QuestComplete>();
+            BootScene.Set(complete, "completedQuest", QuestName.AHardPlace);
+            morton = CollectableScene.Npc(talker, CollectableScene.Line("You got me out!"), CollectableScene.Line("", complete), CollectableScene.Line("Thanks."));
+        });
+        Host.LoadScene(1);
+        Game.Run(0.5f);
+
+        morton.InitiateDialouge();
+        CollectableScene.Next();
+        Assert.True(File.Exists(Kept(MemoryManager.MemoryID.MortonQuest)));
+        Assert.Equal(2, ZPlayerPrefs.GetInt("AHardPlace"));
+        Assert.True(Host.Errors.Count == 0, string.Join("\n", Host.Errors));
+    }
 }
