@@ -145,4 +145,39 @@ public class MemoryTests
         Assert.Equal(2, ZPlayerPrefs.GetInt("AHardPlace"));
         Assert.True(Host.Errors.Count == 0, string.Join("\n", Host.Errors));
     }
+
+    // The band's cutscene: its cue keeps the moment 2.5 s into the song, and the talk goes on when the song is over.
+    [Fact]
+    public void TheBandIsKeptAsAMemoryWhileItPlays()
+    {
+        Game.Start();
+        GameObject note = Host.Prefab(() => new GameObject("Note"));
+        new GameObject("Music").AddComponent<AudioSource>().gameObject.AddComponent<MusicController>();
+        GameObject drum = new GameObject("Drum");
+        drum.AddComponent<AudioSource>();
+        BootScene.Set(drum.AddComponent<Event_Drum>(), "musicalNote", note);
+        GameObject dejo = new GameObject("Dejo");
+        Event_CueBand cue = dejo.AddComponent<Event_CueBand>();
+        foreach (string member in new[] { "Vi", "Jo", "De", "Bra", "Sa" })
+        {
+            GameObject player = new GameObject(member);
+            player.AddComponent<Animator>();
+            BootScene.Set(cue, member, CollectableScene.Npc(player));
+        }
+        BootScene.Set(cue, "musicTime", 4f);
+        BootScene.Set(cue, "musicalNote", note);
+        BootScene.Set(cue, "drum", drum);
+        NPC npc = CollectableScene.Npc(dejo, CollectableScene.Line("Hit it!"), CollectableScene.Line("", cue), CollectableScene.Line("Bravo!"));
+        Host.Step(Game.Frame);
+
+        npc.InitiateDialouge();
+        CollectableScene.Next();
+        Game.Run(2f);
+        Assert.False(File.Exists(Kept(MemoryManager.MemoryID.DejoBravisaQuest)));
+        Game.Run(0.6f);
+        Assert.True(File.Exists(Kept(MemoryManager.MemoryID.DejoBravisaQuest)));
+        Game.Run(3f);
+        Assert.Equal("Bravo! ", CollectableScene.Shown(npc.MessageBoxObject.GetComponent<MessageBox>()));
+        Assert.True(Host.Errors.Count == 0, string.Join("\n", Host.Errors));
+    }
 }
