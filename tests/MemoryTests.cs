@@ -7,6 +7,15 @@ public class MemoryTests
 {
     static string Kept(MemoryManager.MemoryID id) { return Path.Combine(Application.persistentDataPath, "Memory_" + id + ".png"); }
 
+    // Not yet kept after the first stretch of time, kept after the second.
+    static void KeptBetween(MemoryManager.MemoryID id, float notYet, float kept)
+    {
+        Game.Run(notYet);
+        Assert.False(File.Exists(Kept(id)));
+        Game.Run(kept);
+        Assert.True(File.Exists(Kept(id)));
+    }
+
     // A scene with the picture frame that shows the memory.
     static SpriteRenderer Frame(MemoryManager.MemoryID id, Sprite sprite)
     {
@@ -110,10 +119,7 @@ public class MemoryTests
         npc.InitiateDialouge();
         Assert.True(hand.activeSelf);
         CollectableScene.Next();
-        Game.Run(0.5f);
-        Assert.False(File.Exists(Kept(MemoryManager.MemoryID.DundeeQuest)));
-        Game.Run(0.5f);
-        Assert.True(File.Exists(Kept(MemoryManager.MemoryID.DundeeQuest)));
+        KeptBetween(MemoryManager.MemoryID.DundeeQuest, 0.5f, 0.5f);
         Game.Run(5f);
         Assert.False(hand.activeSelf);
         Assert.Equal("Thanks. ", CollectableScene.Shown(npc.MessageBoxObject.GetComponent<MessageBox>()));
@@ -172,10 +178,7 @@ public class MemoryTests
 
         npc.InitiateDialouge();
         CollectableScene.Next();
-        Game.Run(2f);
-        Assert.False(File.Exists(Kept(MemoryManager.MemoryID.DejoBravisaQuest)));
-        Game.Run(0.6f);
-        Assert.True(File.Exists(Kept(MemoryManager.MemoryID.DejoBravisaQuest)));
+        KeptBetween(MemoryManager.MemoryID.DejoBravisaQuest, 2f, 0.6f);
         Game.Run(3f);
         Assert.Equal("Bravo! ", CollectableScene.Shown(npc.MessageBoxObject.GetComponent<MessageBox>()));
         Assert.True(Host.Errors.Count == 0, string.Join("\n", Host.Errors));
