@@ -1,4 +1,5 @@
-// Builds the dialogue objects that the collectable, memory, ending and achievement jobs read: message boxes and the NPCs that talk through them.
+// Builds the objects that the collectable, memory, ending, achievement and localization jobs read: message boxes and the NPCs that talk
+// through them, the pause menu, the 2D and 2.5D players, the 2D inventory with its items, the digging NPC and its spots.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -23,12 +24,12 @@ public static class CollectableScene
         return messageBox;
     }
 
-    static void Text(Transform parent, string name)
+    public static TextMesh Text(Transform parent, string name)
     {
         GameObject text = new GameObject(name);
-        text.AddComponent<TextMesh>();
         text.AddComponent<MeshRenderer>();
         text.transform.SetParent(parent);
+        return text.AddComponent<TextMesh>();
     }
 
     public static NPCMessage Line(string text, NPC_Event eventToPerform = null)
@@ -109,10 +110,7 @@ public static class CollectableScene
             GameObject item = new GameObject(name);
             Npc(item);
             Player2DInventoryItem inventoryItem = item.AddComponent<Player2DInventoryItem>();
-            GameObject text = new GameObject("Name");
-            text.AddComponent<MeshRenderer>();
-            text.transform.SetParent(item.transform);
-            BootScene.Set(inventoryItem, "textMesh", text.AddComponent<TextMesh>());
+            BootScene.Set(inventoryItem, "textMesh", Text(item.transform, "Name"));
             inventoryItem.itemName = name;
             inventoryItem.itemID = id;
             if (setup != null) setup(inventoryItem);
@@ -136,11 +134,7 @@ public static class CollectableScene
         GameObject subMenu = new GameObject("SubMenu");
         subMenu.transform.SetParent(inventory.transform);
         subMenu.SetActive(false);
-        GameObject use = new GameObject("Use");
-        use.transform.SetParent(subMenu.transform);
-        use.AddComponent<TextMesh>();
-        use.AddComponent<MeshRenderer>();
-        use.AddComponent<Player2DSubInventorySlot>().buttonAction = Player2DSubInventorySlot.action.use;
+        Text(subMenu.transform, "Use").gameObject.AddComponent<Player2DSubInventorySlot>().buttonAction = Player2DSubInventorySlot.action.use;
         Player2DInventory controller = inventory.AddComponent<Player2DInventory>();
         BootScene.Set(controller, "inventoryAudioSource", inventory.AddComponent<AudioSource>());
         BootScene.Set(controller, "subMenu", subMenu);

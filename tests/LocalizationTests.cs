@@ -33,14 +33,6 @@ public class LocalizationTests
         Assert.Contains("[ITEM]", LocalizationManager.GetTextList(3, "Inventory Items", "Breakfast Use", 0)[2]);
     }
 
-    static TextMesh Option(Transform box, string name)
-    {
-        GameObject option = new GameObject(name);
-        option.AddComponent<MeshRenderer>();
-        option.transform.SetParent(box);
-        return option.AddComponent<TextMesh>();
-    }
-
     [Fact]
     public void TheYesNoDecisionTakesItsOptionsFromTheSheet()
     {
@@ -50,7 +42,7 @@ public class LocalizationTests
         NPC npc = CollectableScene.Npc(sign, CollectableScene.Line("Take it?"), CollectableScene.Line("", prompt));
         GameObject box = new GameObject("DecisionBox");
         box.AddComponent<SpriteRenderer>();
-        TextMesh yes = Option(box.transform, "A"), no = Option(box.transform, "B");
+        TextMesh yes = CollectableScene.Text(box.transform, "A"), no = CollectableScene.Text(box.transform, "B");
         BootScene.Set(box.AddComponent<Player2DDecisionBox>(), "inventoryAudioSource", box.AddComponent<AudioSource>());
         box.SetActive(false);
         BootScene.Set(prompt, "decisionBox", box);
