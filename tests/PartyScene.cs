@@ -82,7 +82,7 @@ public static class PartyScene
         Key(KeyCode.Return);
     }
 
-    static GameObject Node(string name, Transform parent, bool active = true)
+    public static GameObject Node(string name, Transform parent, bool active = true)
     {
         GameObject g = new GameObject(name);
         if (parent != null) g.transform.SetParent(parent, false);
@@ -116,7 +116,7 @@ public static class PartyScene
         return sprite;
     }
 
-    static NPCMessage Message(string text, NPC_Event e = null)
+    public static NPCMessage Message(string text, NPC_Event e = null)
     {
         return new NPCMessage { text = text, readSpeed = 0.02f, eventToPerform = e };
     }
@@ -124,7 +124,7 @@ public static class PartyScene
     static NpcDialougeChain Chain(params NPCMessage[] lines) { return new NpcDialougeChain { dialogue = lines.ToList() }; }
 
     // A message box, hidden until someone talks: Container with its text, box and house text.
-    static MessageBox Box(string name, Transform parent)
+    public static MessageBox Box(string name, Transform parent)
     {
         GameObject g = Node(name, parent, false);
         g.AddComponent<AudioSource>();
@@ -137,7 +137,7 @@ public static class PartyScene
         return box;
     }
 
-    static NPC Talker(GameObject g, MessageBox box, params NPCMessage[] lines)
+    public static NPC Talker(GameObject g, MessageBox box, params NPCMessage[] lines)
     {
         NPC npc = g.AddComponent<NPC>();
         npc.MessageBoxObject = box.gameObject;
@@ -156,6 +156,15 @@ public static class PartyScene
         return follower;
     }
 
+    static void Portraits(PartyMember member, int maxHealth)
+    {
+        BootScene.Set(member, "maxHealth", maxHealth);
+        BootScene.Set(member, "currentHealth", maxHealth);
+        BootScene.Set(member, "healthySprite", Healthy);
+        BootScene.Set(member, "hurtSprite", Hurt);
+        BootScene.Set(member, "dyingSprite", Dying);
+    }
+
     // A party member as its prefab holds it: follower, its own box and talk, FP and portraits, chats by region.
     static GameObject MemberPrefab(string name, FriendlyEncounterActorInfo.CharacterID id, int maxHealth)
     {
@@ -167,11 +176,7 @@ public static class PartyScene
         Talker(g, box, Message("..."));
         PartyMember member = g.AddComponent<PartyMember>();
         BootScene.Set(member, "titleName", "The " + name);
-        BootScene.Set(member, "maxHealth", maxHealth);
-        BootScene.Set(member, "currentHealth", maxHealth);
-        BootScene.Set(member, "healthySprite", Healthy);
-        BootScene.Set(member, "hurtSprite", Hurt);
-        BootScene.Set(member, "dyingSprite", Dying);
+        Portraits(member, maxHealth);
         member.conversations = new List<PartyMemberConversation>
         {
             new PartyMemberConversation { region = ConversationRegion.Region.Tavern, conversations = new List<NpcDialougeChain> { Chain(Message(name + " likes the tavern.")) } },
@@ -286,8 +291,7 @@ public static class PartyScene
         BootScene.Set(player, "playerThickness", 0.2f);
         PartyMember you = friendo.AddComponent<PartyMember>();
         you.charInterpolater = sprite.AddComponent<CharacterSpriteInterpolater>();
-        BootScene.Set(you, "maxHealth", 30);
-        BootScene.Set(you, "currentHealth", 30);
+        Portraits(you, 30);
         PartyFollower first = Follower(friendo, FriendlyEncounterActorInfo.CharacterID.FRIENDO);
         PartyFollower slot1 = Follower(Node("None", party.transform), FriendlyEncounterActorInfo.CharacterID.NONE);
         PartyFollower slot2 = Follower(Node("None", party.transform), FriendlyEncounterActorInfo.CharacterID.NONE);

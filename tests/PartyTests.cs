@@ -100,4 +100,93 @@ public class PartyTests
         Assert.Equal((int)FriendlyEncounterActorInfo.CharacterID.BEAN, ZPlayerPrefs.GetInt("PartyMember2"));
         Assert.Empty(Host.Errors);
     }
+
+    [Fact]
+    public void MembersLoadTheirGearAndFriendshipPoints()
+    {
+        Load(() =>
+        {
+            Party(FriendlyEncounterActorInfo.CharacterID.GRIN, FriendlyEncounterActorInfo.CharacterID.FRANCE);
+            ZPlayerPrefs.SetString("PartyMemberEquip1", "Glass of Water");
+            ZPlayerPrefs.SetString("PartyMemberEquip2", "Dead Gwandma");
+            ZPlayerPrefs.SetInt("PartyMemberHealth_0", 0);
+            ZPlayerPrefs.SetInt("PartyMemberHealth_1", 0);
+            ZPlayerPrefs.SetInt("PartyMemberHealth_2", 50);
+        });
+
+        Assert.Equal(EquipmentManager.EquipmentList.GlassOfWater, Member(1).GetCurrentEquipment());
+        Assert.Equal(new[] { 30, 60, 80 }, new[] { 0, 1, 2 }.Select(i => Member(i).GetMaxHealth()));
+        Assert.Equal(new[] { 30, 20, 50 }, new[] { 0, 1, 2 }.Select(i => Member(i).GetCurrentHealth()));
+        Assert.Equal(new[] { Healthy, Hurt, Healthy }, new[] { 0, 1, 2 }.Select(i => Member(i).GetPortrait()));
+        Assert.Empty(Host.Errors);
+    }
+
+    // A character whose dialogue lines run the given events, talked to.
+    static MessageBox Talk(params NPC_Event[] events)
+    {
+        NPC npc = Talker(events[0].gameObject, Box("MessageBox", events[0].transform), events.Select(e => Message("Event", e)).ToArray());
+        Host.Step(Game.Frame);
+        npc.InitiateDialouge();
+        return npc.GetNPCMessageBox();
+    }
+
+    static T Event<T>(GameObject g, params object[] fields) where T : NPC_Event
+    {
+        T e = g.AddComponent<T>();
+        for (int i = 0; i < fields.Length; i += 2) BootScene.Set(e, (string)fields[i], fields[i + 1]);
+        return e;
+    }
+
+    [Fact]
+    public void DialogueEventsHealHideCheckAndTakeTheParty()
+    {
+        Load(() =>
+        {
+            Party(FriendlyEncounterActorInfo.CharacterID.GRIN, FriendlyEncounterActorInfo.CharacterID.FRANCE);
+            ZPlayerPrefs.SetInt("PartyMemberHealth_1", 10);
+            ZPlayerPrefs.SetInt("PartyMemberHealth_2", 5);
+            ZPlayerPrefs.SetString("PartyMemberEquip1", "A Cool Hat");
+            ZPlayerPrefs.SetString("PartyEquipment", "23");
+            ZPlayerPrefs.SetInt("Compliments", 0);
+        });
+        GameObject nurse = new GameObject("Nurse");
+        var has = new List<NPCMessage> { Message("You have water.") };
+        var missing = new List<NPCMessage> { Message("No umbrella.") };
+        MessageBox box = Talk(Event<Event_HealParty>(nurse), Event<Event_HidePartyMembers>(nurse),
+            Event<Event_RemoveEquipment>(nurse, "itemName", EquipmentManager.EquipmentList.ACoolHat), Event<Event_ResetCompliments>(nurse),
+            Event<Event_EquipmentCheck>(nurse, "item", EquipmentManager.EquipmentList.GlassOfWater, "hasItemDialouge", has, "missingItemDialouge", new List<NPCMessage> { Message("No water.") }),
+            Event<Event_EquipmentCheck>(nurse, "item", EquipmentManager.EquipmentList.Umbrella, "hasItemDialouge", new List<NPCMessage> { Message("You have an umbrella.") }, "missingItemDialouge", missing));
+
+        Assert.Equal("You have water.", Say(box));
+        Assert.Equal("No umbrella.", Say(box));
+        Assert.Equal(new[] { 50, 60 }, new[] { 1, 2 }.Select(i => Member(i).GetCurrentHealth()));
+        Assert.False(Member(1).GetComponent<SpriteRenderer>().enabled || Member(2).GetComponent<SpriteRenderer>().enabled);
+        Assert.Equal(EquipmentManager.EquipmentList.None, Member(1).GetCurrentEquipment());
+        Assert.DoesNotContain(EquipmentManager.EquipmentList.ACoolHat, PartyManager.GetPartyEquipment(true));
+        Assert.Equal("23", ZPlayerPrefs.GetString("PartyEquipment"));
+        Assert.Equal(3, ZPlayerPrefs.GetInt("Compliments"));
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void MembersWalkBehindTheOneAheadAndFadeNearThePlayer()
+    {
+        Load(() => Party(FriendlyEncounterActorInfo.CharacterID.GRIN, FriendlyEncounterActorInfo.CharacterID.FRANCE));
+        Transform player = Member(0).transform, grin = Member(1).transform, france = Member(2).transform;
+        Game.Run(0.5f);
+        Assert.InRange(grin.GetComponent<SpriteRenderer>().color.a, 0.1f, 0.3f);
+        Assert.Equal(1f, france.GetComponent<SpriteRenderer>().color.a);
+
+        Host.Press(KeyCode.D);
+        Game.Run(1f);
+        Host.Release(KeyCode.D);
+        Game.Run(0.5f);
+
+        Assert.True(player.position.x > 2f);
+        Assert.InRange(grin.position.x, player.position.x - 1.5f, player.position.x - 0.5f);
+        Assert.InRange(france.position.x, grin.position.x - 1.5f, grin.position.x - 0.5f);
+        Assert.Equal(1f, grin.GetComponent<SpriteRenderer>().color.a);
+        Assert.Contains("grin_idler", (HashSet<string>)EditorToolScene.Get(grin.GetComponent<Animator>(), "triggers"));
+        Assert.Empty(Host.Errors);
+    }
 }
