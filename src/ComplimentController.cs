@@ -62,7 +62,7 @@ public class ComplimentController : NPC_Event {
       int randIndex = Random.Range(1, buddyCompliments.Count);
       GetComponent<NPC>().AddDialouge(buddyCompliments[randIndex].dialogue);
       NpcDialougeChain temp = buddyCompliments[randIndex];
-          buddyCompliments.Add(buddyCompliments[0]);
+          buddyCompliments[randIndex] = buddyCompliments[0];
           buddyCompliments[0] = temp;
     }
     else {

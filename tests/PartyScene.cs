@@ -54,6 +54,18 @@ public static class PartyScene
         Host.Step(Game.Frame);
     }
 
+    public static Transform Page(int index) { return Menu.transform.GetChild(index); }
+
+    // Tab, then D to the slot's member, Enter for the options, S down to the option and Enter.
+    public static void Choose(int slot, int option)
+    {
+        Key(KeyCode.Tab);
+        for (int i = 0; i < slot; i++) Key(KeyCode.D);
+        Key(KeyCode.Return);
+        for (int i = 0; i < option; i++) Key(KeyCode.S);
+        Key(KeyCode.Return);
+    }
+
     public static string Text(Transform t) { return t.GetComponent<TextMesh>().text; }
 
     // Steps until the box has printed its line and waits for a key; the line as it reads, without the box's line breaks.
@@ -107,7 +119,7 @@ public static class PartyScene
         return t;
     }
 
-    static AudioClip Clip(string name) { return AudioClip.Create(name, 4410, 1, 44100, false); }
+    static AudioClip Clip(string name) { return AudioClip.Create(name, 3308, 1, 44100, false); }
 
     static Sprite Blank(string name)
     {
@@ -163,6 +175,7 @@ public static class PartyScene
         BootScene.Set(member, "healthySprite", Healthy);
         BootScene.Set(member, "hurtSprite", Hurt);
         BootScene.Set(member, "dyingSprite", Dying);
+        BootScene.Set(member, "currentEquipment", EquipmentManager.EquipmentList.None);
     }
 
     // A party member as its prefab holds it: follower, its own box and talk, FP and portraits, chats by region.

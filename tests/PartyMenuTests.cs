@@ -1,0 +1,159 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+using static PartyScene;
+
+public class PartyMenuTests
+{
+    static void Grin(string equipment = null)
+    {
+        ZPlayerPrefs.SetInt("PartyMember1", (int)FriendlyEncounterActorInfo.CharacterID.GRIN);
+        if (equipment != null) ZPlayerPrefs.SetString("PartyMemberEquip1", equipment);
+    }
+
+    static bool Highlighted(Transform option) { return option.GetChild(0).gameObject.activeSelf; }
+
+    // Key presses that play the menu's sound.
+    static void Sounding(KeyCode key)
+    {
+        Key(key);
+        Assert.True(MenuSounds.isPlaying);
+    }
+
+    [Fact]
+    public void TabOpensTheMenuToBrowseThePartyAndTabClosesIt()
+    {
+        Load(() =>
+        {
+            Grin("Glass of Water");
+            ZPlayerPrefs.SetInt("CanDig", 1);
+        });
+        Transform select = Page(0), options = Page(1);
+
+        Sounding(KeyCode.Tab);
+        Assert.True(Menu.activeSelf && PauseController_2D.paused && Player2_5D.player.Frozen());
+        Assert.Equal(new[] { "Ann", "30 FP", "NONE" }, new[] { 1, 3, 5 }.Select(i => Text(select.GetChild(i))));
+        Assert.Contains("[K] SHOVEL", Text(Page(6).GetChild(0)));
+        Sounding(KeyCode.D);
+        Assert.Equal(new[] { "Grin", "60 FP", "GLASS OF WA" }, new[] { 1, 3, 5 }.Select(i => Text(select.GetChild(i))));
+        Assert.Equal(1f, select.GetChild(4).GetChild(0).localScale.x);
+        Sounding(KeyCode.A);
+        Assert.Equal("Ann", Text(select.GetChild(1)));
+
+        Key(KeyCode.D);
+        Sounding(KeyCode.Return);
+        Assert.True(options.gameObject.activeSelf && !select.gameObject.activeSelf);
+        Assert.Equal("GRIN", Text(options.GetChild(0).GetChild(0)));
+        Assert.True(Highlighted(options.GetChild(2).GetChild(0)));
+        Sounding(KeyCode.S);
+        Assert.True(Highlighted(options.GetChild(2).GetChild(1)));
+        Sounding(KeyCode.Escape);
+        Assert.True(select.gameObject.activeSelf && !options.gameObject.activeSelf);
+
+        Sounding(KeyCode.Tab);
+        Assert.False(Menu.activeSelf || PauseController_2D.paused || Player2_5D.player.Frozen());
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void ALockedMenuTakesNoKeys()
+    {
+        Load(() => Grin());
+        Key(KeyCode.Tab);
+        PartyMenu_CharacterSelect.CanInteract = false;
+        Key(KeyCode.D);
+        Key(KeyCode.Tab);
+        Assert.Equal("Ann", Text(Page(0).GetChild(1)));
+        Assert.True(Menu.activeSelf);
+
+        PartyMenu_CharacterSelect.CanInteract = true;
+        PartyMenu_CharacterSelect.CanBack = false;
+        Key(KeyCode.Tab);
+        Key(KeyCode.Return);
+        Key(KeyCode.Escape);
+        Assert.True(Page(1).gameObject.activeSelf);
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void AMemberTalksAboutWhereThePartyIsAndIsAngryAtZero()
+    {
+        Load(() => Grin());
+        MessageBox box = Member(1).GetComponent<NPC>().GetNPCMessageBox();
+        GameObject tavern = new GameObject("Tavern");
+        tavern.AddComponent<BoxCollider>().isTrigger = true;
+        tavern.AddComponent<ConversationRegion>().thisRegion = ConversationRegion.Region.Tavern;
+
+        Choose(1, 2);
+        Assert.False(Menu.activeSelf || PauseController_2D.paused);
+        Assert.Equal("Grin likes the tavern.", Say(Member(1).GetComponent<NPC>().GetNPCMessageBox()));
+        Assert.False(Player2_5D.player.Frozen());
+
+        tavern.transform.position = new Vector3(10f, 0f, 10f);
+        Game.Run(0.1f);
+        Choose(1, 2);
+        Assert.Equal("Grin likes walking with you.", Say(Member(1).GetComponent<NPC>().GetNPCMessageBox()));
+
+        Member(1).SetHealth(0);
+        Choose(1, 2);
+        Assert.Contains(Say(Member(1).GetComponent<NPC>().GetNPCMessageBox()), new[] { "Leave me alone.", "Not now." });
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void AComplimentBringsAMemberBackToFullFriendship()
+    {
+        Load(() =>
+        {
+            Grin();
+            ZPlayerPrefs.SetInt("Compliments", 3);
+        });
+        Member(1).SetHealth(0);
+
+        Choose(1, 3);
+        Assert.Equal("Would you like to give Grin a compliment?", Say(BuddyBox));
+        Answer("yes");
+        Assert.Equal("I feel better now, Ann.", Say(Member(1).GetComponent<NPC>().GetNPCMessageBox()));
+        Assert.Equal(50, Member(1).GetCurrentHealth());
+        Assert.Equal(2, ZPlayerPrefs.GetInt("Compliments"));
+        Assert.False(Player2_5D.player.Frozen());
+
+        Choose(1, 3);
+        Say(BuddyBox);
+        Answer("yes");
+        Assert.Equal("Thanks, Ann!", Say(Member(1).GetComponent<NPC>().GetNPCMessageBox()));
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void TheBuddyComplimentsThePlayerWithoutSayingTheSameAgain()
+    {
+        Load(() =>
+        {
+            Grin();
+            ZPlayerPrefs.SetInt("Compliments", 3);
+        });
+        var compliments = (List<NpcDialougeChain>)EditorToolScene.Get(Compliments, "buddyCompliments");
+        var said = new List<string>();
+        for (int i = 0; i < 3; i++)
+        {
+            Choose(0, 2);
+            Assert.Equal("Want a compliment?", Say(BuddyBox));
+            Answer("yes");
+            said.Add(Say(BuddyBox));
+            Assert.Equal(compliments[0].dialogue[0].text, said[i]);
+        }
+        Assert.Equal(12, compliments.Count);
+        Assert.NotEqual(said[0], said[1]);
+        Assert.NotEqual(said[1], said[2]);
+        Assert.Equal(0, PartyManager.manager.GetComplimentCount());
+
+        Key(KeyCode.Tab);
+        Key(KeyCode.Return);
+        Assert.False(Page(1).GetChild(3).GetChild(3).gameObject.activeSelf);
+        Assert.Equal("BACK", Text(Page(1).GetChild(3).GetChild(2)));
+        Assert.Empty(Host.Errors);
+    }
+}
