@@ -156,4 +156,135 @@ public class PartyMenuTests
         Assert.Equal("BACK", Text(Page(1).GetChild(3).GetChild(2)));
         Assert.Empty(Host.Errors);
     }
+
+    static string Lines(Transform t) { return Text(t).Replace("\n", "").Trim(); }
+
+    [Fact]
+    public void AMemberEquipsAnItemAndTheOldOneTakesItsPlace()
+    {
+        Load(() =>
+        {
+            Grin();
+            ZPlayerPrefs.SetString("PartyEquipment", "23,14,3,4,6,8,9,10,11");
+        });
+        Transform page = Page(2), list = page.GetChild(2);
+
+        Choose(1, 0);
+        Assert.Equal("GRIN", Text(page.GetChild(0).GetChild(0)));
+        Assert.Equal("Equipped:\nNONE", Text(page.GetChild(1).GetChild(0)));
+        Assert.Equal(new[] { "Glass of Wat", "Severed Tong" }, list.Cast<Transform>().Take(2).Select(Text));
+        Assert.Equal(8, list.Cast<Transform>().Count(t => t.gameObject.activeSelf));
+        Assert.True(page.GetChild(4).GetChild(1).gameObject.activeSelf);
+        Assert.Equal(EquipmentManager.GetEquipmentFlavorText(EquipmentManager.EquipmentList.GlassOfWater), Lines(page.GetChild(3).GetChild(0)));
+
+        Key(KeyCode.S);
+        Assert.Equal("A human tongue. Rad!", Lines(page.GetChild(3).GetChild(0)));
+        Key(KeyCode.Return);
+        Assert.Equal(EquipmentManager.EquipmentList.SeveredTongue, Member(1).GetCurrentEquipment());
+        Assert.Equal("Equipped:\nSEVERED T", Text(page.GetChild(1).GetChild(0)));
+        Assert.Equal("Severed Tongue", ZPlayerPrefs.GetString("PartyMemberEquip1"));
+        Assert.Equal("23,3,4,6,8,9,10,11", ZPlayerPrefs.GetString("PartyEquipment"));
+
+        Key(KeyCode.W);
+        Key(KeyCode.Return);
+        Assert.Equal(60, Member(1).GetMaxHealth());
+        Assert.Equal("14,3,4,6,8,9,10,11", ZPlayerPrefs.GetString("PartyEquipment"));
+
+        for (int i = 0; i < 8; i++) Key(KeyCode.S);
+        Assert.Equal("NONE", Text(list.GetChild(8)));
+        Assert.True(list.GetChild(8).gameObject.activeSelf && !list.GetChild(0).gameObject.activeSelf && page.GetChild(4).GetChild(0).gameObject.activeSelf);
+        Key(KeyCode.Return);
+        Assert.Equal(EquipmentManager.EquipmentList.None, Member(1).GetCurrentEquipment());
+        Assert.Equal("NONE", ZPlayerPrefs.GetString("PartyMemberEquip1"));
+        Assert.Equal("14,3,4,6,8,9,10,11,23", ZPlayerPrefs.GetString("PartyEquipment"));
+
+        Key(KeyCode.Escape);
+        Assert.True(Page(1).gameObject.activeSelf && !page.gameObject.activeSelf);
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void TheStatsShowFriendshipMovesAndCooldowns()
+    {
+        Load(() =>
+        {
+            Grin();
+            ZPlayerPrefs.SetInt("1_cooldown", 2);
+        });
+        Transform page = Page(3);
+
+        Choose(1, 1);
+        Assert.Equal("GRIN\nThe Grin", Text(page.GetChild(0)));
+        Assert.Equal(new[] { "MAX FP: 50", "CUR FP: 50" }, new[] { 0, 1 }.Select(i => Text(page.GetChild(2).GetChild(i))));
+        Assert.Equal(new[] { "WINGMAN", "SWEET TALK" }, new[] { 0, 1 }.Select(i => Text(page.GetChild(3).GetChild(i))));
+        Assert.Equal(MoveDescriptionManager.GetBasicMoveDescription("grin"), Lines(page.GetChild(4).GetChild(1)));
+        Assert.Equal("COOLDOWN:0", Text(page.GetChild(4).GetChild(2).GetChild(0)));
+        Key(KeyCode.S);
+        Assert.Equal("Grin will attempt to use one of his many pickup lines on the enemy.", Lines(page.GetChild(4).GetChild(1)));
+        Assert.Equal("COOLDOWN:2", Text(page.GetChild(4).GetChild(2).GetChild(0)));
+
+        Key(KeyCode.Escape);
+        Assert.True(Page(1).gameObject.activeSelf && !page.gameObject.activeSelf);
+        Assert.True(Highlighted(Page(1).GetChild(2).GetChild(1)));
+        Assert.Empty(Host.Errors);
+    }
+
+    [Theory]
+    [InlineData(0, "", "??????")]
+    [InlineData(1, "", "LOVE TAP")]
+    [InlineData(1, "mage", "FRIENDSHIP FLURRY")]
+    [InlineData(1, "paladin", "HAPPY THOUGHTS")]
+    public void ThePlayersSpecialMoveIsHiddenUntilUnlocked(int unlocked, string moveType, string special)
+    {
+        Load(() =>
+        {
+            ZPlayerPrefs.SetInt("SpecialUnlocked", unlocked);
+            ZPlayerPrefs.SetString("Player_MoveType", moveType);
+        });
+
+        Choose(0, 1);
+        Assert.Equal("Ann\nThe Best Friend", Text(Page(3).GetChild(0)));
+        Assert.Equal(new[] { "HUG", special }, new[] { 0, 1 }.Select(i => Text(Page(3).GetChild(3).GetChild(i))));
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void TheMovesAndStatusPagesOpenFromTheStatsAndGoBack()
+    {
+        Load(() =>
+        {
+            Grin();
+            ZPlayerPrefs.SetInt("1_cooldown", 2);
+        });
+        Choose(1, 1);
+        PartyMenu_ViewStats stats = Page(3).GetComponent<PartyMenu_ViewStats>();
+        Transform moves = Page(4);
+
+        // As ViewStats.Select opens them
+        stats.enabled = false;
+        moves.gameObject.SetActive(true);
+        moves.GetComponent<PartyMenu_MoveDescription>().SetCharacter(1);
+        Assert.True(Highlighted(moves.GetChild(0).GetChild(0)));
+        Assert.Equal(new[] { "WINGMAN", "SWEET TALK" }, new[] { 0, 1 }.Select(i => Text(moves.GetChild(0).GetChild(i))));
+        Assert.Equal(MoveDescriptionManager.GetBasicMoveDescription("grin"), Lines(moves.GetChild(1)));
+        Key(KeyCode.S);
+        Assert.True(Highlighted(moves.GetChild(0).GetChild(1)));
+        Assert.Equal(MoveDescriptionManager.GetSpecialMoveDescription("grin"), Lines(moves.GetChild(1)));
+        Assert.Equal("COOLDOWN:2", Text(moves.GetChild(2).GetChild(0)));
+        Key(KeyCode.W);
+        Assert.Equal("COOLDOWN:0", Text(moves.GetChild(2).GetChild(0)));
+        Key(KeyCode.Escape);
+        Assert.True(stats.enabled && !moves.gameObject.activeSelf);
+
+        Transform status = Page(5);
+        stats.enabled = false;
+        status.gameObject.SetActive(true);
+        status.GetComponent<PartyMenu_ModifierDescription>().SetCharacter(1);
+        Assert.True(status.GetChild(0).gameObject.activeSelf && !status.GetChild(1).gameObject.activeSelf);
+        Key(KeyCode.D);
+        Key(KeyCode.Escape);
+        Assert.True(stats.enabled && !status.gameObject.activeSelf);
+        Assert.True(Highlighted(Page(3).GetChild(3).GetChild(1)));
+        Assert.Empty(Host.Errors);
+    }
 }

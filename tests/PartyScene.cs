@@ -27,7 +27,7 @@ public static class PartyScene
     public static NPC World(string name) { return world[name]; }
 
     // A new run in the party scene, with the save the given prefs make on top of a player past the tutorial.
-    public static void Load(Action save = null)
+    public static void Load(Action save = null, int buildIndex = BuildIndex)
     {
         Game.Start();
         SecureSaveSetup.Unlock();
@@ -39,8 +39,8 @@ public static class PartyScene
         ZPlayerPrefs.SetInt("LoadedFirstEquipment", 1);
         ZPlayerPrefs.SetInt("ResetPlayerInfo", 1);
         if (save != null) save();
-        Host.RegisterScene(BuildIndex, "Party", Build);
-        Host.LoadScene(BuildIndex);
+        Host.RegisterScene(buildIndex, "Party", Build);
+        Host.LoadScene(buildIndex);
         Game.Run(0.2f);
     }
 
@@ -52,6 +52,22 @@ public static class PartyScene
         Host.Step(Game.Frame);
         Host.Release(key);
         Host.Step(Game.Frame);
+    }
+
+    // A character whose dialogue lines run the given events, talked to.
+    public static MessageBox Talk(params NPC_Event[] events)
+    {
+        NPC npc = Talker(events[0].gameObject, Box("MessageBox", events[0].transform), events.Select(e => Message("Event", e)).ToArray());
+        Host.Step(Game.Frame);
+        npc.InitiateDialouge();
+        return npc.GetNPCMessageBox();
+    }
+
+    public static T Event<T>(GameObject g, params object[] fields) where T : NPC_Event
+    {
+        T e = g.AddComponent<T>();
+        for (int i = 0; i < fields.Length; i += 2) BootScene.Set(e, (string)fields[i], fields[i + 1]);
+        return e;
     }
 
     public static Transform Page(int index) { return Menu.transform.GetChild(index); }

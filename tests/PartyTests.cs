@@ -121,22 +121,6 @@ public class PartyTests
         Assert.Empty(Host.Errors);
     }
 
-    // A character whose dialogue lines run the given events, talked to.
-    static MessageBox Talk(params NPC_Event[] events)
-    {
-        NPC npc = Talker(events[0].gameObject, Box("MessageBox", events[0].transform), events.Select(e => Message("Event", e)).ToArray());
-        Host.Step(Game.Frame);
-        npc.InitiateDialouge();
-        return npc.GetNPCMessageBox();
-    }
-
-    static T Event<T>(GameObject g, params object[] fields) where T : NPC_Event
-    {
-        T e = g.AddComponent<T>();
-        for (int i = 0; i < fields.Length; i += 2) BootScene.Set(e, (string)fields[i], fields[i + 1]);
-        return e;
-    }
-
     [Fact]
     public void DialogueEventsHealHideCheckAndTakeTheParty()
     {
