@@ -38,7 +38,9 @@ public class PartyTests
         ZPlayerPrefs.DeleteAll();
         Key(KeyCode.Escape);
         Key(KeyCode.S);
+        Assert.Equal(new[] { " Resume", ">Quit" }, new[] { 1, 2 }.Select(i => Text(Pause.transform.GetChild(0).GetChild(0).GetChild(i))));
         Key(KeyCode.Return);
+        Assert.Equal(">Yes", Text(Pause.transform.GetChild(0).GetChild(1).GetChild(1)));
         Key(KeyCode.Return);
         Assert.Equal("Bye, Ann!", Say(BuddyBox));
         Assert.True(Host.HasQuit);
@@ -65,6 +67,9 @@ public class PartyTests
 
         Assert.Equal(new[] { "Friendo", "Grin", "Bean" }, Names());
         Assert.True(Member(2).gameObject.activeSelf);
+        SplitGlitch glitch = bean.GetComponent<Event_JoinParty>().splitGlitcher;
+        Assert.False(glitch.gameObject.activeSelf);
+        Assert.Equal(new Vector3(-1.2f, 0f, 0f), glitch.transform.position);
         Assert.Equal((int)FriendlyEncounterActorInfo.CharacterID.BEAN, ZPlayerPrefs.GetInt("PartyMember2"));
         Assert.Contains(EquipmentManager.EquipmentList.CanOfPears, PartyManager.GetPartyEquipment());
         Assert.False(bean.initiated);
