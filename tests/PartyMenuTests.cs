@@ -120,7 +120,12 @@ public class PartyMenuTests
         Assert.Equal(2, ZPlayerPrefs.GetInt("Compliments"));
         Assert.False(Player2_5D.player.Frozen());
 
-        Choose(1, 3);
+        Key(KeyCode.Tab);
+        Key(KeyCode.D);
+        Key(KeyCode.Return);
+        Assert.Equal("GIVE\nCOMPLIMENT\n[2]", Text(Page(1).GetChild(2).GetChild(3)));
+        for (int i = 0; i < 3; i++) Key(KeyCode.S);
+        Key(KeyCode.Return);
         Say(BuddyBox);
         Answer("yes");
         Assert.Equal("Thanks, Ann!", Say(Member(1).GetComponent<NPC>().GetNPCMessageBox()));
@@ -176,6 +181,7 @@ public class PartyMenuTests
         Assert.Equal(8, list.Cast<Transform>().Count(t => t.gameObject.activeSelf));
         Assert.True(page.GetChild(4).GetChild(1).gameObject.activeSelf);
         Assert.Equal(EquipmentManager.GetEquipmentFlavorText(EquipmentManager.EquipmentList.GlassOfWater), Lines(page.GetChild(3).GetChild(0)));
+        Assert.Equal(EquipmentManager.GetEquipmentEffect(EquipmentManager.EquipmentList.GlassOfWater).ToUpper(), Lines(page.GetChild(3).GetChild(1)));
 
         Key(KeyCode.S);
         Assert.Equal("A human tongue. Rad!", Lines(page.GetChild(3).GetChild(0)));

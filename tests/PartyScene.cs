@@ -110,7 +110,7 @@ public static class PartyScene
         Key(KeyCode.Return);
     }
 
-    public static GameObject Node(string name, Transform parent, bool active = true)
+    static GameObject Node(string name, Transform parent, bool active = true)
     {
         GameObject g = new GameObject(name);
         if (parent != null) g.transform.SetParent(parent, false);
