@@ -22,6 +22,7 @@ public class MiniGameController : MonoBehaviour {
 	void Start () 
 	{
 		controller = this;
+		playerStartPos = Player3D.player.transform.position;
 		endingLetters = ("uninstall the adventure of " + ZPlayerPrefs.GetString ("Player_Name") + "*yes*myfriendmilo*").ToCharArray ();
 		GetComponent<NPC> ().InitiateDialouge (false, true);
 		Player3D.player.GetComponent<Rigidbody> ().constraints = RigidbodyConstraints.FreezeAll;

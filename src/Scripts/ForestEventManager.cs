@@ -221,6 +221,7 @@ public class ForestEventManager : MonoBehaviour
                 SayNextDialouge();
                 currentTimer = 12.75f;
                 currentEvent++;
+                bodyReady = false;
             }
             if (diff > 80f)
                 bodyReady = false;

@@ -12,7 +12,7 @@ public class Event_BandWalkUp3D : NPC_Event
         if(targetMember.GetComponent<BandFollow3D>() != null)
             targetMember.GetComponent<BandFollow3D>().enabled = false;
 
-        targetMember.transform.GetChild(0).GetComponent<Animator>().SetTrigger(this.gameObject.name.ToLower() + "_walkf");
+        targetMember.transform.GetChild(0).GetComponent<Animator>().SetTrigger(targetMember.name.ToLower() + "_walkf");
         targetMember.GetComponent<UnityEngine.AI.NavMeshAgent>().isStopped = false;
         targetMember.GetComponent<UnityEngine.AI.NavMeshAgent>().SetDestination(target);
 

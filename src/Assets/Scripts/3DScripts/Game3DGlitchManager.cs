@@ -171,7 +171,7 @@ public class Game3DGlitchManager : MonoBehaviour
                         loopTimer = loopTime;
                         if(loopTime > 0.25f)
                         {
-                            loopTimer -= 0.1f;
+                            loopTime -= 0.1f;
                         }
                     }
                 }
