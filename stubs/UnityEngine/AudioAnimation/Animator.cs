@@ -16,7 +16,7 @@ namespace UnityEngine
     public class Animator : Behaviour
     {
         [SerializeField] RuntimeAnimatorController controller;
-        readonly HashSet<string> triggers = new HashSet<string>();
+        internal readonly HashSet<string> triggers = new HashSet<string>();
         readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
         float animSpeed = 1f, stateTime, mark;
 

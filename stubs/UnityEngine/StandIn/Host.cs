@@ -60,5 +60,8 @@ namespace UnityEngine.StandIn
         public static void Press(KeyCode key) { Input.Queue(key, true); }
         public static void Release(KeyCode key) { Input.Queue(key, false); }
         public static void Type(string text) { Input.typed += text; }
+
+        // Whether the animator holds a trigger the game set and its state machine has not yet taken.
+        public static bool Triggered(Animator animator, string trigger) { return animator.triggers.Contains(trigger); }
     }
 }

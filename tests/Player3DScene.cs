@@ -1,0 +1,115 @@
+// Builds what the first-person chapters' scenes hold around Player3D, as the code walks them, through the engine stand-in.
+using System;
+using System.Collections.Generic;
+using Kino;
+using UnityEngine;
+using UnityEngine.StandIn;
+
+public static class Player3DScene
+{
+    public const int BuildIndex = 6;
+
+    // A fresh run that loads a 3D scene holding what build makes, woken as a scene's objects are.
+    public static void Load(Action build)
+    {
+        Game.Start();
+        Host.RegisterScene(BuildIndex, "3D", build);
+        Host.LoadScene(BuildIndex);
+    }
+
+    public static GameObject Node(string name, Transform parent = null, params Type[] components)
+    {
+        GameObject g = new GameObject(name, components);
+        if (parent != null) g.transform.SetParent(parent, false);
+        return g;
+    }
+
+    public static T Add<T>(GameObject g, params object[] fields) where T : Component
+    {
+        T c = g.AddComponent<T>();
+        for (int i = 0; i < fields.Length; i += 2) BootScene.Set(c, (string)fields[i], fields[i + 1]);
+        return c;
+    }
+
+    public static Sprite Icon() { return Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), new Vector2(0.5f, 0.5f), 100f); }
+
+    public static AudioClip Blank() { return AudioClip.Create("blank", 4410, 1, 44100, false); }
+
+    // The player: Player3D on a rigidbody, the camera as child 0 and the hand holder as the camera's child 0 (sword and lantern in it).
+    public static Player3D Player(Vector3 position)
+    {
+        GameObject p = Node("Player", null, typeof(Rigidbody), typeof(AudioSource));
+        p.GetComponent<Rigidbody>().useGravity = false;
+        p.transform.position = position;
+        GameObject camera = Node("Camera", p.transform, typeof(Camera), typeof(AnalogGlitch));
+        camera.tag = "MainCamera";
+        GameObject hand = Node("Hand", camera.transform);
+        GameObject sword = Node("Sword", hand.transform, typeof(AudioSource), typeof(Animator));
+        sword.AddComponent<SwordSwing3D>();
+        sword.SetActive(false);
+        Node("Lantern", hand.transform).SetActive(false);
+        Add<FPSCamera>(camera, "lowResCam", Node("LowResCamera", null, typeof(Camera), typeof(AnalogGlitch)).GetComponent<Camera>());
+        GameObject ui = Node("InteractUI", null, typeof(SpriteRenderer));
+        ui.SetActive(false);
+        GameObject narrator = Node("NarratorBox");
+        narrator.SetActive(false);
+        GameObject morton = Node("MortonInventory", hand.transform);
+        morton.SetActive(false);
+        return Add<Player3D>(p, "height", 1f, "interactUI", ui, "narratorBox", narrator, "mortonInventory", morton, "mySword", sword.GetComponent<SwordSwing3D>(),
+            "interactDistance", 3f, "examineSprite", Icon(),
+            "talkSprite", Icon(), "grabSprite", Icon());
+    }
+
+    public static Transform Hand { get { return Player3D.player.transform.GetChild(0).GetChild(0); } }
+
+    // A message box as the scenes hold it: child 0 the container with the text (0), the box sprite (1) and the "house" text (2).
+    public static GameObject MessageBox(string name = "MessageBox", Transform parent = null)
+    {
+        GameObject box = Node(name, parent, typeof(AudioSource));
+        GameObject container = Node("Container", box.transform);
+        Node("Text", container.transform, typeof(TextMesh), typeof(MeshRenderer));
+        Node("Box", container.transform, typeof(SpriteRenderer));
+        Node("HouseText", container.transform, typeof(TextMesh), typeof(MeshRenderer));
+        Add<MessageBox>(box, "textSound", Blank());
+        box.SetActive(false);
+        return box;
+    }
+
+    public static List<NPCMessage> Lines(params string[] lines)
+    {
+        var messages = new List<NPCMessage>();
+        foreach (string line in lines) messages.Add(new NPCMessage { text = line, readSpeed = 0.01f });
+        return messages;
+    }
+
+    // An NPC with a box collider that speaks the given lines in the given box (its own if none).
+    public static NPC Npc(string name, Vector3 position, GameObject box, params string[] lines)
+    {
+        GameObject g = Node(name, null, typeof(BoxCollider));
+        g.transform.position = position;
+        if (box == null) box = MessageBox("MessageBox", g.transform);
+        NPC npc = Add<NPC>(g, "npcDialouge", Lines(lines));
+        npc.MessageBoxObject = box;
+        npc.voicePitches = new[] { 1f };
+        return npc;
+    }
+
+    public static string Shown(GameObject box) { return box.transform.GetChild(0).GetChild(0).GetComponent<TextMesh>().text; }
+
+    // A key pressed for one frame, as a player taps it.
+    public static void Tap(KeyCode key)
+    {
+        Host.Press(key);
+        Host.Step(Game.Frame);
+        Host.Release(key);
+        Host.Step(Game.Frame);
+    }
+
+    public static void Hold(KeyCode key, float seconds)
+    {
+        Host.Press(key);
+        Game.Run(seconds);
+        Host.Release(key);
+        Host.Step(Game.Frame);
+    }
+}
