@@ -9,10 +9,14 @@ public static class Player3DScene
 {
     public const int BuildIndex = 6;
 
-    // A fresh run that loads a 3D scene holding what build makes, woken as a scene's objects are.
+    // A fresh run with the save the 3D chapters are reached with, that loads a 3D scene holding what build makes, woken as a scene's objects are.
     public static void Load(Action build)
     {
         Game.Start();
+        SecureSaveSetup.Unlock();
+        ZPlayerPrefs.SetString("Player_Name", "Ann");
+        ZPlayerPrefs.SetString("Buddy_Name", "Bob");
+        ZPlayerPrefs.SetString("Player_Color", "red");
         Host.RegisterScene(BuildIndex, "3D", build);
         Host.LoadScene(BuildIndex);
     }
@@ -58,6 +62,34 @@ public static class Player3DScene
         return Add<Player3D>(p, "height", 1f, "interactUI", ui, "narratorBox", narrator, "mortonInventory", morton, "mySword", sword.GetComponent<SwordSwing3D>(),
             "interactDistance", 3f, "examineSprite", Icon(),
             "talkSprite", Icon(), "grabSprite", Icon());
+    }
+
+    // The palette of the player's colour, as EnvironmentSpriteFactory holds it.
+    public static void Palette()
+    {
+        var red = new SpritePaletteData { colorName = "red", Colors = new List<ColorSwapPair> { new ColorSwapPair { newColor = new Color(0f, 0f, 0f) } }, cameraColor = new Color(0f, 0f, 1f), favoriteColor = Color.red };
+        Add<EnvironmentSpriteFactory>(Node("Palette"), "environmentPalettes", new List<SpritePaletteData> { red });
+    }
+
+    // An enemy of the forest, as EnemyManager3D spawns them.
+    public static EnemyChase3D Enemy(Vector3 position)
+    {
+        GameObject e = Node("Enemy", null, typeof(Animator), typeof(SpriteRenderer), typeof(BoxCollider), typeof(AudioSource), typeof(LookAtCam3D));
+        e.transform.position = position;
+        GameObject blood = Host.Prefab(() => Node("Blood", null, typeof(SpriteRenderer)));
+        GameObject hit = Host.Prefab(() => Node("Hit", null, typeof(ParticleSystem)));
+        return Add<EnemyChase3D>(e, "animatorName", "shadow", "bloodSpillPrefab", blood, "hitParticles", hit, "deathSound", Blank());
+    }
+
+    // PlayerHealth3D on the player, with the forest it leaves and the playground it ends in.
+    public static PlayerHealth3D Health(Player3D player, MiniGameController endController = null)
+    {
+        Transform hand = player.transform.GetChild(0).GetChild(0);
+        GameObject end = Node("EndGameScene");
+        end.SetActive(false);
+        return Add<PlayerHealth3D>(player.gameObject, "dissolver", Node("Dissolver", null, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>(),
+            "forest", Node("Forest"), "teleportPos", new Vector3(0f, 1.5f, 50f), "endGameScene", end, "sword", hand.Find("Sword").gameObject,
+            "lantern", hand.Find("Lantern").gameObject, "endController", endController, "hurtClip", Blank());
     }
 
     public static Transform Hand { get { return Player3D.player.transform.GetChild(0).GetChild(0); } }

@@ -42,4 +42,42 @@ public class Player3DTests
         Assert.False(Player3D.Frozen());
         Assert.Empty(Host.Errors);
     }
+
+    [Fact]
+    public void SwordKillsTheEnemyAimedAtAndMortonIsPutDownOnTheFloor()
+    {
+        EnemyChase3D aimed = null, other = null;
+        GameObject morton = null;
+        Load(() =>
+        {
+            Palette();
+            Health(Player(new Vector3(0f, 1.5f, 0f)));
+            Node("Floor", null, typeof(BoxCollider)).transform.localScale = new Vector3(100f, 1f, 100f);
+            Add<ForestEventManager>(Node("ForestEvents"));
+            aimed = Enemy(new Vector3(0f, 1.5f, 2.5f));
+            other = Enemy(new Vector3(2.5f, 1.5f, 0f));
+            morton = Node("Morton", null, typeof(CharacterKnocker3D));
+            morton.SetActive(false);
+            BootScene.Set(Object.FindObjectOfType<Player3D>(), "mortonActor", morton);
+        });
+        SwordSwing3D sword = Hand.Find("Sword").GetComponent<SwordSwing3D>();
+        sword.gameObject.SetActive(true);
+        Tap(KeyCode.Mouse0);
+        Assert.True(Host.Triggered(sword.GetComponent<Animator>(), "Swing"));
+        sword.AttemptHit();
+        sword.EndSwing();
+        Assert.False(aimed.GetComponent<BoxCollider>().enabled);
+        Assert.Equal(0f, aimed.GetComponent<Animator>().speed);
+        Assert.True(other.GetComponent<BoxCollider>().enabled);
+
+        sword.gameObject.SetActive(false);
+        Hand.Find("MortonInventory").gameObject.SetActive(true);
+        Hold(KeyCode.K, 0.3f);
+        Tap(KeyCode.E);
+        Assert.False(Hand.Find("MortonInventory").gameObject.activeSelf);
+        Assert.True(morton.activeSelf);
+        Assert.False(morton.GetComponent<CharacterKnocker3D>().enabled);
+        Assert.Equal(0.5f, morton.transform.position.y, 3);
+        Assert.Empty(Host.Errors);
+    }
 }
