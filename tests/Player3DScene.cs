@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using Kino;
 using UnityEngine;
 using UnityEngine.StandIn;
+using UnityEngine.UI;
 
 public static class Player3DScene
 {
@@ -92,6 +93,64 @@ public static class Player3DScene
             "lantern", hand.Find("Lantern").gameObject, "endController", endController, "hurtClip", Blank());
     }
 
+    // An event of a dialogue: the NPC_Event on the speaking NPC's object, run as its message.
+    public static NPCMessage Do<T>(GameObject npc, params object[] fields) where T : NPC_Event
+    {
+        return new NPCMessage { eventToPerform = Add<T>(npc, fields), isEmpty = true, text = "" };
+    }
+
+    public static NPCMessage BeginMinigame(GameObject npc, int game)
+    {
+        Event_BeginMinigame e = npc.AddComponent<Event_BeginMinigame>();
+        BootScene.Set(e, "GAME", Enum.ToObject(typeof(Event_BeginMinigame).GetNestedType("game", System.Reflection.BindingFlags.NonPublic), game));
+        return new NPCMessage { eventToPerform = e, isEmpty = true, text = "" };
+    }
+
+    // The playground the forest ends in: MiniGameController with its dialogue under a humming parent, its input field, prompts,
+    // the three games (catch, swings, seesaw; swings and seesaw set fast) and the crash after the last letter.
+    public static MiniGameController Playground(Player3D player, Func<GameObject, List<NPCMessage>> dialogue)
+    {
+        InputField field = Node("LetterField", null, typeof(InputField)).GetComponent<InputField>();
+        GameObject playground = Node("Playground", null, typeof(AudioSource));
+        GameObject letter = Node("SingleLetter");
+        Node("Letter", letter.transform, typeof(TextMesh));
+        GameObject space = Node("Space"), enter = Node("Enter");
+        foreach (GameObject g in new[] { letter, space, enter }) g.SetActive(false);
+
+        GameObject inventoryBall = Node("InventoryBall", player.transform.GetChild(0).GetChild(0));
+        GameObject ballObject = Node("Ball", playground.transform, typeof(Rigidbody), typeof(SphereCollider), typeof(AudioSource));
+        BallThrow ball = Add<BallThrow>(ballObject, "inventoryBall", inventoryBall, "throwSound", Blank(), "ignoreColliders", new BoxCollider[0]);
+        BootScene.Set(player, "myBall", inventoryBall);
+        BootScene.Set(player, "ball", ball);
+        GameObject catchGame = Node("Catch", playground.transform);
+        catchGame.SetActive(false);
+        CatchController catching = Add<CatchController>(catchGame, "ball", ball, "inventoryBall", inventoryBall);
+        GameObject swingGame = Node("Swings", playground.transform, typeof(AudioSource));
+        GameObject swing = Node("Swing", swingGame.transform);
+        SwingsController swings = Add<SwingsController>(swingGame, "playerSpot", Node("Seat", swing.transform).transform, "swing", swing.transform,
+            "swingSpeed", 10f, "boostSpeed", 10f, "swingForward", Blank(), "swingBack", Blank());
+        GameObject seesawGame = Node("Seesaw", playground.transform, typeof(AudioSource));
+        GameObject board = Node("Board", seesawGame.transform);
+        SeesawController seesaw = Add<SeesawController>(seesawGame, "playerSpot", Node("Seat", board.transform).transform, "seeSawSpeed", 10f,
+            "moveUp", Blank(), "moveDown", Blank());
+        foreach (GameObject g in new[] { swingGame, seesawGame }) g.SetActive(false);
+
+        GameObject crash = Node("Crash", null, typeof(BoxCollider));
+        Node("CrashLog", crash.transform).SetActive(false);
+        NeutralEndCrash crasher = Add<NeutralEndCrash>(crash, "crashLogText", Node("CrashText", null, typeof(TextMesh)).GetComponent<TextMesh>(),
+            "floor", Node("PlaygroundFloor", null, typeof(MeshRenderer)).GetComponent<MeshRenderer>(), "seesaw", seesawGame, "ball", ballObject, "swings", swingGame,
+            "endColorCam", Node("EndColorCamera", null, typeof(Camera)).GetComponent<Camera>(), "originalGlitcher", player.GetComponentInChildren<AnalogGlitch>());
+        Npc(crash, null, "FATAL ERROR.");
+        player.transform.GetChild(0).gameObject.AddComponent<ObjectShaker>();
+
+        GameObject game = Node("MiniGame", playground.transform, typeof(AudioSource));
+        game.SetActive(false);
+        Npc(game, null).ReplaceDialouge(dialogue(game));
+        return Add<MiniGameController>(game, "catchController", catching, "swingController", swings, "seesawController", seesaw, "footTap", Blank(),
+            "endingMusic", Blank(), "humSrc", playground.GetComponent<AudioSource>(), "curField", field, "singleLetterVisual", letter, "spaceVisual", space,
+            "enterVisual", enter, "targetGlitch", player.GetComponentInChildren<AnalogGlitch>(), "swapGameSound", Blank(), "enterSound", Blank(), "crasher", crasher);
+    }
+
     public static Transform Hand { get { return Player3D.player.transform.GetChild(0).GetChild(0); } }
 
     // A message box as the scenes hold it: child 0 the container with the text (0), the box sprite (1) and the "house" text (2).
@@ -119,6 +178,11 @@ public static class Player3DScene
     {
         GameObject g = Node(name, null, typeof(BoxCollider));
         g.transform.position = position;
+        return Npc(g, box, lines);
+    }
+
+    public static NPC Npc(GameObject g, GameObject box, params string[] lines)
+    {
         if (box == null) box = MessageBox("MessageBox", g.transform);
         NPC npc = Add<NPC>(g, "npcDialouge", Lines(lines));
         npc.MessageBoxObject = box;
