@@ -119,6 +119,7 @@ public static class Player3DScene
 
         GameObject inventoryBall = Node("InventoryBall", player.transform.GetChild(0).GetChild(0));
         GameObject ballObject = Node("Ball", playground.transform, typeof(Rigidbody), typeof(SphereCollider), typeof(AudioSource));
+        Add<GrabItem3D>(ballObject, "item", inventoryBall, "disableOnGrab", true);
         BallThrow ball = Add<BallThrow>(ballObject, "inventoryBall", inventoryBall, "throwSound", Blank(), "ignoreColliders", new BoxCollider[0]);
         BootScene.Set(player, "myBall", inventoryBall);
         BootScene.Set(player, "ball", ball);

@@ -69,4 +69,45 @@ public class PlaygroundTests
         Assert.True(Player3D.Frozen());
         Assert.Empty(Host.Errors);
     }
+
+    [Fact]
+    public void APromptIsMissedByAWrongKeyReturnOrLatenessAndTakesEitherCase()
+    {
+        MiniGameController game = Start(g => new List<NPCMessage> { BeginMinigame(g, 1), Do<Event_WaitForLetterCount>(g, "targetLetterCount", 99) });
+        WaitForPrompt();
+        Key('x');
+        Assert.False(Prompted());
+        WaitForPrompt();
+        Key('*');
+        WaitForPrompt();
+        Game.Run(3f);
+        Assert.Equal(0, game.GetLetterCount());
+        WaitForPrompt();
+        Key('U');
+        Assert.Equal(1, game.GetLetterCount());
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void CatchStartsWherePlayerStoodAndTheBuddysCatchGoesOnWithTheTalk()
+    {
+        MiniGameController game = Start(g => new List<NPCMessage> { BeginMinigame(g, 1), Do<Event_WaitForLetterCount>(g, "targetLetterCount", 1),
+            BeginMinigame(g, 0), Do<Event_WaitForGameMoment>(g), new NPCMessage { text = "Nice throw!", readSpeed = 0.01f } });
+        WaitForPrompt();
+        Key('u');
+        Host.Step(Game.Frame);
+        Assert.Null(Player3D.player.transform.parent);
+        Assert.Equal(new Vector3(0f, 1.5f, 0f), Player3D.player.transform.position);
+
+        GameObject ball = GameObject.Find("Playground/Ball");
+        GameObject held = Hand.Find("InventoryBall").gameObject;
+        for (int i = 0; i < 20 && !held.activeSelf; i++) Tap(KeyCode.E);
+        Assert.False(ball.activeSelf);
+        Tap(KeyCode.Mouse0);
+        Assert.True(ball.activeSelf);
+        Game.Run(1f);
+        Assert.False(ball.activeSelf);
+        Assert.Equal("Nice throw! ", Shown(game.GetComponent<NPC>().MessageBoxObject));
+        Assert.Empty(Host.Errors);
+    }
 }
