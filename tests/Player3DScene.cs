@@ -79,7 +79,40 @@ public static class Player3DScene
         e.transform.position = position;
         GameObject blood = Host.Prefab(() => Node("Blood", null, typeof(SpriteRenderer)));
         GameObject hit = Host.Prefab(() => Node("Hit", null, typeof(ParticleSystem)));
+        e.GetComponent<BoxCollider>().size = new Vector3(1f, 3f, 1f);
         return Add<EnemyChase3D>(e, "animatorName", "shadow", "bloodSpillPrefab", blood, "hitParticles", hit, "deathSound", Blank());
+    }
+
+    static Follower3D Follower(string name, Transform spot)
+    {
+        GameObject f = Node(name, spot, typeof(Animator), typeof(SpriteRenderer), typeof(BoxCollider), typeof(LookAtCam3D));
+        f.SetActive(false);
+        Follower3D follower = Add<Follower3D>(f, "bloodSpillPrefab", Host.Prefab(() => Node("Blood", null, typeof(SpriteRenderer))));
+        follower.enabled = false;
+        return follower;
+    }
+
+    // The forest: the party (Follower3DFetcher; party members 0 and 1 chosen) behind the forest's colliders, and the buddy's
+    // ForestEventManager with six lines to say, whose enemies come from an EnemyChase3D prefab.
+    public static ForestEventManager Forest()
+    {
+        ZPlayerPrefs.SetInt("PartyMember1", 0);
+        ZPlayerPrefs.SetInt("PartyMember2", 1);
+        GameObject spotA = Node("SpotA"), spotB = Node("SpotB");
+        Follower("Grin", spotA.transform);
+        Follower("Mort", spotA.transform);
+        Follower("Grin", spotB.transform);
+        Follower("France", spotB.transform);
+        GameObject party = Node("Party");
+        Npc(party, null, "Let's go into the forest.");
+        Follower3DFetcher fetcher = Add<Follower3DFetcher>(party, "followerSpotA", spotA.transform, "followerSpotB", spotB.transform, "forestColliders", Node("ForestColliders"));
+        var responses = new List<NpcDialougeChain>();
+        for (int i = 0; i < 6; i++)
+            responses.Add(new NpcDialougeChain { dialogue = Lines(i == 3 || i == 5 ? "Where is [NAME]?" : "Line " + i, "Hm.", "Hm.", "Hm.") });
+        GameObject buddy = Node("Buddy");
+        Npc(buddy, null);
+        GameObject enemy = Host.Prefab(() => Enemy(Vector3.zero).gameObject);
+        return Add<ForestEventManager>(buddy, "allEnemies", new[] { enemy }, "followerController", fetcher, "buddyResponses", responses);
     }
 
     // PlayerHealth3D on the player, with the forest it leaves and the playground it ends in.
