@@ -55,4 +55,39 @@ public class ForestTests
         Assert.Equal("ForestTree", start.northEastTile.transform.GetChild(1).GetChild(0).name);
         Assert.Empty(Host.Errors);
     }
+
+    [Fact]
+    public void FollowersComeOnceSwordAndLanternAreHeldAndFarOutTheFogClosesOnTheBuddysFirstLine()
+    {
+        Start();
+        RenderSettings.fogStartDistance = 15f;
+        RenderSettings.fogEndDistance = 100f;
+        foreach (string item in new[] { "Sword", "Lantern" })
+        {
+            GameObject pickup = Node(item + "Pickup", null, typeof(BoxCollider));
+            pickup.transform.position = new Vector3(0f, 1.5f, item == "Sword" ? 2f : 2.5f);
+            Add<GrabItem3D>(pickup, "item", Hand.Find(item).gameObject, "disableOnGrab", true);
+        }
+        Game.Run(0.5f);
+        Follower3D grin = GameObject.Find("SpotA/Grin").GetComponent<Follower3D>();
+        Assert.False(grin.enabled);
+        Tap(KeyCode.E);
+        Tap(KeyCode.E);
+        Host.Step(Game.Frame);
+        Assert.True(Player3D.player.ReadyForForest());
+        Assert.True(GameObject.Find("Party").GetComponent<NPC>().initiated);
+        Assert.Null(GameObject.Find("ForestColliders"));
+        Assert.True(grin.enabled && GameObject.Find("SpotB/France").GetComponent<Follower3D>().enabled);
+
+        Hold(KeyCode.W, 9f);
+        Assert.True(Player3D.player.transform.position.z > 200f);
+        Assert.True(grin.transform.position.z > 30f);
+        Assert.False(Buddy.initiated);
+        Game.Run(14f);
+        Assert.True(RenderSettings.fogEndDistance < 100f);
+        Assert.Equal(.098f, FPSCamera.cam.GetComponent<Camera>().backgroundColor.r, 2);
+        Assert.True(Buddy.initiated);
+        Assert.Equal("Line 0", Buddy.GetDialogue()[0].text);
+        Assert.Empty(Host.Errors);
+    }
 }

@@ -40,7 +40,7 @@ public static class Player3DScene
 
     public static AudioClip Blank() { return AudioClip.Create("blank", 4410, 1, 44100, false); }
 
-    // The player: Player3D on a rigidbody, the camera as child 0 and the hand holder as the camera's child 0 (sword and lantern in it).
+    // The player: Player3D on a rigidbody, the camera as child 0 and the hand holder as the camera's child 0 (sword and the player's lantern in it).
     public static Player3D Player(Vector3 position)
     {
         GameObject p = Node("Player", null, typeof(Rigidbody), typeof(AudioSource));
@@ -52,7 +52,9 @@ public static class Player3DScene
         GameObject sword = Node("Sword", hand.transform, typeof(AudioSource), typeof(Animator));
         sword.AddComponent<SwordSwing3D>();
         sword.SetActive(false);
-        Node("Lantern", hand.transform).SetActive(false);
+        GameObject lantern = Node("Lantern", hand.transform, typeof(SpriteRenderer));
+        Add<Lantern3D>(lantern, "isPlayers", true, "yOffset", 1f);
+        lantern.SetActive(false);
         Add<FPSCamera>(camera, "lowResCam", Node("LowResCamera", null, typeof(Camera), typeof(AnalogGlitch)).GetComponent<Camera>());
         GameObject ui = Node("InteractUI", null, typeof(SpriteRenderer));
         ui.SetActive(false);
