@@ -90,4 +90,46 @@ public class ForestTests
         Assert.Equal("Line 0", Buddy.GetDialogue()[0].text);
         Assert.Empty(Host.Errors);
     }
+
+    // The player turns to each enemy that comes near and strikes it with the sword (its events played), then faces ahead again.
+    static void Fight()
+    {
+        Transform player = Player3D.player.transform;
+        foreach (EnemyChase3D enemy in Object.FindObjectsOfType<EnemyChase3D>().Where(e => e.GetComponent<BoxCollider>().enabled))
+        {
+            Vector3 at = new Vector3(enemy.transform.position.x, player.position.y, enemy.transform.position.z);
+            if (Vector3.Distance(at, player.position) > 3f) continue;
+            player.LookAt(at);
+            Tap(KeyCode.Mouse0);
+            SwordSwing3D sword = Hand.Find("Sword").GetComponent<SwordSwing3D>();
+            sword.AttemptHit();
+            sword.EndSwing();
+            player.rotation = Quaternion.identity;
+        }
+    }
+
+    [Fact]
+    public void ForestTimelineSendsWavesTakesThePartyAndTheBuddySpeaksAtKillsAndBodies()
+    {
+        ForestEventManager manager = Start();
+        Hand.Find("Sword").gameObject.SetActive(true);
+        Hand.Find("Lantern").gameObject.SetActive(true);
+        Host.Step(Game.Frame);
+        manager.canBegin = true;
+        var said = new System.Collections.Generic.List<string>();
+        string last = null;
+        for (float t = 0; t < 100f && said.Count < 6; t += Game.Frame)
+        {
+            Fight();
+            Host.Step(Game.Frame);
+            string now = Buddy.initiated ? Buddy.GetDialogue()[0].text : last;
+            if (now != last) said.Add(now);
+            last = now;
+        }
+        Assert.Equal(new[] { "Line 0", "Line 1", "Line 2", "Where is France?", "Line 4", "Where is Grin?" }, said);
+        Follower3D grin = manager.followerController.followerA;
+        Assert.True(grin.GetComponent<SpriteRenderer>().enabled);
+        Assert.Equal(2.75f, Vector3.Distance(new Vector3(grin.transform.position.x, 0f, grin.transform.position.z), new Vector3(Player3D.player.transform.position.x, 0f, Player3D.player.transform.position.z)), 1);
+        Assert.Empty(Host.Errors);
+    }
 }

@@ -101,6 +101,8 @@ public static class Player3DScene
         ZPlayerPrefs.SetInt("PartyMember1", 0);
         ZPlayerPrefs.SetInt("PartyMember2", 1);
         GameObject spotA = Node("SpotA"), spotB = Node("SpotB");
+        spotA.transform.position = new Vector3(0f, 0f, -3f);
+        spotB.transform.position = new Vector3(0f, 0f, -6f);
         Follower("Grin", spotA.transform);
         Follower("Mort", spotA.transform);
         Follower("Grin", spotB.transform);
