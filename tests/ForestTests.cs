@@ -132,4 +132,37 @@ public class ForestTests
         Assert.Equal(2.75f, Vector3.Distance(new Vector3(grin.transform.position.x, 0f, grin.transform.position.z), new Vector3(Player3D.player.transform.position.x, 0f, Player3D.player.transform.position.z)), 1);
         Assert.Empty(Host.Errors);
     }
+
+    [Fact]
+    public void EachHitAddsToHealthWhichFallsBackToTenAndAtFortyThePlaygroundOpens()
+    {
+        MiniGameController playground = null;
+        Load(() =>
+        {
+            Palette();
+            Player3D player = Player(new Vector3(0f, 1.5f, 0f));
+            Node("Floor", null, typeof(BoxCollider)).transform.localScale = new Vector3(1000f, 1f, 1000f);
+            playground = Playground(player, g => Lines("Let's play, Ann!"));
+            Health(player, playground);
+        });
+        Material health = GameObject.Find("Dissolver").GetComponent<Renderer>().material;
+        EnemyChase3D enemy = Enemy(new Vector3(0f, 1.5f, 2f));
+        Host.Step(Game.Frame);
+        Host.Step(Game.Frame);
+        Assert.Equal(12.75f / 40f, health.color.a, 3);
+        Object.Destroy(enemy.gameObject);
+        Game.Run(2f);
+        Assert.Equal(10f / 40f, health.color.a, 3);
+
+        Enemy(new Vector3(0f, 1.5f, 2f));
+        Game.Run(5.5f);
+        Assert.NotNull(GameObject.Find("Forest"));
+        Game.Run(0.6f);
+        Assert.Null(GameObject.Find("Forest"));
+        Assert.NotNull(GameObject.Find("EndGameScene"));
+        Assert.Equal(new Vector3(0f, 1.5f, 50f), Player3D.player.transform.position);
+        Assert.False(Hand.Find("Sword").gameObject.activeSelf);
+        Assert.True(playground.GetComponent<NPC>().initiated);
+        Assert.Empty(Host.Errors);
+    }
 }
