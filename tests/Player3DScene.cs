@@ -58,7 +58,7 @@ public static class Player3DScene
         Add<FPSCamera>(camera, "lowResCam", Node("LowResCamera", null, typeof(Camera), typeof(AnalogGlitch)).GetComponent<Camera>());
         GameObject ui = Node("InteractUI", null, typeof(SpriteRenderer));
         ui.SetActive(false);
-        GameObject narrator = Node("NarratorBox");
+        GameObject narrator = Narrator = Node("NarratorBox");
         narrator.SetActive(false);
         GameObject morton = Node("MortonInventory", hand.transform);
         morton.SetActive(false);
@@ -188,6 +188,86 @@ public static class Player3DScene
             "endingMusic", Blank(), "humSrc", playground.GetComponent<AudioSource>(), "curField", field, "singleLetterVisual", letter, "spaceVisual", space,
             "enterVisual", enter, "targetGlitch", player.GetComponentInChildren<AnalogGlitch>(), "swapGameSound", Blank(), "enterSound", Blank(), "crasher", crasher);
     }
+
+    // One of the game's non-public serializable classes, made and filled as the scene file would.
+    public static object Data(string type, params object[] fields)
+    {
+        object o = Activator.CreateInstance(typeof(Player3D).Assembly.GetType(type));
+        for (int i = 0; i < fields.Length; i += 2) BootScene.Set(o, (string)fields[i], fields[i + 1]);
+        return o;
+    }
+
+    public static System.Collections.IList ListOf(string type, params object[] items)
+    {
+        var list = (System.Collections.IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(typeof(Player3D).Assembly.GetType(type)));
+        foreach (object o in items) list.Add(o);
+        return list;
+    }
+
+    // The front door: its NPC (off until someone knocks) opens it and lets the visitor speak; it shakes when knocked on.
+    public static GameObject Door()
+    {
+        GameObject door = Node("Door", null, typeof(BoxCollider), typeof(ObjectShaker), typeof(AudioSource));
+        door.transform.position = new Vector3(-27.2f, 1.5f, 10.5f);
+        Add<DoorOpen3D>(door, "playerCheck", false, "openSpeed", 2f, "openSound", Blank(), "closeSound", Blank());
+        NPC npc = Npc(door, null);
+        npc.ReplaceDialouge(new List<NPCMessage> { Do<Event_OpenDoor>(door), Do<Event_InitiateDialouge>(door) });
+        npc.enabled = false;
+        return door;
+    }
+
+    // A visitor as CharacterManager3D sends them: the walker (NavMeshAgent, CharacterKnocker3D) holding the character (child 0) who says
+    // its line and goes to its quest spot, and a questComponent there.
+    public static GameObject Visitor(string name, GameObject door, Vector3 questSpot, string line, Behaviour questComponent = null)
+    {
+        GameObject root = Node(name + "Walker", null, typeof(AudioSource));
+        Add<UnityEngine.AI.NavMeshAgent>(root, "m_Speed", 40f);
+        GameObject character = Node(name, root.transform, typeof(Animator), typeof(BoxCollider));
+        Npc(character, null);
+        Event_GoToQuestSpot spot = Add<Event_GoToQuestSpot>(character, "questPosition", questSpot, "frontDoor", door.GetComponent<DoorOpen3D>(), "questComponent", questComponent);
+        var lines = Lines(line);
+        lines.Add(new NPCMessage { eventToPerform = spot, isEmpty = true, text = "" });
+        Add<NPCDialougeCustomizer>(character, "dialougeList", new List<NpcDialougeChain> { new NpcDialougeChain { dialogue = lines } });
+        Add<CharacterKnocker3D>(root, "knockOnceClip", Blank(), "knockLoopClip", Blank(), "doorShaker", door.GetComponent<ObjectShaker>(), "doorNPC", door.GetComponent<NPC>());
+        root.SetActive(false);
+        return root;
+    }
+
+    // The house: the music, the glitch manager (its hum, its end-break talk in a shaking box, a glitching character among the loopable
+    // characters, the screen tear) and CharacterManager3D sending the visitors after the given delays; BuddyDialogue3D says its lines.
+    public static Game3DGlitchManager House(GameObject[] visitors, float delay, object glitchEvents, params string[] buddyLines)
+    {
+        Add<MusicController>(Node("Music", null, typeof(AudioSource)));
+        GameObject characters = Node("Characters");
+        GameObject holder = Node("Holder", characters.transform);
+        GameObject sprite = Node("Sprite", holder.transform, typeof(SpriteRenderer));
+        sprite.GetComponent<SpriteRenderer>().sprite = Icon();
+        GameObject mesh = Node("Mesh", sprite.transform, typeof(MeshFilter), typeof(MeshRenderer));
+        mesh.GetComponent<MeshFilter>().mesh.SetVertices(new List<Vector3> { new Vector3(1f, 1f, 0f), new Vector3(-1f, 1f, 0f), new Vector3(1f, -1f, 0f), new Vector3(-1f, -1f, 0f) });
+        CharacterGlitch3D glitch = Add<CharacterGlitch3D>(mesh, "glitchTime", 0.5f);
+        Node("Other", characters.transform).transform.position = new Vector3(3f, 0f, 3f);
+        GameObject tear = Node("Tear", Node("Screen").transform, typeof(RectTransform));
+        Node("CamTexture", tear.transform);
+        tear.SetActive(false);
+        GameObject manager = Node("GlitchManager", null, typeof(AudioSource));
+        GameObject box = MessageBox("GlitchBox", manager.transform);
+        box.AddComponent<MessageBoxBreaker>().enabled = false;
+        for (int i = 0; i < 2; i++) box.transform.GetChild(0).GetChild(i).gameObject.AddComponent<ObjectShaker>();
+        var lines = new List<string>();
+        for (int i = 0; i < 20; i++) lines.Add("Line " + i + ".");
+        Npc(manager, box, lines.ToArray());
+        Game3DGlitchManager glitches = Add<Game3DGlitchManager>(manager, "glitchEvents", glitchEvents, "characterGlitches", new List<CharacterGlitch3D> { glitch },
+            "screenTearParent", tear.GetComponent<RectTransform>(), "narratorBox", Narrator);
+        var order = new List<object>();
+        foreach (GameObject v in visitors) order.Add(Data("CharacterInfo3D", "character", v, "spawnDelay", delay));
+        Add<CharacterManager3D>(Node("Characters3D"), "characterSpawnOrder", ListOf("CharacterInfo3D", order.ToArray()));
+        GameObject buddy = Node("Buddy3D");
+        Npc(buddy, null, "");
+        Add<BuddyDialogue3D>(buddy, "dialouge", buddyLines);
+        return glitches;
+    }
+
+    public static GameObject Narrator { get; private set; }
 
     public static Transform Hand { get { return Player3D.player.transform.GetChild(0).GetChild(0); } }
 
