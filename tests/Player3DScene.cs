@@ -234,7 +234,7 @@ public static class Player3DScene
     }
 
     // The house: the music, the glitch manager (its hum, its end-break talk in a shaking box, a glitching character among the loopable
-    // characters, the screen tear) and CharacterManager3D sending the visitors after the given delays; BuddyDialogue3D says its lines.
+    // characters, glitching furniture, the screen tear) and CharacterManager3D sending the visitors after the given delays; BuddyDialogue3D says its lines.
     public static Game3DGlitchManager House(GameObject[] visitors, float delay, object glitchEvents, params string[] buddyLines)
     {
         Add<MusicController>(Node("Music", null, typeof(AudioSource)));
@@ -246,6 +246,9 @@ public static class Player3DScene
         mesh.GetComponent<MeshFilter>().mesh.SetVertices(new List<Vector3> { new Vector3(1f, 1f, 0f), new Vector3(-1f, 1f, 0f), new Vector3(1f, -1f, 0f), new Vector3(-1f, -1f, 0f) });
         CharacterGlitch3D glitch = Add<CharacterGlitch3D>(mesh, "glitchTime", 0.5f);
         Node("Other", characters.transform).transform.position = new Vector3(3f, 0f, 3f);
+        GameObject furniture = Node("Furniture", null, typeof(MeshFilter), typeof(MeshRenderer));
+        furniture.GetComponent<MeshFilter>().mesh.SetVertices(new List<Vector3> { new Vector3(1f, 1f, 0f), new Vector3(-1f, -1f, 0f) });
+        GlitchShaker3D shaker = Add<GlitchShaker3D>(furniture, "shatterMesh", true);
         GameObject tear = Node("Tear", Node("Screen").transform, typeof(RectTransform));
         Node("CamTexture", tear.transform);
         tear.SetActive(false);
@@ -257,6 +260,7 @@ public static class Player3DScene
         for (int i = 0; i < 20; i++) lines.Add("Line " + i + ".");
         Npc(manager, box, lines.ToArray());
         Game3DGlitchManager glitches = Add<Game3DGlitchManager>(manager, "glitchEvents", glitchEvents, "characterGlitches", new List<CharacterGlitch3D> { glitch },
+            "glitchables", new List<GlitchShaker3D> { shaker },
             "screenTearParent", tear.GetComponent<RectTransform>(), "narratorBox", Narrator);
         var order = new List<object>();
         foreach (GameObject v in visitors) order.Add(Data("CharacterInfo3D", "character", v, "spawnDelay", delay));
