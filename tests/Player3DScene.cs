@@ -271,6 +271,17 @@ public static class Player3DScene
         return glitches;
     }
 
+    // A band member: the walker (NavMeshAgent) holding the character (child 0: NPC, Animator, collider) whose customizer has two chains.
+    public static GameObject Member(string name, Vector3 position, string[] chain0, string[] chain1)
+    {
+        GameObject root = Node(name, null, typeof(UnityEngine.AI.NavMeshAgent));
+        root.transform.position = position;
+        GameObject character = Node(name, root.transform, typeof(Animator), typeof(BoxCollider));
+        Npc(character, null);
+        Add<NPCDialougeCustomizer>(character, "dialougeList", new List<NpcDialougeChain> { new NpcDialougeChain { dialogue = Lines(chain0) }, new NpcDialougeChain { dialogue = Lines(chain1) } });
+        return character;
+    }
+
     public static GameObject Narrator { get; private set; }
 
     public static Transform Hand { get { return Player3D.player.transform.GetChild(0).GetChild(0); } }
