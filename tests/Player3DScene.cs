@@ -46,7 +46,7 @@ public static class Player3DScene
         GameObject p = Node("Player", null, typeof(Rigidbody), typeof(AudioSource));
         p.GetComponent<Rigidbody>().useGravity = false;
         p.transform.position = position;
-        GameObject camera = Node("Camera", p.transform, typeof(Camera), typeof(AnalogGlitch));
+        GameObject camera = Node("Camera", p.transform, typeof(Camera), typeof(AnalogGlitch), typeof(ObjectShaker));
         camera.tag = "MainCamera";
         GameObject hand = Node("Hand", camera.transform);
         GameObject sword = Node("Sword", hand.transform, typeof(AudioSource), typeof(Animator));
@@ -179,7 +179,6 @@ public static class Player3DScene
             "floor", Node("PlaygroundFloor", null, typeof(MeshRenderer)).GetComponent<MeshRenderer>(), "seesaw", seesawGame, "ball", ballObject, "swings", swingGame,
             "endColorCam", Node("EndColorCamera", null, typeof(Camera)).GetComponent<Camera>(), "originalGlitcher", player.GetComponentInChildren<AnalogGlitch>());
         Npc(crash, null, "FATAL ERROR.");
-        player.transform.GetChild(0).gameObject.AddComponent<ObjectShaker>();
 
         GameObject game = Node("MiniGame", playground.transform, typeof(AudioSource));
         game.SetActive(false);
@@ -233,18 +232,23 @@ public static class Player3DScene
         return root;
     }
 
+    // A character's sprite with its mesh (CharacterGlitch3D) under it, the mesh shown when it glitches.
+    public static CharacterGlitch3D GlitchingCharacter(Transform parent)
+    {
+        GameObject sprite = Node("Sprite", parent, typeof(SpriteRenderer));
+        sprite.GetComponent<SpriteRenderer>().sprite = Icon();
+        GameObject mesh = Node("Mesh", sprite.transform, typeof(MeshFilter), typeof(MeshRenderer));
+        mesh.GetComponent<MeshFilter>().mesh.SetVertices(new List<Vector3> { new Vector3(1f, 1f, 0f), new Vector3(-1f, 1f, 0f), new Vector3(1f, -1f, 0f), new Vector3(-1f, -1f, 0f) });
+        return Add<CharacterGlitch3D>(mesh, "glitchTime", 0.5f);
+    }
+
     // The house: the music, the glitch manager (its hum, its end-break talk in a shaking box, a glitching character among the loopable
     // characters, glitching furniture, the screen tear) and CharacterManager3D sending the visitors after the given delays; BuddyDialogue3D says its lines.
     public static Game3DGlitchManager House(GameObject[] visitors, float delay, object glitchEvents, params string[] buddyLines)
     {
         Add<MusicController>(Node("Music", null, typeof(AudioSource)));
         GameObject characters = Node("Characters");
-        GameObject holder = Node("Holder", characters.transform);
-        GameObject sprite = Node("Sprite", holder.transform, typeof(SpriteRenderer));
-        sprite.GetComponent<SpriteRenderer>().sprite = Icon();
-        GameObject mesh = Node("Mesh", sprite.transform, typeof(MeshFilter), typeof(MeshRenderer));
-        mesh.GetComponent<MeshFilter>().mesh.SetVertices(new List<Vector3> { new Vector3(1f, 1f, 0f), new Vector3(-1f, 1f, 0f), new Vector3(1f, -1f, 0f), new Vector3(-1f, -1f, 0f) });
-        CharacterGlitch3D glitch = Add<CharacterGlitch3D>(mesh, "glitchTime", 0.5f);
+        CharacterGlitch3D glitch = GlitchingCharacter(Node("Holder", characters.transform).transform);
         Node("Other", characters.transform).transform.position = new Vector3(3f, 0f, 3f);
         GameObject furniture = Node("Furniture", null, typeof(MeshFilter), typeof(MeshRenderer));
         furniture.GetComponent<MeshFilter>().mesh.SetVertices(new List<Vector3> { new Vector3(1f, 1f, 0f), new Vector3(-1f, -1f, 0f) });
