@@ -242,6 +242,15 @@ public static class Player3DScene
         return Add<CharacterGlitch3D>(mesh, "glitchTime", 0.5f);
     }
 
+    // The screen tear: the part of the screen (with the camera's picture as its child) that is torn off and moved.
+    static RectTransform ScreenTear()
+    {
+        GameObject tear = Node("Tear", Node("Screen").transform, typeof(RectTransform));
+        Node("CamTexture", tear.transform);
+        tear.SetActive(false);
+        return tear.GetComponent<RectTransform>();
+    }
+
     // The house: the music, the glitch manager (its hum, its end-break talk in a shaking box, a glitching character among the loopable
     // characters, glitching furniture, the screen tear) and CharacterManager3D sending the visitors after the given delays; BuddyDialogue3D says its lines.
     public static Game3DGlitchManager House(GameObject[] visitors, float delay, object glitchEvents, params string[] buddyLines)
@@ -253,9 +262,6 @@ public static class Player3DScene
         GameObject furniture = Node("Furniture", null, typeof(MeshFilter), typeof(MeshRenderer));
         furniture.GetComponent<MeshFilter>().mesh.SetVertices(new List<Vector3> { new Vector3(1f, 1f, 0f), new Vector3(-1f, -1f, 0f) });
         GlitchShaker3D shaker = Add<GlitchShaker3D>(furniture, "shatterMesh", true);
-        GameObject tear = Node("Tear", Node("Screen").transform, typeof(RectTransform));
-        Node("CamTexture", tear.transform);
-        tear.SetActive(false);
         GameObject manager = Node("GlitchManager", null, typeof(AudioSource));
         GameObject box = MessageBox("GlitchBox", manager.transform);
         box.AddComponent<MessageBoxBreaker>().enabled = false;
@@ -265,7 +271,7 @@ public static class Player3DScene
         Npc(manager, box, lines.ToArray());
         Game3DGlitchManager glitches = Add<Game3DGlitchManager>(manager, "glitchEvents", glitchEvents, "characterGlitches", new List<CharacterGlitch3D> { glitch },
             "glitchables", new List<GlitchShaker3D> { shaker },
-            "screenTearParent", tear.GetComponent<RectTransform>(), "narratorBox", Narrator);
+            "screenTearParent", ScreenTear(), "narratorBox", Narrator);
         var order = new List<object>();
         foreach (GameObject v in visitors) order.Add(Data("CharacterInfo3D", "character", v, "spawnDelay", delay));
         Add<CharacterManager3D>(Node("Characters3D"), "characterSpawnOrder", ListOf("CharacterInfo3D", order.ToArray()));
@@ -284,6 +290,92 @@ public static class Player3DScene
         Npc(character, null);
         Add<NPCDialougeCustomizer>(character, "dialougeList", new List<NpcDialougeChain> { new NpcDialougeChain { dialogue = Lines(chain0) }, new NpcDialougeChain { dialogue = Lines(chain1) } });
         return character;
+    }
+
+    // A room of the chase house (a prefab): furniture spots and its black-and-white look (living and bed rooms), the abyss's Them
+    // (child 1) and the object its talk shows (second to last), and the doors as the last child, facing back into the room.
+    public static GameObject ChaseRoom(string name, ChaseHouseBuilder.RoomType type, int doors)
+    {
+        return Host.Prefab(() =>
+        {
+            GameObject room = Node(name);
+            GameObject bw = Node("BlackWhite", room.transform);
+            bw.SetActive(false);
+            if (type == ChaseHouseBuilder.RoomType.Abyss)
+            {
+                Npc(Node("Them", room.transform), null, "Hello.").gameObject.AddComponent<Event_EnableDisableObject>();
+                Node("Ending", room.transform).SetActive(false);
+            }
+            if (type == ChaseHouseBuilder.RoomType.LivingRoom || type == ChaseHouseBuilder.RoomType.Bedroom)
+            {
+                GameObject chair = Host.Prefab(() => Node("Chair"));
+                Add<ChaseRoomFurniture3D>(room, "furniturePrefabs", new[] { chair }, "minSpawnPos", new Vector3(-2f, 0f, -2f), "maxSpawnPos", new Vector3(2f, 0f, 2f));
+                Add<RoomColorShift>(room, "BlackWhiteTransform", bw.transform);
+            }
+            GameObject all = Node("Doors", room.transform);
+            for (int i = 0; i < doors; i++)
+            {
+                GameObject door = Node("Door" + i, all.transform, typeof(BoxCollider));
+                door.transform.localPosition = new Vector3(i * 4f, 0f, 5f);
+                door.transform.localEulerAngles = new Vector3(0f, 180f, 0f);
+                Add<ChaseDoor3D>(door, "myRoomType", type);
+            }
+            return room;
+        });
+    }
+
+    // The chase house: the start room (a living room) around the player, the builder with its rooms, chase lines and abyss line,
+    // and the buddy's hand (arm root, door arm chunk, arm, sub-arm, hand spot, hand, hand model with its collider) far behind.
+    public static ChaseHouseBuilder ChaseHouse(Player3D player)
+    {
+        Transform camera = player.transform.GetChild(0);
+        for (int i = 1; i < 8; i++)
+            if (i == 2) MessageBox("ViewBox", camera);
+            else Node("View" + i, camera);
+        Add<Game3DGlitchManager>(Node("GlitchManager", null, typeof(AudioSource)), "screenTearParent", ScreenTear());
+        GameObject living = ChaseRoom("LivingRoom", ChaseHouseBuilder.RoomType.LivingRoom, 3);
+        GameObject startHouse = Node("StartHouse");
+        GameObject start = UnityEngine.Object.Instantiate(living, startHouse.transform);
+        start.name = "StartRoom";
+        GameObject endTrigger = Host.Prefab(() =>
+        {
+            GameObject t = Node("BuddyEndTrigger");
+            Npc(t, null);
+            t.AddComponent<Event_WaitForTortleyLine>();
+            t.AddComponent<Event_InitiateDialouge>();
+            t.AddComponent<Event_EnableDisableObject>();
+            return t;
+        });
+        GameObject house = Node("ChaseHouse");
+        GameObject box = MessageBox("ChaseBox", house.transform);
+        for (int i = 0; i < 2; i++) box.transform.GetChild(0).GetChild(i).gameObject.AddComponent<ObjectShaker>();
+        Npc(house, box);
+        var lines = new List<NpcDialougeChain>();
+        for (int i = 0; i < 12; i++) lines.Add(new NpcDialougeChain { dialogue = Lines("Run " + i + ".") });
+        ChaseHouseBuilder builder = Add<ChaseHouseBuilder>(house, "rooms", new[] { living, ChaseRoom("Bedroom", ChaseHouseBuilder.RoomType.Bedroom, 2),
+            ChaseRoom("Hallway", ChaseHouseBuilder.RoomType.Hallway, 2), ChaseRoom("Abyss", ChaseHouseBuilder.RoomType.Abyss, 1) },
+            "chaseDialouge", lines, "enterAbyssLine", Lines("Welcome home."), "buddyEndTrigger", endTrigger, "allRooms", new List<GameObject> { start });
+        builder.tallMan = Node("TallMan", null, typeof(MeshRenderer)).GetComponent<MeshRenderer>();
+
+        GameObject root = Node("ArmRoot");
+        root.transform.position = new Vector3(0f, 0f, -200f);
+        GameObject chunk = Node("DoorArm", root.transform, typeof(MeshRenderer));
+        GameObject arm = Node("Arm", chunk.transform, typeof(AudioSource));
+        GameObject model = Node("HandModel", Node("BuddyHand", Node("HandSpot", Node("SubArm", arm.transform).transform).transform).transform,
+            typeof(ObjectShaker), typeof(AudioSource), typeof(BoxCollider));
+        model.AddComponent<BuddyHandCollider>();
+        GameObject spiller = Node("Spiller", null, typeof(AudioSource));
+        GameObject words = Node("Words", spiller.transform);
+        Node("Word", words.transform, typeof(TextMesh));
+        words.SetActive(false);
+        GameObject black = Node("BlackScreen", null, typeof(MeshRenderer));
+        black.SetActive(false);
+        GameObject hum = Node("Hum", null, typeof(AudioSource));
+        Add<ThemHumController>(hum, "targetNPC", house.GetComponent<NPC>());
+        Add<BuddyHandController3D>(arm, "originalThem", Node("Them", null, typeof(MeshRenderer)).GetComponent<MeshRenderer>(), "caughtWords", new[] { "CAUGHT" },
+            "spiller", spiller.AddComponent<TextSpiller3D>(), "startRoomPrefab", living, "startHouseTransform", startHouse.transform, "chaseResetPosition", new Vector3(0f, 1.5f, 0f),
+            "blackScreen", black, "humController", hum.GetComponent<ThemHumController>(), "doorBreakSound", Blank(), "chaseSound", Blank(), "knockSound", Blank());
+        return builder;
     }
 
     public static GameObject Narrator { get; private set; }
