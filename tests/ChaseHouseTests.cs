@@ -74,4 +74,55 @@ public class ChaseHouseTests
         Assert.StartsWith("Welcome", said.Last());
         Assert.True(Host.Errors.Count == 0, Host.Errors.FirstOrDefault());
     }
+
+    [Fact]
+    public void TheHandBreaksTheDoorReachesAndOnCatchingThePlayerStartsOverWithASpilledWord()
+    {
+        ChaseHouseBuilder builder = Start(true);
+        PassNextDoor();
+        Hold(KeyCode.W, 0.5f);
+        Transform door = Player3D.player.transform.parent.Cast<Transform>().Last();
+        Transform arm = GameObject.Find("Arm").transform;
+        Game.Run(1f);
+        Assert.True(door.GetComponent<ChaseDoor3D>().forceOpening);
+        Assert.True(GameObject.Find("DoorArm").GetComponent<MeshRenderer>().enabled);
+        float reach = arm.localScale.z;
+        Game.Run(1f);
+        Assert.True(arm.localScale.z > reach);
+
+        Transform hand = GameObject.Find("HandModel").transform;
+        Player3D.player.transform.position = hand.position;
+        Host.Step(Game.Frame);
+        Host.Step(Game.Frame);
+        Assert.True(Vector3.Distance(new Vector3(0f, 1.5f, 0f), Player3D.player.transform.position) < 0.05f);
+        Assert.Null(Player3D.player.transform.parent);
+        Assert.True(Player3D.Frozen());
+        Assert.Equal(0, builder.prevRoomCount);
+        Assert.Single(builder.allRooms);
+        Assert.Equal(GameObject.Find("StartHouse").transform, builder.allRooms[0].transform.parent);
+        Assert.Equal("CAUGHT", GameObject.Find("Spiller/Words/Word").GetComponent<TextMesh>().text);
+        Game.Run(2.1f);
+        Assert.False(Player3D.Frozen());
+        Assert.Null(GameObject.Find("BlackScreen"));
+        Assert.True(Host.Errors.Count == 0, Host.Errors.FirstOrDefault());
+    }
+
+    [Fact]
+    public void TheHallDoorIsPushedAwayTwiceAsThePlayerComesNear()
+    {
+        Start();
+        GameObject hallDoor = Node("HallDoor");
+        hallDoor.transform.position = new Vector3(50f, 0f, 12f);
+        Add<HallDoorPusher>(hallDoor, "firstZ", 20f, "secondZ", 30f);
+        Game.Run(0.5f);
+        Assert.Equal(12f, hallDoor.transform.position.z);
+        Transform player = Player3D.player.transform;
+        for (int push = 0; push < 3; push++)
+        {
+            player.position = new Vector3(50f, 1.5f, hallDoor.transform.position.z - 7f);
+            Game.Run(1.5f);
+        }
+        Assert.Equal(30f, hallDoor.transform.position.z, 1);
+        Assert.True(Host.Errors.Count == 0, Host.Errors.FirstOrDefault());
+    }
 }

@@ -325,7 +325,8 @@ public static class Player3DScene
     }
 
     // The chase house: the start room (a living room) around the player, the builder with its rooms, chase lines and abyss line,
-    // and the buddy's hand (arm root, door arm chunk, arm, sub-arm, hand spot, hand, hand model with its collider) far behind.
+    // and the buddy's hand (arm root, door arm chunk, arm, sub-arm scaled back from the chunk's stretch, hand spot, hand, hand model
+    // with its collider) far behind.
     public static ChaseHouseBuilder ChaseHouse(Player3D player)
     {
         Transform camera = player.transform.GetChild(0);
@@ -361,7 +362,9 @@ public static class Player3DScene
         root.transform.position = new Vector3(0f, 0f, -200f);
         GameObject chunk = Node("DoorArm", root.transform, typeof(MeshRenderer));
         GameObject arm = Node("Arm", chunk.transform, typeof(AudioSource));
-        GameObject model = Node("HandModel", Node("BuddyHand", Node("HandSpot", Node("SubArm", arm.transform).transform).transform).transform,
+        GameObject subArm = Node("SubArm", arm.transform);
+        subArm.transform.localScale = new Vector3(1f, 1f, 1f / 14.4f);
+        GameObject model = Node("HandModel", Node("BuddyHand", Node("HandSpot", subArm.transform).transform).transform,
             typeof(ObjectShaker), typeof(AudioSource), typeof(BoxCollider));
         model.AddComponent<BuddyHandCollider>();
         GameObject spiller = Node("Spiller", null, typeof(AudioSource));
