@@ -14,6 +14,7 @@ public class Player3DTests
             Player(new Vector3(0f, 2f, 0f));
             Node("Ground", null, typeof(BoxCollider)).transform.localScale = new Vector3(100f, 1f, 100f);
             npc = Npc("Grin", new Vector3(0f, 1.5f, 2.5f), null, "Hello.");
+            npc.MessageBoxObject.transform.GetChild(0).GetChild(1).gameObject.AddComponent<MessageBoxFixer3D>();
         });
         Host.Step(Game.Frame);
         Assert.Equal(3, ZPlayerPrefs.GetInt("GameSection"));
@@ -35,6 +36,7 @@ public class Player3DTests
         Assert.True(Player3D.Frozen());
         Game.Run(0.5f);
         Assert.Equal("Hello. ", Shown(npc.MessageBoxObject));
+        Assert.Equal(4001, npc.MessageBoxObject.transform.GetChild(0).GetChild(1).GetComponent<Renderer>().material.renderQueue);
         Hold(KeyCode.W, 0.3f);
         Assert.Equal(0f, player.position.z, 3);
         Tap(KeyCode.E);
