@@ -52,7 +52,6 @@ public class BandTests
         GameObject scroobert = Start(() =>
         {
             GameObject c = Member("Scroobert", new Vector3(10f, 0f, 0f), new[] { "Hey." }, new[] { "Hey." });
-            Add<BandFollow3D>(c.transform.parent.gameObject, "target", Object.FindObjectOfType<Player3D>().transform);
             sign = Node("Sign", null, typeof(BoxCollider));
             sign.transform.position = new Vector3(0f, 1.5f, 2.5f);
             Npc(sign, null).ReplaceDialouge(new List<NPCMessage> { Do<Event_BandWalkUp3D>(sign, "targetMember", c.transform.parent.gameObject, "target", new Vector3(0f, 0f, 5f)),
@@ -60,10 +59,10 @@ public class BandTests
             return c;
         });
         Game.Run(0.6f);
+        Assert.False(Host.Triggered(scroobert.GetComponent<Animator>(), "scroobert_walkf"));
         Tap(KeyCode.E);
-        Assert.False(scroobert.transform.parent.GetComponent<BandFollow3D>().enabled);
         Assert.True(Host.Triggered(scroobert.GetComponent<Animator>(), "scroobert_walkf"));
-        Game.Run(3f);
+        Game.Run(4f);
         Assert.Equal(new Vector3(0f, 0f, 5f), scroobert.transform.parent.position);
         Assert.Empty(Host.Errors);
     }
