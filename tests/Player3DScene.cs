@@ -41,6 +41,7 @@ public static class Player3DScene
     public static AudioClip Blank() { return AudioClip.Create("blank", 4410, 1, 44100, false); }
 
     // The player: Player3D on a rigidbody, the camera as child 0 and the hand holder as the camera's child 0 (sword and the player's lantern in it).
+    // No gravity: the stand-in's bodies do not rest on floors, so Player3D's own ground snap keeps the player at its height.
     public static Player3D Player(Vector3 position)
     {
         GameObject p = Node("Player", null, typeof(Rigidbody), typeof(AudioSource));
@@ -63,8 +64,7 @@ public static class Player3DScene
         GameObject morton = Node("MortonInventory", hand.transform);
         morton.SetActive(false);
         return Add<Player3D>(p, "height", 1f, "interactUI", ui, "narratorBox", narrator, "mortonInventory", morton, "mySword", sword.GetComponent<SwordSwing3D>(),
-            "interactDistance", 3f, "examineSprite", Icon(),
-            "talkSprite", Icon(), "grabSprite", Icon());
+            "interactDistance", 3f, "examineSprite", Icon(), "talkSprite", Icon(), "grabSprite", Icon());
     }
 
     // The palette of the player's colour, as EnvironmentSpriteFactory holds it.
@@ -74,7 +74,7 @@ public static class Player3DScene
         Add<EnvironmentSpriteFactory>(Node("Palette"), "environmentPalettes", new List<SpritePaletteData> { red });
     }
 
-    // An enemy of the forest, as EnemyManager3D spawns them.
+    // An enemy of the forest, as ForestEventManager spawns them (its collider as tall as the player's view).
     public static EnemyChase3D Enemy(Vector3 position)
     {
         GameObject e = Node("Enemy", null, typeof(Animator), typeof(SpriteRenderer), typeof(BoxCollider), typeof(AudioSource), typeof(LookAtCam3D));
