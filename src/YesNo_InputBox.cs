@@ -39,6 +39,6 @@ public class YesNo_InputBox : InputBox {
         }
       }
     }
-    return false;
+    return System.Array.IndexOf(keyWords, string.Join(" ", words).Trim().ToLower()) >= 0;
   }
 }

@@ -31,20 +31,23 @@ public static class ChoiceScene
             ("choiceADialouge", a), ("choiceBDialouge", b) }.Concat(fields).ToArray());
     }
 
-    // A 2.5D scene from a save (the player "Ness" at 5 of 20 health): the camera, the player (Player2_5D, locked as in a cutscene)
-    // with its PartyMember, the input box (AnswerBox), then what build adds. Steps one frame so every Start has run.
+    // A 2.5D scene from a save (the player "Ness" at 5 of 20 health): the camera, the party (its manager and the player first:
+    // Player2_5D, locked as in a cutscene, with its PartyMember), the input box (AnswerBox), then what build adds. Steps one frame so every Start has run.
     public static void Load25D(Action build, Action save = null)
     {
         LoadScene(() =>
         {
             MainCamera();
+            GameObject party = new GameObject("Party");
             GameObject player = new GameObject("Friendo", typeof(Animator), typeof(AudioSource));
+            player.transform.SetParent(party.transform, false);
             GameObject sprite = new GameObject("Sprite", typeof(SpriteRenderer));
             sprite.transform.SetParent(player.transform, false);
             player.AddComponent<Player2_5D>().locked = true;
             PartyMember member = player.AddComponent<PartyMember>();
             BootScene.Set(member, "maxHealth", 20);
             member.charInterpolater = sprite.AddComponent<CharacterSpriteInterpolater>();
+            party.AddComponent<PartyManager>();
             AnswerBox = Box();
             build();
         }, () =>

@@ -16,7 +16,7 @@ public class MoveName_InputBox : InputBox
         listener.GetComponent<NPC>().GetDialogue()[listener.GetComponent<NPC>().GetNPCMessageBox().currentMessage + 1].text = "You want to call it " + currentInput.ToUpper().Trim() + "?";
 
         // If user adds 'the' at the start, drop it
-        if (currentInput.Split()[0].ToLower().Equals("the"))
+        if (currentInput.Split()[0].ToLower().Equals("the") && currentInput.Trim().Length > 3)
         {
             currentInput = currentInput.Substring(4);
         }
