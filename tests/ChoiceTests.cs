@@ -27,6 +27,7 @@ public class ChoiceTests
         Press(KeyCode.Space);
         Assert.Equal("Want a pear?", Typed(box));
 
+        // The Space that pages onto the prompt does not also choose: the box first updates the next frame.
         Press(KeyCode.Space);
         Assert.True(decision.gameObject.activeSelf);
         Assert.Equal((">Yes", " No"), (yes.text, no.text));
@@ -105,7 +106,7 @@ public class ChoiceTests
         {
             npc = Npc();
             Say(npc, Line("Well?"), Ask(npc, inputEvent, fields), Line("Bye."));
-        }, () => ZPlayerPrefs.SetInt("RaffPassword", 4321));
+        });
         Talk(npc);
         Answer(typed);
         return Typed(npc.MessageBoxObject.GetComponent<MessageBox>());
