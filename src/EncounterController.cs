@@ -846,6 +846,7 @@ public class EncounterController : MonoBehaviour
             }
 
             firstTurnBegan = true;
+            return;
 
         } else {
             if(kidneyDeath) {
