@@ -169,8 +169,8 @@ public static class EncounterScene
     }
 
     // A party member's battle actor (prefab): the menu it opens on its turn, its block key sign and its moves.
-    // basic: "name" of a plain tap move by default; special moves are added by the caller on the returned prefab.
-    public static GameObject Friend(string name, float fp, bool friendo = false, int baseDamage = 10, string basic = "Bonk")
+    // basic, special: names of plain tap moves (no special by default); other moves are added by the caller with Move.
+    public static GameObject Friend(string name, float fp, bool friendo = false, int baseDamage = 10, string basic = "Bonk", string special = null)
     {
         return Host.Prefab(() =>
         {
@@ -203,6 +203,7 @@ public static class EncounterScene
             menu.SetActive(false);
 
             actor.basicAttack = Move(g, basic, baseDamage);
+            if (special != null) actor.specialAttack = Move(g, special, baseDamage * 2);
             return g;
         });
     }

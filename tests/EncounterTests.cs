@@ -9,14 +9,16 @@ using POS = EnemyActorSetting.BATTLE_POSITION;
 public class EncounterTests
 {
     // Friendo and Grin on the map, as a save left them; Ann is the player's name.
-    static void Members(int friendoFP = 50, int grinFP = 40, EquipmentManager.EquipmentList grinItem = EquipmentManager.EquipmentList.None)
+    static void Members(int friendoFP = 50, int grinFP = 40, EquipmentManager.EquipmentList grinItem = EquipmentManager.EquipmentList.None,
+        string special = null, System.Action save = null)
     {
         Start();
         ZPlayerPrefs.SetString("Player_Name", "Ann");
         ZPlayerPrefs.SetInt("PartyMemberHealth_0", friendoFP);
         ZPlayerPrefs.SetInt("PartyMemberHealth_1", grinFP);
         if (grinItem != EquipmentManager.EquipmentList.None) ZPlayerPrefs.SetString("PartyMemberEquip1", EquipmentManager.GetEquipmentName(grinItem));
-        Build(new[] { Friend("Friendo", 50, true), Friend("Grin", 40) }, ("Friendo", ID.FRIENDO, 50), ("Grin", ID.GRIN, 40));
+        save?.Invoke();
+        Build(new[] { Friend("Friendo", 50, true), Friend("Grin", 40, special: special) }, ("Friendo", ID.FRIENDO, 50), ("Grin", ID.GRIN, 40));
     }
 
     [Fact]
@@ -41,6 +43,80 @@ public class EncounterTests
         ReadAll();
         Run(1f, () => MenuOpen(Friends[0]));
         Assert.Equal("ANN'S TURN", MenuText(Friends[0], 3));
+        NoErrors();
+    }
+
+    static EncounterInitiator Groncho(int damage = 10, string id = "Groncho_1")
+    {
+        return Initiator(id, Enemy("Groncho", 30, damage), POS.Front_Middle);
+    }
+
+    // The member whose menu is open picks REST.
+    static void Rest()
+    {
+        Run(1f, () => Friends.Any(MenuOpen));
+        Tap(KeyCode.S);
+        Tap(KeyCode.S);
+        Tap(KeyCode.Space);
+    }
+
+    [Fact]
+    public void TheMenuRestsForFiveAndTheNextMemberTakesTheTurn()
+    {
+        Members(30, 40);
+        ZPlayerPrefs.SetString("Player_Move", "Friend Punch");
+        Begin(Groncho(), true);
+        Run(1f, () => MenuOpen(Friends[0]));
+        Assert.Equal(new[] { "FRIEND PUNCH", "???????", "REST" }, new[] { 0, 1, 2 }.Select(i => MenuText(Friends[0], i)));
+        Rest();
+        Assert.False(MenuOpen(Friends[0]));
+        Assert.Equal(35f, Friends[0].GetHealth());
+        Assert.Equal("35 FP", Stats[0].transform.GetChild(1).GetChild(0).GetComponent<TextMesh>().text);
+        Assert.Equal(35, ZPlayerPrefs.GetInt("PartyMemberHealth_0"));
+        Run(3f, () => MenuOpen(Friends[1]));
+        Assert.Equal("GRIN'S TURN", MenuText(Friends[1], 3));
+        NoErrors();
+    }
+
+    [Theory]
+    [InlineData(0, "???????")]
+    [InlineData(1, "WINGMAN")]
+    public void TheSpecialMoveIsNamedOnceUnlocked(int unlocked, string shown)
+    {
+        Members(special: "Wingman", save: () => ZPlayerPrefs.SetInt("SpecialUnlocked", unlocked));
+        Begin(Groncho(), true);
+        Rest();
+        Run(3f, () => MenuOpen(Friends[1]));
+        Assert.Equal(shown, MenuText(Friends[1], 1));
+        NoErrors();
+    }
+
+    // The enemy walks up to its target and swings (its clip's PerformDamage event); the target's block key pressed
+    // this many frames (0.05 s) before the hit blocks it all (perfect), halves it, or comes too late.
+    [Theory]
+    [InlineData(2, 0f)]
+    [InlineData(5, 5f)]
+    [InlineData(9, 10f)]
+    public void AnEnemyTurnHitsItsTargetUnlessTheBlockKeyIsPressedInTime(int framesBefore, float damage)
+    {
+        Members(50, 40);
+        Begin(Groncho(10), false);
+        EnemyEncounterActor groncho = Controller.enemyTeamFront[1];
+        Run(3f, () => Holds(groncho.GetComponent<Animator>(), "move_shove_intro"));
+        FriendlyEncounterActor target = Get<FriendlyEncounterActor>(groncho.basicAttack, "currentFriendlyTarget");
+        float fp = target.GetHealth();
+        Host.Press(target.partyMemberOrder == 0 ? KeyCode.A : KeyCode.D);
+        for (int i = 0; i < framesBefore; i++) Host.Step(Game.Frame);
+        Host.Release(KeyCode.A);
+        Host.Release(KeyCode.D);
+        Event(groncho.basicAttack, "PerformDamage");
+        Event(groncho.basicAttack, "EndMove");
+        Assert.Equal(fp - damage, target.GetHealth());
+        Assert.Equal((int)(fp - damage), ZPlayerPrefs.GetInt("PartyMemberHealth_" + target.partyMemberOrder));
+        if (damage > 0) Assert.Contains(target.GetComponentsInChildren<TextMesh>(), t => t.GetComponent<DamageNumber>() != null && t.text == ((int)damage).ToString());
+        Assert.Equal((int)(fp - damage) + " FP", Stats[target.partyMemberOrder].transform.GetChild(1).GetChild(0).GetComponent<TextMesh>().text);
+        Run(4f, () => MenuOpen(Friends[0]));
+        Assert.True(MenuOpen(Friends[0]));
         NoErrors();
     }
 }
