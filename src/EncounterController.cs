@@ -2,6 +2,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using Kino;
 
 public class EncounterController : MonoBehaviour
@@ -975,7 +976,7 @@ public class EncounterController : MonoBehaviour
         }
         else
         {
-            if (currentTurnNumber >= enemyCount)
+            if (!enemyTeamFront.Concat(enemyTeamBack).Skip(currentTurnNumber).Any(e => e != null))
             {
                 InitiatePartyAttack();
                 currentTeam = ATTACKING_TEAM.FRIENDLY;

@@ -460,6 +460,21 @@ public static class EncounterScene
     // The song the music controller is changing to.
     public static AudioClip Music() { return (AudioClip)typeof(MusicController).GetField("targetSong", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null); }
 
+    // Steps until the enemy's move has walked up and set its intro trigger; false if it did not within the time.
+    public static bool Swings(EnemyEncounterActor enemy, EnemyEncounterMove move = null, float seconds = 3f)
+    {
+        string intro = "move_" + (move ?? enemy.basicAttack).GetMoveName().ToLower() + "_intro";
+        Run(seconds, () => Holds(enemy.GetComponent<Animator>(), intro));
+        return Holds(enemy.GetComponent<Animator>(), intro);
+    }
+
+    // An enemy's plain move once it has swung: its clip's events hit the target and end the move.
+    public static void Hit(EnemyEncounterActor enemy)
+    {
+        Event(enemy.basicAttack, "PerformDamage");
+        Event(enemy.basicAttack, "EndMove");
+    }
+
     public static List<FriendlyEncounterActor> Friends { get { return Controller.friendlyTeam; } }
 
     public static bool MenuOpen(FriendlyEncounterActor actor) { return actor != null && actor.moveSelectionWindow.gameObject.activeInHierarchy; }

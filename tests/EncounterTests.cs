@@ -102,19 +102,37 @@ public class EncounterTests
         Members(50, 40);
         Begin(Groncho(10), false);
         EnemyEncounterActor groncho = Controller.enemyTeamFront[1];
-        Run(3f, () => Holds(groncho.GetComponent<Animator>(), "move_shove_intro"));
+        Assert.True(Swings(groncho));
         FriendlyEncounterActor target = Get<FriendlyEncounterActor>(groncho.basicAttack, "currentFriendlyTarget");
         float fp = target.GetHealth();
         Host.Press(target.partyMemberOrder == 0 ? KeyCode.A : KeyCode.D);
         for (int i = 0; i < framesBefore; i++) Host.Step(Game.Frame);
         Host.Release(KeyCode.A);
         Host.Release(KeyCode.D);
-        Event(groncho.basicAttack, "PerformDamage");
-        Event(groncho.basicAttack, "EndMove");
+        Hit(groncho);
         Assert.Equal(fp - damage, target.GetHealth());
         Assert.Equal((int)(fp - damage), ZPlayerPrefs.GetInt("PartyMemberHealth_" + target.partyMemberOrder));
         if (damage > 0) Assert.Contains(target.GetComponentsInChildren<TextMesh>(), t => t.GetComponent<DamageNumber>() != null && t.text == ((int)damage).ToString());
         Assert.Equal((int)(fp - damage) + " FP", Stats[target.partyMemberOrder].transform.GetChild(1).GetChild(0).GetComponent<TextMesh>().text);
+        Run(4f, () => MenuOpen(Friends[0]));
+        Assert.True(MenuOpen(Friends[0]));
+        NoErrors();
+    }
+
+    // With the front's first slot empty, both enemies behind it act in their order before the party's turn.
+    [Fact]
+    public void EveryEnemyActsInSlotOrderAroundAnEmptySlot()
+    {
+        Members();
+        Begin(Initiator("Groncho_1", Enemy("Groncho", 30), POS.Front_Middle, Other(Enemy("Bonko", 20), POS.Front_Back)), false);
+        Assert.Null(Controller.enemyTeamFront[0]);
+        EnemyEncounterActor groncho = Controller.enemyTeamFront[1], bonko = Controller.enemyTeamFront[2];
+        Assert.True(Swings(groncho));
+        Assert.False(Holds(bonko.GetComponent<Animator>(), "move_shove_intro"));
+        Hit(groncho);
+        Assert.True(Swings(bonko, seconds: 4f));
+        Assert.False(Friends.Any(MenuOpen));
+        Hit(bonko);
         Run(4f, () => MenuOpen(Friends[0]));
         Assert.True(MenuOpen(Friends[0]));
         NoErrors();
