@@ -169,8 +169,8 @@ public static class EncounterScene
     }
 
     // A party member's battle actor (prefab): the menu it opens on its turn, its block key sign and its moves.
-    // basic, special: names of plain tap moves (no special by default); other moves are added by the caller with Move.
-    public static GameObject Friend(string name, float fp, bool friendo = false, int baseDamage = 10, string basic = "Bonk", string special = null)
+    // basic, special: names of plain tap moves (the menu takes no move from a member without a special); other moves are added with Move.
+    public static GameObject Friend(string name, float fp, bool friendo = false, int baseDamage = 10, string basic = "Bonk", string special = "Kick")
     {
         return Host.Prefab(() =>
         {
@@ -431,6 +431,8 @@ public static class EncounterScene
         initiator.customFightPosition = new Vector3(0f, 0f, 0f);
         initiator.memberARespawnPos = new Vector3(-1f, 0.5f, 0f);
         initiator.memberBRespawnPos = new Vector3(-2f, 0.5f, 0f);
+        initiator.postFightNPC = Speaker(Node("Passerby", null));
+        initiator.postFightNPC.ReplaceDialouge(new List<NPCMessage> { Line("Nice fight.") });
         g.SetActive(true);
         return initiator;
     }
@@ -473,6 +475,20 @@ public static class EncounterScene
     {
         Event(enemy.basicAttack, "PerformDamage");
         Event(enemy.basicAttack, "EndMove");
+    }
+
+    // The member whose menu is open picks its basic move and the highlighted enemy; once it has walked up and set the intro
+    // trigger, the plain move's clip events hit and end the move.
+    public static void Strike(FriendlyEncounterActor friend)
+    {
+        Run(2f, () => MenuOpen(friend));
+        Tap(KeyCode.Space);
+        Tap(KeyCode.Space);
+        string intro = "move_" + friend.basicAttack.GetMoveName().ToLower() + "_intro";
+        Run(3f, () => Holds(friend.GetComponent<Animator>(), intro));
+        if (!Holds(friend.GetComponent<Animator>(), intro)) throw new InvalidOperationException(friend.name + " did not begin its move.");
+        Event(friend.basicAttack, "PerformDamage");
+        Event(friend.basicAttack, "EndMove");
     }
 
     public static List<FriendlyEncounterActor> Friends { get { return Controller.friendlyTeam; } }

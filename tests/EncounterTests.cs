@@ -10,7 +10,7 @@ public class EncounterTests
 {
     // Friendo and Grin on the map, as a save left them; Ann is the player's name.
     static void Members(int friendoFP = 50, int grinFP = 40, EquipmentManager.EquipmentList grinItem = EquipmentManager.EquipmentList.None,
-        string special = null, System.Action save = null)
+        string special = "Kick", System.Action save = null)
     {
         Start();
         ZPlayerPrefs.SetString("Player_Name", "Ann");
@@ -135,6 +135,39 @@ public class EncounterTests
         Hit(bonko);
         Run(4f, () => MenuOpen(Friends[0]));
         Assert.True(MenuOpen(Friends[0]));
+        NoErrors();
+    }
+
+    // Groncho's meter fills: he says his exit line and walks off, Bonko moves up from the back row; the last one befriended
+    // ends the battle: the map party is back, the encounter is saved as won, the passer-by speaks and nobody was hurt.
+    [Fact]
+    public void BefriendingEveryEnemyWinsTheBattle()
+    {
+        Members();
+        EncounterInitiator groncho = Initiator("Groncho_1", Enemy("Groncho", 10), POS.Front_Middle, Other(Enemy("Bonko", 10), POS.Back_Front));
+        Begin(groncho, true);
+        EnemyEncounterActor first = Controller.enemyTeamFront[1], bonko = Controller.enemyTeamBack[0];
+        Strike(Friends[0]);
+        Run(2f, Talking);
+        Assert.True(first.GetComponent<NPC>().initiated);
+        Assert.Equal("Fine, friends.", first.GetComponent<NPC>().GetDialogue()[0].text);
+        ReadAll();
+        Run(4f, () => Controller.enemyTeamFront[1] == bonko && !bonko.IsReplacing());
+        Assert.Equal(new[] { bonko }, Controller.GetAllEnemyActors());
+        Assert.Equal(EnemyActorSetting.BATTLE_POSITION.Front_Middle, bonko.currentPosition);
+
+        Strike(Friends[1]);
+        ReadAll();
+        Run(4f, () => Holds(Get<GameObject>(Controller, "encounterTransitionUI").GetComponent<Animator>(), "transitionEnd"));
+        Event(Get<GameObject>(Controller, "encounterTransitionUI").GetComponent<EncounterTransition>(), "ForceEndEncounter");
+        Host.Step(Game.Frame);
+        Assert.Empty(Object.FindObjectsOfType<EncounterActor>());
+        Assert.True(Party.transform.GetChild(1).gameObject.activeSelf);
+        Assert.True(Player.enabled);
+        Assert.Equal(1, ZPlayerPrefs.GetInt("Groncho_1"));
+        Assert.True(groncho.postFightNPC.initiated);
+        Assert.Equal(groncho.originalMusic, Music());
+        Assert.Contains(SteamAchievementUnlock.Achievement.FLAWLESS_FRIENDSHIP, SteamAchievementUnlock.unlocked);
         NoErrors();
     }
 }

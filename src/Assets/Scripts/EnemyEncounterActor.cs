@@ -392,6 +392,7 @@ public class EnemyEncounterActor : EncounterActor
             }
         }
         else if (removalReady) {
+            AttemptSlotReplacement();
             EncounterController.currentEncounter.RemoveEnemyActor(this);
             Destroy(this.gameObject);
             if (this.gameObject.name.ToLower() == "kingraff") {
