@@ -1215,7 +1215,7 @@ public class EncounterController : MonoBehaviour
         }
 
         Player2_5D.player.transform.localPosition = encounterInitiator.playerRespawnPos;
-        if (CompanionFollower.follower.gameObject.activeInHierarchy) {
+        if (CompanionFollower.follower != null && CompanionFollower.follower.gameObject.activeInHierarchy) {
             CompanionFollower.follower.gameObject.transform.localPosition = encounterInitiator.companionRespawnPos;
         }
 

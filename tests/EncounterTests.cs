@@ -8,9 +8,9 @@ using POS = EnemyActorSetting.BATTLE_POSITION;
 
 public class EncounterTests
 {
-    // Friendo and Grin on the map, as a save left them; Ann is the player's name.
+    // Friendo and Grin (or nobody) on the map with an empty last slot, as a save left them; Ann is the player's name.
     static void Members(int friendoFP = 50, int grinFP = 40, EquipmentManager.EquipmentList grinItem = EquipmentManager.EquipmentList.None,
-        string special = "Kick", System.Action save = null)
+        string special = "Kick", System.Action save = null, bool grin = true)
     {
         Start();
         ZPlayerPrefs.SetString("Player_Name", "Ann");
@@ -18,7 +18,8 @@ public class EncounterTests
         ZPlayerPrefs.SetInt("PartyMemberHealth_1", grinFP);
         if (grinItem != EquipmentManager.EquipmentList.None) ZPlayerPrefs.SetString("PartyMemberEquip1", EquipmentManager.GetEquipmentName(grinItem));
         save?.Invoke();
-        Build(new[] { Friend("Friendo", 50, true), Friend("Grin", 40, special: special) }, ("Friendo", ID.FRIENDO, 50), ("Grin", ID.GRIN, 40));
+        Build(new[] { Friend("Friendo", 50, true), Friend("Grin", 40, special: special) },
+            ("Friendo", ID.FRIENDO, 50), grin ? ("Grin", ID.GRIN, 40) : ("Nobody", ID.NONE, 20), ("Nobody", ID.NONE, 20));
     }
 
     [Fact]
@@ -54,7 +55,7 @@ public class EncounterTests
     // The member whose menu is open picks REST.
     static void Rest()
     {
-        Run(1f, () => Friends.Any(MenuOpen));
+        Run(4f, () => Friends.Any(MenuOpen));
         Tap(KeyCode.S);
         Tap(KeyCode.S);
         Tap(KeyCode.Space);
@@ -168,6 +169,63 @@ public class EncounterTests
         Assert.True(groncho.postFightNPC.initiated);
         Assert.Equal(groncho.originalMusic, Music());
         Assert.Contains(SteamAchievementUnlock.Achievement.FLAWLESS_FRIENDSHIP, SteamAchievementUnlock.unlocked);
+        NoErrors();
+    }
+
+    // Friendo's FP runs out: white fade, game-over music, the party respawns healed and saved at the checkpoint, the buddy's
+    // prompt; its last line's event brings the map music back, the initiator back on the map and frees the player.
+    [Fact]
+    public void FriendoAtZeroIsGameOverAndTheMapComesBack()
+    {
+        Members(10, grin: false);
+        EncounterInitiator groncho = Groncho(10);
+        groncho.playerRespawnPos = new Vector3(-5f, 0.5f, 0f);
+        Begin(groncho, false);
+        Assert.True(Swings(Controller.enemyTeamFront[1]));
+        Hit(Controller.enemyTeamFront[1]);
+        Assert.True(GameOverController.isGameOver);
+        Run(3f, () => Get<int>(GameOver, "gameOverStage") > 0);
+        Assert.Equal(Get<AudioClip>(GameOver, "gameOverMusic"), Music());
+        Assert.Empty(Object.FindObjectsOfType<EncounterActor>());
+        Assert.Equal(new Vector3(-5f, 0.5f, 0f), Player.transform.localPosition);
+        Assert.Equal(50, Party.transform.GetChild(0).GetComponent<PartyMember>().GetCurrentHealth());
+        Assert.Equal(50, ZPlayerPrefs.GetInt("PartyMemberHealth_0"));
+        Run(4f, Talking);
+        Assert.Equal("Oof.", GameOver.GetComponent<NPC>().GetDialogue()[0].text);
+        Assert.False(groncho.gameObject.activeSelf);
+        ReadAll();
+        Assert.False(GameOverController.isGameOver);
+        Assert.Equal(groncho.originalMusic, Music());
+        Assert.True(groncho.gameObject.activeSelf);
+        Run(2f, () => Player.enabled);
+        Assert.True(Player.enabled);
+        Assert.False(Get<bool>(Player, "isFrozen"));
+        NoErrors();
+    }
+
+    // A member hit to 0 FP says an exit line and walks off; the battle goes on without them.
+    [Fact]
+    public void AMemberAtZeroLeavesTheBattle()
+    {
+        Members(50, 5);
+        Begin(Groncho(10), false);
+        EnemyEncounterActor groncho = Controller.enemyTeamFront[1];
+        FriendlyEncounterActor grin = Friends[1];
+        for (int round = 0; round < 8 && grin.GetHealth() > 0; round++)
+        {
+            Assert.True(Swings(groncho));
+            Hit(groncho);
+            if (grin.GetHealth() > 0) { Rest(); Rest(); }
+        }
+        Run(2f, Talking);
+        Assert.True(grin.GetComponent<NPC>().initiated);
+        Assert.Contains(grin.GetComponent<NPC>().GetDialogue()[0].text, new[] { "See you, Ann.", "I need a break." });
+        ReadAll();
+        Run(5f, () => MenuOpen(Friends[0]));
+        Assert.Equal(new[] { "Friendo" }, Friends.Select(f => f.name));
+        Assert.False(Stats[1].gameObject.activeSelf);
+        Assert.Equal(0, ZPlayerPrefs.GetInt("PartyMemberHealth_1"));
+        Assert.True(MenuOpen(Friends[0]));
         NoErrors();
     }
 }
