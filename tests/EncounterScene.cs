@@ -437,16 +437,40 @@ public static class EncounterScene
         return initiator;
     }
 
+    // The narrator's chains the initiator brings to its battle, each played before the turn it names.
+    public static EncounterNarratorEvents Narration(EncounterInitiator initiator, params NarratorEvent[] events)
+    {
+        initiator.gameObject.SetActive(false);
+        EncounterNarratorEvents narration = initiator.gameObject.AddComponent<EncounterNarratorEvents>();
+        Set(narration, "narratorEvents", events.ToList());
+        initiator.gameObject.SetActive(true);
+        return narration;
+    }
+
+    public static NarratorEvent Before(NarratorEvent.TurnEvent turn, int count, params NPCMessage[] lines)
+    {
+        return new NarratorEvent { turnEvent = turn, turnCount = count, chain = Chain(lines) };
+    }
+
+    // A dialogue event as a scene holds it on the object whose lines run it, its serialized fields set.
+    public static T On<T>(GameObject holder, params (string field, object value)[] fields) where T : NPC_Event
+    {
+        T e = holder.AddComponent<T>();
+        foreach (var f in fields) Set(e, f.field, f.value);
+        return e;
+    }
+
     public static EnemyActorSetting Other(GameObject enemy, EnemyActorSetting.BATTLE_POSITION position)
     {
         return new EnemyActorSetting { actorInstance = enemy, position = position, leaveMessage = new List<NPCMessage> { Line("Bye.") } };
     }
 
-    // Starts a battle as a touch on the map does, then steps through the transition (the animation's ForceSetupEncounter event each
+    // Starts a battle as a touch on the map does (the initiator on the map for a frame first), then steps through the transition (the animation's ForceSetupEncounter event each
     // frame it plays) and the 1.75 s set-up until the first turn has begun.
     public static void Begin(EncounterInitiator initiator, bool playerFirst = false)
     {
         Current = initiator;
+        Host.Step(Game.Frame);
         Controller.InitiateEncounter(initiator, playerFirst);
         EncounterTransition transition = Get<GameObject>(Controller, "encounterTransitionUI").GetComponent<EncounterTransition>();
         Assert(Holds(transition.GetComponent<Animator>(), "transition"));

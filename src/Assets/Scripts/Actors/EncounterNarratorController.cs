@@ -17,7 +17,7 @@ public class EncounterNarratorController : MonoBehaviour
 
     public void SetEvents(List<NarratorEvent> events)
     {
-        narratorEvents = events;
+        narratorEvents = new List<NarratorEvent>(events);
 
         //
         //  N O T E   
@@ -37,7 +37,7 @@ public class EncounterNarratorController : MonoBehaviour
                     Type EventType = npcMessage.eventToPerform.GetType();
                     Component copyComponent = gameObject.AddComponent(EventType);
 
-                    FieldInfo[] fields = EventType.GetFields(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static);
+                    FieldInfo[] fields = Array.FindAll(EventType.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static), f => f.IsPublic || f.IsDefined(typeof(SerializeField), false));
                     foreach(FieldInfo field in fields)
                     {
                         field.SetValue(copyComponent, field.GetValue(npcMessage.eventToPerform));
@@ -59,7 +59,7 @@ public class EncounterNarratorController : MonoBehaviour
                                     Type EventType2 = dialouge.eventToPerform.GetType();
                                     Component copyComponent2 = gameObject.AddComponent(EventType2);
 
-                                    FieldInfo[] fields2 = EventType2.GetFields(BindingFlags.Public| BindingFlags.Instance | BindingFlags.Static);
+                                    FieldInfo[] fields2 = Array.FindAll(EventType2.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static), f => f.IsPublic || f.IsDefined(typeof(SerializeField), false));
                                     foreach(FieldInfo field in fields2)
                                     {
                                         field.SetValue(copyComponent2, field.GetValue(dialouge.eventToPerform));
