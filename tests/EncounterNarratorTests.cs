@@ -1,5 +1,7 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.StandIn;
 using Xunit;
 using static EncounterScene;
 using ID = FriendlyEncounterActorInfo.CharacterID;
@@ -79,6 +81,35 @@ public class EncounterNarratorTests
         Run(1f, Talking);
         Assert.True(Narrator.initiated);
         Assert.Equal("Watch out.", Narrator.GetDialogue()[0].text);
+        NoErrors();
+    }
+
+    // A map character's lines: one unlocks and swings the player's slash, the dialogue goes on, the last starts the battle.
+    [Fact]
+    public void LinesSlashAndStartABattle()
+    {
+        Members();
+        EncounterInitiator groncho = Initiator("Groncho_1", Enemy("Groncho", 30), POS.Front_Middle);
+        GameObject slash = Node("Slash", Player.transform, typeof(Animator), typeof(AudioSource));
+        SlashController slasher = slash.AddComponent<SlashController>();
+        slasher.lockSlash = true;
+        NPC talker = Speaker(Node("Talker", null));
+        talker.ReplaceDialouge(new List<NPCMessage>
+        {
+            Line("Watch this."),
+            Line("", On<Event_EnableSlash>(talker.gameObject, ("performSlash", true), ("unlockSlash", true), ("targetSlasher", slasher))),
+            Line("Now fight me!"),
+            Line("", On<Event_InitiateEncounter>(talker.gameObject, ("initiator", groncho), ("playerFirst", true))),
+        });
+        Host.Step(Game.Frame);
+        talker.InitiateDialouge();
+        ReadAll();
+        Assert.True(Holds(slash.GetComponent<Animator>(), "slash_down"));
+        Assert.True(SlashController.overrideSlash);
+        Assert.False(slasher.lockSlash);
+        Assert.True(Holds(Get<GameObject>(Controller, "encounterTransitionUI").GetComponent<Animator>(), "transition"));
+        Assert.Equal("Groncho", Controller.enemyTeamFront[1].name);
+        Assert.Equal(EncounterController.ATTACKING_TEAM.FRIENDLY, Controller.currentTeam);
         NoErrors();
     }
 }
