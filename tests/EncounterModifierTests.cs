@@ -1,0 +1,91 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+using static EncounterScene;
+using ID = FriendlyEncounterActorInfo.CharacterID;
+using POS = EnemyActorSetting.BATTLE_POSITION;
+using MOD = Modifier.MODIFIER;
+using ITEM = EquipmentManager.EquipmentList;
+
+public class EncounterModifierTests
+{
+    // Friendo and Grin with what they hold and Grin's FP, as a save left them.
+    static void Members(ITEM friendoItem, ITEM grinItem, int grinFP = 40)
+    {
+        Start();
+        ZPlayerPrefs.SetString("Player_Name", "Ann");
+        ZPlayerPrefs.SetInt("PartyMemberHealth_1", grinFP);
+        if (friendoItem != ITEM.None) ZPlayerPrefs.SetString("PartyMemberEquip0", EquipmentManager.GetEquipmentName(friendoItem));
+        if (grinItem != ITEM.None) ZPlayerPrefs.SetString("PartyMemberEquip1", EquipmentManager.GetEquipmentName(grinItem));
+        Build(new[] { Friend("Friendo", 50, true), Friend("Grin", 40) }, ("Friendo", ID.FRIENDO, 50), ("Grin", ID.GRIN, 40), ("Nobody", ID.NONE, 20));
+    }
+
+    static NPC Narrator { get { return Controller.GetComponent<NPC>(); } }
+
+    static Modifier Applied(EncounterActor actor, MOD mod) { return actor.GetComponent<ModifierController>().appliedModifiers.FirstOrDefault(m => m.modifier == mod); }
+
+    // The modifier whose icon shows over the actor, if any.
+    static MOD? Icon(EncounterActor actor)
+    {
+        ModifierIcon icon = actor.GetComponent<ModifierController>().iconViewer;
+        return icon.GetComponent<SpriteRenderer>().sprite == null ? (MOD?)null : Get<MOD>(icon, "mType");
+    }
+
+    // Grin's umbrella gives him GOOD VIBES: the narrator shows its icon and says so before the first turn; each turn he ends heals 10;
+    // Tab held shows his icons in turn; when its turns are over the narrator says it has gone.
+    [Fact]
+    public void GoodVibesAreToldHealEachTurnAndWearOff()
+    {
+        Members(ITEM.None, ITEM.Umbrella, 20);
+        Begin(Initiator("Groncho_1", Enemy("Groncho", 90, 0), POS.Front_Middle), true);
+        FriendlyEncounterActor grin = Friends[1];
+        Run(1f, Talking);
+        Assert.Equal(new[] { "SHOW ICON", "GRIN is feeling some GOOD VIBES right now!", "They will heal for a few turns.", "HIDE ICON" },
+            Narrator.GetDialogue().Select(m => m.text));
+        Skip();
+        Assert.Equal(MOD.Good_Vibes, Icon(grin));
+        ReadAll();
+        Assert.Null(Icon(grin));
+
+        Rest();
+        grin.GetComponent<ModifierController>().ApplyModifier(MOD.Insecure);
+        Run(4f, Talking);
+        ReadAll();
+        Run(4f, () => MenuOpen(grin));
+        Host.Press(KeyCode.Tab);
+        Host.Step(Game.Frame);
+        Assert.Equal(MOD.Good_Vibes, Icon(grin));
+        Run(0.6f);
+        Assert.Equal(MOD.Insecure, Icon(grin));
+        Host.Release(KeyCode.Tab);
+        Host.Step(Game.Frame);
+        Assert.Null(Icon(grin));
+
+        Rest();
+        Assert.Equal(25f, grin.GetHealth());
+        Run(2f, () => grin.GetHealth() > 25f);
+        Assert.Equal(35f, grin.GetHealth());
+        Assert.Equal(2, Applied(grin, MOD.Good_Vibes).GetCurrentCooldown());
+        for (int round = 0; round < 2; round++)
+        {
+            Assert.True(Swings(Controller.enemyTeamFront[1]));
+            Hit(Controller.enemyTeamFront[1]);
+            Rest();
+            Rest();
+        }
+        Run(2f, () => Applied(grin, MOD.Good_Vibes) == null);
+        Assert.Null(Applied(grin, MOD.Good_Vibes));
+        Assert.Contains("GRIN is no longer feeling GOOD VIBES!", Narrator.GetDialogue().Select(m => m.text));
+        NoErrors();
+    }
+
+    // The member whose menu is open picks REST.
+    static void Rest()
+    {
+        Run(4f, () => Friends.Any(MenuOpen));
+        Tap(KeyCode.S);
+        Tap(KeyCode.S);
+        Tap(KeyCode.Space);
+    }
+}
