@@ -80,6 +80,40 @@ public class EncounterModifierTests
         NoErrors();
     }
 
+    // Friendo and Grin both hold an umbrella: each one's GOOD VIBES count their own turns.
+    [Fact]
+    public void TwoMembersCountTheirOwnModifierTurns()
+    {
+        Members(ITEM.Umbrella, ITEM.Umbrella);
+        Begin(Initiator("Groncho_1", Enemy("Groncho", 90, 0), POS.Front_Middle), true);
+        ReadAll();
+        Rest();
+        ReadAll();
+        Rest();
+        Run(3f, () => Controller.currentTeam == EncounterController.ATTACKING_TEAM.ENEMY);
+        Assert.Equal(new[] { 2, 2 }, Friends.Select(f => Applied(f, MOD.Good_Vibes).GetCurrentCooldown()));
+        NoErrors();
+    }
+
+    // AWKWARD SILENCE skips Grin's turn: his turn ends once, his GOOD VIBES heal once and count one turn.
+    [Fact]
+    public void AwkwardSilenceSkipsATurnThatEndsOnce()
+    {
+        Members(ITEM.None, ITEM.Umbrella, 20);
+        Begin(Initiator("Groncho_1", Enemy("Groncho", 90, 0), POS.Front_Middle), true);
+        ReadAll();
+        Rest();
+        Friends[1].GetComponent<ModifierController>().ApplyModifier(MOD.Awkward_Silence);
+        Run(3f, () => Controller.currentTeam == EncounterController.ATTACKING_TEAM.ENEMY);
+        ReadAll();
+        Assert.False(MenuOpen(Friends[1]));
+        Assert.Equal(30f, Friends[1].GetHealth());
+        Assert.Equal(2, Applied(Friends[1], MOD.Good_Vibes).GetCurrentCooldown());
+        Assert.Equal(1, Applied(Friends[1], MOD.Awkward_Silence).GetCurrentCooldown());
+        Assert.True(Swings(Controller.enemyTeamFront[1]));
+        NoErrors();
+    }
+
     // The member whose menu is open picks REST.
     static void Rest()
     {

@@ -57,6 +57,12 @@ public class Modifier
         currentTurns--;
     }
 
+    // Each actor counts the turns of its own copy
+    public Modifier Copy()
+    {
+        return (Modifier)MemberwiseClone();
+    }
+
     // GETS
 
     public int GetOriginalCooldown()

@@ -266,7 +266,6 @@ public class FriendlyEncounterActor : EncounterActor
             }
             EncounterController.currentEncounter.ProcessDeaths();
 
-            GetComponent<FriendlyEncounterActor>().EndTurn();
             ModifierController.modifierViewLocked = false;
             PauseController_2D.canPause = true;
             EndTurn();

@@ -242,7 +242,7 @@ public class ModifierController : MonoBehaviour
             return;
         }
 
-        Modifier toApply = ModifierList.FetchBuff(modName);
+        Modifier toApply = ModifierList.FetchBuff(modName)?.Copy();
 
         if (toApply != null)
         {
