@@ -114,6 +114,59 @@ public class EncounterModifierTests
         NoErrors();
     }
 
+    // INSECURE takes half as much again, MUSCLE MEMORY half (Kudos on the target changes nothing).
+    [Theory]
+    [InlineData(MOD.Kudos, 10f)]
+    [InlineData(MOD.Insecure, 15f)]
+    [InlineData(MOD.Muscle_Memory, 5f)]
+    public void ModifiersOnTheTargetChangeTheDamageTaken(MOD mod, float damage)
+    {
+        Members(ITEM.None, ITEM.None);
+        Begin(Initiator("Groncho_1", Enemy("Groncho", 90, 10), POS.Front_Middle), false);
+        foreach (FriendlyEncounterActor f in Friends) f.GetComponent<ModifierController>().ApplyModifier(mod);
+        Run(2f, Talking);
+        ReadAll();
+        Assert.True(Swings(Controller.enemyTeamFront[1]));
+        Hit(Controller.enemyTeamFront[1]);
+        Assert.Equal(damage, 90f - Friends.Sum(f => f.GetHealth()));
+        NoErrors();
+    }
+
+    // A STINKY member's rest hurts instead of healing.
+    [Fact]
+    public void AStinkyMembersRestHurts()
+    {
+        Members(ITEM.None, ITEM.SpoiledBreakfast);
+        Begin(Initiator("Groncho_1", Enemy("Groncho", 90, 0), POS.Front_Middle), true);
+        ReadAll();
+        Rest();
+        ReadAll();
+        Rest();
+        Assert.Equal(35f, Friends[1].GetHealth());
+        NoErrors();
+    }
+
+    // An enemy with GOOD VIBES heals at the end of its move: its friendship meter goes down, the number shows at its centre.
+    [Fact]
+    public void AnEnemysHealLowersItsMeter()
+    {
+        Members(ITEM.None, ITEM.ExtremelyNiceLetter);
+        Begin(Initiator("Groncho_1", Enemy("Groncho", 90, 0), POS.Front_Middle), false);
+        EnemyEncounterActor groncho = Controller.enemyTeamFront[1];
+        Assert.Equal(12f, groncho.GetHealth());
+        groncho.GetComponent<ModifierController>().ApplyModifier(MOD.Good_Vibes);
+        Run(2f, Talking);
+        ReadAll();
+        Assert.True(Swings(groncho));
+        Hit(groncho);
+        Run(3f, () => groncho.GetHealth() < 12f);
+        Assert.Equal(2f, groncho.GetHealth());
+        HealVisual heal = groncho.GetComponentInChildren<HealVisual>();
+        Assert.Equal("10", heal.transform.GetChild(0).GetComponent<TextMesh>().text);
+        Assert.True(Vector3.Distance(groncho.CenterPosition(), heal.transform.position) < 0.001f);
+        NoErrors();
+    }
+
     // The member whose menu is open picks REST.
     static void Rest()
     {

@@ -74,8 +74,17 @@ public class EncounterTests
         Assert.Equal(35f, Friends[0].GetHealth());
         Assert.Equal("35 FP", Stats[0].transform.GetChild(1).GetChild(0).GetComponent<TextMesh>().text);
         Assert.Equal(35, ZPlayerPrefs.GetInt("PartyMemberHealth_0"));
+        HealVisual heal = Friends[0].GetComponentInChildren<HealVisual>();
+        Transform number = heal.transform.GetChild(0);
+        Assert.Equal("5", number.GetComponent<TextMesh>().text);
+        Assert.True(Vector3.Distance(Friends[0].transform.position + Friends[0].transform.up * Friends[0].centerHeight, heal.transform.position) < 0.001f);
+        float y = number.position.y;
+        Host.Step(Game.Frame);
+        Assert.True(number.position.y > y);
         Run(3f, () => MenuOpen(Friends[1]));
         Assert.Equal("GRIN'S TURN", MenuText(Friends[1], 3));
+        Run(5f, () => heal == null);
+        Assert.True(heal == null);
         NoErrors();
     }
 
