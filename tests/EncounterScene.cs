@@ -299,6 +299,10 @@ public static class EncounterScene
             if (i == 0)
             {
                 Node("Sprite", m.transform, typeof(SpriteRenderer));
+                m.tag = "Player";
+                Rigidbody body = m.AddComponent<Rigidbody>();
+                body.useGravity = false;
+                body.constraints = RigidbodyConstraints.FreezeAll;
                 Player = m.AddComponent<Player2_5D>();
                 Set(Player, "buddyBox", MessageBox("BuddyBox", m.transform).GetComponent<MessageBox>());
                 Set(Player, "partyMenu", Get<GameObject>(Party, "partyMenu"));
@@ -458,6 +462,39 @@ public static class EncounterScene
         T e = holder.AddComponent<T>();
         foreach (var f in fields) Set(e, f.field, f.value);
         return e;
+    }
+
+    // The initiator's actor on the map as the 2.5D scene holds it: it walks its path (the nodes' positions and facings), its vision box
+    // (a trigger of the given size round it) notices the player, shows "!" and turns it into the chaser it carries.
+    public static GameObject Wanderer(EncounterInitiator initiator, float walkSpeed, Vector3 sight, params (Vector3 at, EnemyPathNode.Direction dir)[] path)
+    {
+        GameObject actor = initiator.transform.GetChild(0).gameObject;
+        actor.name = initiator.name;
+        initiator.gameObject.SetActive(false);
+        foreach (Type c in new[] { typeof(Animator), typeof(AudioSource), typeof(BoxCollider), typeof(UnityEngine.AI.NavMeshAgent), typeof(ObjectShaker) }) actor.AddComponent(c);
+        Transform nodes = Node("Path", initiator.transform).transform;
+        foreach (var n in path)
+        {
+            GameObject node = Node("Node", nodes);
+            node.AddComponent<EnemyPathNode>().newDir = n.dir;
+            node.transform.position = n.at;
+        }
+        Transform vision = Node("Vision", actor.transform).transform;
+        GameObject box = Node("Sight", vision);
+        box.AddComponent<BoxCollider>().isTrigger = true;
+        box.GetComponent<BoxCollider>().size = sight;
+        EnemyVisionController seeing = box.AddComponent<EnemyVisionController>();
+        Set(seeing, "noticeIcon", Node("Notice", actor.transform, typeof(SpriteRenderer)));
+        Set(seeing, "chaserSprite", Node("ChaserSprite", actor.transform, typeof(SpriteRenderer)));
+        Get<GameObject>(seeing, "noticeIcon").SetActive(false);
+        Get<GameObject>(seeing, "chaserSprite").SetActive(false);
+        EnemyWander wander = actor.AddComponent<EnemyWander>();
+        Set(wander, "pathController", nodes);
+        Set(wander, "walkSpeed", walkSpeed);
+        Set(wander, "visionBox", vision);
+        actor.AddComponent<EnemyChaser>().enabled = false;
+        initiator.gameObject.SetActive(true);
+        return actor;
     }
 
     public static EnemyActorSetting Other(GameObject enemy, EnemyActorSetting.BATTLE_POSITION position)
