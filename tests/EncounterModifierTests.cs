@@ -166,13 +166,4 @@ public class EncounterModifierTests
         Assert.True(Vector3.Distance(groncho.CenterPosition(), heal.transform.position) < 0.001f);
         NoErrors();
     }
-
-    // The member whose menu is open picks REST.
-    static void Rest()
-    {
-        Run(4f, () => Friends.Any(MenuOpen));
-        Tap(KeyCode.S);
-        Tap(KeyCode.S);
-        Tap(KeyCode.Space);
-    }
 }

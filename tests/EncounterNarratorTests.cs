@@ -49,9 +49,7 @@ public class EncounterNarratorTests
         Assert.False(MenuOpen(Friends[0]));
         Assert.False(Get<bool>(Controller, "defenseLocked"));
 
-        Tap(KeyCode.S);
-        Tap(KeyCode.S);
-        Tap(KeyCode.Space);
+        Rest();
         Run(3f, Talking);
         Assert.Equal("I thought FRIENDSHIP FLURRY would fit you since you're smart and calculated.", Narrator.GetDialogue()[4].text);
         ReadAll(30f);

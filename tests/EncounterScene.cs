@@ -170,7 +170,8 @@ public static class EncounterScene
 
     // A party member's battle actor (prefab): the menu it opens on its turn, its block key sign and its moves.
     // basic, special: names of plain tap moves (the menu takes no move from a member without a special); other moves are added with Move.
-    public static GameObject Friend(string name, float fp, bool friendo = false, int baseDamage = 10, string basic = "Bonk", string special = "Kick")
+    public static GameObject Friend(string name, float fp, bool friendo = false, int baseDamage = 10, string basic = "Bonk", string special = "Kick",
+        Type basicType = null)
     {
         return Host.Prefab(() =>
         {
@@ -202,7 +203,7 @@ public static class EncounterScene
             actor.moveSelectionWindow = menu.AddComponent<MoveSelectionController>();
             menu.SetActive(false);
 
-            actor.basicAttack = Move(g, basic, baseDamage);
+            actor.basicAttack = Move(g, basic, baseDamage, basicType);
             if (special != null) actor.specialAttack = Move(g, special, baseDamage * 2);
             return g;
         });
@@ -218,6 +219,8 @@ public static class EncounterScene
         Set(move, "cooldown", 4);
         Set(move, "eventType", Enum.Parse(typeof(FriendlyEncounterMove).GetNestedType("EVENT_TYPE", BindingFlags.NonPublic), "Tap_Single"));
         Set(move, "movePosition", FriendlyEncounterMove.MOVE_POSITION.Enemy);
+        foreach (FieldInfo f in move.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).Where(f => f.FieldType == typeof(AudioClip)))
+            f.SetValue(move, Clip(f.Name));
         GameObject button = Node("ButtonBox_" + name, actor.transform, typeof(SpriteRenderer), typeof(Animator));
         Text("Key", button.transform);
         button.SetActive(false);
@@ -550,6 +553,15 @@ public static class EncounterScene
         if (!Holds(friend.GetComponent<Animator>(), intro)) throw new InvalidOperationException(friend.name + " did not begin its move.");
         Event(friend.basicAttack, "PerformDamage");
         Event(friend.basicAttack, "EndMove");
+    }
+
+    // The member whose menu is open picks REST.
+    public static void Rest()
+    {
+        Run(4f, () => Friends.Any(MenuOpen));
+        Tap(KeyCode.S);
+        Tap(KeyCode.S);
+        Tap(KeyCode.Space);
     }
 
     public static List<FriendlyEncounterActor> Friends { get { return Controller.friendlyTeam; } }

@@ -52,15 +52,6 @@ public class EncounterTests
         return Initiator(id, Enemy("Groncho", 30, damage), POS.Front_Middle);
     }
 
-    // The member whose menu is open picks REST.
-    static void Rest()
-    {
-        Run(4f, () => Friends.Any(MenuOpen));
-        Tap(KeyCode.S);
-        Tap(KeyCode.S);
-        Tap(KeyCode.Space);
-    }
-
     [Fact]
     public void TheMenuRestsForFiveAndTheNextMemberTakesTheTurn()
     {
@@ -235,6 +226,46 @@ public class EncounterTests
         Assert.False(Stats[1].gameObject.activeSelf);
         Assert.Equal(0, ZPlayerPrefs.GetInt("PartyMemberHealth_1"));
         Assert.True(MenuOpen(Friends[0]));
+        NoErrors();
+    }
+
+    // M turns one-key mode on and off and saves it; while on, Friendo's move prompt asks his own key (A) and takes it.
+    [Fact]
+    public void OneKeyModeAsksForTheMembersOwnKey()
+    {
+        Start();
+        Build(new[] { Friend("Friendo", 50, true, basic: "Friend Punch", basicType: typeof(Move_PlayerChoice)), Friend("Grin", 40) },
+            ("Friendo", ID.FRIENDO, 50), ("Grin", ID.GRIN, 40), ("Nobody", ID.NONE, 20));
+        GameObject settings = Node("OneKeyMode", null, typeof(AudioSource));
+        settings.SetActive(false);
+        TextMesh state = Text("State", settings.transform);
+        Set(settings.AddComponent<OneKeyModeToggle>(), "toggleText", state);
+        settings.SetActive(true);
+        Host.Step(Game.Frame);
+        Assert.Equal("OFF", state.text);
+        Tap(KeyCode.M);
+        Assert.Equal("ON", state.text);
+        Assert.Equal(1, ZPlayerPrefs.GetInt("OneKeyMode"));
+
+        Begin(Groncho(), true);
+        FriendlyEncounterActor friendo = Friends[0];
+        Run(2f, () => MenuOpen(friendo));
+        Tap(KeyCode.Space);
+        Tap(KeyCode.Space);
+        Run(3f, () => Holds(friendo.GetComponent<Animator>(), "move_friend punch_intro"));
+        Event(friendo.basicAttack, "PerformPlayerEvent");
+        GameObject prompt = Get<GameObject>(friendo.basicAttack, "buttonBox");
+        Assert.True(prompt.activeSelf);
+        Assert.Equal("A", prompt.GetComponentInChildren<TextMesh>().text);
+        Tap(KeyCode.A);
+        Assert.False(prompt.activeSelf);
+        Assert.True(Holds(friendo.GetComponent<Animator>(), "move_friend punch_succeed"));
+        Event(friendo.basicAttack, "PerformDamage_PlayerChoice");
+        Assert.True(Controller.enemyTeamFront[1].GetHealth() >= 10f);
+
+        Tap(KeyCode.M);
+        Assert.Equal("OFF", state.text);
+        Assert.Equal(0, ZPlayerPrefs.GetInt("OneKeyMode"));
         NoErrors();
     }
 }
