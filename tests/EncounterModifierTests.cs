@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -26,7 +27,7 @@ public class EncounterModifierTests
     static Modifier Applied(EncounterActor actor, MOD mod) { return actor.GetComponent<ModifierController>().appliedModifiers.FirstOrDefault(m => m.modifier == mod); }
 
     // The modifier whose icon shows over the actor, if any.
-    static MOD? Icon(EncounterActor actor)
+    static MOD? Icon(Component actor)
     {
         ModifierIcon icon = actor.GetComponent<ModifierController>().iconViewer;
         return icon.GetComponent<SpriteRenderer>().sprite == null ? (MOD?)null : Get<MOD>(icon, "mType");
@@ -164,6 +165,31 @@ public class EncounterModifierTests
         HealVisual heal = groncho.GetComponentInChildren<HealVisual>();
         Assert.Equal("10", heal.transform.GetChild(0).GetComponent<TextMesh>().text);
         Assert.True(Vector3.Distance(groncho.CenterPosition(), heal.transform.position) < 0.001f);
+        NoErrors();
+    }
+
+    // A character's lines show a modifier's icon over someone, then hide it.
+    [Fact]
+    public void LinesShowAndHideABuffIcon()
+    {
+        Members(ITEM.None, ITEM.None);
+        GameObject dummy = Node("Dummy", null, typeof(SpriteRenderer));
+        ModifierController icons = dummy.AddComponent<ModifierController>();
+        icons.iconViewer = Node("ModifierIcon", dummy.transform, typeof(SpriteRenderer)).AddComponent<ModifierIcon>();
+        NPC talker = Speaker(Node("Talker", null));
+        talker.ReplaceDialouge(new List<NPCMessage>
+        {
+            Line("Look."),
+            Line("", On<Event_ShowBuffIcon>(talker.gameObject, ("show", true), ("src", icons), ("mod", ModifierList.FetchBuff(MOD.Kudos)))),
+            Line("KUDOS!"),
+            Line("", On<Event_ShowBuffIcon>(talker.gameObject, ("show", false), ("src", icons))),
+        });
+        Host.Step(Game.Frame);
+        talker.InitiateDialouge();
+        for (int i = 0; i < 40 && Icon(icons) == null; i++) Skip();
+        Assert.Equal(MOD.Kudos, Icon(icons));
+        ReadAll();
+        Assert.Null(Icon(icons));
         NoErrors();
     }
 }

@@ -15,7 +15,7 @@ public static class EncounterScene
     public static PartyManager Party;
     public static Player2_5D Player;
     public static GameOverController GameOver;
-    public static Camera Camera;
+    public static Camera MainCamera;
     public static EncounterInitiator Current;
     public static FriendlyStatUpdater[] Stats;
     public static Transform EnemySpots;
@@ -320,7 +320,7 @@ public static class EncounterScene
         GameObject cam = new GameObject("Main Camera");
         cam.SetActive(false);
         cam.tag = "MainCamera";
-        Camera = cam.AddComponent<Camera>();
+        MainCamera = cam.AddComponent<Camera>();
         cam.AddComponent<ObjectShaker>();
         cam.AddComponent<AnalogGlitch>();
         cam.AddComponent<MatrixBlender>();
@@ -383,7 +383,7 @@ public static class EncounterScene
         foreach (Vector3 p in spots) Node("EnemySpot", EnemySpots).transform.localPosition = p;
         Controller.enemyPositionParent = EnemySpots;
         Controller.DogSpot = Node("DogSpot", encounter.transform).transform;
-        Controller.battleCam = Camera.GetComponent<EncounterCameraController>();
+        Controller.battleCam = MainCamera.GetComponent<EncounterCameraController>();
         Controller.battleDarkness = Node("Darkness", null, typeof(SpriteRenderer));
         Controller.battleDarkness.GetComponent<SpriteRenderer>().color = new Color(0.0745f, 0.0745f, 0.0745f, 0f);
         Set(Controller, "screenBreak", Node("ScreenBreak", null));

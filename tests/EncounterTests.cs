@@ -33,9 +33,9 @@ public class EncounterTests
         Assert.Equal("Bonko", Controller.enemyTeamBack[0].name);
         Assert.False(groncho.gameObject.activeSelf);
         Assert.Equal(groncho.battleMusic, Music());
-        Assert.True(Camera.GetComponent<EncounterCameraController>().enabled);
-        Assert.True(Camera.orthographic);
-        Assert.Equal(Controller.transform, Camera.transform.parent);
+        Assert.True(MainCamera.GetComponent<EncounterCameraController>().enabled);
+        Assert.True(MainCamera.orthographic);
+        Assert.Equal(Controller.transform, MainCamera.transform.parent);
         Assert.Equal(new[] { "ANN", "GRIN" }, Stats.Take(2).Select(s => s.transform.GetChild(0).GetChild(0).GetComponent<TextMesh>().text));
         Assert.Equal(new[] { "50 FP", "33 FP" }, Stats.Take(2).Select(s => s.transform.GetChild(1).GetChild(0).GetComponent<TextMesh>().text));
 
