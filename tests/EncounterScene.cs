@@ -1,6 +1,8 @@
 // The host's part of a 2.5D battle: the objects the game's 2.5D scene holds for its turn-based encounters (EncounterController with
 // its narrator, sounds and spots, the battle camera, the party, the modifier list, game over), built through the engine stand-in as
-// the code walks them, and the actors' prefabs. Friendly and enemy moves are added to an actor with Friend/Enemy's move argument.
+// the code walks them, and the actors' prefabs. A test: Start(); write the save; Build(actor prefabs, party); Begin(Initiator(...));
+// then drive turns (menus by keys, Strike, Rest, Swings and Hit, clip events by name with Event once Holds sees the trigger).
+// Other moves go on a prefab with Move (friendly) or EnemyMove inside Host.Prefab.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -60,6 +62,13 @@ public static class EncounterScene
 
     public static AudioClip Clip(string name, float seconds = 0.2f) { return AudioClip.Create(name, (int)(44100 * seconds), 1, 44100, false); }
 
+    // A blank clip for each sound the component's own class holds (missing art).
+    public static void Sounds(Component c)
+    {
+        foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).Where(f => f.FieldType == typeof(AudioClip)))
+            f.SetValue(c, Clip(f.Name));
+    }
+
     public static Sprite Blank() { return Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), new Vector2(0.5f, 0.5f), 16); }
 
     public static GameObject Node(string name, Transform parent, params Type[] components)
@@ -103,18 +112,12 @@ public static class EncounterScene
     // Steps frames until the narrator and every speaker has said its lines, pressing Space to go on after each one.
     public static void ReadAll(float seconds = 20f)
     {
-        for (float t = 0; t < seconds && Talking(); t += Game.Frame) Skip();
+        for (float t = 0; t < seconds && Talking(); t += 2 * Game.Frame) Skip();
     }
 
     public static bool Talking() { return UnityEngine.Object.FindObjectsOfType<NPC>().Any(n => n.initiated); }
 
-    public static void Skip()
-    {
-        Host.Press(KeyCode.Space);
-        Host.Step(Game.Frame);
-        Host.Release(KeyCode.Space);
-        Host.Step(Game.Frame);
-    }
+    public static void Skip() { Tap(KeyCode.Space); }
 
     public static void Tap(KeyCode key)
     {
@@ -146,7 +149,7 @@ public static class EncounterScene
     }
 
     // The parts every battle actor has: sprite, animator, sound, box, modifiers with their icon, spotlight, effects.
-    static GameObject Actor(string name, float fp)
+    static GameObject Actor(string name)
     {
         GameObject g = Node(name, null, typeof(SpriteRenderer), typeof(Animator), typeof(AudioSource), typeof(BoxCollider));
         g.GetComponent<SpriteRenderer>().sprite = Blank();
@@ -175,7 +178,7 @@ public static class EncounterScene
     {
         return Host.Prefab(() =>
         {
-            GameObject g = Actor(name, fp);
+            GameObject g = Actor(name);
             FriendlyEncounterActor actor = g.AddComponent<FriendlyEncounterActor>();
             ActorParts(actor, fp);
             actor.centerHeight = 1f;
@@ -219,8 +222,7 @@ public static class EncounterScene
         Set(move, "cooldown", 4);
         Set(move, "eventType", Enum.Parse(typeof(FriendlyEncounterMove).GetNestedType("EVENT_TYPE", BindingFlags.NonPublic), "Tap_Single"));
         Set(move, "movePosition", FriendlyEncounterMove.MOVE_POSITION.Enemy);
-        foreach (FieldInfo f in move.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).Where(f => f.FieldType == typeof(AudioClip)))
-            f.SetValue(move, Clip(f.Name));
+        Sounds(move);
         GameObject button = Node("ButtonBox_" + name, actor.transform, typeof(SpriteRenderer), typeof(Animator));
         Text("Key", button.transform);
         button.SetActive(false);
@@ -233,7 +235,7 @@ public static class EncounterScene
     {
         return Host.Prefab(() =>
         {
-            GameObject g = Actor(name, 0f);
+            GameObject g = Actor(name);
             EnemyEncounterActor actor = g.AddComponent<EnemyEncounterActor>();
             ActorParts(actor, 0f);
             actor.centerHeight = 1f;
@@ -241,13 +243,21 @@ public static class EncounterScene
             Set(actor, "maxFriendshipMeter", meter);
             Set(actor, "introDialouge", intro.Select(l => Line(l)).ToList());
             Set(actor, "exitDialouge", new List<NPCMessage> { Line("Fine, friends.") });
-            EnemyEncounterMove move = g.AddComponent<EnemyEncounterMove>();
-            Set(move, "moveName", "Shove");
-            Set(move, "movePosition", FriendlyEncounterMove.MOVE_POSITION.Friendly);
-            move.baseDamage = baseDamage;
-            actor.basicAttack = move;
+            actor.basicAttack = EnemyMove(g, "Shove", baseDamage);
             return g;
         });
+    }
+
+    // A move on an enemy actor that walks up to its target (the base move: its clip's events hit and end it).
+    public static EnemyEncounterMove EnemyMove(GameObject actor, string name, int baseDamage, Type type = null, int cooldown = 0)
+    {
+        EnemyEncounterMove move = (EnemyEncounterMove)actor.AddComponent(type ?? typeof(EnemyEncounterMove));
+        Set(move, "moveName", name);
+        Set(move, "movePosition", FriendlyEncounterMove.MOVE_POSITION.Friendly);
+        move.baseDamage = baseDamage;
+        move.cooldown = cooldown;
+        Sounds(move);
+        return move;
     }
 
     static readonly (Modifier.MODIFIER, Modifier.MODIFIER_TYPE, int)[] Modifiers =
@@ -371,9 +381,7 @@ public static class EncounterScene
         Controller = encounter.AddComponent<EncounterController>();
         Speaker(encounter, false);
         Set(encounter.AddComponent<EncounterNarratorController>(), "npcEventComponents", new List<Component>());
-        EncounterSoundManager sounds = encounter.AddComponent<EncounterSoundManager>();
-        foreach (FieldInfo f in typeof(EncounterSoundManager).GetFields(BindingFlags.Instance | BindingFlags.NonPublic).Where(f => f.FieldType == typeof(AudioClip)))
-            f.SetValue(sounds, Clip(f.Name));
+        Sounds(encounter.AddComponent<EncounterSoundManager>());
 
         Transform friendlySpots = Node("FriendlySpots", encounter.transform).transform;
         for (int i = 0; i < 3; i++) Node("Spot" + i, friendlySpots).transform.localPosition = new Vector3(-3f - 0.75f * i, 0f, -1f + i);
@@ -513,15 +521,13 @@ public static class EncounterScene
         Host.Step(Game.Frame);
         Controller.InitiateEncounter(initiator, playerFirst);
         EncounterTransition transition = Get<GameObject>(Controller, "encounterTransitionUI").GetComponent<EncounterTransition>();
-        Assert(Holds(transition.GetComponent<Animator>(), "transition"));
+        if (!Holds(transition.GetComponent<Animator>(), "transition")) throw new InvalidOperationException("The battle did not start its transition.");
         transition.ForceSetupEncounter();
         Run(3f, () => !EncounterController.settingEncounter);
     }
 
     // The game logged no error: the first one in full otherwise.
     public static void NoErrors() { Xunit.Assert.True(Host.Errors.Count == 0, string.Join("\n", Host.Errors.Take(2))); }
-
-    static void Assert(bool ok) { if (!ok) throw new InvalidOperationException("The battle did not start its transition."); }
 
     // The song the music controller is changing to.
     public static AudioClip Music() { return (AudioClip)typeof(MusicController).GetField("targetSong", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null); }
