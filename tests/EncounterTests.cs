@@ -55,6 +55,7 @@ public class EncounterTests
         return Initiator(id, Enemy("Groncho", 30, damage), POS.Front_Middle);
     }
 
+    // W/S move the menu's highlight, Space takes it: the locked special does nothing, REST heals 5 and ends the turn.
     [Fact]
     public void TheMenuRestsForFiveAndTheNextMemberTakesTheTurn()
     {
@@ -63,7 +64,15 @@ public class EncounterTests
         Begin(Groncho(), true);
         Run(1f, () => MenuOpen(Friends[0]));
         Assert.Equal(new[] { "FRIEND PUNCH", "???????", "REST" }, new[] { 0, 1, 2 }.Select(i => MenuText(Friends[0], i)));
-        Rest();
+        Transform menu = Friends[0].moveSelectionWindow.transform;
+        Tap(KeyCode.S);
+        Tap(KeyCode.S);
+        Tap(KeyCode.W);
+        Assert.Equal(new[] { false, true, false }, new[] { 0, 1, 2 }.Select(i => menu.GetChild(i).GetChild(0).gameObject.activeSelf));
+        Tap(KeyCode.Space);
+        Assert.True(MenuOpen(Friends[0]));
+        Tap(KeyCode.S);
+        Tap(KeyCode.Space);
         Assert.False(MenuOpen(Friends[0]));
         Assert.Equal(35f, Friends[0].GetHealth());
         Assert.Equal("35 FP", Stats[0].transform.GetChild(1).GetChild(0).GetComponent<TextMesh>().text);
