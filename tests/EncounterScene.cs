@@ -2,7 +2,7 @@
 // its narrator, sounds and spots, the battle camera, the party, the modifier list, game over), built through the engine stand-in as
 // the code walks them, and the actors' prefabs. A test: Start(); write the save; Build(actor prefabs, party); Begin(Initiator(...));
 // then drive turns (menus by keys, Strike, Rest, Swings and Hit, clip events by name with Event once Holds sees the trigger).
-// Other moves go on a prefab with Move (friendly) or EnemyMove inside Host.Prefab.
+// Other moves go on an actor prefab with Move (friendly) or EnemyMove (enemy).
 using System;
 using System.Collections.Generic;
 using System.Linq;
