@@ -2,6 +2,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using Kino;
 
 public class EncounterController : MonoBehaviour
@@ -846,6 +847,7 @@ public class EncounterController : MonoBehaviour
             }
 
             firstTurnBegan = true;
+            return;
 
         } else {
             if(kidneyDeath) {
@@ -974,7 +976,7 @@ public class EncounterController : MonoBehaviour
         }
         else
         {
-            if (currentTurnNumber >= enemyCount)
+            if (!enemyTeamFront.Concat(enemyTeamBack).Skip(currentTurnNumber).Any(e => e != null))
             {
                 InitiatePartyAttack();
                 currentTeam = ATTACKING_TEAM.FRIENDLY;
@@ -1213,7 +1215,7 @@ public class EncounterController : MonoBehaviour
         }
 
         Player2_5D.player.transform.localPosition = encounterInitiator.playerRespawnPos;
-        if (CompanionFollower.follower.gameObject.activeInHierarchy) {
+        if (CompanionFollower.follower != null && CompanionFollower.follower.gameObject.activeInHierarchy) {
             CompanionFollower.follower.gameObject.transform.localPosition = encounterInitiator.companionRespawnPos;
         }
 
