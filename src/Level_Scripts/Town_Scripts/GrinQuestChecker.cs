@@ -13,7 +13,6 @@ public class GrinQuestChecker : MonoBehaviour {
     void Start()
     {
         //Check if quest has been completed
-        ZPlayerPrefs.SetInt("NervousLover", 2);
         if (ZPlayerPrefs.GetInt("NervousLover") == 2)
         {
             completedQuestGrin.gameObject.SetActive(true);
