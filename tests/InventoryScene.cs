@@ -1,0 +1,31 @@
+// The bag's part of the 2D scene (DialogueScene): items as their prefabs hold them, known to the bag's ItemDictionary, and its slots as shown.
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using static DialogueScene;
+
+public static class InventoryScene
+{
+    // An item prefab with its lines, entered in the bag's ItemDictionary as the scene lists it.
+    public static Player2DInventoryItem Own(string name, ItemDictionary.item id, List<NPCMessage> examine = null, List<NPCMessage> noObject = null)
+    {
+        Player2DInventoryItem item = Item(name, id).GetComponent<Player2DInventoryItem>();
+        item.examineDialouge = examine ?? new List<NPCMessage>();
+        item.usableDialouges = new List<Usable>();
+        item.usableDialougeNoObject = noObject ?? new List<NPCMessage>();
+        List<ItemIDObjectPair> all = Menu.GetComponent<ItemDictionary>().allItems;
+        ItemIDObjectPair pair = all.FirstOrDefault(p => p.item == id);
+        if (pair == null) all.Add(pair = new ItemIDObjectPair { item = id, id = name });
+        pair.itemObject = item.gameObject;
+        return item;
+    }
+
+    // The bag as the scene lays it out: slots 0.41 apart.
+    public static void Layout() { BootScene.Set(Menu, "yOffsetAmount", -0.41f); }
+
+    public static Transform Slot(int i) { return Menu.transform.GetChild(0).GetChild(i); }
+
+    public static string Shown(int i) { return Slot(i).GetComponentInChildren<TextMesh>().text; }
+
+    public static List<NPCMessage> Lines(params string[] texts) { return texts.Select(t => Line(t)).ToList(); }
+}
