@@ -1,6 +1,7 @@
 // The bag's part of the 2D scene (DialogueScene): items as their prefabs hold them, known to the bag's ItemDictionary, and its slots as shown.
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using static DialogueScene;
 
@@ -26,6 +27,8 @@ public static class InventoryScene
     public static Transform Slot(int i) { return Menu.transform.GetChild(0).GetChild(i); }
 
     public static string Shown(int i) { return Slot(i).GetComponentInChildren<TextMesh>().text; }
+
+    public static GameObject Arrow(string field) { return (GameObject)typeof(Player2DInventory).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Menu); }
 
     public static List<NPCMessage> Lines(params string[] texts) { return texts.Select(t => Line(t)).ToList(); }
 }

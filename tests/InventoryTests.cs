@@ -26,8 +26,8 @@ public class InventoryTests
         Assert.Equal(" Thing 1", Shown(1));
         Assert.True(Slot(10).gameObject.activeSelf);
         Assert.False(Slot(11).gameObject.activeSelf);
-        Assert.True(GameObject.Find("BottomArrow").activeSelf);
-        Assert.False(GameObject.Find("TopArrow").activeSelf);
+        Assert.True(Arrow("bottomArrow").activeSelf);
+        Assert.False(Arrow("topArrow").activeSelf);
         Game.Run(0.3f);
         Assert.Equal(">lask of Infi", Shown(0));
 
@@ -39,7 +39,7 @@ public class InventoryTests
         Assert.Equal(">Thing 12", Shown(12));
         Assert.True(Slot(12).gameObject.activeSelf);
         Assert.False(Slot(0).gameObject.activeSelf);
-        Assert.True(GameObject.Find("TopArrow").activeSelf);
+        Assert.True(Arrow("topArrow").activeSelf);
 
         Press(KeyCode.Space);
         Transform subMenu = Menu.transform.GetChild(1);
