@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.StandIn;
 using Xunit;
 using static DialogueScene;
 using static InventoryScene;
@@ -49,5 +50,75 @@ public class InventoryTests
         Assert.False(Menu.gameObject.activeSelf);
         Assert.False(Player2D.player.Frozen());
         AssertNoErrors();
+    }
+
+    // Space on Examine gives the item's own lines; on Use, what the player faces picks them: an object named in its
+    // usableDialouges, else a default interaction with [ITEM] and [OBJECT] filled, else its lines for using it on nothing.
+    [Theory]
+    [InlineData(1, null, "A yellow duck.")]
+    [InlineData(0, "Pond", "Splash!")]
+    [InlineData(0, "Blug", "the rubber duck to the Blug.")]
+    [InlineData(0, "Tree", "the rubber duck to tree.")]
+    [InlineData(0, null, "Nothing here.")]
+    public void ExamineOrUseGivesTheLinesForWhatThePlayerFaces(int option, string facing, string line)
+    {
+        Load(() =>
+        {
+            Player2DInventoryItem duck = Own("Rubber Duck", ItemDictionary.item.rubber_duck, Lines("A yellow duck."), Lines("Nothing here."));
+            duck.usableDialouges.Add(new Usable { otherObjectName = "Pond", interactionDialouge = Lines("Splash!") });
+            Menu.inventoryItems.Add(duck.gameObject);
+            Menu.randomDefaultInteractions.Add(new DefaultInteraction { npcDialouge = Lines("[ITEM] to [OBJECT].") });
+            if (facing == "Tree") new GameObject("Tree", typeof(BoxCollider2D)).transform.position = new Vector3(0f, -0.35f, 0f);
+            else if (facing != null) Npc(facing);
+        });
+        Game.Run(1f);
+        Host.Press(KeyCode.DownArrow);
+        Host.Step(Game.Frame);
+        Host.Release(KeyCode.DownArrow);
+        Press(KeyCode.Tab);
+        Press(KeyCode.Space);
+        for (int i = 0; i < option; i++) Press(KeyCode.S);
+        Press(KeyCode.Space);
+        Assert.Equal(new[] { line }, ReadAll(Menu.itemMessageBoxObject.GetComponent<MessageBox>()));
+        Assert.False(Player2D.player.Frozen());
+        AssertNoErrors();
+    }
+
+    // The bag facing a tree, holding the item, with the default interactions given.
+    static MessageBox FacingATree(string item, params string[] defaults)
+    {
+        Load(() =>
+        {
+            Menu.inventoryItems.Add(Own(item, ItemDictionary.item.sa).gameObject);
+            foreach (string d in defaults) Menu.randomDefaultInteractions.Add(new DefaultInteraction { npcDialouge = Lines(d) });
+            new GameObject("Tree", typeof(BoxCollider2D)).transform.position = new Vector3(0f, -0.35f, 0f);
+        }, () => ZPlayerPrefs.SetString("Buddy_Name", "Sam"));
+        Game.Run(1f);
+        return Menu.itemMessageBoxObject.GetComponent<MessageBox>();
+    }
+
+    // Names (Ja, Sa, ... the buddy's) take no "the".
+    [Theory]
+    [InlineData("Sa", "Sa by tree.")]
+    [InlineData("Sam", "Sam by tree.")]
+    [InlineData("Pinecone", "the pinecone by tree.")]
+    public void ItemsNamedForSomeoneTakeNoThe(string item, string line)
+    {
+        MessageBox box = FacingATree(item, "[ITEM] by [OBJECT].");
+        UseFirstItem();
+        Assert.Equal(new[] { line }, ReadAll(box));
+    }
+
+    [Fact]
+    public void TheLastDefaultReplyIsNotGivenAgainNextTime()
+    {
+        MessageBox box = FacingATree("Sa", "One.", "Two.", "Three.");
+        var replies = new List<string>();
+        for (int i = 0; i < 4; i++)
+        {
+            UseFirstItem();
+            replies.AddRange(ReadAll(box));
+        }
+        for (int i = 1; i < 4; i++) Assert.NotEqual(replies[i - 1], replies[i]);
     }
 }
