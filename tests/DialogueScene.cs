@@ -17,6 +17,9 @@ public static class DialogueScene
 
     public static Player2DInventory Menu { get; private set; }
 
+    // Item prefabs (made with Item) that the scene's ItemDictionary lists first, given in Load's save so that the bag loads them from its Awake on.
+    public static List<ItemIDObjectPair> Stock { get; private set; }
+
     // A new run with the 2D scene loaded from a save as an earlier session left it: the camera and the player at the origin
     // facing down, then what build adds (NPCs made with Npc and lines given with Say). Steps one frame so every Start has run.
     public static void Load(Action build, Action save = null)
@@ -34,6 +37,7 @@ public static class DialogueScene
     {
         Game.Start();
         SecureSaveSetup.Unlock();
+        Stock = new List<ItemIDObjectPair>();
         if (save != null) save();
         Host.RegisterScene(buildIndex, "Overworld", build);
         Host.LoadScene(buildIndex);
@@ -116,7 +120,7 @@ public static class DialogueScene
             Text(a.ToString(), subMenu.transform).gameObject.AddComponent<Player2DSubInventorySlot>().buttonAction = a;
         subMenu.SetActive(false);
         ItemDictionary dictionary = menu.AddComponent<ItemDictionary>();
-        dictionary.allItems = Enumerable.Range(0, 3).Select(i => new ItemIDObjectPair { item = (ItemDictionary.item)i, id = ((ItemDictionary.item)i).ToString() }).ToList();
+        dictionary.allItems = Stock.Concat(Enumerable.Range(0, 3).Select(i => new ItemIDObjectPair { item = (ItemDictionary.item)i, id = ((ItemDictionary.item)i).ToString() })).ToList();
         Player2DInventory inventory = menu.AddComponent<Player2DInventory>();
         foreach (var f in new (string, object)[] { ("subMenu", subMenu), ("inventoryAudioSource", menu.GetComponent<AudioSource>()),
             ("topArrow", new GameObject("TopArrow")), ("bottomArrow", new GameObject("BottomArrow")),

@@ -7,17 +7,14 @@ using static DialogueScene;
 
 public static class InventoryScene
 {
-    // An item prefab with its lines, entered in the bag's ItemDictionary as the scene lists it.
-    public static Player2DInventoryItem Own(string name, ItemDictionary.item id, List<NPCMessage> examine = null, List<NPCMessage> noObject = null)
+    // An item prefab with its lines, listed first in the bag's ItemDictionary as the scene lists it (Stock: in Load's save).
+    public static Player2DInventoryItem Own(string name, ItemDictionary.item id, List<NPCMessage> examine = null, List<NPCMessage> noObject = null, bool stock = false)
     {
         Player2DInventoryItem item = Item(name, id).GetComponent<Player2DInventoryItem>();
         item.examineDialouge = examine ?? new List<NPCMessage>();
         item.usableDialouges = new List<Usable>();
         item.usableDialougeNoObject = noObject ?? new List<NPCMessage>();
-        List<ItemIDObjectPair> all = Menu.GetComponent<ItemDictionary>().allItems;
-        ItemIDObjectPair pair = all.FirstOrDefault(p => p.item == id);
-        if (pair == null) all.Add(pair = new ItemIDObjectPair { item = id, id = name });
-        pair.itemObject = item.gameObject;
+        (stock ? Stock : Menu.GetComponent<ItemDictionary>().allItems).Insert(0, new ItemIDObjectPair { item = id, id = name, itemObject = item.gameObject });
         return item;
     }
 

@@ -121,4 +121,48 @@ public class InventoryTests
         }
         for (int i = 1; i < 4; i++) Assert.NotEqual(replies[i - 1], replies[i]);
     }
+
+    // Picking up the pinecone adds it and marks it picked up, a line takes "Sam's Breakfast" away; reloaded, the bag is rebuilt
+    // from the save, the pinecone is gone from the world and the owned shovel is not shown.
+    [Fact]
+    public void PickedUpItemsAreKeptLostItemsGoAndAReloadRebuildsTheBagAndTheWorld()
+    {
+        GameObject pinecone = null, shovel = null;
+        Load(() =>
+        {
+            NPC npc = Npc("Pinecone");
+            npc.gameObject.AddComponent<RemoveIfInventory>();
+            Say(npc, Line("A pinecone."), Do<Event_AddInventoryItem>(npc, ("itemToAdd", pinecone), ("markPickedUp", true)),
+                Do<Event_RemoveInventoryItem>(npc, ("itemName", "Sam's Breakfast")));
+            GameObject spot = new GameObject("ShovelSpot");
+            shovel = new GameObject("Shovel", typeof(SpriteRenderer));
+            shovel.transform.SetParent(spot.transform, false);
+            shovel.SetActive(false);
+            Shovel_2D shovel2D = spot.AddComponent<Shovel_2D>();
+            BootScene.Set(shovel2D, "shovel", shovel);
+            BootScene.Set(shovel2D, "shovelCollider", spot.AddComponent<BoxCollider2D>());
+        }, () =>
+        {
+            ZPlayerPrefs.SetString("Buddy_Name", "Sam");
+            ZPlayerPrefs.SetString("Inventory2D", "1,16,");
+            Own("Shovel", ItemDictionary.item.shovel, stock: true);
+            Own("Breakfast", ItemDictionary.item.breakfast, stock: true);
+            pinecone = Own("Pinecone", ItemDictionary.item.pinecone, stock: true).gameObject;
+        });
+        Assert.Equal(new[] { "Shovel", "Breakfast" }, Menu.inventoryItems.Select(i => i.name));
+        Assert.False(shovel.activeSelf);
+
+        Press(KeyCode.Space);
+        Assert.Equal(new[] { "A pinecone." }, ReadAll(GameObject.Find("Pinecone").GetComponent<NPC>().MessageBoxObject.GetComponent<MessageBox>()));
+        Assert.Equal("28,1,", ZPlayerPrefs.GetString("Inventory2D"));
+        Assert.Equal(1, ZPlayerPrefs.GetInt("PickedUp_pinecone"));
+
+        Host.LoadScene(BuildIndex);
+        Host.Step(Game.Frame);
+        Assert.Equal(new[] { "Pinecone", "Shovel" }, Menu.inventoryItems.Select(i => i.name));
+        Assert.Null(GameObject.Find("Pinecone"));
+        Assert.False(shovel.activeSelf);
+        Assert.False(shovel.transform.parent.GetComponent<BoxCollider2D>().enabled);
+        AssertNoErrors();
+    }
 }
