@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
@@ -163,6 +164,51 @@ public class InventoryTests
         Assert.Null(GameObject.Find("Pinecone"));
         Assert.False(shovel.activeSelf);
         Assert.False(shovel.transform.parent.GetComponent<BoxCollider2D>().enabled);
+        AssertNoErrors();
+    }
+
+    // Opens the bag, picks the slot's item and the option (0 Use, 1 Examine) and reads what the item says.
+    static List<string> Choose(int slot, int option)
+    {
+        Press(KeyCode.Tab);
+        for (int i = 0; i < slot; i++) Press(KeyCode.S);
+        Press(KeyCode.Space);
+        for (int i = 0; i < option; i++) Press(KeyCode.S);
+        Press(KeyCode.Space);
+        return ReadAll(Menu.itemMessageBoxObject.GetComponent<MessageBox>()).Select(l => l.Replace("\n", " ")).ToList();
+    }
+
+    // The breakfast is named for the buddy and says so from the language sheet; the picture names the player's animal
+    // from the sheet; the calculator works a sum out.
+    [Fact]
+    public void ItemsFillTheirTextsWithTheBuddyTheAnimalAndASum()
+    {
+        Load(() =>
+        {
+            Player2DInventoryItem breakfast = Own("Breakfast", ItemDictionary.item.breakfast, null, Lines("You think about it.", "Not yours.", "[ITEM]"));
+            breakfast.gameObject.AddComponent<SetBreakfastName>();
+            Player2DInventoryItem picture = Own("Picture", ItemDictionary.item.picture, Lines("You and [AN ANIMAL]."));
+            picture.gameObject.AddComponent<PictureController>();
+            Player2DInventoryItem calculator = Own("Calculator", ItemDictionary.item.calculator);
+            NPC calculatorNpc = calculator.GetComponent<NPC>();
+            calculator.usableDialougeNoObject = new List<NPCMessage> { Line("Beep."), Do<CalculatorController>(calculatorNpc), Line("a + b = c") };
+            Menu.inventoryItems = new List<GameObject> { breakfast.gameObject, picture.gameObject, calculator.gameObject };
+            Menu.randomDefaultInteractions.Add(new DefaultInteraction { npcDialouge = Lines("Hm.") });
+        }, () =>
+        {
+            ZPlayerPrefs.SetString("Buddy_Name", "Sam");
+            ZPlayerPrefs.SetString("Player_Animal", "Elephant");
+        });
+        Game.Run(1f);
+
+        Assert.Equal(new[] { "You think about it.", "Not yours.", "Better save SAM'S BREAKFAST for later." }, Choose(0, 0));
+        Assert.Equal("Sam's Breakfast", Slot(0).name);
+        Assert.Equal(new[] { "You and an elephant." }, Choose(1, 1));
+        List<string> sum = Choose(2, 0);
+        Assert.Equal("Beep.", sum[0]);
+        Match m = Regex.Match(sum[1], @"^Who knew that (\d+) \+ (\d+) = (\d+)\?$");
+        Assert.True(m.Success, sum[1]);
+        Assert.Equal(int.Parse(m.Groups[1].Value) + int.Parse(m.Groups[2].Value), int.Parse(m.Groups[3].Value));
         AssertNoErrors();
     }
 }
