@@ -211,4 +211,37 @@ public class InventoryTests
         Assert.Equal(int.Parse(m.Groups[1].Value) + int.Parse(m.Groups[2].Value), int.Parse(m.Groups[3].Value));
         AssertNoErrors();
     }
+
+    // Digging with the shovel on a dig spot the player touches unlocks what is there and the spot goes; elsewhere just a hole.
+    [Theory]
+    [InlineData(true, "Something's here!")]
+    [InlineData(false, "Just dirt.")]
+    public void TheShovelDigsUpATouchedSpotElseJustAHole(bool onSpot, string reply)
+    {
+        NPC digger = null;
+        DigSpot spot = null;
+        Load(() =>
+        {
+            GameObject player = GameObject.Find("Player");
+            player.tag = "Player";
+            player.AddComponent<Rigidbody2D>();
+            Player2DInventoryItem shovel = Own("Shovel", ItemDictionary.item.shovel);
+            shovel.usableDialougeNoObject = new List<NPCMessage> { Do<ShovelDig_2D>(shovel.GetComponent<NPC>()) };
+            Menu.inventoryItems.Add(shovel.gameObject);
+            Menu.randomDefaultInteractions.Add(new DefaultInteraction { npcDialouge = Lines("Hm.") });
+            digger = Npc("Digger", new Vector3(5f, 5f, 0f));
+            digger.gameObject.AddComponent<Event_UnlockCollectable>();
+            DigController dig = digger.gameObject.AddComponent<DigController>();
+            BootScene.Set(dig, "digResponse", Lines("Just dirt."));
+            BootScene.Set(dig, "unlockResponse", Lines("Something's here!"));
+            spot = new GameObject("DigSpot", typeof(BoxCollider2D)).AddComponent<DigSpot>();
+            spot.transform.position = onSpot ? Vector3.zero : new Vector3(-5f, 5f, 0f);
+            new GameObject("Hole").transform.SetParent(spot.transform, false);
+        });
+        Game.Run(1f);
+        UseFirstItem();
+        Assert.Equal(new[] { reply }, ReadAll(digger.MessageBoxObject.GetComponent<MessageBox>()));
+        Assert.Equal(onSpot, spot == null);
+        AssertNoErrors();
+    }
 }
