@@ -244,4 +244,37 @@ public class InventoryTests
         Assert.Equal(onSpot, spot == null);
         AssertNoErrors();
     }
+
+    // Using Morton: with no room ahead he is told so; else, asked where, he is put down 0.6 ahead and speaks.
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public void MortonIsPutDownAheadWhenThereIsRoom(bool room)
+    {
+        NPC morton = null;
+        Load(() =>
+        {
+            Player2DInventoryItem item = Own("Morton", ItemDictionary.item.morton);
+            NPCMessage drop = Do<Event_DropMorton>(item.GetComponent<NPC>(), ("noRoomDialouge", Lines("No room.")));
+            BootScene.Set(drop.eventToPerform, "placeDialouge", new List<NPCMessage> { Line("Here?"), new NPCMessage { text = "", eventToPerform = drop.eventToPerform } });
+            item.usableDialougeNoObject = new List<NPCMessage> { drop };
+            Menu.inventoryItems.Add(item.gameObject);
+            Menu.randomDefaultInteractions.Add(new DefaultInteraction { npcDialouge = Lines("Hm.") });
+            morton = Npc("Morton", new Vector3(5f, 5f, 0f));
+            NPCDialougeCustomizer chains = morton.gameObject.AddComponent<NPCDialougeCustomizer>();
+            chains.dialougeList = new List<NpcDialougeChain> { Chain(Line("Hm.")), Chain(Line("Hm.")), Chain(Line("Nice spot.")) };
+            BootScene.Set(morton.gameObject.AddComponent<MortonController_2D>(), "finalQuestIcon", new GameObject("QuestIcon"));
+            if (!room) new GameObject("Rock", typeof(BoxCollider2D)).transform.position = new Vector3(0f, -0.6f, 0f);
+        });
+        Game.Run(1f);
+        Assert.False(morton.gameObject.activeSelf);
+
+        Assert.Equal(new[] { room ? "Here?" : "No room." }, Choose(0, 0));
+        Assert.Equal(room, morton.gameObject.activeSelf);
+        if (!room) return;
+        Assert.Equal(new Vector3(0f, -0.6f, 1f), morton.transform.position);
+        Assert.Equal(2, ZPlayerPrefs.GetInt("Morton_DialougeID"));
+        Assert.Equal(new[] { "Nice spot." }, ReadAll(morton.MessageBoxObject.GetComponent<MessageBox>()));
+        AssertNoErrors();
+    }
 }
