@@ -85,4 +85,43 @@ public class QuestTests
         Assert.Equal(2, ZPlayerPrefs.GetInt("Buddy_Points"));
         AssertNoErrors();
     }
+
+    // In The North, after more than 3, 5 and 7 quests, the doors lock and 2 s on the dog barks and the next bad-place NPC speaks.
+    [Theory]
+    [InlineData(4, 0, 0)]
+    [InlineData(6, 1, 1)]
+    [InlineData(8, 2, 2)]
+    public void TheNorthGlitchesAfterEnoughQuests(int done, int glitches, int speaker)
+    {
+        var badPlace = new NPC[3];
+        DogFollow dog = null;
+        Load(() =>
+        {
+            QuestController qc = Quests(Lines("All done!"));
+            North.SetActive(true);
+            for (int i = 0; i < 3; i++)
+            {
+                badPlace[i] = Npc("BadPlaceNPC_" + (i + 1), new Vector3(3f * i - 3f, 5f, 0f));
+                Say(badPlace[i], Line("You should not be here."));
+                BootScene.Set(qc, "BadPlaceNPC_" + (i + 1), badPlace[i]);
+            }
+            dog = Dog(new Vector3(1f, 0f, 0f));
+            NPC dogNpc = dog.gameObject.AddComponent<NPC>();
+            dogNpc.voicePitches = new[] { 1f };
+            dogNpc.MessageBoxObject = Box("MessageBox", dog.transform).gameObject;
+        }, () =>
+        {
+            ZPlayerPrefs.SetInt("QuestsCompleted", done);
+            ZPlayerPrefs.SetInt("GlitchCount", glitches);
+        });
+        Assert.True(Door.AllDoorsLocked);
+        Assert.False(Player2D.player.interactEnabled);
+        Game.Run(1.5f);
+        Assert.False(dog.GetComponent<AudioSource>().isPlaying);
+        Game.Run(0.6f);
+        Assert.True(dog.GetComponent<AudioSource>().isPlaying);
+        for (int i = 0; i < 3; i++) Assert.Equal(i == speaker, Open(badPlace[i].MessageBoxObject.GetComponent<MessageBox>()));
+        Assert.Equal("You should not be here.", Typed(badPlace[speaker].MessageBoxObject.GetComponent<MessageBox>()));
+        AssertNoErrors();
+    }
 }
