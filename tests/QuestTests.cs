@@ -124,4 +124,31 @@ public class QuestTests
         Assert.Equal("You should not be here.", Typed(badPlace[speaker].MessageBoxObject.GetComponent<MessageBox>()));
         AssertNoErrors();
     }
+
+    // The board reads an intro and an open quest's lines; with every quest done, its empty lines, and its mark goes.
+    [Theory]
+    [InlineData(false, new[] { "The board reads:", "Find the thing." })]
+    [InlineData(true, new[] { "Nothing posted." })]
+    public void TheQuestBoardShowsAnOpenQuestElseNothing(bool done, string[] lines)
+    {
+        NPC board = null;
+        GameObject mark = null;
+        Load(() =>
+        {
+            Quests(Lines("All done!"));
+            Transform boardParent = new GameObject("QuestBoard").transform;
+            board = Npc("Board");
+            board.transform.SetParent(boardParent, true);
+            new GameObject("Post").transform.SetParent(boardParent, false);
+            mark = new GameObject("Mark");
+            mark.transform.SetParent(boardParent, false);
+            var quests = new List<QuestBoardMessage> { new QuestBoardMessage { name = QuestName.Shady, dialogue = Chain(Line("Find the thing.")) } };
+            Say(board, Do<Event_CheckQuestBoard>(board, ("questMessages", quests), ("emptyQuestDialouge", Chain(Line("Nothing posted."))),
+                ("introMessage", Chain(Line("The board reads:")))));
+        }, () => ZPlayerPrefs.SetInt("Shady", done ? 2 : 1));
+        Press(KeyCode.Space);
+        Assert.Equal(lines, ReadAll(board.MessageBoxObject.GetComponent<MessageBox>()));
+        Assert.Equal(!done, mark.activeSelf);
+        AssertNoErrors();
+    }
 }
