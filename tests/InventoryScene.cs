@@ -28,4 +28,15 @@ public static class InventoryScene
     public static GameObject Arrow(string field) { return (GameObject)typeof(Player2DInventory).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Menu); }
 
     public static List<NPCMessage> Lines(params string[] texts) { return texts.Select(t => Line(t)).ToList(); }
+
+    // Opens the bag, picks the slot's item and the option (0 Use, 1 Examine) and reads what the item says.
+    public static List<string> Choose(int slot, int option)
+    {
+        Press(KeyCode.Tab);
+        for (int i = 0; i < slot; i++) Press(KeyCode.S);
+        Press(KeyCode.Space);
+        for (int i = 0; i < option; i++) Press(KeyCode.S);
+        Press(KeyCode.Space);
+        return ReadAll(Menu.itemMessageBoxObject.GetComponent<MessageBox>()).Select(l => l.Replace("\n", " ")).ToList();
+    }
 }

@@ -167,17 +167,6 @@ public class InventoryTests
         AssertNoErrors();
     }
 
-    // Opens the bag, picks the slot's item and the option (0 Use, 1 Examine) and reads what the item says.
-    static List<string> Choose(int slot, int option)
-    {
-        Press(KeyCode.Tab);
-        for (int i = 0; i < slot; i++) Press(KeyCode.S);
-        Press(KeyCode.Space);
-        for (int i = 0; i < option; i++) Press(KeyCode.S);
-        Press(KeyCode.Space);
-        return ReadAll(Menu.itemMessageBoxObject.GetComponent<MessageBox>()).Select(l => l.Replace("\n", " ")).ToList();
-    }
-
     // The breakfast is named for the buddy and says so from the language sheet; the picture names the player's animal
     // from the sheet; the calculator works a sum out.
     [Fact]

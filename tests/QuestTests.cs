@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
@@ -149,6 +150,65 @@ public class QuestTests
         Press(KeyCode.Space);
         Assert.Equal(lines, ReadAll(board.MessageBoxObject.GetComponent<MessageBox>()));
         Assert.Equal(!done, mark.activeSelf);
+        AssertNoErrors();
+    }
+
+    // Uses of the fishing pole cycle: out, cast, away. Cast off the bubbles, nothing; at Dundee's bubbles during Fish It Out,
+    // the first, second and then the hand's tries; putting it away there moves Dundee's bubbles on.
+    [Fact]
+    public void TheFishingPoleIsTakenOutCastAndPutAwayAndTriesAtTheBubbles()
+    {
+        GameObject pole = null;
+        GameObject[] bubbles = null;
+        Load(() =>
+        {
+            Quests(Lines("All done!"));
+            GameObject player = GameObject.Find("Player");
+            player.AddComponent<Rigidbody2D>();
+            new GameObject("Shadow").transform.SetParent(player.transform, false);
+            pole = new GameObject("FishingPole", typeof(FishingPole_2D));
+            pole.AddComponent<BoxCollider2D>().isTrigger = true;
+            pole.transform.SetParent(player.transform, false);
+            pole.transform.localPosition = new Vector3(0f, -0.6f, 0f);
+            pole.SetActive(false);
+
+            Player2DInventoryItem item = Own("Fishing Pole", ItemDictionary.item.fishing_pole);
+            item.usableDialougeNoObject = new List<NPCMessage> { Line("The pole."), Do<Event_Fish>(item.GetComponent<NPC>(), ("FirstTry", Lines("A nibble!")),
+                ("SecondTry", Lines("Almost!")), ("DefaultFish", Lines("Nothing bites.")), ("HandFish", Lines("A hand!"))) };
+            Menu.inventoryItems.Add(item.gameObject);
+            Menu.randomDefaultInteractions.Add(new DefaultInteraction { npcDialouge = Lines("Hm.") });
+
+            NPC dundee = Npc("Dundee", new Vector3(-5f, 5f, 0f));
+            bubbles = Enumerable.Range(0, 3).Select(i => new GameObject("FishingSpot")).ToArray();
+            foreach (GameObject b in bubbles)
+            {
+                b.AddComponent<BoxCollider2D>().isTrigger = true;
+                b.transform.position = new Vector3(5f, 5f, 0f);
+                b.SetActive(b == bubbles[0]);
+            }
+            DundeeController2D controller = dundee.gameObject.AddComponent<DundeeController2D>();
+            BootScene.Set(controller, "fishingBubbles", bubbles);
+            BootScene.Set(controller, "lockTrigger", new GameObject("LockTrigger"));
+        }, () => ZPlayerPrefs.SetInt("FishItOut", 1));
+        Game.Run(1f);
+
+        Assert.Equal(new[] { "The pole." }, Choose(0, 0));
+        Assert.True(pole.activeSelf);
+        Assert.Equal(new[] { "The pole.", "Nothing bites." }, Choose(0, 0));
+        Choose(0, 0);
+        Assert.False(pole.activeSelf);
+
+        foreach (GameObject b in bubbles) b.transform.position = new Vector3(0f, -0.6f, 0f);
+        var tries = new List<string>();
+        for (int i = 0; i < 3; i++)
+        {
+            Choose(0, 0);
+            tries.AddRange(Choose(0, 0).Skip(1));
+            if (i == 2) break;
+            Choose(0, 0);
+            Assert.Equal(new[] { false, i == 0, i == 1 }, bubbles.Select(b => b.activeSelf));
+        }
+        Assert.Equal(new[] { "A nibble!", "Almost!", "A hand!" }, tries);
         AssertNoErrors();
     }
 }
