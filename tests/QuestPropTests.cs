@@ -43,4 +43,43 @@ public class QuestPropTests
         if (othersWatered) Assert.Equal(new[] { "My flowers live!" }, ReadAll(tortleyBox));
         AssertNoErrors();
     }
+
+    // Shady starts his quest and Skewer comes in; 60 s later, unpaused and not talked to, Skewer leaves.
+    [Theory]
+    [InlineData("")]
+    [InlineData("paused")]
+    [InlineData("talking")]
+    public void SkewerLeavesAfterAMinuteUnlessPausedOrTalking(string halt)
+    {
+        NPC shady = null, skewer = null;
+        Load(() =>
+        {
+            Quests(Lines("All done!"));
+            skewer = Npc("Skewer", new Vector3(9f, 9f, 0f));
+            Say(skewer, Line("Psst."));
+            SkewerController_2D sc = skewer.gameObject.AddComponent<SkewerController_2D>();
+            foreach (var f in new (string, object)[] { ("hidePosition", new Vector3(9f, 9f, 0f)), ("showPosition", new Vector3(0.5f, 0f, 0f)), ("moveSpeed", 100f) })
+                BootScene.Set(sc, f.Item1, f.Item2);
+            shady = Npc("Shady");
+            Say(shady, Line("One minute."), Do<Event_QuestStart>(shady, ("startedQuest", "Shady")), Do<ShadyController>(shady, ("type", "Start"), ("sc", sc)));
+        });
+        Assert.False(skewer.gameObject.activeSelf);
+        Press(KeyCode.Space);
+        ReadAll(shady.MessageBoxObject.GetComponent<MessageBox>());
+        Assert.True(skewer.gameObject.activeSelf);
+        Assert.Equal(new Vector3(0.5f, 0f, 0f), skewer.transform.position);
+
+        if (halt == "paused") PauseController_2D.paused = true;
+        if (halt == "talking")
+        {
+            AnimationEvent(skewer, "StartDialougeFromAnimation");
+            ReadAll(skewer.MessageBoxObject.GetComponent<MessageBox>());
+        }
+        Host.Step(30f);
+        Host.Step(30f);
+        Game.Run(0.2f);
+        Assert.Equal(halt == "", skewer.locked);
+        Assert.Equal(halt == "" ? new Vector3(9f, 9f, 0f) : new Vector3(0.5f, 0f, 0f), skewer.transform.position);
+        AssertNoErrors();
+    }
 }
