@@ -82,4 +82,110 @@ public class QuestPropTests
         Assert.Equal(halt == "" ? new Vector3(9f, 9f, 0f) : new Vector3(0.5f, 0f, 0f), skewer.transform.position);
         AssertNoErrors();
     }
+
+    // An NPC prop whose first child is its sprite, shown by its controller; its collider off until then.
+    static NPC Prop(string name, Vector3 position)
+    {
+        NPC prop = Npc(name, position);
+        GameObject sprite = new GameObject(name + "Sprite", typeof(SpriteRenderer));
+        sprite.transform.SetParent(prop.transform, false);
+        sprite.transform.SetSiblingIndex(0);
+        sprite.SetActive(false);
+        prop.GetComponent<BoxCollider2D>().enabled = false;
+        return prop;
+    }
+
+    // While Shady is started the thing's box shows where the player stands, and Space in it grabs the thing; then it is gone.
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public void SpaceInTheThingsBoxGrabsItWhileShadyIsOn(bool started)
+    {
+        NPC box = null;
+        Load(() =>
+        {
+            Quests(Lines("All done!"));
+            GameObject player = GameObject.Find("Player");
+            player.tag = "Player";
+            player.AddComponent<Rigidbody2D>();
+            GameObject thing = Own("Thing", ItemDictionary.item.thing).gameObject;
+            Transform tree = new GameObject("Tree", typeof(SpriteRenderer)).transform;
+            box = Prop("ThingBox", Vector3.zero);
+            box.transform.SetParent(tree, true);
+            box.GetComponent<BoxCollider2D>().isTrigger = true;
+            ThingBoxController controller = box.gameObject.AddComponent<ThingBoxController>();
+            BootScene.Set(controller, "boxSprite1", new GameObject("Box1", typeof(SpriteRenderer)));
+            BootScene.Set(controller, "boxSprite2", new GameObject("Box2", typeof(SpriteRenderer)));
+            Say(box, Line("You grab the thing."), Do<Event_AddInventoryItem>(box, ("itemToAdd", thing)));
+        }, () => ZPlayerPrefs.SetInt("Shady", started ? 1 : 0));
+        Host.Step(Game.Frame);
+        Assert.Equal(started, box.transform.GetChild(0).gameObject.activeSelf);
+
+        Press(KeyCode.Space);
+        MessageBox messageBox = box.MessageBoxObject.GetComponent<MessageBox>();
+        Assert.Equal(started, Open(messageBox));
+        if (!started) return;
+        Assert.False(box.transform.GetChild(0).gameObject.activeSelf);
+        Assert.Equal(new[] { "You grab the thing." }, ReadAll(messageBox));
+        Assert.True(Menu.containsItem(ItemDictionary.item.thing));
+        Host.Step(Game.Frame);
+        Assert.True(box == null);
+        AssertNoErrors();
+    }
+
+    // The battle axe shows while Special Delivery is started, and is gone once it is done or carried.
+    [Theory]
+    [InlineData(0, false, true, false)]
+    [InlineData(1, false, true, true)]
+    [InlineData(2, false, false, false)]
+    [InlineData(1, true, false, false)]
+    public void TheBattleAxeShowsWhileItsQuestIsOn(int quest, bool carried, bool there, bool shown)
+    {
+        NPC axe = null;
+        Load(() =>
+        {
+            Quests(Lines("All done!"));
+            if (carried) Menu.inventoryItems.Add(Own("Battle Axe", ItemDictionary.item.battle_axe).gameObject);
+            axe = Prop("BattleAxe", new Vector3(5f, 5f, 0f));
+            axe.gameObject.AddComponent<BattleAxeController>();
+        }, () => ZPlayerPrefs.SetInt("SpecialDelivery", quest));
+        Host.Step(Game.Frame);
+        Assert.Equal(there, axe != null);
+        if (!there) return;
+        Assert.Equal(shown, axe.transform.GetChild(0).gameObject.activeSelf);
+        Assert.Equal(shown, axe.GetComponent<BoxCollider2D>().enabled);
+    }
+
+    // Grin is there as the Nervous Lover quest was saved: done, or else with the party's stolen oats, or skipped.
+    [Theory]
+    [InlineData(2, false, 0)]
+    [InlineData(1, true, 2)]
+    [InlineData(0, false, 1)]
+    public void GrinStandsAsHisQuestWasSaved(int quest, bool oats, int variant)
+    {
+        var grins = new GameObject[3];
+        LoadScene(() =>
+        {
+            new GameObject("EquipmentManager").AddComponent<EquipmentManager>();
+            GameObject party = new GameObject("Party");
+            new GameObject("Friendo").transform.SetParent(party.transform, false);
+            party.AddComponent<PartyManager>();
+            GrinQuestChecker checker = new GameObject("GrinChecker").AddComponent<GrinQuestChecker>();
+            string[] fields = { "completedQuestGrin", "skippedQuestGrin", "stolenOatsGrin" };
+            for (int i = 0; i < 3; i++)
+            {
+                grins[i] = new GameObject(fields[i]);
+                grins[i].SetActive(false);
+                BootScene.Set(checker, fields[i], grins[i].transform);
+            }
+        }, () =>
+        {
+            ZPlayerPrefs.SetInt("NervousLover", quest);
+            ZPlayerPrefs.SetInt("LoadedFirstEquipment", 1);
+            if (oats) ZPlayerPrefs.SetString("PartyEquipment", (int)EquipmentManager.EquipmentList.Oats + ",");
+        }, 4);
+        for (int i = 0; i < 3; i++) Assert.Equal(i == variant, grins[i].activeSelf);
+        Assert.Equal(quest, ZPlayerPrefs.GetInt("NervousLover"));
+        AssertNoErrors();
+    }
 }
