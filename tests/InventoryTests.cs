@@ -9,14 +9,22 @@ using static InventoryScene;
 
 public class InventoryTests
 {
+    // The pause menu's Start reads its words from the "UI" language sheet before it allows pausing (and so the bag).
     [Fact]
     public void TabOpensTheBagWhereWAndSMoveTheMarkLongNamesPanAndSpaceOpensItsMenu()
     {
+        PauseController_2D pause = null;
         Load(() =>
         {
+            GameObject pauseMenu = new GameObject("PauseMenu", typeof(AudioSource));
+            new GameObject("Menu").transform.SetParent(pauseMenu.transform, false);
+            pauseMenu.transform.GetChild(0).gameObject.SetActive(false);
+            pause = pauseMenu.AddComponent<PauseController_2D>();
+            BootScene.Set(pause, "BuddyGoodbyes", new List<NpcDialougeChain>());
             Layout();
             Menu.inventoryItems = Enumerable.Range(0, 13).Select(i => Own(i == 0 ? "Flask of Infinite Juice" : "Thing " + i, (ItemDictionary.item)i).gameObject).ToList();
         });
+        Assert.Same(pause, PauseController_2D.controller);
         Assert.Same(Menu, Player2DInventory.Inventory);
         Assert.False(Menu.gameObject.activeSelf);
         Game.Run(1f);
@@ -168,7 +176,7 @@ public class InventoryTests
     }
 
     // The breakfast is named for the buddy and says so from the language sheet; the picture names the player's animal
-    // from the sheet; the calculator works a sum out.
+    // from the sheet; the calculator works out a sum of two numbers from 1 to 10.
     [Fact]
     public void ItemsFillTheirTextsWithTheBuddyTheAnimalAndASum()
     {
@@ -193,11 +201,17 @@ public class InventoryTests
         Assert.Equal(new[] { "You think about it.", "Not yours.", "Better save SAM'S BREAKFAST for later." }, Choose(0, 0));
         Assert.Equal("Sam's Breakfast", Slot(0).name);
         Assert.Equal(new[] { "You and an elephant." }, Choose(1, 1));
-        List<string> sum = Choose(2, 0);
-        Assert.Equal("Beep.", sum[0]);
-        Match m = Regex.Match(sum[1], @"^Who knew that (\d+) \+ (\d+) = (\d+)\?$");
-        Assert.True(m.Success, sum[1]);
-        Assert.Equal(int.Parse(m.Groups[1].Value) + int.Parse(m.Groups[2].Value), int.Parse(m.Groups[3].Value));
+        for (int i = 0; i < 5; i++)
+        {
+            List<string> sum = Choose(2, 0);
+            Assert.Equal("Beep.", sum[0]);
+            Match m = Regex.Match(sum[1], @"^Who knew that (\d+) \+ (\d+) = (\d+)\?$");
+            Assert.True(m.Success, sum[1]);
+            int a = int.Parse(m.Groups[1].Value), b = int.Parse(m.Groups[2].Value);
+            Assert.InRange(a, 1, 10);
+            Assert.InRange(b, 1, 10);
+            Assert.Equal(a + b, int.Parse(m.Groups[3].Value));
+        }
         AssertNoErrors();
     }
 
