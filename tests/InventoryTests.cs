@@ -175,6 +175,28 @@ public class InventoryTests
         AssertNoErrors();
     }
 
+    // An item's line takes an item out of the bag by its place in the bag, or the item itself.
+    [Theory]
+    [InlineData(false, "28,")]
+    [InlineData(true, "25,")]
+    public void ALineTakesAnItemOutByItsPlaceOrItself(bool itself, string left)
+    {
+        Load(() =>
+        {
+            Player2DInventoryItem oats = Own("Oats", ItemDictionary.item.oats);
+            Player2DInventoryItem pinecone = Own("Pinecone", ItemDictionary.item.pinecone);
+            NPC eater = pinecone.GetComponent<NPC>();
+            pinecone.usableDialougeNoObject = new List<NPCMessage> { Line("Crunch."),
+                Do<Event_RemoveInventoryItem>(eater, ("thisIsItem", itself), ("itemToRemoveID", 0), ("itemName", "")) };
+            Menu.inventoryItems = new List<GameObject> { oats.gameObject, pinecone.gameObject };
+            Menu.randomDefaultInteractions.Add(new DefaultInteraction { npcDialouge = Lines("Hm.") });
+        });
+        Game.Run(1f);
+        Assert.Equal(new[] { "Crunch." }, Choose(1, 0));
+        Assert.Equal(left, ZPlayerPrefs.GetString("Inventory2D"));
+        AssertNoErrors();
+    }
+
     // The breakfast is named for the buddy and says so from the language sheet; the picture names the player's animal
     // from the sheet; the calculator works out a sum of two numbers from 1 to 10.
     [Fact]
