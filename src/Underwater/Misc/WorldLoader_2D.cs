@@ -26,6 +26,7 @@ public class WorldLoader_2D : NPC_Event
             }
         }
         transform.GetChild(0).gameObject.SetActive(false);
+        PauseController_2D.UnlockPause();
         PauseController_2D.paused = false;
         EndEvent();
     }
