@@ -78,6 +78,7 @@ public static class SaveScene
             ("topArrow", new GameObject("TopArrow")), ("bottomArrow", new GameObject("BottomArrow")) })
             BootScene.Set(inventory, f.Item1, f.Item2);
         inventory.player = player;
+        inventory.itemMessageBoxObject = Box("ItemBox", null);
         BootScene.Set(player, "inventoryMenu", menu);
         BootScene.Set(player, "buddyBox", Box("BuddyBox", null));
         return player;
@@ -86,6 +87,7 @@ public static class SaveScene
     static GameObject Item(ItemDictionary.item id)
     {
         GameObject item = new GameObject(id.ToString());
+        item.AddComponent<NPC>().voicePitches = new[] { 1f };
         Player2DInventoryItem slot = item.AddComponent<Player2DInventoryItem>();
         slot.itemName = id.ToString();
         slot.itemID = id;
@@ -148,8 +150,8 @@ public static class SaveScene
         return controller;
     }
 
-    // A 2D scene as a saved game comes back to it: pause menu, camera, player, music and the rooms.
-    public static void Register2D(int scene = Scene2D, int roomCount = 3)
+    // A 2D scene as a saved game comes back to it: pause menu, camera, player, music and the rooms; then what more is given.
+    public static void Register2D(int scene = Scene2D, int roomCount = 3, Action more = null)
     {
         Host.RegisterScene(scene, "World2D", () =>
         {
@@ -158,7 +160,45 @@ public static class SaveScene
             Player2D(Vector3.zero);
             Music();
             new GameObject("RoomManager").AddComponent<RoomManager>().rooms = Rooms(roomCount, false);
+            more?.Invoke();
         });
+    }
+
+    // The dog that follows the 2D player, sitting beside it.
+    public static DogFollow Dog(Vector3 position)
+    {
+        GameObject dog = new GameObject("Dog");
+        dog.transform.position = position;
+        dog.AddComponent<Animator>();
+        dog.AddComponent<AudioSource>();
+        DogFollow follow = dog.AddComponent<DogFollow>();
+        foreach (string f in new[] { "minCatchUpTriggerDistance", "maxCatchUpTriggerDistance" }) BootScene.Set(follow, f, 3f);
+        BootScene.Set(follow, "player", GameObject.Find("Player"));
+        return follow;
+    }
+
+    // An NPC whose one line is followed by an event of its own (added here, set up by set); spoken with Talk.
+    public static NPC EventNpc<T>(string name, Action<T> set = null) where T : NPC_Event
+    {
+        GameObject npcObject = new GameObject(name);
+        NPC npc = npcObject.AddComponent<NPC>();
+        npc.voicePitches = new[] { 1f };
+        npc.MessageBoxObject = Box("MessageBox", npcObject.transform);
+        T e = npcObject.AddComponent<T>();
+        set?.Invoke(e);
+        npc.GetDialogue().AddRange(new[] { new NPCMessage { text = name, readSpeed = 0.025f }, new NPCMessage { text = "", eventToPerform = e } });
+        return npc;
+    }
+
+    // Talks to the NPC as the player does, Space through its lines.
+    public static void Talk(NPC npc)
+    {
+        npc.InitiateDialouge();
+        for (float t = 0; t < 10f && npc.initiated; t += 0.5f)
+        {
+            Game.Run(0.4f);
+            Tap(KeyCode.Space);
+        }
     }
 
     // A 2.5D scene: camera, music, darkness, the party (Friendo, the player, then two members) and the rooms.
