@@ -4,7 +4,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
+using Xunit;
 
 public static class SaveScene
 {
@@ -228,6 +230,50 @@ public static class SaveScene
             BootScene.Set(manager.AddComponent<RoomManager2_5>(), "rooms", Rooms(roomCount, true));
             manager.SetActive(true);
         });
+    }
+
+    // A save from the 2D or 2.5D world, booted and run from the terminal as the player does.
+    public static void Resume(int section, int scene, string room, int roomID)
+    {
+        // The save is there before the game starts: the loaders put the names into their lines as they start.
+        Game.Start();
+        SecureSaveSetup.Unlock();
+        ZPlayerPrefs.SetInt("buddyExists", 1);
+        ZPlayerPrefs.SetString("Buddy_Name", "Bob");
+        ZPlayerPrefs.SetString("Player_Name", "Ann");
+        ZPlayerPrefs.SetInt("GameSection", section);
+        ZPlayerPrefs.SetInt("SceneID", scene);
+        ZPlayerPrefs.SetInt(room, roomID);
+        ZPlayerPrefs.SetInt("LoadedFirstEquipment", 1);
+        ZPlayerPrefs.SetInt("ResetPlayerInfo", 1);
+        ZPlayerPrefs.SetString("PlayerPosition", "1.5/-2/0");
+        BootScene.Register();
+        Host.LoadScene(BootScene.BuildIndex);
+        // The boot scene's locked 2D player, which the loader hides
+        if (global::Player2D.player == null) Player2D(Vector3.zero, true);
+        SaveScene.Register2D();
+        SaveScene.Register2_5D();
+        SaveScene.Register2_5D(8, 8);
+        Game.Answer("run the adventure of ann");
+        SaveScene.RunUntil(() => SceneManager.GetActiveScene().buildIndex == scene);
+        Host.Step(Game.Frame);
+    }
+
+    public static string Said(NPC loader) { return loader.GetComponentInChildren<MessageBox>().transform.GetChild(0).GetChild(0).GetComponent<TextMesh>().text; }
+
+    // Space through the welcome lines, while the game holds still (pause locked, the player or the ambience held); gives back each line shown.
+    public static string[] SpaceThrough(NPC loader, System.Func<bool> held)
+    {
+        var said = new List<string>();
+        for (int i = 0; i < 10 && loader.initiated; i++)
+        {
+            SaveScene.RunUntil(() => Said(loader).Length > 0 && loader.GetComponentInChildren<MessageBox>().transform.GetChild(0).gameObject.activeSelf, 3f);
+            Game.Run(0.5f);
+            said.Add(Said(loader).Trim());
+            Assert.True(held());
+            SaveScene.Tap(KeyCode.Space);
+        }
+        return said.ToArray();
     }
 
     // Steps until the condition holds (or the time is up).
