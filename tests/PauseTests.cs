@@ -12,7 +12,7 @@ public class PauseTests
     static void Resumed()
     {
         SaveScene.Resume(1, SaveScene.Scene2D, "RoomID", 0);
-        SaveScene.SpaceThrough(WorldLoader_2D.loader.GetComponent<NPC>(), () => true);
+        SaveScene.SpaceThrough(WorldLoader_2D.loader.GetComponent<NPC>());
     }
 
     [Fact]

@@ -143,7 +143,7 @@ public static class SaveScene
         npc.ignorePause = true;
         PauseController_2D controller = pause.AddComponent<PauseController_2D>();
         AudioClip sound = Blank("Menu");
-        var line = new NPCMessage { text = "Bye, [PLAYER]!", readSpeed = 0.025f };
+        var line = new NPCMessage { text = "Bye, [PLAYER]!", isBuddy = true, readSpeed = 0.025f };
         foreach (var f in new (string, object)[] { ("OpenSound", sound), ("CloseSound", sound), ("MoveSound", sound), ("denyPauseSound", Blank("Deny", 0.5f)),
             ("coloredExtraSettings", settings.transform), ("colorBack", Child("Back", settings.transform).transform),
             ("BuddyGoodbyes", new List<NpcDialougeChain> { new NpcDialougeChain { id = "Goodbye", dialogue = new List<NPCMessage> { line } } }),
@@ -196,11 +196,7 @@ public static class SaveScene
     public static void Talk(NPC npc)
     {
         npc.InitiateDialouge();
-        for (float t = 0; t < 10f && npc.initiated; t += 0.5f)
-        {
-            Game.Run(0.4f);
-            Tap(KeyCode.Space);
-        }
+        SpaceThrough(npc);
     }
 
     // A 2.5D scene: camera, music, darkness, the party (Friendo, the player, then two members) and the rooms.
@@ -216,7 +212,9 @@ public static class SaveScene
             party.SetActive(false);
             GameObject friendo = Child("Friendo", party.transform);
             friendo.AddComponent<Animator>();
-            BootScene.Set(friendo.AddComponent<Player2_5D>(), "locked", true);
+            Player2_5D player = friendo.AddComponent<Player2_5D>();
+            BootScene.Set(player, "locked", true);
+            BootScene.Set(player, "buddyBox", Box("BuddyBox", null).GetComponent<MessageBox>());
             foreach (var m in new[] { ("Grin", FriendlyEncounterActorInfo.CharacterID.GRIN), ("Bean", FriendlyEncounterActorInfo.CharacterID.BEAN) })
             {
                 GameObject member = Child(m.Item1, party.transform);
@@ -251,27 +249,27 @@ public static class SaveScene
         Host.LoadScene(BootScene.BuildIndex);
         // The boot scene's locked 2D player, which the loader hides
         if (global::Player2D.player == null) Player2D(Vector3.zero, true);
-        SaveScene.Register2D();
-        SaveScene.Register2_5D();
-        SaveScene.Register2_5D(8, 8);
+        Register2D();
+        Register2_5D();
+        Register2_5D(8, 8);
         Game.Answer("run the adventure of ann");
-        SaveScene.RunUntil(() => SceneManager.GetActiveScene().buildIndex == scene);
+        RunUntil(() => SceneManager.GetActiveScene().buildIndex == scene);
         Host.Step(Game.Frame);
     }
 
-    public static string Said(NPC loader) { return loader.GetComponentInChildren<MessageBox>().transform.GetChild(0).GetChild(0).GetComponent<TextMesh>().text; }
+    public static string Said(NPC npc) { return npc.MessageBoxObject.transform.GetChild(0).GetChild(0).GetComponent<TextMesh>().text; }
 
-    // Space through the welcome lines, while the game holds still (pause locked, the player or the ambience held); gives back each line shown.
-    public static string[] SpaceThrough(NPC loader, System.Func<bool> held)
+    // Space through an NPC's lines as each one is shown, checking that the game holds still meanwhile; gives back each line shown.
+    public static string[] SpaceThrough(NPC npc, Func<bool> held = null)
     {
         var said = new List<string>();
-        for (int i = 0; i < 10 && loader.initiated; i++)
+        for (int i = 0; i < 10 && npc.initiated; i++)
         {
-            SaveScene.RunUntil(() => Said(loader).Length > 0 && loader.GetComponentInChildren<MessageBox>().transform.GetChild(0).gameObject.activeSelf, 3f);
+            RunUntil(() => Said(npc).Length > 0 && npc.MessageBoxObject.transform.GetChild(0).gameObject.activeSelf, 3f);
             Game.Run(0.5f);
-            said.Add(Said(loader).Trim());
-            Assert.True(held());
-            SaveScene.Tap(KeyCode.Space);
+            said.Add(Said(npc).Trim());
+            Assert.True(held == null || held());
+            Tap(KeyCode.Space);
         }
         return said.ToArray();
     }
