@@ -199,8 +199,8 @@ public static class SaveScene
         SpaceThrough(npc);
     }
 
-    // A 2.5D scene: camera, music, darkness, the party (Friendo, the player, then two members) and the rooms.
-    public static void Register2_5D(int scene = Scene2_5D, int roomCount = 2)
+    // A 2.5D scene: camera, music, darkness, the party (Friendo, the player, then two members) and the rooms; then what more is given.
+    public static void Register2_5D(int scene = Scene2_5D, int roomCount = 2, Action more = null)
     {
         Host.RegisterScene(scene, "World2_5D", () =>
         {
@@ -227,6 +227,7 @@ public static class SaveScene
             manager.SetActive(false);
             BootScene.Set(manager.AddComponent<RoomManager2_5>(), "rooms", Rooms(roomCount, true));
             manager.SetActive(true);
+            more?.Invoke();
         });
     }
 
@@ -272,6 +273,13 @@ public static class SaveScene
             Tap(KeyCode.Space);
         }
         return said.ToArray();
+    }
+
+    // The triggers an animator holds (its controller would play them).
+    public static bool Triggered(Animator animator, string trigger)
+    {
+        var triggers = typeof(Animator).GetField("triggers", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+        return ((HashSet<string>)triggers.GetValue(animator)).Contains(trigger);
     }
 
     // Steps until the condition holds (or the time is up).

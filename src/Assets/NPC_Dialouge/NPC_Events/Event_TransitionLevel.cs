@@ -42,6 +42,7 @@ public class Event_TransitionLevel : NPC_Event {
 
         }
         ZPlayerPrefs.SetInt("SceneID", sceneId);
+        ZPlayerPrefs.DeleteKey("RoomID_2");
 
         LevelFade.fade.StartSceneChange(sceneId, newPlayerPos, setNewPlayerPos);
 
