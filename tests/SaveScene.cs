@@ -179,14 +179,21 @@ public static class SaveScene
         return follow;
     }
 
-    // An NPC whose one line is followed by an event of its own (added here, set up by set); spoken with Talk.
-    public static NPC EventNpc<T>(string name, Action<T> set = null) where T : NPC_Event
+    // An NPC with its message box as first child.
+    public static NPC Npc(string name)
     {
         GameObject npcObject = new GameObject(name);
         NPC npc = npcObject.AddComponent<NPC>();
         npc.voicePitches = new[] { 1f };
         npc.MessageBoxObject = Box("MessageBox", npcObject.transform);
-        T e = npcObject.AddComponent<T>();
+        return npc;
+    }
+
+    // An NPC whose one line is followed by an event of its own (added here, set up by set); spoken with Talk.
+    public static NPC EventNpc<T>(string name, Action<T> set = null) where T : NPC_Event
+    {
+        NPC npc = Npc(name);
+        T e = npc.gameObject.AddComponent<T>();
         set?.Invoke(e);
         npc.GetDialogue().AddRange(new[] { new NPCMessage { text = name, readSpeed = 0.025f }, new NPCMessage { text = "", eventToPerform = e } });
         return npc;
