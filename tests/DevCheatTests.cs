@@ -1,0 +1,99 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.StandIn;
+using Xunit;
+
+public class DevCheatTests
+{
+    // A 2D scene with the cheats' object, from a save with a place and rooms; Right Shift held.
+    static void InScene(bool devMode)
+    {
+        Game.Start();
+        SecureSaveSetup.Unlock();
+        PlayerPrefReset.DevMode = devMode;
+        ZPlayerPrefs.SetString("PlayerPosition", "1/2/0");
+        ZPlayerPrefs.SetInt("RoomID", 1);
+        ZPlayerPrefs.SetInt("RoomID_2", 1);
+        SaveScene.Register2D(more: () => new GameObject("PlayerPrefReset").AddComponent<PlayerPrefReset>());
+        foreach (int scene in new[] { 4, 11 }) Host.RegisterScene(scene, "Scene" + scene, () => new GameObject("Scene" + scene));
+        Host.LoadScene(SaveScene.Scene2D);
+        Game.Run(0.5f);
+        Host.Press(KeyCode.RightShift);
+        Host.Step(Game.Frame);
+    }
+
+    static void Press(params KeyCode[] keys)
+    {
+        foreach (KeyCode key in keys) Host.Press(key);
+        Host.Step(Game.Frame);
+        Host.Step(Game.Frame);
+    }
+
+    [Fact]
+    public void RightShiftHomeForgetsThePlaceAndReloadsTheScene()
+    {
+        InScene(false);
+        RoomManager before = RoomManager.manager;
+        Press(KeyCode.Home);
+        Assert.False(ZPlayerPrefs.HasKey("PlayerPosition"));
+        Assert.False(ZPlayerPrefs.HasKey("RoomID"));
+        Assert.False(ZPlayerPrefs.HasKey("RoomID_2"));
+        Assert.Equal(SaveScene.Scene2D, SceneManager.GetActiveScene().buildIndex);
+        Assert.NotSame(before, RoomManager.manager);
+    }
+
+    [Fact]
+    public void RightShiftLeftShiftOneZeroGoesToTheStartTown()
+    {
+        InScene(false);
+        Press(KeyCode.LeftShift, KeyCode.Alpha1, KeyCode.Alpha0);
+        Assert.Equal(11, SceneManager.GetActiveScene().buildIndex);
+        Assert.Equal(11, ZPlayerPrefs.GetInt("SceneID"));
+        Assert.False(ZPlayerPrefs.HasKey("RoomID"));
+        Assert.False(ZPlayerPrefs.HasKey("RoomID_2"));
+    }
+
+    [Theory]
+    [InlineData(true, 4)]
+    [InlineData(false, SaveScene.Scene2D)]
+    public void RightShiftTwoWarpsToLevelTwoOnlyInDevMode(bool devMode, int scene)
+    {
+        InScene(devMode);
+        Press(KeyCode.Alpha2);
+        Assert.Equal(scene, SceneManager.GetActiveScene().buildIndex);
+    }
+
+    [Theory]
+    [InlineData(KeyCode.U, 21)]
+    [InlineData(KeyCode.O, 10)]
+    [InlineData(KeyCode.LeftBracket, -10)]
+    public void DevModeSetsTheBuddyPoints(KeyCode key, int points)
+    {
+        InScene(true);
+        Press(key);
+        Assert.Equal(points, ZPlayerPrefs.GetInt("Buddy_Points"));
+    }
+
+    [Fact]
+    public void DevModeInsertMakesAProfileAtTheStartOfThe2_5DGame()
+    {
+        InScene(true);
+        Press(KeyCode.Insert);
+        Assert.Equal("Robin", ZPlayerPrefs.GetString("Player_Name"));
+        Assert.Equal(2, ZPlayerPrefs.GetInt("GameSection"));
+        Assert.Equal(4, ZPlayerPrefs.GetInt("SceneID"));
+        Assert.False(ZPlayerPrefs.HasKey("PlayerPosition"));
+    }
+
+    [Fact]
+    public void DevModeLeftControlRunsTheGameFourTimesFaster()
+    {
+        InScene(true);
+        Host.Release(KeyCode.RightShift);
+        Press(KeyCode.LeftControl);
+        Assert.Equal(4f, Time.timeScale);
+        Host.Release(KeyCode.LeftControl);
+        Host.Step(Game.Frame);
+        Assert.Equal(1f, Time.timeScale);
+    }
+}
