@@ -6,7 +6,7 @@ using Xunit;
 public class DevCheatTests
 {
     // A 2D scene with the cheats' object, from a save with a place and rooms; Right Shift held.
-    static void InScene(bool devMode)
+    static void InScene(bool devMode, int scene = SaveScene.Scene2D)
     {
         Game.Start();
         SecureSaveSetup.Unlock();
@@ -14,9 +14,11 @@ public class DevCheatTests
         ZPlayerPrefs.SetString("PlayerPosition", "1/2/0");
         ZPlayerPrefs.SetInt("RoomID", 1);
         ZPlayerPrefs.SetInt("RoomID_2", 1);
-        SaveScene.Register2D(more: () => new GameObject("PlayerPrefReset").AddComponent<PlayerPrefReset>());
-        foreach (int scene in new[] { 4, 11 }) Host.RegisterScene(scene, "Scene" + scene, () => new GameObject("Scene" + scene));
-        Host.LoadScene(SaveScene.Scene2D);
+        System.Action cheats = () => new GameObject("PlayerPrefReset").AddComponent<PlayerPrefReset>();
+        SaveScene.Register2D(more: cheats);
+        SaveScene.Register2_5D(more: cheats);
+        Host.RegisterScene(11, "StartTown", () => new GameObject("StartTown"));
+        Host.LoadScene(scene);
         Game.Run(0.5f);
         Host.Press(KeyCode.RightShift);
         Host.Step(Game.Frame);
@@ -83,6 +85,18 @@ public class DevCheatTests
         Assert.Equal(2, ZPlayerPrefs.GetInt("GameSection"));
         Assert.Equal(4, ZPlayerPrefs.GetInt("SceneID"));
         Assert.False(ZPlayerPrefs.HasKey("PlayerPosition"));
+    }
+
+    [Fact]
+    public void DevModePageUpHealsTheParty()
+    {
+        InScene(true, SaveScene.Scene2_5D);
+        PartyMember grin = PartyManager.manager.transform.GetChild(1).GetComponent<PartyMember>();
+        grin.SetHealth(5);
+        Press(KeyCode.PageUp);
+        Assert.Equal(30, grin.GetCurrentHealth());
+        Assert.Equal(30, ZPlayerPrefs.GetInt("PartyMemberHealth_1"));
+        Assert.Empty(Host.Errors);
     }
 
     [Fact]

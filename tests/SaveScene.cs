@@ -227,6 +227,8 @@ public static class SaveScene
                 GameObject member = Child(m.Item1, party.transform);
                 member.AddComponent<SpriteRenderer>();
                 member.AddComponent<PartyFollower>().ID = m.Item2;
+                PartyMember health = member.AddComponent<PartyMember>();
+                BootScene.Set(health, "maxHealth", 30);
             }
             party.AddComponent<PartyManager>();
             party.SetActive(true);
