@@ -12,6 +12,7 @@ public class ResumeTests
         SaveScene.Resume(1, SaveScene.Scene2D, "RoomID", 2);
         NPC loader = WorldLoader_2D.loader.GetComponent<NPC>();
         string[] said = SaveScene.SpaceThrough(loader, () => Player2D.player.Frozen() && !PauseController_2D.canPause);
+        Assert.Contains("Welcome back, Ann!", said);
         Assert.Contains("It is me, Bob. I missed you.", said);
         Assert.False(loader.initiated);
         Assert.False(PauseController_2D.paused);
