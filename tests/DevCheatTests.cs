@@ -16,7 +16,22 @@ public class DevCheatTests
         ZPlayerPrefs.SetInt("RoomID_2", 1);
         System.Action cheats = () => new GameObject("PlayerPrefReset").AddComponent<PlayerPrefReset>();
         SaveScene.Register2D(more: cheats);
-        SaveScene.Register2_5D(more: cheats);
+        SaveScene.Register2_5D(more: () =>
+        {
+            cheats();
+            // The party members that can be swapped in, as prefabs
+            PartyMemberDictionary members = new GameObject("PartyMemberDictionary").AddComponent<PartyMemberDictionary>();
+            BootScene.Set(members, "originalMembers", new System.Collections.Generic.List<Event_JoinParty>());
+            BootScene.Set(members, "partyFollowers", new System.Collections.Generic.List<PartyFollower> { Host.Prefab(() =>
+            {
+                GameObject morton = new GameObject("Morton");
+                morton.AddComponent<SpriteRenderer>();
+                BootScene.Set(morton.AddComponent<PartyMember>(), "maxHealth", 25);
+                PartyFollower follower = morton.AddComponent<PartyFollower>();
+                follower.ID = FriendlyEncounterActorInfo.CharacterID.MORTON;
+                return follower;
+            }) });
+        });
         Host.RegisterScene(11, "StartTown", () => new GameObject("StartTown"));
         Host.LoadScene(scene);
         Game.Run(0.5f);
@@ -96,6 +111,18 @@ public class DevCheatTests
         Press(KeyCode.PageUp);
         Assert.Equal(30, grin.GetCurrentHealth());
         Assert.Equal(30, ZPlayerPrefs.GetInt("PartyMemberHealth_1"));
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void DevModeLeftShiftF5SwapsMortonIntoTheSecondPlace()
+    {
+        InScene(true, SaveScene.Scene2_5D);
+        Press(KeyCode.LeftShift, KeyCode.F5);
+        Transform second = PartyManager.manager.transform.GetChild(2);
+        Assert.Equal("Morton", second.name);
+        Assert.Equal(25, second.GetComponent<PartyMember>().GetCurrentHealth());
+        Assert.Equal((int)FriendlyEncounterActorInfo.CharacterID.MORTON, ZPlayerPrefs.GetInt("PartyMember2"));
         Assert.Empty(Host.Errors);
     }
 
