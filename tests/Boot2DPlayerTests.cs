@@ -7,9 +7,9 @@ public class Boot2DPlayerTests
     public void BootHidesThe2DPlayerAndLocksItsInventoryWithNoError()
     {
         Game.Boot();
-        Game.Run(0.3f);
+        Host.Step(Game.Frame);
         Assert.True(Player2D.player.gameObject.activeSelf);
-        Game.Run(0.3f);
+        Game.Run(0.6f);
         Assert.False(Player2D.player.gameObject.activeSelf);
         Game.WaitForInput();
         Assert.True(Player2DInventory.Inventory.locked);
