@@ -128,10 +128,10 @@ public class BandTests
         NPC npc = rudy.GetComponent<NPC>();
         Host.Step(Game.Frame);
         Assert.False(npc.initiated);
-        Hold(KeyCode.D, 0.5f);
+        Hold(KeyCode.D, 1.25f);
         Assert.True(npc.initiated);
         Assert.Equal("Where are you going?", npc.GetDialogue()[0].text);
-        Hold(KeyCode.A, 0.5f);
+        Hold(KeyCode.A, 1.25f);
         Game.Run(1f);
         Tap(KeyCode.E);
         Host.Step(Game.Frame);

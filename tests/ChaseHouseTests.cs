@@ -7,14 +7,13 @@ using static Player3DScene;
 
 public class ChaseHouseTests
 {
-    static ChaseHouseBuilder Start(bool body = false)
+    static ChaseHouseBuilder Start()
     {
         ChaseHouseBuilder builder = null;
         Load(() =>
         {
             Palette();
             Player3D player = Player(new Vector3(0f, 1.5f, 0f));
-            if (body) player.gameObject.AddComponent<BoxCollider>();
             Node("Floor", null, typeof(BoxCollider)).transform.localScale = new Vector3(1000f, 1f, 1000f);
             builder = ChaseHouse(player);
             BootScene.Set(builder, "totalEndCount", 13);
@@ -35,7 +34,7 @@ public class ChaseHouseTests
         ahead.Normalize();
         player.position = new Vector3(door.position.x, player.position.y, door.position.z) + ahead * 3f;
         player.rotation = Quaternion.LookRotation(-ahead);
-        Hold(KeyCode.W, 0.3f);
+        Hold(KeyCode.W, 0.75f);
         Game.Run(0.5f);
     }
 
@@ -78,8 +77,10 @@ public class ChaseHouseTests
     [Fact]
     public void TheHandBreaksTheDoorReachesAndOnCatchingThePlayerStartsOverWithASpilledWord()
     {
-        ChaseHouseBuilder builder = Start(true);
+        ChaseHouseBuilder builder = Start();
         PassNextDoor();
+        // The body only once through: this scene's hand appears just past the doorway, where the walk through still is when the door locks.
+        Player3D.player.gameObject.AddComponent<BoxCollider>();
         Hold(KeyCode.W, 0.5f);
         Transform door = Player3D.player.transform.parent.Cast<Transform>().Last();
         Transform arm = GameObject.Find("Arm").transform;

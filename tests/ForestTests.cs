@@ -79,7 +79,7 @@ public class ForestTests
         Assert.Null(GameObject.Find("ForestColliders"));
         Assert.True(grin.enabled && GameObject.Find("SpotB/France").GetComponent<Follower3D>().enabled);
 
-        Hold(KeyCode.W, 9f);
+        Hold(KeyCode.W, 21f);
         Assert.True(Player3D.player.transform.position.z > 200f);
         Assert.True(grin.transform.position.z > 30f);
         Assert.False(Buddy.initiated);
