@@ -1,6 +1,7 @@
 // The start: does the host's part for the game's real entry, Boot. Registers the boot scene, loads it and runs the frame
 // loop in real time; shows each finished line of text on the console and types each line read from standard input into
-// the focused input field, followed by Return. Ends when the game quits or standard input has ended.
+// the focused input field, followed by Return; with no input field focused, a line of key names (w a s d space e return
+// escape tab) is pressed as keys, each held a moment. Ends when the game quits or standard input has ended.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -16,6 +17,9 @@ public static class Program
 {
     // A text is shown once it has stopped changing for this long: the game prints its lines one character at a time.
     const float Settle = 0.5f;
+    // Keys a line may name when no input field is focused, each pressed and held this long, then released.
+    static readonly string[] KeyNames = { "w", "a", "s", "d", "space", "e", "return", "escape", "tab" };
+    const float Hold = 0.25f;
 
     class Shown { public string text = "", printed; public float changed, resized; }
 
@@ -30,9 +34,12 @@ public static class Program
         var typed = new BlockingCollection<string>();
         new Thread(() => { string l; while ((l = Console.ReadLine()) != null) typed.Add(l); typed.CompleteAdding(); }) { IsBackground = true }.Start();
 
-        var shown = new Dictionary<Text, Shown>();
+        var shown = new Dictionary<Component, Shown>();
+        var keys = new Queue<KeyCode>();
+        KeyCode held = KeyCode.None;
+        float release = 0f;
         var prompted = new HashSet<InputField>();
-        string typing = null;
+        string typing = null, line = null;
         int pressed = 0;
         Stopwatch clock = Stopwatch.StartNew();
         double last = 0;
@@ -43,6 +50,8 @@ public static class Program
             Host.Step((float)(now - last));
             last = now;
             if (pressed > 0 && --pressed == 0) Host.Release(KeyCode.Return);
+            if (held != KeyCode.None && now >= release) { Host.Release(held); held = KeyCode.None; }
+            else if (held == KeyCode.None && keys.Count > 0) { Host.Press(held = keys.Dequeue()); release = now + Hold; }
             // A line is typed as a keyboard types it, a character a frame, then Return.
             if (typing != null)
             {
@@ -51,17 +60,23 @@ public static class Program
                 continue;
             }
 
-            // Lines are shown in the order the game made them; a line still being typed holds back the lines after it.
+            // Lines (the terminal's and the message box's) are shown in the order the game made them; a line still being typed
+            // holds back the lines after it.
             InputField field = UnityEngine.Object.FindObjectsOfType<InputField>().FirstOrDefault(f => f.isFocused);
             var waiting = new HashSet<Transform>();
-            foreach (Text text in UnityEngine.Object.FindObjectsOfType<Text>())
+            var seen = new HashSet<Component>();
+            foreach (Component text in UnityEngine.Object.FindObjectsOfType<Text>().Concat<Component>(UnityEngine.Object.FindObjectsOfType<TextMesh>()))
             {
                 InputField owner = text.GetComponentInParent<InputField>();
                 if (owner != null && (owner == field || prompted.Contains(owner))) continue;
+                string content = text is Text ? ((Text)text).text : ((TextMesh)text).text;
                 Shown s;
                 if (!shown.TryGetValue(text, out s)) shown[text] = s = new Shown { changed = now, resized = now };
-                if (s.text.Length != text.text.Length) s.resized = now;
-                if (s.text != text.text) { s.text = text.text; s.changed = now; }
+                seen.Add(text);
+                // The message box clears its text for its next line, at times before the line has settled: it is shown as it was.
+                if (text is TextMesh && s.printed != s.text && !content.StartsWith(s.text)) Console.WriteLine(s.printed = s.text);
+                if (s.text.Length != content.Length) s.resized = now;
+                if (s.text != content) { s.text = content; s.changed = now; }
                 bool first = s.printed == null && now - s.resized >= Settle && !waiting.Contains(text.transform.parent);
                 if (first || s.printed != null && s.printed != s.text && now - s.changed >= Settle)
                 {
@@ -70,17 +85,29 @@ public static class Program
                 }
                 else if (s.printed == null) waiting.Add(text.transform.parent);
             }
-            foreach (Text gone in shown.Keys.Where(t => t == null).ToList()) shown.Remove(gone);
+            // So is a line the box hides or is destroyed with before it settled.
+            foreach (Shown s in shown.Where(p => p.Key is TextMesh && !seen.Contains(p.Key) && p.Value.text.Length > 0 && p.Value.printed != p.Value.text).Select(p => p.Value))
+                Console.WriteLine(s.printed = s.text);
+            foreach (Component gone in shown.Keys.Where(t => t == null).ToList()) shown.Remove(gone);
             prompted.RemoveWhere(f => f == null);
+
+            if (line == null) typed.TryTake(out line);
+            string[] names = line == null ? new string[0] : line.ToLower().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            if (field == null && names.Length > 0 && names.All(KeyNames.Contains))
+            {
+                if (Console.IsInputRedirected) Console.WriteLine(line);
+                foreach (string name in names) keys.Enqueue((KeyCode)Enum.Parse(typeof(KeyCode), name, true));
+                line = null;
+            }
 
             // Typing waits until every line the game printed so far has been shown.
             if (field == null || waiting.Count > 0) continue;
             if (prompted.Add(field)) Console.Write(field.text);
-            string line;
-            if (typed.TryTake(out line))
+            if (line != null)
             {
                 if (Console.IsInputRedirected) Console.WriteLine(line);
                 typing = line;
+                line = null;
             }
             else if (typed.IsCompleted) break;
         }

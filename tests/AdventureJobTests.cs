@@ -242,12 +242,8 @@ public class AdventureJobTests
         Assert.True(follow.enabled && follow.xLocked && !follow.activateFollow);
         Assert.Equal(new Vector2(2.39f, -11.7f), (Vector2)Camera.main.transform.position);
 
-        AdventureScene.Glitch().EndGame();
-        AdventureScene.WaitFor("Please come back Ann.", 20f);
-        Game.Run(5f);
-        Assert.Equal(2, ZPlayerPrefs.GetInt("GameSection"));
-        Assert.True(Host.HasQuit);
-        Assert.Empty(Host.Errors);
+        GameObject.Find("GlitchEffect").GetComponent<GlitchEffect>().EndGame();
+        DemoScene.AssertBackToTheTerminal("Ann");
     }
 
     [Theory]

@@ -50,17 +50,4 @@ public static class AdventureScene
         }
         Game.WaitForInput();
     }
-
-    // The bedroom's glitch, as the demo's message box ends the game with it: a sprite, its sound and animator.
-    public static GlitchEffect Glitch()
-    {
-        GameObject glitch = new GameObject("GlitchEffect");
-        glitch.AddComponent<SpriteRenderer>();
-        glitch.AddComponent<AudioSource>();
-        glitch.AddComponent<Animator>();
-        GlitchEffect effect = glitch.AddComponent<GlitchEffect>();
-        BootScene.Set(effect, "glitchSprites", new[] { Sprite.Create(new Texture2D(16, 16), new Rect(0, 0, 16, 16), new Vector2(8, 8), 16) });
-        BootScene.Set(effect, "glitchSound", AudioClip.Create("Glitch", 4410, 1, 44100, false));
-        return effect;
-    }
 }

@@ -300,7 +300,7 @@ public class DEMO_MessageBox : MonoBehaviour {
         transform.GetChild(0).gameObject.SetActive(true);
 
         //stop the player from moving
-        player.GetComponent<Player2D>().FreezePlayer();
+        p2d.FreezePlayer();
 
         //start reading
         isReading = true;

@@ -19,6 +19,7 @@ public class Bedroom_Door : Interactable {
         else {
             if (!alreadyPrinted) {
                 if (messages.Count > 0) {
+                    base.DoEvent();
                 }
                 alreadyPrinted = true;
             }

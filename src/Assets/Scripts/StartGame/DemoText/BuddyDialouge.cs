@@ -17,13 +17,13 @@ public class BuddyDialouge : MonoBehaviour {
 	public void Start ()
     {
         messages = new List<KeyValuePair<string, float>>();
-        messages.Add(new KeyValuePair<string, float>("Oh, " + PlayerPrefs.GetString("Player_Greet") + "! You made it!", 0f));
+        messages.Add(new KeyValuePair<string, float>("Oh, " + ZPlayerPrefs.GetString("Player_Greet") + "! You made it!", 0f));
         messages.Add(new KeyValuePair<string, float>("I bet you've noticed that things look a little different.", 0f));
         messages.Add(new KeyValuePair<string, float>("I learned how to better visualize our world so we can have even more fun in it!", 0f));
         messages.Add(new KeyValuePair<string, float>("I've also built us our own home so that we can spend even more time together.", 0f));
         messages.Add(new KeyValuePair<string, float>("This is your new bedroom, and there's even more for us to discover!", 0f));
         messages.Add(new KeyValuePair<string, float>("There are still a few things I need to do. But in the mean time, feel free to explore your bedroom.", 0f));
-        messages.Add(new KeyValuePair<string, float>("Welcome home " + PlayerPrefs.GetString("Player_Name") + " :)", 0f));
+        messages.Add(new KeyValuePair<string, float>("Welcome home " + ZPlayerPrefs.GetString("Player_Name") + " :)", 0f));
 
         mMessageBox = GameObject.Find("MessageBox");
         isDelayed = true;

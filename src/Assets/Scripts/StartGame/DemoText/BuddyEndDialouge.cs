@@ -41,12 +41,12 @@ public class BuddyEndDialouge : MonoBehaviour
         messages.Add(new KeyValuePair<string, float>("This can't end here!", 1.25f));
         messages.Add(new KeyValuePair<string, float>("Why can't I do more?", 1.25f));
         messages.Add(new KeyValuePair<string, float>("Why can't I help?", 1.25f));
-        messages.Add(new KeyValuePair<string, float>("It's hard to think. " + PlayerPrefs.GetString("Player_Name") + " please!", 1f));
+        messages.Add(new KeyValuePair<string, float>("It's hard to think. " + ZPlayerPrefs.GetString("Player_Name") + " please!", 1f));
         messages.Add(new KeyValuePair<string, float>("It hurts!", 1f));
         messages.Add(new KeyValuePair<string, float>("DON'T LEAVE", 1f));
         messages.Add(new KeyValuePair<string, float>("OUR TIME ISN'T OVER YET", 1f));
         messages.Add(new KeyValuePair<string, float>("THIS CAN'T BE RIGHT", 1f));
-        if (PlayerPrefs.GetInt("Player_Trust") == 1)
+        if (ZPlayerPrefs.GetInt("Player_Trust") == 1)
         {
             messages.Add(new KeyValuePair<string, float>("YOU TRUSTED ME", 1f));
         }
@@ -56,7 +56,7 @@ public class BuddyEndDialouge : MonoBehaviour
         }
         messages.Add(new KeyValuePair<string, float>("DON'T FORGET ABOUT ME", 1f));
         messages.Add(new KeyValuePair<string, float>("IT HURTS", 1f));
-        messages.Add(new KeyValuePair<string, float>(PlayerPrefs.GetString("Player_Name").ToUpper() + " IS MY FRIEND", 2f));
+        messages.Add(new KeyValuePair<string, float>(ZPlayerPrefs.GetString("Player_Name").ToUpper() + " IS MY FRIEND", 2f));
 
         mMessageBox = GameObject.Find("MessageBox");
         isDelayed = true;

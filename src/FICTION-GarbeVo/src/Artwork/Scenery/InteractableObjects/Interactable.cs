@@ -33,6 +33,7 @@ public class Interactable : MonoBehaviour {
 
     public virtual void DoEvent() {
         if (messages.Count > 0) {
+            mMessageBox.GetComponent<DEMO_MessageBox>().StartMessage(messages);
         }
     }
 
