@@ -171,6 +171,7 @@ public class Inn_GinnyController : NPC_Event
                 PartyManager.RemoveEquipment(chosenEQ, true, false);
 
                 GetComponent<NPCDialougeCustomizer>().dialougeList[2].dialogue.AddRange(useEquipmentDialouge);
+                GetComponent<NPCDialougeCustomizer>().dialougeList[2].dialogue[6] = useEquipmentDialouge[2].Copy();
                 GetComponent<NPCDialougeCustomizer>().dialougeList[2].dialogue[6].text = useEquipmentDialouge[2].text.Replace("[ITEM]", eqName);
             }
         }

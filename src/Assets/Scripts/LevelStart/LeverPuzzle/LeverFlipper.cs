@@ -121,7 +121,7 @@ public class LeverFlipper : MonoBehaviour
         if (saveLever && ZPlayerPrefs.HasKey(LeverID))
         {
             LeverDirection prev = (LeverDirection)ZPlayerPrefs.GetInt(LeverID);
-            if (prev != currentDirection)
+            while (prev != currentDirection)
             {
                 // So they actually flip
                 Flip(false);
@@ -248,7 +248,7 @@ public class LeverFlipper : MonoBehaviour
         }
         UpdateTalkAnimations();
         PerformLeverEvent(playSound);
-        if (startNPC && GetComponent<NPC>() != null)
+        if (startNPC && playSound && GetComponent<NPC>() != null)
         {
             GetComponent<NPC>().InitiateDialouge(false, true);
         }
@@ -265,7 +265,7 @@ public class LeverFlipper : MonoBehaviour
             }
             else
             {
-                if (isRightLever && flipCount < 5 || (isRightLever && flipCount > 15))
+                if (playSounds && (isRightLever && flipCount < 5 || (isRightLever && flipCount > 15)))
                 {
                     GetComponent<Animator>().ResetTrigger("lever_talk_neutral");
                     GetComponent<Animator>().ResetTrigger("lever_idle_neutral");

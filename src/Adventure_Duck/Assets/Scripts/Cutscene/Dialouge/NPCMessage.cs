@@ -23,4 +23,6 @@ public class NPCMessage
 
     public string portraitTalkAnimation = "NONE";
     public string portraitIdleAnimation = "NONE";
+
+    public NPCMessage Copy() { return (NPCMessage)MemberwiseClone(); }
 }

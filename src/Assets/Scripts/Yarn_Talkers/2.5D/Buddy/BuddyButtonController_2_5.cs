@@ -79,6 +79,7 @@ public class BuddyButtonController_2_5 : MonoBehaviour {
 
         if (current == null)
         {
+            SpeakGeneral();
             return;
         }
 

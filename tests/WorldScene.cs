@@ -1,0 +1,99 @@
+// The 2.5D overworld around Player2_5D: the party scene (PartyScene, build index 4) loaded from a save, then the rooms, props,
+// puzzles and set pieces a test adds to it, each with the components and serialized fields its scene holds.
+using System;
+using UnityEngine;
+using UnityEngine.StandIn;
+
+public static class WorldScene
+{
+    public static Player2_5D Player { get { return Player2_5D.player; } }
+
+    // A new run in the party scene with the player standing free to move and collide.
+    public static void Enter(Action save = null)
+    {
+        PartyScene.Load(save);
+        Game.Run(0.4f);
+    }
+
+    public static GameObject Thing(string name, Vector3 position, Transform parent = null, bool active = true)
+    {
+        GameObject g = new GameObject(name);
+        if (parent != null) g.transform.SetParent(parent, false);
+        g.transform.position = position;
+        g.SetActive(active);
+        return g;
+    }
+
+    // A box collider of the size, solid or a trigger.
+    public static BoxCollider Solid(GameObject g, Vector3 size, bool trigger = false)
+    {
+        BoxCollider box = g.AddComponent<BoxCollider>();
+        box.size = size;
+        box.isTrigger = trigger;
+        return box;
+    }
+
+    // A component with its serialized fields set as the scene holds them (name, value, ...).
+    public static T Add<T>(GameObject g, params object[] fields) where T : Component
+    {
+        T c = g.AddComponent<T>();
+        for (int i = 0; i < fields.Length; i += 2) BootScene.Set(c, (string)fields[i], fields[i + 1]);
+        return c;
+    }
+
+    // Someone (or something) to talk to, with its message box as first child.
+    public static NPC Npc(GameObject g, params NPCMessage[] lines)
+    {
+        return PartyScene.Talker(g, PartyScene.Box("MessageBox", g.transform), lines);
+    }
+
+    public static MessageBox BoxOf(NPC npc) { return npc.MessageBoxObject.GetComponent<MessageBox>(); }
+
+    public static NPCMessage Line(string text, NPC_Event e = null) { return PartyScene.Message(text, e); }
+
+    public static Sprite Blank(string name)
+    {
+        Sprite sprite = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), new Vector2(0.5f, 0f), 16f);
+        sprite.name = name;
+        return sprite;
+    }
+
+    public static void Hold(KeyCode key, float seconds)
+    {
+        Host.Press(key);
+        Game.Run(seconds);
+        Host.Release(key);
+        Host.Step(Game.Frame);
+    }
+
+    // The room's darkness over the scene, its lantern (child 0, with its light) off.
+    public static GameObject Darkness()
+    {
+        GameObject darkness = Thing("Darkness", Vector3.zero);
+        darkness.AddComponent<SpriteRenderer>();
+        GameObject lantern = Thing("Lantern", Vector3.zero, darkness.transform, false);
+        Thing("Light", Vector3.zero, lantern.transform);
+        Add<DarknessController>(darkness, "playerDarkness", Thing("PlayerDarkness", Vector3.zero).AddComponent<SpriteRenderer>());
+        return lantern;
+    }
+
+    // A 2.5D room as its CameraController keeps it (the save's room ID).
+    public static GameObject Room(string name, int id, bool active = true)
+    {
+        GameObject room = Thing(name, Vector3.zero, null, active);
+        Add<CameraController>(room, "is2_5D", true).roomID = id;
+        return room;
+    }
+
+    // The main camera's party follower with its two black bars, the perspective switcher and its matrix blender.
+    public static PartyCameraFollower Follower()
+    {
+        GameObject camera = Camera.main.gameObject;
+        GameObject bars = Thing("BlackBars", Vector3.zero, camera.transform);
+        Thing("Bottom", Vector3.zero, bars.transform);
+        Thing("Top", Vector3.zero, bars.transform);
+        camera.AddComponent<MatrixBlender>();
+        camera.AddComponent<PerspectiveSwitcher>();
+        return Add<PartyCameraFollower>(camera, "blackBars", bars.transform);
+    }
+}
