@@ -1,6 +1,8 @@
 // The 2.5D overworld around Player2_5D: the party scene (PartyScene, build index 4) loaded from a save, then the rooms, props,
 // puzzles and set pieces a test adds to it, each with the components and serialized fields its scene holds.
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.StandIn;
 
@@ -95,5 +97,34 @@ public static class WorldScene
         camera.AddComponent<MatrixBlender>();
         camera.AddComponent<PerspectiveSwitcher>();
         return Add<PartyCameraFollower>(camera, "blackBars", bars.transform);
+    }
+
+    // An NPC's dialogue customizer with its chains, chain i read while its save says i.
+    public static NPCDialougeCustomizer Customizer(GameObject g, params string[] chains)
+    {
+        NPCDialougeCustomizer customizer = g.AddComponent<NPCDialougeCustomizer>();
+        customizer.dialougeList = chains.Select(c => new NpcDialougeChain { dialogue = new List<NPCMessage> { Line(c) } }).ToList();
+        customizer.specificItemInteraction = new List<Usable>();
+        return customizer;
+    }
+
+    // The player's slash (child of the player, in front of it): its hit box is on only while the slash animation plays.
+    public static SlashController Slasher()
+    {
+        GameObject slash = Thing("Slash", Player.transform.position + new Vector3(0f, 0.65f, 0.6f), Player.transform);
+        slash.AddComponent<Animator>();
+        Solid(slash, new Vector3(1.6f, 1f, 0.6f), true).enabled = false;
+        return slash.AddComponent<SlashController>();
+    }
+
+    // Left Shift; the slash animation turns the hit box on, then ends with its HideSlash event.
+    public static void Slash()
+    {
+        PartyScene.Key(KeyCode.LeftShift);
+        BoxCollider reach = SlashController.controller.GetComponent<BoxCollider>();
+        reach.enabled = true;
+        Game.Run(0.1f);
+        reach.enabled = false;
+        DialogueScene.AnimationEvent(SlashController.controller, "HideSlash");
     }
 }
