@@ -26,8 +26,8 @@ public static class PartyScene
     // A character standing in the world (Bean can join; Grin and France come back there when swapped out).
     public static NPC World(string name) { return world[name]; }
 
-    // A new run in the party scene, with the save the given prefs make on top of a player past the tutorial.
-    public static void Load(Action save = null, int buildIndex = BuildIndex)
+    // A new run in the party scene, with the save the given prefs make on top of a player past the tutorial (and what build adds).
+    public static void Load(Action save = null, int buildIndex = BuildIndex, Action build = null)
     {
         Game.Start();
         SecureSaveSetup.Unlock();
@@ -39,7 +39,7 @@ public static class PartyScene
         ZPlayerPrefs.SetInt("LoadedFirstEquipment", 1);
         ZPlayerPrefs.SetInt("ResetPlayerInfo", 1);
         if (save != null) save();
-        Host.RegisterScene(buildIndex, "Party", Build);
+        Host.RegisterScene(buildIndex, "Party", () => { Build(); if (build != null) build(); });
         Host.LoadScene(buildIndex);
         Game.Run(0.2f);
     }

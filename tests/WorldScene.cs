@@ -10,10 +10,10 @@ public static class WorldScene
 {
     public static Player2_5D Player { get { return Player2_5D.player; } }
 
-    // A new run in the party scene with the player standing free to move and collide.
-    public static void Enter(Action save = null)
+    // A new run in the party scene (with what build adds to it) and the player standing free to move and collide.
+    public static void Enter(Action save = null, Action build = null)
     {
-        PartyScene.Load(save);
+        PartyScene.Load(save, PartyScene.BuildIndex, build);
         Game.Run(0.4f);
     }
 
