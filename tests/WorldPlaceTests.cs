@@ -143,19 +143,6 @@ public class WorldPlaceTests
         Assert.Equal(position == null, !menu.activeSelf);
     }
 
-    // The dog (CompanionFollower) where the save left it, 3 to the right of the player.
-    static CompanionFollower Dog()
-    {
-        GameObject g = Thing("Dog", Vector3.zero, null, false);
-        g.AddComponent<SpriteRenderer>();
-        g.AddComponent<Animator>();
-        g.AddComponent<AudioSource>();
-        g.AddComponent<NavMeshAgent>();
-        CompanionFollower dog = Add<CompanionFollower>(g, "walkSpeed", 2f, "chaseSpeed", 4f, "chaseDistance", 6f, "wanderDistance", 3f);
-        g.SetActive(true);
-        return dog;
-    }
-
     static float Apart(Component dog) { return Vector3.Distance(dog.transform.position, Player.transform.position); }
 
     [Fact]

@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.AI;
 using UnityEngine.StandIn;
 
 public static class WorldScene
@@ -126,5 +127,18 @@ public static class WorldScene
         Game.Run(0.1f);
         reach.enabled = false;
         DialogueScene.AnimationEvent(SlashController.controller, "HideSlash");
+    }
+
+    // The dog (CompanionFollower) where the save left it.
+    public static CompanionFollower Dog()
+    {
+        GameObject g = Thing("Dog", Vector3.zero, null, false);
+        g.AddComponent<SpriteRenderer>();
+        g.AddComponent<Animator>();
+        g.AddComponent<AudioSource>();
+        g.AddComponent<NavMeshAgent>();
+        CompanionFollower dog = Add<CompanionFollower>(g, "walkSpeed", 2f, "chaseSpeed", 4f, "chaseDistance", 6f, "wanderDistance", 3f);
+        g.SetActive(true);
+        return dog;
     }
 }
