@@ -352,6 +352,7 @@ public static class PartyScene
             MemberPrefab("Bean", FriendlyEncounterActorInfo.CharacterID.BEAN, 40),
             MemberPrefab("Grin", FriendlyEncounterActorInfo.CharacterID.GRIN, 50),
             MemberPrefab("France", FriendlyEncounterActorInfo.CharacterID.FRANCE, 60),
+            MemberPrefab("Morton", FriendlyEncounterActorInfo.CharacterID.MORTON, 45),
         });
         PartyMemberDictionary dictionary = Node("PartyMemberDictionary", null).AddComponent<PartyMemberDictionary>();
         BootScene.Set(dictionary, "partyFollowers", prefabs.Select(p => p.GetComponent<PartyFollower>()).ToList());
