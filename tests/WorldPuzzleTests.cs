@@ -106,6 +106,52 @@ public class WorldPuzzleTests
         Assert.Empty(Host.Errors);
     }
 
+    static CharacterSpriteInterpolater Portrait(string name)
+    {
+        GameObject g = Thing(name, new Vector3(1f, 0f, 6f));
+        g.AddComponent<SpriteRenderer>();
+        return g.AddComponent<CharacterSpriteInterpolater>();
+    }
+
+    // On arrival Isla's cutscene takes over: the party is put in place and hidden, the camera back on the player, Isla talks.
+    [Fact]
+    public void ArrivingAtIslaPlacesThePartyAndStartsHerArrival()
+    {
+        NPC isla = null;
+        GameObject body = null, masks = null;
+        Transform camera = null;
+        Enter(() => ZPlayerPrefs.SetInt("IslaTransition", 1), () =>
+        {
+            Transform friendo = GameObject.Find("Friendo").transform;
+            Thing("DoorCollider", Vector3.zero, friendo);
+            Thing("Shadow", Vector3.zero, friendo);
+            camera = Camera.main.transform;
+            camera.SetParent(friendo, false);
+            Follower();
+            GameObject g = Thing("Isla", new Vector3(0f, 0f, 8f));
+            g.AddComponent<Animator>();
+            isla = Npc(g, Line("..."));
+            Customizer(g, "Hello.", "Find my babies.", "Thank you.", "Bye.", "You made it!");
+            body = Thing("Body", Vector3.zero, g.transform);
+            masks = Thing("Masks", Vector3.zero, null, false);
+            Add<IslaTransitionController>(g, "islaCam", Thing("IslaCam", new Vector3(0f, 5f, 0f), g.transform, false).transform, "islaBody", body.transform,
+                "islaArms", Thing("Arms", Vector3.zero, g.transform).transform, "islaEyes", Thing("IslaEyes", Vector3.zero, g.transform).transform,
+                "traversalIsla", Thing("Traversal", Vector3.zero, null, false).transform, "IslaMasks", masks.transform,
+                "targetPlayerPosition", new Vector3(1f, 0f, 6f), "partyMemberAPosition", new Vector3(0f, 0f, 6f), "partyMemberBPosition", new Vector3(-1f, 0f, 6f),
+                "friendo", Portrait("IslaFriendo"), "memberA", Portrait("IslaMemberA"), "memberB", Portrait("IslaMemberB"));
+        });
+        Assert.False(PartyManager.manager.gameObject.activeSelf);
+        Assert.Equal(new Vector3(1f, 0f, 6f), PartyManager.manager.transform.GetChild(0).localPosition);
+        Assert.Equal("0/0/6", ZPlayerPrefs.GetString("PartyMember1_Pos"));
+        Assert.Equal(Player.transform, camera.parent);
+        Assert.Equal(3, camera.GetSiblingIndex());
+        Assert.Equal((true, false), (masks.activeSelf, body.activeSelf));
+        Assert.True(DialogueScene.Holds(isla.GetComponent<Animator>(), "isla_arrive"));
+        Assert.Equal(4, ZPlayerPrefs.GetInt("Isla_DialougeID"));
+        Assert.Equal("You made it!", Line(BoxOf(isla)));
+        Assert.Empty(Host.Errors);
+    }
+
     [Fact]
     public void FlippingTheLeversRightFromADialogueSolvesThePuzzleAndSavesTheLever()
     {
