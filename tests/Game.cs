@@ -35,6 +35,8 @@ public static class Game
         FreshStatics(typeof(ZPlayerPrefs).Assembly);
         Data = Path.Combine(Path.GetTempPath(), "program-tests", Guid.NewGuid().ToString("N"));
         Host.Reset(Path.Combine(Data, "Game_Data"), Data);
+        // The same random numbers on every run, so a test's game plays the same way each time
+        UnityEngine.Random.InitState(1984);
         // The game's data, as the start has it beside its own data folder
         Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "StreamingAssets"), Path.Combine(Data, "Game_Data", "StreamingAssets"));
         Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Language Sheets"), Path.Combine(Data, "Language Sheets"));

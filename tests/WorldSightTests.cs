@@ -86,7 +86,7 @@ public class WorldSightTests
         Assert.Equal(6f, baby.position.z);
         Game.Run(0.1f);
         Assert.NotEqual(x, baby.position.x);
-        Assert.Equal(baby.position.x < 6f, !baby.GetComponent<SpriteRenderer>().flipX);
+        Assert.Equal(baby.position.x < x, baby.GetComponent<SpriteRenderer>().flipX);
         Game.Run(1.2f);
         Assert.True(baby == null);
         Assert.Empty(Host.Errors);

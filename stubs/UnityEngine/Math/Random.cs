@@ -3,7 +3,12 @@ namespace UnityEngine
 {
     public static class Random
     {
-        static readonly System.Random rng = new System.Random();
+        static System.Random rng = new System.Random();
+
+        public static void InitState(int seed)
+        {
+            rng = new System.Random(seed);
+        }
 
         // min inclusive, max exclusive; with max < min the result lies in (max, min], as in Unity
         public static int Range(int min, int max)
