@@ -77,4 +77,110 @@ public class WorldTests
         Assert.False(Player2D.player.Frozen());
         AssertNoErrors();
     }
+
+    // The lantern used twice: its light lit (the darkness eases to 0.1 under the target) then put out; a region entered sets
+    // the target; the tree's light stays off while the player carries a lantern.
+    [Fact]
+    public void TheLanternLowersTheDarknessAndRegionsSetIt()
+    {
+        DarknessController darkness = null;
+        GameObject treeLight = null;
+        Load(() =>
+        {
+            darkness = Darkness();
+            darkness.SetInstantDarkness(0.8f);
+            GameObject lantern = Item("Lantern", ItemDictionary.item.lantern);
+            NPC itemNpc = lantern.GetComponent<NPC>();
+            NPCMessage lanternSwitch = Do<Event_LanternSwitch>(itemNpc, ("turnOnMessage", "Light it?"), ("turnOffMessage", "Put it out?"));
+            lantern.GetComponent<Player2DInventoryItem>().usableDialougeNoObject = new List<NPCMessage> { lanternSwitch, Line(""),
+                new NPCMessage { text = "", eventToPerform = lanternSwitch.eventToPerform } };
+            Menu.inventoryItems.Add(lantern);
+            Menu.randomDefaultInteractions.Add(new DefaultInteraction { npcDialouge = new List<NPCMessage> { Line("Nothing.") } });
+            treeLight = new GameObject("TreeLight");
+            BootScene.Set(new GameObject("Tree").AddComponent<LanternTree_2D>(), "lanternLight", treeLight);
+            BootScene.Set(Box2D("Grove", new Vector3(0f, -1f, 0f), 0.5f, true).AddComponent<DarkRegionController>(), "targetDarkness", 0.5f);
+        });
+        Body();
+        MessageBox itemBox = Menu.itemMessageBoxObject.GetComponent<MessageBox>();
+        Assert.False(treeLight.activeSelf);
+
+        Game.Run(1f);
+        UseFirstItem();
+        Assert.Equal(new[] { "Light it?" }, ReadAll(itemBox));
+        Game.Run(1f);
+        Assert.Equal(0.7f, darkness.transform.GetComponent<SpriteRenderer>().color.a, 2);
+        Hold(KeyCode.S, 0.4f);
+        Game.Run(1f);
+        Assert.Equal(0.4f, darkness.transform.GetComponent<SpriteRenderer>().color.a, 2);
+        UseFirstItem();
+        Assert.Equal(new[] { "Put it out?" }, ReadAll(itemBox));
+        Game.Run(1f);
+        Assert.Equal(0.5f, darkness.transform.GetComponent<SpriteRenderer>().color.a, 2);
+        AssertNoErrors();
+    }
+
+    // At night (TraversalDialouge 3) the darkness holds at 0.9, the night music plays and the night's triggers show.
+    [Fact]
+    public void AtNightTheDarknessHoldsAt09WithTheNightMusic()
+    {
+        DarknessController darkness = null;
+        AudioSource music = null;
+        AudioClip night = Blank("Night", 30f);
+        GameObject owl = null;
+        Load(() =>
+        {
+            darkness = Darkness();
+            music = Music(Blank("Town", 30f));
+            owl = new GameObject("Owl");
+            owl.SetActive(false);
+            NightController_2D controller = new GameObject("Night").AddComponent<NightController_2D>();
+            foreach (var f in new (string, object)[] { ("nightMusic", night), ("nightTriggers", new[] { owl }), ("disableObjects", new GameObject[0]), ("disableOnStart", new GameObject[0]) })
+                BootScene.Set(controller, f.Item1, f.Item2);
+        }, () => ZPlayerPrefs.SetInt("TraversalDialouge", 3));
+
+        Game.Run(0.5f);
+        darkness.SetInstantDarkness(0.2f);
+        Host.Step(Game.Frame);
+        Assert.Equal((0.9f, night, true), (darkness.GetDarkness(), music.clip, owl.activeSelf));
+        Assert.Equal(2, ZPlayerPrefs.GetInt("Chamber Door_DialougeID"));
+        AssertNoErrors();
+    }
+
+    // A music region entered fades the song out, swaps the clip and fades it in; an animation plays its sound; the ambience
+    // loops and is muted while paused.
+    [Fact]
+    public void AMusicRegionFadesOutSwapsAndFadesInTheClip()
+    {
+        AudioSource music = null, ambience = null, chime = null;
+        AudioClip cave = Blank("Cave", 30f);
+        Load(() =>
+        {
+            music = Music(null);
+            music.clip = Blank("Town", 30f);
+            music.Play();
+            BootScene.Set(Box2D("Cave", new Vector3(0f, -1f, 0f), 0.5f, true).AddComponent<MusicRegion>(), "music", cave);
+            ambience = new GameObject("Ambience").AddComponent<AudioSource>();
+            ambience.gameObject.AddComponent<AmbienceSoundController>();
+            chime = new GameObject("Chime").AddComponent<AudioSource>();
+            BootScene.Set(chime.gameObject.AddComponent<SoundPlay>(), "clip", Blank("Ding"));
+        });
+        Body();
+
+        Hold(KeyCode.S, 0.4f);
+        Assert.Equal("Town", music.clip.name);
+        Assert.InRange(music.volume, 0.2f, 0.9f);
+        Game.Run(1.2f);
+        Assert.Same(cave, music.clip);
+        Assert.True(music.isPlaying && music.volume < 0.6f);
+        Game.Run(1.5f);
+        Assert.Equal(1f, music.volume);
+
+        AnimationEvent(chime.GetComponent<SoundPlay>(), "PlaySound");
+        Assert.True(chime.isPlaying);
+        Assert.Equal((true, 1f), (ambience.loop, ambience.volume));
+        AmbienceSoundController.Paused = true;
+        Host.Step(Game.Frame);
+        Assert.Equal(0f, ambience.volume);
+        AssertNoErrors();
+    }
 }
