@@ -1,0 +1,52 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+using static DialogueScene;
+using static WorldScene;
+
+public class WorldDogTests
+{
+    // Too far from the player the dog runs back on a grid path that goes round the wall between them, never through it.
+    [Fact]
+    public void TheDogRunsRoundAWallBackToThePlayer()
+    {
+        DogFollow dog = null;
+        Bounds wall = default(Bounds);
+        Load(() =>
+        {
+            wall = Box2D("Wall", new Vector3(-2.5f, 0f, 0f), 1f, false).GetComponent<BoxCollider2D>().bounds;
+            dog = Dog(new Vector3(-5f, 0f, 0f));
+        });
+
+        bool throughWall = false;
+        for (float t = 0; t < 3f; t += Game.Frame)
+        {
+            Host.Step(Game.Frame);
+            throughWall |= wall.Contains(new Vector3(dog.transform.position.x, dog.transform.position.y, wall.center.z));
+        }
+        Assert.False(throughWall);
+        Assert.True(Vector2.Distance(dog.transform.position, Player2D.player.transform.position) < 2f, dog.transform.position.ToString());
+        AssertNoErrors();
+    }
+
+    // A target the walls box in gives no path; past 12 units the dog teleports 10 below or above the player.
+    [Fact]
+    public void ABoxedInTargetGivesNoPathAndAFarDogTeleports()
+    {
+        DogFollow dog = null;
+        Load(() =>
+        {
+            foreach (Vector3 at in new[] { new Vector3(6f, 1f, 0f), new Vector3(6f, -1f, 0f), new Vector3(5f, 0f, 0f), new Vector3(7f, 0f, 0f) })
+                Box2D("Wall", at, 1f, false);
+            dog = Dog(new Vector3(0f, -20f, 0f));
+        });
+        AIPathController path = dog.GetComponent<AIPathController>();
+        Assert.Equal(-10f, dog.transform.position.y, 1);
+        dog.transform.position = new Vector3(0f, 3f, 0f);
+        path.SetTarget(new Vector2(6f, 0f));
+        Assert.Empty(path.GetTargetPath());
+        path.SetTarget(new Vector2(3f, 3f));
+        Assert.Equal(new Vector2(3f, 3f), path.GetTargetPath()[5]);
+    }
+}
