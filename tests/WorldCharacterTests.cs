@@ -1,0 +1,50 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+using static DialogueScene;
+using static WorldScene;
+
+public class WorldCharacterTests
+{
+    // Morton set down in a region: talking to him inserts the region's chain after his event and saves his spot; the cove keeps
+    // the quest's completion on line 5, a scary place blanks lines 0 and 5 instead.
+    [Theory]
+    [InlineData("COVE", "A cove! I like it.")]
+    [InlineData("SCARY", "Too spooky!")]
+    public void MortonSetDownSaysTheRegionsChainAndSavesHisSpot(string area, string said)
+    {
+        NPC morton = null;
+        Event_QuestComplete quest = null;
+        Load(() =>
+        {
+            GameObject room = new GameObject("Cove");
+            room.AddComponent<CameraController>().roomID = 2;
+            GameObject region = Box2D("Region", new Vector3(0f, -0.35f, 0f), 0.2f, true, "MortonRegion");
+            region.transform.SetParent(room.transform, true);
+            region.AddComponent<MortonRegion>().areaName = (MortonRegion.Area)System.Enum.Parse(typeof(MortonRegion.Area), area);
+            morton = Npc("Morton");
+            morton.gameObject.AddComponent<Rigidbody2D>();
+            new GameObject("Exclamation").transform.SetParent(morton.transform, false);
+            quest = morton.gameObject.AddComponent<Event_QuestComplete>();
+            Say(morton, Line("Here?"), Do<MortonController_2D>(morton, ("finalQuestIcon", new GameObject("QuestIcon")), ("questCompleteEvent", quest),
+                ("covePlace", Chain(Line("A cove! I like it."))), ("spookyPlace", Chain(Line("Too spooky!")))),
+                Line("Thanks."), Line("Bye."), Line("..."), Line("Done."));
+        });
+        MessageBox box = morton.MessageBoxObject.GetComponent<MessageBox>();
+        Game.Run(0.5f);
+        Assert.True(morton.gameObject.activeSelf);
+
+        Press(KeyCode.Space);
+        Assert.Equal("Here?", Typed(box));
+        Press(KeyCode.Space);
+        Assert.Equal(said, Typed(box));
+        List<NPCMessage> lines = morton.GetDialogue();
+        Assert.Equal(area == "COVE" ? quest : null, lines[6].eventToPerform);
+        Assert.Equal(area != "COVE", lines[0].isEmpty && lines[6].isEmpty);
+        Assert.Equal("0/-0.35", ZPlayerPrefs.GetString("MortonSpot"));
+        Game.Run(0.3f);
+        Assert.Equal(2, ZPlayerPrefs.GetInt("MortonRoom"));
+        AssertNoErrors();
+    }
+}
