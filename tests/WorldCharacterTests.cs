@@ -47,4 +47,42 @@ public class WorldCharacterTests
         Assert.Equal(2, ZPlayerPrefs.GetInt("MortonRoom"));
         AssertNoErrors();
     }
+
+    // Rudy goes back for the junk: he walks up till the dog runs into him, then, asked again, runs off and comes back with
+    // the new junk pile, How to Blacksmith done.
+    [Fact]
+    public void RudyReturnsWithTheDogAndHowToBlacksmithIsDone()
+    {
+        NPC rudy = null;
+        GameObject sittingDog = null, newJunk = null;
+        Load(() =>
+        {
+            CollectableScene.Quests();
+            rudy = Npc("Rudy", new Vector3(-0.35f, 0f, 0f));
+            rudy.gameObject.AddComponent<Rigidbody2D>();
+            GameObject dog = Box2D("Dog", new Vector3(-0.35f, 0.6f, 0f), 0.3f, false, "Dog");
+            sittingDog = new GameObject("JunkDog");
+            sittingDog.SetActive(false);
+            newJunk = new GameObject("NewJunk");
+            newJunk.SetActive(false);
+            NPCMessage back = Do<RudyReturnController>(rudy, ("normalMoveSpeed", 2f), ("fastMoveSpeed", 4f), ("originalSittingDog", dog),
+                ("junkSittingDog", sittingDog), ("oldJunkPile", new GameObject("Junk")), ("oldJunkPile2", new GameObject("Junk2")), ("newJunkPile", newJunk),
+                ("anvil", new GameObject("Anvil", typeof(SpriteRenderer))));
+            Say(rudy, Line("I'll fetch it."), back, Line("Good dog!"), new NPCMessage { text = "", eventToPerform = back.eventToPerform }, Line("Done."));
+        });
+        MessageBox box = rudy.MessageBoxObject.GetComponent<MessageBox>();
+
+        Press(KeyCode.LeftArrow);
+        Press(KeyCode.Space);
+        Assert.Equal("I'll fetch it.", Typed(box));
+        Press(KeyCode.Space);
+        Assert.Equal("Good dog!", Typed(box));
+        Assert.True(sittingDog.activeSelf);
+        Press(KeyCode.Space);
+        Game.Run(2.5f);
+        Assert.Equal("Done.", Typed(box));
+        Assert.Equal(new Vector3(-0.35f, 0f, 0f), rudy.transform.position);
+        Assert.True(newJunk.activeSelf && QuestController.isCompleted(QuestName.HowToBlacksmith));
+        AssertNoErrors();
+    }
 }
