@@ -85,4 +85,42 @@ public class WorldCharacterTests
         Assert.True(newJunk.activeSelf && QuestController.isCompleted(QuestName.HowToBlacksmith));
         AssertNoErrors();
     }
+
+    // Scroobert, on his second chain, steps away from Gwandma's door and opens it; Phoney's door, talked to, opens and is saved.
+    [Fact]
+    public void ScroobertOpensGwandmasDoorAndPhoneysDoorIsSavedOpen()
+    {
+        NPC scroobert = null, phoneyDoor = null;
+        Door grandmaDoor = null;
+        BoxCollider2D entrance = null;
+        Load(() =>
+        {
+            CollectableScene.Quests();
+            grandmaDoor = Box2D("Gwandma Door", new Vector3(-2f, 0f, 0f), 0.5f, false).AddComponent<Door>();
+            grandmaDoor.gameObject.AddComponent<SpriteRenderer>();
+            scroobert = Npc("Scroobert");
+            NPCMessage away = Do<ScroobertController_2D>(scroobert, ("targetOffset", new Vector3(1f, 0f, 0f)), ("grandmaDoor", grandmaDoor.gameObject));
+            scroobert.gameObject.AddComponent<NPCDialougeCustomizer>().dialougeList = new List<NpcDialougeChain> { Chain(Line("No entry.")), Chain(Line("Go on in."), away, Line("Bye.")) };
+            phoneyDoor = Npc("Phoney Door", new Vector3(0.35f, 0f, 0f));
+            phoneyDoor.gameObject.AddComponent<Door>().locked = true;
+            entrance = Box2D("Entrance", new Vector3(0.35f, 0f, 0f), 0.3f, true).GetComponent<BoxCollider2D>();
+            entrance.enabled = false;
+            Say(phoneyDoor, Line("Click."), Do<PhoneyDoor>(phoneyDoor, ("solidCollider", phoneyDoor.GetComponent<BoxCollider2D>()), ("triggerCollider", entrance)));
+        }, () => ZPlayerPrefs.SetInt("Scroobert_DialougeID", 1));
+        Assert.True(grandmaDoor.locked);
+
+        Press(KeyCode.Space);
+        Assert.Equal("Go on in.", Typed(scroobert.MessageBoxObject.GetComponent<MessageBox>()));
+        Press(KeyCode.Space);
+        Game.Run(1f);
+        Assert.Equal(new[] { "Bye." }, ReadAll(scroobert.MessageBoxObject.GetComponent<MessageBox>()));
+        Assert.False(grandmaDoor.locked);
+        Assert.True(grandmaDoor.GetComponent<BoxCollider2D>().isTrigger);
+
+        Press(KeyCode.RightArrow);
+        Press(KeyCode.Space);
+        Assert.Equal(new[] { "Click." }, ReadAll(phoneyDoor.MessageBoxObject.GetComponent<MessageBox>()));
+        Assert.Equal((1, false, true, false), (ZPlayerPrefs.GetInt("PhoneyDoor"), phoneyDoor.GetComponent<Door>().locked, entrance.enabled, phoneyDoor.enabled));
+        AssertNoErrors();
+    }
 }
