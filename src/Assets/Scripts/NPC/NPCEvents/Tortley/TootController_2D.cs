@@ -8,12 +8,14 @@ public class TootController_2D : NPC_Event
 
     [SerializeField]
     public List<NPCMessage> finishedMessage;
+    private string amountTemplate;
 
 	// Use this for initialization
 	void Start ()
     {
         LocalizationManager.Localize(ref notFinished, 3, this.gameObject.name, "Not Finished");
         LocalizationManager.Localize(ref finishedMessage, 3, this.gameObject.name, "Finished");
+        amountTemplate = notFinished[0].text;
     }
 
     public override void DoEvent()
@@ -29,7 +31,7 @@ public class TootController_2D : NPC_Event
 
         if(needed > 0)
         {
-            notFinished[0].text = notFinished[0].text.Replace("[AMOUNT]", needed.ToString());
+            notFinished[0].text = amountTemplate.Replace("[AMOUNT]", needed.ToString());
             this.GetComponent<NPC>().AddDialouge(notFinished);
         }
 
