@@ -9,6 +9,7 @@ public class BeanController : NPC_Event
 	public override void DoEvent()
 	{
 		isMoving = true;
+		EndEvent();
 	}
 
 	// Update is called once per frame
