@@ -123,4 +123,31 @@ public class WorldCharacterTests
         Assert.Equal((1, false, true, false), (ZPlayerPrefs.GetInt("PhoneyDoor"), phoneyDoor.GetComponent<Door>().locked, entrance.enabled, phoneyDoor.enabled));
         AssertNoErrors();
     }
+
+    // The Snoodlewonker's jaw holds its dialogue while the player stands in it and goes on once the player has walked out.
+    [Fact]
+    public void TheJawWaitsTillThePlayerLeaves()
+    {
+        NPC snoodle = null;
+        GameObject jaw = null;
+        Load(() =>
+        {
+            snoodle = Npc("Snoodlewonker");
+            snoodle.ignoreFreeze = true;
+            jaw = Box2D("Jaw", Vector3.zero, 1f, true);
+            SnoodlewonkerJawWait wait = jaw.AddComponent<SnoodlewonkerJawWait>();
+            BootScene.Set(wait, "speakingNPC", snoodle);
+            Say(snoodle, Line("Get out!", 0.2f), new NPCMessage { text = "", eventToPerform = wait }, Line("Chomp."));
+        });
+        Body();
+        MessageBox box = snoodle.MessageBoxObject.GetComponent<MessageBox>();
+
+        AnimationEvent(snoodle, "StartDialougeFromAnimation");
+        Game.Run(1.5f);
+        Assert.True(snoodle.initiated && jaw != null && !Shown(box).text.Contains("Chomp"));
+        Hold(KeyCode.W, 0.4f);
+        Assert.Equal("Chomp.", Typed(box));
+        Assert.True(jaw == null);
+        AssertNoErrors();
+    }
 }
