@@ -345,7 +345,7 @@ public class DialogueEventTests
     }
 
     // The level fade (LevelFade) with its loading text, fade sound and ambience source, kept across loads.
-    static LevelFade LevelFader()
+    public static LevelFade LevelFader()
     {
         GameObject fadeObject = new GameObject("LevelFade", typeof(SpriteRenderer), typeof(Animator), typeof(AudioSource));
         TextMesh loading = Text("LoadingText", fadeObject.transform);

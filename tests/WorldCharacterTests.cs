@@ -150,4 +150,36 @@ public class WorldCharacterTests
         Assert.True(jaw == null);
         AssertNoErrors();
     }
+
+    // Crossing on the boat: the saved positions are dropped and, a second in, the dialogue child the save names speaks.
+    [Fact]
+    public void TheTraversalsSavedDialogueChildSpeaks()
+    {
+        NPC[] talks = new NPC[3];
+        Load(() =>
+        {
+            Camera.main.gameObject.AddComponent<AudioSource>();
+            DialogueEventTests.LevelFader();
+            GameObject boat = new GameObject("Boat", typeof(Animator));
+            TraversalController traversal = new GameObject("Traversal").AddComponent<TraversalController>();
+            for (int i = 0; i < 3; i++)
+            {
+                talks[i] = Npc("TraversalDialouge", new Vector3(5f, 5f, 0f));
+                talks[i].transform.SetParent(traversal.transform, false);
+                Say(talks[i], Line("Talk " + i + "."));
+            }
+            BootScene.Set(traversal, "boatObject", boat);
+            BootScene.Set(traversal, "music", Blank("Sea", 30f));
+        }, () =>
+        {
+            ZPlayerPrefs.SetInt("TraversalDialouge", 2);
+            ZPlayerPrefs.SetString("PlayerPosition", "3/3/0");
+        });
+        Assert.False(ZPlayerPrefs.HasKey("PlayerPosition"));
+
+        Game.Run(1.2f);
+        Assert.Equal(new[] { "Talk 2." }, ReadAll(talks[2].MessageBoxObject.GetComponent<MessageBox>()));
+        Assert.False(talks[0].initiated || talks[1].initiated);
+        AssertNoErrors();
+    }
 }
