@@ -182,4 +182,34 @@ public class WorldCharacterTests
         Assert.False(talks[0].initiated || talks[1].initiated);
         AssertNoErrors();
     }
+
+    // The shed's skull wall, its eyes used, is open: the player walks through it and the skulls move on to their next talks.
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void TheSkullWallOpensOnceItsEyesAreUsed(bool usedEyes)
+    {
+        NPCDialougeCustomizer left = null, right = null;
+        Load(() =>
+        {
+            GameObject wall = Box2D("Skull Wall", new Vector3(0f, -1f, 0f), 1f, false);
+            wall.AddComponent<SpriteRenderer>();
+            SkullWall_2D skulls = wall.AddComponent<SkullWall_2D>();
+            (left, right) = (Skull("Left Skull", -3f), Skull("Right Skull", 3f));
+            foreach (var f in new (string, object)[] { ("closedWallCollider", wall.GetComponent<BoxCollider2D>()), ("leftSkull", left), ("rightSkull", right) })
+                BootScene.Set(skulls, f.Item1, f.Item2);
+        }, () => { if (usedEyes) ZPlayerPrefs.SetInt("usedEyes", 1); });
+
+        Hold(KeyCode.S, 0.8f);
+        Assert.Equal(usedEyes, Player2D.player.transform.position.y < -1.5f);
+        Assert.Equal(usedEyes ? (1, 2) : (0, 0), (left.currentDialougeID, right.currentDialougeID));
+        AssertNoErrors();
+    }
+
+    static NPCDialougeCustomizer Skull(string name, float x)
+    {
+        NPCDialougeCustomizer chains = Npc(name, new Vector3(x, 0f, 0f)).gameObject.AddComponent<NPCDialougeCustomizer>();
+        chains.dialougeList = new List<NpcDialougeChain> { Chain(Line("Shut.")), Chain(Line("Eyes.")), Chain(Line("Teeth.")) };
+        return chains;
+    }
 }
