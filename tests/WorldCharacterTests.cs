@@ -212,4 +212,36 @@ public class WorldCharacterTests
         chains.dialougeList = new List<NpcDialougeChain> { Chain(Line("Shut.")), Chain(Line("Eyes.")), Chain(Line("Teeth.")) };
         return chains;
     }
+
+    // Walking into the chamber before its door was opened: the buddy's early line (naming the well once found), ChamberEarly
+    // saved; after the door's talk, nothing is said.
+    [Theory]
+    [InlineData(0, 0, "Too early.")]
+    [InlineData(1, 0, "Too early, like the well.")]
+    [InlineData(0, 1, null)]
+    public void EnteringTheChamberEarlySaysSoAndIsSaved(int discoveredWell, int doorTalk, string said)
+    {
+        NPC check = null;
+        GameObject chamber = null;
+        Load(() =>
+        {
+            chamber = new GameObject("Chamber");
+            chamber.SetActive(false);
+            check = Npc("Chamber Check", new Vector3(3f, 0f, 0f));
+            check.transform.SetParent(chamber.transform, true);
+            ChamberEarlyCheck early = check.gameObject.AddComponent<ChamberEarlyCheck>();
+            BootScene.Set(early, "earlyMsgNoWell", new List<NPCMessage> { Line("Too early.") });
+            BootScene.Set(early, "earlyMsgWithWell", new List<NPCMessage> { Line("Too early, like the well.") });
+        }, () =>
+        {
+            ZPlayerPrefs.SetInt("DiscoveredWell", discoveredWell);
+            ZPlayerPrefs.SetInt("Chamber Door_DialougeID", doorTalk);
+        });
+
+        chamber.SetActive(true);
+        Host.Step(Game.Frame);
+        Assert.Equal(said == null ? new string[0] : new[] { said }, ReadAll(check.MessageBoxObject.GetComponent<MessageBox>()));
+        Assert.Equal(said == null ? (0, 1) : (1, 2), (ZPlayerPrefs.GetInt("ChamberEarly"), ZPlayerPrefs.GetInt("Chamber Door_DialougeID")));
+        AssertNoErrors();
+    }
 }
