@@ -49,4 +49,29 @@ public class WorldDogTests
         path.SetTarget(new Vector2(3f, 3f));
         Assert.Equal(new Vector2(3f, 3f), path.GetTargetPath()[5]);
     }
+
+    // The fifth pet of the dog in a visit gets the buddy's line, once for the save.
+    [Fact]
+    public void TheFifthPetGetsTheBuddysLineOnce()
+    {
+        NPC dog = null, buddy = null;
+        Load(() =>
+        {
+            buddy = Npc("Buddy", new Vector3(4f, 0f, 0f));
+            Say(buddy, Line("You love that dog."));
+            dog = Npc("Dog");
+            Say(dog, Line("Woof."), Do<Event_PetDog>(dog, ("petBuddyNPC", buddy)));
+        });
+        MessageBox buddyBox = buddy.MessageBoxObject.GetComponent<MessageBox>();
+
+        for (int pet = 1; pet <= 6; pet++)
+        {
+            Press(KeyCode.Space);
+            Assert.Equal("Woof.", Typed(dog.MessageBoxObject.GetComponent<MessageBox>()));
+            Press(KeyCode.Space);
+            Assert.Equal(pet == 5 ? new[] { "You love that dog." } : new string[0], ReadAll(buddyBox));
+        }
+        Assert.Equal(1, ZPlayerPrefs.GetInt("PetBuddy"));
+        AssertNoErrors();
+    }
 }
