@@ -74,4 +74,32 @@ public class WorldDogTests
         Assert.Equal(1, ZPlayerPrefs.GetInt("PetBuddy"));
         AssertNoErrors();
     }
+
+    // In the bad place the dog runs off left and, once 10 units away, is gone; the dialogue then goes on.
+    [Fact]
+    public void InTheBadPlaceTheDogRunsOff()
+    {
+        NPC npc = null;
+        DogFollow dog = null;
+        Load(() =>
+        {
+            dog = Dog(new Vector3(-1f, 0f, 0f));
+            npc = Npc("Bad Place");
+            GameObject mark = new GameObject("DogMark");
+            mark.SetActive(false);
+            mark.transform.SetParent(npc.transform, false);
+            mark.transform.SetSiblingIndex(0);
+            Say(npc, Line("Hey!"), Do<BadPlaceDogEvent>(npc), Line("Gone."));
+        });
+        MessageBox box = npc.MessageBoxObject.GetComponent<MessageBox>();
+
+        Press(KeyCode.Space);
+        Assert.Equal("Hey!", Typed(box));
+        Press(KeyCode.Space);
+        Assert.Equal("Gone.", Typed(box));
+        Assert.False(dog.gameObject.activeSelf);
+        Assert.True(dog.transform.position.x < -10f);
+        Assert.True(npc.transform.GetChild(0).gameObject.activeSelf);
+        AssertNoErrors();
+    }
 }
