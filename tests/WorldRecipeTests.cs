@@ -76,4 +76,33 @@ public class WorldRecipeTests
         Assert.Equal(3, Menu.inventoryItems.Count);
         AssertNoErrors();
     }
+
+    // Bana, once Water Me is done, walks from node to node and, bumping into the player, says one of her bump lines.
+    [Fact]
+    public void BanaWalksHerNodesAndBumpsIntoThePlayer()
+    {
+        NPC bana = null;
+        Transform nodes = null;
+        Load(() =>
+        {
+            CollectableScene.Quests();
+            bana = Npc("Bana", new Vector3(3f, 1f, 0f));
+            nodes = new GameObject("Nodes").transform;
+            foreach (Vector3 at in new[] { new Vector3(3f, 0f, 0f), new Vector3(-3f, 0f, 0f) })
+                new GameObject("Node", typeof(BanaNode)).transform.position = at;
+            foreach (BanaNode node in Object.FindObjectsOfType<BanaNode>()) node.transform.SetParent(nodes, true);
+            bana.gameObject.AddComponent<NPCDialougeCustomizer>().dialougeList = new List<NpcDialougeChain> { Chain(Line("Oof!"), Line("")) };
+            BanaController_2D walk = bana.gameObject.AddComponent<BanaController_2D>();
+            foreach (var f in new (string, object)[] { ("nodeParent", nodes), ("moveSpeed", 2f), ("bumpResponses", new[] { "Watch it." }) })
+                BootScene.Set(walk, f.Item1, f.Item2);
+        }, () => ZPlayerPrefs.SetInt("WaterMe", 2));
+        MessageBox box = bana.MessageBoxObject.GetComponent<MessageBox>();
+
+        Game.Run(0.6f);
+        Assert.Equal(0f, bana.transform.position.y);
+        Assert.True(bana.transform.position.x < 3f);
+        Game.Run(1.2f);
+        Assert.Equal(new[] { "Oof!", "Watch it." }, ReadAll(box));
+        AssertNoErrors();
+    }
 }
