@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
@@ -243,5 +244,68 @@ public class WorldCharacterTests
         Assert.Equal(said == null ? new string[0] : new[] { said }, ReadAll(check.MessageBoxObject.GetComponent<MessageBox>()));
         Assert.Equal(said == null ? (0, 1) : (1, 2), (ZPlayerPrefs.GetInt("ChamberEarly"), ZPlayerPrefs.GetInt("Chamber Door_DialougeID")));
         AssertNoErrors();
+    }
+
+    // The shed's eyes open one after another, then the dialogue goes on with the inventory unlocked again.
+    [Fact]
+    public void TheShedsEyesOpenOneByOne()
+    {
+        NPC eyes = null;
+        Load(() =>
+        {
+            eyes = Npc("Shed Eyes");
+            eyes.MessageBoxObject.transform.SetParent(null, true);
+            for (int i = 0; i < 4; i++) Child("Eye", eyes.transform).SetActive(false);
+            Say(eyes, Line("Look."), Do<ShedEyesController>(eyes), Line("They see you."));
+        });
+        MessageBox box = eyes.MessageBoxObject.GetComponent<MessageBox>();
+        Player2DInventory.Inventory.locked = true;
+
+        Press(KeyCode.Space);
+        Assert.Equal("Look.", Typed(box));
+        Press(KeyCode.Space);
+        Game.Run(1f);
+        Assert.Equal(new[] { true, true, false, false }, Enumerable.Range(0, 4).Select(i => eyes.transform.GetChild(i).gameObject.activeSelf));
+        Assert.Equal("They see you.", Typed(box));
+        Assert.False(Player2DInventory.Inventory.locked);
+        Assert.True(eyes.transform.GetChild(3).gameObject.activeSelf);
+        AssertNoErrors();
+    }
+
+    static GameObject Child(string name, Transform parent)
+    {
+        GameObject g = new GameObject(name);
+        g.transform.SetParent(parent, false);
+        return g;
+    }
+
+    // The season the player named is laid over the world; in winter the trees turn wintry.
+    [Theory]
+    [InlineData("winter", "Winter")]
+    [InlineData("Autumn", "Fall")]
+    [InlineData("summer", null)]
+    public void TheSeasonNamedIsLaidOverTheWorld(string season, string shown)
+    {
+        SpriteRenderer tree = null;
+        Sprite snowy = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), new Vector2(0.5f, 0.5f), 1f);
+        Load(() =>
+        {
+            SeasonController seasons = new GameObject("Seasons").AddComponent<SeasonController>();
+            GameObject trees = new GameObject("Trees");
+            tree = Child("Tree", trees.transform).AddComponent<SpriteRenderer>();
+            foreach (var f in new (string, object)[] { ("winter", Overlay("Winter")), ("spring", Overlay("Spring")), ("fall", Overlay("Fall")),
+                ("winterSprite", snowy), ("changeableTreeParent", trees) })
+                BootScene.Set(seasons, f.Item1, f.Item2);
+        }, () => ZPlayerPrefs.SetString("Player_Season", season));
+
+        Assert.Equal(shown, new[] { "Winter", "Spring", "Fall" }.SingleOrDefault(n => GameObject.Find(n) != null));
+        Assert.Equal(season == "winter", tree.sprite == snowy);
+    }
+
+    static GameObject Overlay(string name)
+    {
+        GameObject g = new GameObject(name);
+        g.SetActive(false);
+        return g;
     }
 }
