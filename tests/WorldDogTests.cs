@@ -102,4 +102,34 @@ public class WorldDogTests
         Assert.True(npc.transform.GetChild(0).gameObject.activeSelf);
         AssertNoErrors();
     }
+
+    // The dog, called to the boat, walks to it through anything and boards: the boat's dog and the second dummy show.
+    [Fact]
+    public void TheDogBoardsTheBoat()
+    {
+        NPC boat = null;
+        DogFollow dog = null;
+        GameObject boatDog = null, dummy2 = null;
+        Load(() =>
+        {
+            dog = Dog(new Vector3(2f, -2f, 0f));
+            dog.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(0.3f, 0.3f);
+            dog.gameObject.AddComponent<Rigidbody2D>();
+            boat = Npc("Boat", new Vector3(3f, -2f, 0f));
+            boatDog = new GameObject("BoatDog", typeof(Animator));
+            dummy2 = new GameObject("Dummy2");
+            dummy2.SetActive(false);
+            Say(boat, Line("Hop in!"), Do<Event_DogBoat>(boat, ("d", dog), ("boatDog", boatDog), ("Dog", dog.gameObject), ("playerDummy1", new GameObject("Dummy1")),
+                ("playerDummy2", dummy2), ("actualDog", dog.gameObject)), Line("All aboard."));
+        });
+        MessageBox box = boat.MessageBoxObject.GetComponent<MessageBox>();
+
+        AnimationEvent(boat, "StartDialougeFromAnimation");
+        Assert.Equal("Hop in!", Typed(box));
+        Press(KeyCode.Return);
+        Game.Run(2f);
+        Assert.Equal("All aboard.", Typed(box));
+        Assert.Equal((false, true, true), (dog.gameObject.activeSelf, boatDog.activeSelf, dummy2.activeSelf));
+        AssertNoErrors();
+    }
 }
