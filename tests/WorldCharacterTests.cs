@@ -308,4 +308,46 @@ public class WorldCharacterTests
         g.SetActive(false);
         return g;
     }
+
+    // Characters shown by the quests' state: Sa after Band Aid, Treever during Bird Watching, Skewer once Shady began; Phoney
+    // rings with its quest icon up till Special Delivery starts; France, petted during Good Boy, talks her petting chain.
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void QuestGatedCharactersFollowTheQuests(bool progressed)
+    {
+        GameObject sa = null, skewer = null;
+        NPC treever = null, phoney = null, france = null;
+        Load(() =>
+        {
+            CollectableScene.Quests();
+            sa = new GameObject("Sa", typeof(Sa_Controller));
+            treever = Npc("Treever", new Vector3(5f, 0f, 0f));
+            treever.enabled = false;
+            treever.gameObject.AddComponent<TreeverController_2D>();
+            skewer = Npc("Skewer", new Vector3(-5f, 0f, 0f)).gameObject;
+            skewer.AddComponent<SkewerController_2D>();
+            phoney = Npc("Phoney", new Vector3(5f, 5f, 0f));
+            Child("Cord", phoney.transform);
+            Child("QuestIcon", phoney.transform).AddComponent<SpriteRenderer>().gameObject.AddComponent<QuestIconController>();
+            phoney.gameObject.AddComponent<PhoneyController_2D>();
+            france = Npc("France");
+            france.gameObject.AddComponent<NPCDialougeCustomizer>().dialougeList = new List<NpcDialougeChain> { Chain(Line("Woof.")), Chain(Line("Woof.")),
+                Chain(Line("Woof.")), Chain(Line("*happy panting*")) };
+            france.gameObject.AddComponent<FranceController_2D>();
+        }, () =>
+        {
+            if (!progressed) return;
+            foreach (string quest in new[] { "BirdWatching", "SpecialDelivery", "Shady", "GoodBoy" }) ZPlayerPrefs.SetInt(quest, 1);
+            ZPlayerPrefs.SetInt("BandAid", 2);
+        });
+        Game.Run(0.2f);
+
+        Assert.Equal(progressed, sa.activeSelf && treever.enabled && skewer.activeSelf);
+        Assert.Equal(!progressed, Holds(phoney.GetComponent<Animator>(), "phoney_ring"));
+        Assert.Equal(!progressed, phoney.transform.GetChild(2).GetComponent<SpriteRenderer>().enabled);
+        AnimationEvent(france.GetComponent<FranceController_2D>(), "Pet");
+        Assert.Equal(progressed ? new[] { "*happy panting*" } : new string[0], ReadAll(france.MessageBoxObject.GetComponent<MessageBox>()));
+        AssertNoErrors();
+    }
 }
