@@ -64,4 +64,29 @@ public class WorldTonicTests
         Assert.Equal(new[] { "Tonic?", "Find 1 more." }, ReadAll(tootBox));
         AssertNoErrors();
     }
+
+    // Tortley, come near, calls out, asks for the shovel the player lacks and runs off till he is out of sight.
+    [Fact]
+    public void TortleyCallsOutAsksForAShovelAndRunsOff()
+    {
+        NPC tortley = null;
+        Load(() =>
+        {
+            tortley = Npc("Tortley", new Vector3(0f, -1.5f, 0f));
+            Say(tortley, Line("Hey!"), Do<TortleyShovelCheck>(tortley, ("shovelMessages", new List<NPCMessage> { Line("Got a shovel?") })),
+                Do<IntroTortleyController>(tortley, ("activationDistance", 2f), ("moveSpeed", 3f)), Line("Bye!"));
+        });
+        MessageBox box = tortley.MessageBoxObject.GetComponent<MessageBox>();
+
+        Host.Step(Game.Frame);
+        Assert.Equal("Hey!", Typed(box));
+        Press(KeyCode.Space);
+        Assert.Equal("Got a shovel?", Typed(box));
+        Press(KeyCode.Space);
+        Assert.Equal("Bye!", Typed(box));
+        Game.Run(2f);
+        Assert.True(tortley == null);
+        Assert.False(Open(box) || Player2D.player.Frozen());
+        AssertNoErrors();
+    }
 }
