@@ -350,4 +350,35 @@ public class WorldCharacterTests
         Assert.Equal(progressed ? new[] { "*happy panting*" } : new string[0], ReadAll(france.MessageBoxObject.GetComponent<MessageBox>()));
         AssertNoErrors();
     }
+
+    // The Snoodlewonker shoots out: its body slides off to the left and is gone past its mark, music regions stop fading;
+    // its eye keeps turned to the player, its pupil upright.
+    [Fact]
+    public void TheSnoodlewonkersBodySlidesOffAndItsEyeTracksThePlayer()
+    {
+        GameObject body = null, eye = null;
+        Load(() =>
+        {
+            body = new GameObject("Body", typeof(AudioSource));
+            body.SetActive(false);
+            foreach (var f in new (string, object)[] { ("moveSpeed", 10f), ("destroyXPosition", -5f), ("snoodleSound", Blank("Boom")), ("snoodleMusic", Blank("Snoodle")) })
+                BootScene.Set(body.AddComponent<Snoodlewonker_Reveal>(), f.Item1, f.Item2);
+            eye = new GameObject("Eye", typeof(Snoodlewonker_EyeController));
+            eye.transform.position = new Vector3(0f, 3f, 0f);
+            Child("Pupil", eye.transform);
+        });
+
+        body.SetActive(true);
+        Game.Run(0.3f);
+        Assert.True(body != null && body.transform.position.x < -2f);
+        Game.Run(0.3f);
+        Assert.True(body == null);
+        Assert.False(MusicRegion.canFade);
+        Assert.Equal(180f, eye.transform.rotation.eulerAngles.z, 1);
+        Player2D.player.transform.position = new Vector3(3f, 3f, 0f);
+        Host.Step(Game.Frame);
+        Assert.Equal(0f, eye.transform.GetChild(0).eulerAngles.z, 1);
+        Assert.Equal(270f, eye.transform.rotation.eulerAngles.z, 1);
+        AssertNoErrors();
+    }
 }
