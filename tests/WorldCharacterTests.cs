@@ -381,4 +381,43 @@ public class WorldCharacterTests
         Assert.Equal(270f, eye.transform.rotation.eulerAngles.z, 1);
         AssertNoErrors();
     }
+
+    // Rudy leads the way down his path: left behind, he calls the player to come back and waits; followed, he walks on to
+    // the end and says he has arrived.
+    [Fact]
+    public void RudyLeadsTheWayAndCallsThePlayerBack()
+    {
+        NPC rudy = null;
+        Load(() =>
+        {
+            CollectableScene.Pause();
+            rudy = Npc("Rudy");
+            Child("HeadBox", rudy.transform);
+            Child("Exclamation", rudy.transform);
+            rudy.gameObject.AddComponent<NPCIdleController>();
+            Transform path = new GameObject("Path").transform;
+            foreach (float y in new[] { -3f, -4f })
+                Child("Node", path).AddComponent<RudyPathNode>().transform.position = new Vector3(0f, y, 0f);
+            NPCMessage walk = Do<RudyController_2D>(rudy, ("rightPathPointsParent", path), ("leftPathPointsParent", path), ("walkSpeed", 2f), ("isMainWalk", true),
+                ("maxPlayerDistance", 2f), ("headMessageBox", rudy.transform.GetChild(1).gameObject));
+            RudyController_2D controller = (RudyController_2D)walk.eventToPerform;
+            controller.walkingMessages = new List<NpcDialougeChain>();
+            controller.comeBackMessages = new List<NpcDialougeChain> { Chain(Line("Keep up!")) };
+            controller.inWayMessages = new List<NpcDialougeChain> { Chain(Line("Move!")) };
+            controller.arrivalMessages = new List<NpcDialougeChain> { Chain(Line("Here we are.")) };
+            rudy.gameObject.AddComponent<NPCDialougeCustomizer>().dialougeList = new List<NpcDialougeChain> { Chain(Line("Follow me."), walk) };
+        });
+        MessageBox box = rudy.MessageBoxObject.GetComponent<MessageBox>();
+
+        Press(KeyCode.Space);
+        Assert.Equal(new[] { "Follow me." }, ReadAll(box));
+        Game.Run(1.5f);
+        Assert.Equal(new[] { "Keep up!" }, ReadAll(box));
+        Assert.InRange(rudy.transform.position.y, -3f, -2f);
+        Hold(KeyCode.S, 1.2f);
+        Game.Run(0.5f);
+        Assert.Equal(new[] { "Here we are." }, ReadAll(box));
+        Assert.Equal(-4f, rudy.transform.position.y, 2);
+        AssertNoErrors();
+    }
 }
