@@ -420,4 +420,52 @@ public class WorldCharacterTests
         Assert.Equal(-4f, rudy.transform.position.y, 2);
         AssertNoErrors();
     }
+
+    // The bedroom TV comes on when used; used again, it has still nothing on.
+    [Fact]
+    public void TheBedroomTvComesOnWithNothingOn()
+    {
+        NPC tv = null;
+        Load(() =>
+        {
+            tv = Npc("TV");
+            Say(tv, Do<Bedroom_TV>(tv), Line("It flickers on."), Line("Just static."), Line("Hm."));
+        });
+        MessageBox box = tv.MessageBoxObject.GetComponent<MessageBox>();
+
+        Press(KeyCode.Space);
+        Assert.Equal(new[] { "It flickers on.", "Just static.", "Hm." }, ReadAll(box));
+        Assert.True(Holds(tv.GetComponent<Animator>(), "On"));
+        Press(KeyCode.Space);
+        Assert.Equal(new[] { "Still nothing.", "Hm." }, ReadAll(box));
+        AssertNoErrors();
+    }
+
+    // Breakfast on the table in the player's colour, the buddy's name on its line; gone once taken.
+    [Theory]
+    [InlineData("blue", false, true)]
+    [InlineData("pink", true, false)]
+    public void BreakfastIsInThePlayersColourTillTaken(string colour, bool taken, bool shown)
+    {
+        SpriteRenderer breakfast = null;
+        NPCDialougeCustomizer table = null;
+        Color[] colours = Enumerable.Range(0, 7).Select(i => new Color(i / 7f, 0f, 0f, 1f)).ToArray();
+        Load(() =>
+        {
+            NPC npc = Npc("Table", new Vector3(3f, 0f, 0f));
+            table = npc.gameObject.AddComponent<NPCDialougeCustomizer>();
+            table.dialougeList = new List<NpcDialougeChain> { Chain(Line("Breakfast!"), Line(""), Line(""), Line("")) };
+            breakfast = Child("Breakfast", npc.transform).AddComponent<SpriteRenderer>();
+            BootScene.Set(breakfast.gameObject.AddComponent<Event_Breakfast>(), "possibleColors", colours);
+        }, () =>
+        {
+            ZPlayerPrefs.SetString("Player_Color", colour);
+            ZPlayerPrefs.SetString("Buddy_Name", "Pal");
+            if (taken) ZPlayerPrefs.SetInt("TookBreakfast", 1);
+        });
+
+        Assert.Equal("PAL'S BREAKFAST added to inventory", table.dialougeList[0].dialogue[3].text);
+        Assert.Equal(shown, breakfast.enabled);
+        if (shown) Assert.Equal(colours[1], breakfast.color);
+    }
 }
