@@ -183,4 +183,29 @@ public class WorldTests
         Assert.Equal(0f, ambience.volume);
         AssertNoErrors();
     }
+
+    // Faded into a room whose camera follows, the camera keeps on the walking player; RoomID is saved.
+    [Fact]
+    public void InAFollowingRoomTheCameraKeepsOnThePlayer()
+    {
+        GameObject fade = null, field = null;
+        Load(() =>
+        {
+            field = new GameObject("Field");
+            field.SetActive(false);
+            field.AddComponent<CameraController>().roomID = 7;
+            fade = new GameObject("SceneFade", typeof(Animator), typeof(SceneFade));
+        });
+        Camera.main.GetComponent<Camera2D>().enabled = false;
+
+        fade.GetComponent<SceneFade>().SetupTransition(null, field, new Vector3(1f, 1f, 0f), false);
+        AnimationEvent(fade.GetComponent<SceneFade>(), "UpdateObjects");
+        AnimationEvent(fade.GetComponent<SceneFade>(), "hideSelf");
+        Game.Run(0.5f);
+        Hold(KeyCode.D, 0.4f);
+        Assert.Equal(7, ZPlayerPrefs.GetInt("RoomID"));
+        Assert.True(Player2D.player.transform.position.x > 1.5f);
+        Assert.Equal((Vector2)Player2D.player.transform.position, (Vector2)Camera.main.transform.position);
+        AssertNoErrors();
+    }
 }
