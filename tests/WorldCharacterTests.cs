@@ -468,4 +468,28 @@ public class WorldCharacterTests
         Assert.Equal(shown, breakfast.enabled);
         if (shown) Assert.Equal(colours[1], breakfast.color);
     }
+
+    // The boat arrives: a second in, its arrival talk; leaving it puts the player ashore, shown and free to walk.
+    [Fact]
+    public void TheBoatArrivesAndThePlayerGetsOff()
+    {
+        NPC boat = null;
+        GameObject shadow = null;
+        Load(() =>
+        {
+            shadow = Child("Shadow", GameObject.Find("Player").transform);
+            shadow.SetActive(false);
+            boat = Npc("Boat", new Vector3(0f, 3f, 0f));
+            boat.gameObject.AddComponent<Boat>();
+            Say(boat, Line("Land ho!"), Do<Event_LeaveBoat>(boat, ("newPos", new Vector3(2f, 2f, 0f))), Line("Off you get."));
+        });
+        Player2D.player.enabled = false;
+        MessageBox box = boat.MessageBoxObject.GetComponent<MessageBox>();
+
+        Game.Run(1.1f);
+        Assert.Equal(new[] { "Land ho!", "Off you get." }, ReadAll(box));
+        Assert.Equal(new Vector3(2f, 2f, 0f), Player2D.player.transform.position);
+        Assert.True(Player2D.player.enabled && shadow.activeSelf);
+        AssertNoErrors();
+    }
 }
