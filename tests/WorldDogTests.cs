@@ -132,4 +132,39 @@ public class WorldDogTests
         Assert.Equal((false, true, true), (dog.gameObject.activeSelf, boatDog.activeSelf, dummy2.activeSelf));
         AssertNoErrors();
     }
+
+    // In the left tunnel the paddle hums louder the nearer the player comes; the sleeping dog there shows, barking, once the
+    // paddle is held and the player has moved off.
+    [Fact]
+    public void ThePaddleHumsNearerAndTheDogShowsOnceItIsHeld()
+    {
+        AudioSource hum = null;
+        DogFollow dog = null;
+        Load(() =>
+        {
+            WorldScene.Darkness();
+            dog = Dog(new Vector3(2f, 0f, 0f));
+            dog.enabled = false;
+            dog.GetComponent<SpriteRenderer>().enabled = false;
+            dog.gameObject.AddComponent<BoxCollider2D>().enabled = false;
+            BootScene.Set(dog.gameObject.AddComponent<Dog_CaveActivation>(), "activationDistance", 1.5f);
+            hum = new GameObject("LeftTunnel").AddComponent<AudioSource>();
+            GameObject paddle = new GameObject("Paddle");
+            new GameObject("Glow").transform.SetParent(paddle.transform, false);
+            LeftTunnelController tunnel = hum.gameObject.AddComponent<LeftTunnelController>();
+            foreach (var f in new (string, object)[] { ("dog", dog.gameObject), ("minXPos", -5f), ("invisibleWall", new GameObject("Wall")), ("paddle_HasVisitedBoat", new GameObject("Paddle2")),
+                ("paddle_HasNotVisitedBoat", paddle), ("buddyDarknessTrigger", new GameObject("DarkTalk")), ("buddyWarningTrigger", new GameObject("WarnTalk")) })
+                BootScene.Set(tunnel, f.Item1, f.Item2);
+        });
+        Game.Run(0.2f);
+        float far = hum.volume;
+
+        Hold(KeyCode.A, 0.4f);
+        Assert.True(hum.volume > far + 0.03f, far + " " + hum.volume);
+        Assert.False(dog.enabled);
+        Menu.inventoryItems.Add(Item("Paddle", ItemDictionary.item.paddle));
+        Host.Step(Game.Frame);
+        Assert.True(dog.enabled && dog.GetComponent<SpriteRenderer>().enabled && dog.GetComponent<AudioSource>().isPlaying);
+        AssertNoErrors();
+    }
 }
