@@ -492,4 +492,51 @@ public class WorldCharacterTests
         Assert.True(Player2D.player.enabled && shadow.activeSelf);
         AssertNoErrors();
     }
+
+    // The bad place's 19th line is its cipher (the plea with the player's name, shifted by 12, in binary) three times; the
+    // scene's animation reaches the arm out and expands it a piece at a time.
+    [Fact]
+    public void TheBadPlaceSpeaksItsCipherAndItsArmReaches()
+    {
+        NPC place = null;
+        GameObject arm = null;
+        Load(() =>
+        {
+            place = Npc("Bad Place");
+            place.gameObject.AddComponent<AudioSource>();
+            for (int i = 1; i <= 5; i++) Child("Part" + i, place.transform).SetActive(false);
+            place.transform.GetChild(5).gameObject.AddComponent<Animator>();
+            Say(place, Enumerable.Range(0, 19).Select(i => Line("...")).ToArray());
+            arm = Child("Arm", null);
+            arm.SetActive(false);
+            GameObject piece = Child("Piece", arm.transform);
+            piece.AddComponent<SpriteRenderer>();
+            Child("Joint", piece.transform);
+            GameObject hand = new GameObject("Hand", typeof(SpriteRenderer), typeof(AudioSource));
+            GameObject armPiece = Host.Prefab(() => new GameObject("ArmPiece", typeof(SpriteRenderer)));
+            ColorChanger colours = new GameObject("Colours").AddComponent<ColorChanger>();
+            (colours.textColors, colours.cam) = (Enumerable.Range(0, 7).Select(i => new Color(0f, i / 7f, 0f, 1f)).ToArray(), Camera.main);
+            BadPlaceController_3 controller = place.gameObject.AddComponent<BadPlaceController_3>();
+            foreach (var f in new (string, object)[] { ("armPiece", armPiece), ("hand", hand), ("armParent", arm), ("colorWall", new GameObject("Wall", typeof(SpriteRenderer))),
+                ("startRoom", new GameObject("StartRoom")), ("grabTrigger", Npc("Grab", new Vector3(9f, 9f, 0f))) })
+                BootScene.Set(controller, f.Item1, f.Item2);
+        }, () =>
+        {
+            ZPlayerPrefs.SetString("Player_Name", "Rob");
+            ZPlayerPrefs.SetString("Player_Color", "green");
+        });
+        BadPlaceController_3 controller = place.GetComponent<BadPlaceController_3>();
+
+        string cipher = place.GetDialogue()[18].text;
+        Assert.StartsWith("1010001 1000101 1000110 11000001 100000 1000100 1000001 1001110 ", cipher);
+        Assert.Equal(3, cipher.Split(new[] { cipher.Substring(0, 40) }, System.StringSplitOptions.None).Length - 1);
+        Assert.True(Player2DInventory.Inventory.locked);
+        Assert.Equal(new Color(0f, 2 / 7f, 0f, 1f), GameObject.Find("Wall").GetComponent<SpriteRenderer>().color);
+        AnimationEvent(controller, "Reach");
+        controller.Expand();
+        controller.Expand(BadPlaceController_3.handDir.UP);
+        Assert.True(arm.activeSelf && place.transform.GetChild(5).gameObject.activeSelf);
+        Assert.Equal((3, 2), (arm.transform.childCount, BadPlaceController_3.expandCount));
+        AssertNoErrors();
+    }
 }
