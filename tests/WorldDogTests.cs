@@ -167,4 +167,28 @@ public class WorldDogTests
         Assert.True(dog.enabled && dog.GetComponent<SpriteRenderer>().enabled && dog.GetComponent<AudioSource>().isPlaying);
         AssertNoErrors();
     }
+
+    // In the tunnel the dog, after its wait, trots after the player along the tunnel, staying a little behind.
+    [Fact]
+    public void InTheTunnelTheDogTrotsBehindThePlayer()
+    {
+        NPC dog = null;
+        Load(() =>
+        {
+            dog = Npc("TunnelDog", new Vector3(-1f, -1f, 0f));
+            dog.enabled = false;
+            DogFollowTunnel trot = dog.gameObject.AddComponent<DogFollowTunnel>();
+            foreach (var f in new (string, object)[] { ("moveSpeed", 3f), ("waitTime", 0.5f), ("xDistance", 1f) }) BootScene.Set(trot, f.Item1, f.Item2);
+        });
+
+        Hold(KeyCode.D, 0.4f);
+        Assert.Equal(-1f, dog.transform.position.x);
+        Game.Run(0.2f);
+        Assert.True(dog.enabled);
+        Hold(KeyCode.D, 0.6f);
+        Game.Run(1f);
+        Assert.Equal(Player2D.player.transform.position.x - 1f, dog.transform.position.x, 1);
+        Assert.True(Holds(dog.GetComponent<Animator>(), "Sit_Right"));
+        AssertNoErrors();
+    }
 }
