@@ -255,7 +255,7 @@ public class WorldCharacterTests
         {
             eyes = Npc("Shed Eyes");
             eyes.MessageBoxObject.transform.SetParent(null, true);
-            for (int i = 0; i < 4; i++) Child("Eye", eyes.transform).SetActive(false);
+            for (int i = 0; i < 4; i++) EndingScene.Child("Eye", eyes.transform, false);
             Say(eyes, Line("Look."), Do<ShedEyesController>(eyes), Line("They see you."));
         });
         MessageBox box = eyes.MessageBoxObject.GetComponent<MessageBox>();
@@ -272,13 +272,6 @@ public class WorldCharacterTests
         AssertNoErrors();
     }
 
-    static GameObject Child(string name, Transform parent)
-    {
-        GameObject g = new GameObject(name);
-        g.transform.SetParent(parent, false);
-        return g;
-    }
-
     // The season the player named is laid over the world; in winter the trees turn wintry.
     [Theory]
     [InlineData("winter", "Winter")]
@@ -292,8 +285,8 @@ public class WorldCharacterTests
         {
             SeasonController seasons = new GameObject("Seasons").AddComponent<SeasonController>();
             GameObject trees = new GameObject("Trees");
-            tree = Child("Tree", trees.transform).AddComponent<SpriteRenderer>();
-            foreach (var f in new (string, object)[] { ("winter", Overlay("Winter")), ("spring", Overlay("Spring")), ("fall", Overlay("Fall")),
+            tree = EndingScene.Child("Tree", trees.transform).AddComponent<SpriteRenderer>();
+            foreach (var f in new (string, object)[] { ("winter", EndingScene.Child("Winter", null, false)), ("spring", EndingScene.Child("Spring", null, false)), ("fall", EndingScene.Child("Fall", null, false)),
                 ("winterSprite", snowy), ("changeableTreeParent", trees) })
                 BootScene.Set(seasons, f.Item1, f.Item2);
         }, () => ZPlayerPrefs.SetString("Player_Season", season));
@@ -302,12 +295,6 @@ public class WorldCharacterTests
         Assert.Equal(season == "winter", tree.sprite == snowy);
     }
 
-    static GameObject Overlay(string name)
-    {
-        GameObject g = new GameObject(name);
-        g.SetActive(false);
-        return g;
-    }
 
     // Characters shown by the quests' state: Sa after Band Aid, Treever during Bird Watching, Skewer once Shady began; Phoney
     // rings with its quest icon up till Special Delivery starts; France, petted during Good Boy, talks her petting chain.
@@ -328,8 +315,8 @@ public class WorldCharacterTests
             skewer = Npc("Skewer", new Vector3(-5f, 0f, 0f)).gameObject;
             skewer.AddComponent<SkewerController_2D>();
             phoney = Npc("Phoney", new Vector3(5f, 5f, 0f));
-            Child("Cord", phoney.transform);
-            Child("QuestIcon", phoney.transform).AddComponent<SpriteRenderer>().gameObject.AddComponent<QuestIconController>();
+            EndingScene.Child("Cord", phoney.transform);
+            EndingScene.Child("QuestIcon", phoney.transform).AddComponent<SpriteRenderer>().gameObject.AddComponent<QuestIconController>();
             phoney.gameObject.AddComponent<PhoneyController_2D>();
             france = Npc("France");
             france.gameObject.AddComponent<NPCDialougeCustomizer>().dialougeList = new List<NpcDialougeChain> { Chain(Line("Woof.")), Chain(Line("Woof.")),
@@ -365,7 +352,7 @@ public class WorldCharacterTests
                 BootScene.Set(body.AddComponent<Snoodlewonker_Reveal>(), f.Item1, f.Item2);
             eye = new GameObject("Eye", typeof(Snoodlewonker_EyeController));
             eye.transform.position = new Vector3(0f, 3f, 0f);
-            Child("Pupil", eye.transform);
+            EndingScene.Child("Pupil", eye.transform);
         });
 
         body.SetActive(true);
@@ -392,12 +379,12 @@ public class WorldCharacterTests
         {
             CollectableScene.Pause();
             rudy = Npc("Rudy");
-            Child("HeadBox", rudy.transform);
-            Child("Exclamation", rudy.transform);
+            EndingScene.Child("HeadBox", rudy.transform);
+            EndingScene.Child("Exclamation", rudy.transform);
             rudy.gameObject.AddComponent<NPCIdleController>();
             Transform path = new GameObject("Path").transform;
             foreach (float y in new[] { -3f, -4f })
-                Child("Node", path).AddComponent<RudyPathNode>().transform.position = new Vector3(0f, y, 0f);
+                EndingScene.Child("Node", path).AddComponent<RudyPathNode>().transform.position = new Vector3(0f, y, 0f);
             NPCMessage walk = Do<RudyController_2D>(rudy, ("rightPathPointsParent", path), ("leftPathPointsParent", path), ("walkSpeed", 2f), ("isMainWalk", true),
                 ("maxPlayerDistance", 2f), ("headMessageBox", rudy.transform.GetChild(1).gameObject));
             RudyController_2D controller = (RudyController_2D)walk.eventToPerform;
@@ -455,7 +442,7 @@ public class WorldCharacterTests
             NPC npc = Npc("Table", new Vector3(3f, 0f, 0f));
             table = npc.gameObject.AddComponent<NPCDialougeCustomizer>();
             table.dialougeList = new List<NpcDialougeChain> { Chain(Line("Breakfast!"), Line(""), Line(""), Line("")) };
-            breakfast = Child("Breakfast", npc.transform).AddComponent<SpriteRenderer>();
+            breakfast = EndingScene.Child("Breakfast", npc.transform).AddComponent<SpriteRenderer>();
             BootScene.Set(breakfast.gameObject.AddComponent<Event_Breakfast>(), "possibleColors", colours);
         }, () =>
         {
@@ -477,8 +464,7 @@ public class WorldCharacterTests
         GameObject shadow = null;
         Load(() =>
         {
-            shadow = Child("Shadow", GameObject.Find("Player").transform);
-            shadow.SetActive(false);
+            shadow = EndingScene.Child("Shadow", GameObject.Find("Player").transform, false);
             boat = Npc("Boat", new Vector3(0f, 3f, 0f));
             boat.gameObject.AddComponent<Boat>();
             Say(boat, Line("Land ho!"), Do<Event_LeaveBoat>(boat, ("newPos", new Vector3(2f, 2f, 0f))), Line("Off you get."));
@@ -504,14 +490,13 @@ public class WorldCharacterTests
         {
             place = Npc("Bad Place");
             place.gameObject.AddComponent<AudioSource>();
-            for (int i = 1; i <= 5; i++) Child("Part" + i, place.transform).SetActive(false);
+            for (int i = 1; i <= 5; i++) EndingScene.Child("Part" + i, place.transform, false);
             place.transform.GetChild(5).gameObject.AddComponent<Animator>();
             Say(place, Enumerable.Range(0, 19).Select(i => Line("...")).ToArray());
-            arm = Child("Arm", null);
-            arm.SetActive(false);
-            GameObject piece = Child("Piece", arm.transform);
+            arm = EndingScene.Child("Arm", null, false);
+            GameObject piece = EndingScene.Child("Piece", arm.transform);
             piece.AddComponent<SpriteRenderer>();
-            Child("Joint", piece.transform);
+            EndingScene.Child("Joint", piece.transform);
             GameObject hand = new GameObject("Hand", typeof(SpriteRenderer), typeof(AudioSource));
             GameObject armPiece = Host.Prefab(() => new GameObject("ArmPiece", typeof(SpriteRenderer)));
             ColorChanger colours = new GameObject("Colours").AddComponent<ColorChanger>();

@@ -142,7 +142,7 @@ public class WorldDogTests
         DogFollow dog = null;
         Load(() =>
         {
-            WorldScene.Darkness();
+            Darkness();
             dog = Dog(new Vector3(2f, 0f, 0f));
             dog.enabled = false;
             dog.GetComponent<SpriteRenderer>().enabled = false;
