@@ -524,4 +524,56 @@ public class WorldCharacterTests
         Assert.Equal((3, 2), (arm.transform.childCount, BadPlaceController_3.expandCount));
         AssertNoErrors();
     }
+
+    // Skewer, once Shady began, says his piece and walks off to his hiding place, no longer to be talked to.
+    [Fact]
+    public void SkewerWalksOffToHide()
+    {
+        NPC skewer = null;
+        Load(() =>
+        {
+            CollectableScene.Quests();
+            skewer = Npc("Skewer");
+            Say(skewer, Line("Gotta go."), Do<SkewerController_2D>(skewer, ("hidePosition", new Vector3(0f, -3f, 0f)), ("moveSpeed", 4f)), Line("Later!"));
+        }, () => ZPlayerPrefs.SetInt("Shady", 1));
+        MessageBox box = skewer.MessageBoxObject.GetComponent<MessageBox>();
+
+        Press(KeyCode.Space);
+        Assert.Equal("Gotta go.", Typed(box));
+        Press(KeyCode.Space);
+        Assert.Equal("Later!", Typed(box));
+        Assert.Equal(new Vector3(0f, -3f, 0f), skewer.transform.localPosition);
+        Assert.True(skewer.locked && !skewer.GetComponent<BoxCollider2D>().enabled);
+        AssertNoErrors();
+    }
+
+    // Dundee fishing: the first bubbles show once Fish It Out began and move on bubble by bubble; he answers by whether the
+    // player has the hand, calling the player himself once it is held.
+    [Theory]
+    [InlineData(false, "No hand, no help.")]
+    [InlineData(true, "A hand! Pull!")]
+    public void DundeesBubblesMoveOnAndHeAnswersByTheHand(bool hand, string said)
+    {
+        NPC dundee = null;
+        GameObject[] bubbles = null;
+        Load(() =>
+        {
+            CollectableScene.Quests();
+            dundee = Npc("Dundee");
+            bubbles = new[] { EndingScene.Child("Bubbles1", null, false), EndingScene.Child("Bubbles2", null, false) };
+            Say(dundee, Line("Blub."), Do<DundeeController2D>(dundee, ("hasHandDialouge", new List<NPCMessage> { Line("A hand! Pull!") }),
+                ("noHandDialouge", new List<NPCMessage> { Line("No hand, no help.") }), ("fishingBubbles", bubbles), ("lockTrigger", new GameObject("Lock"))));
+            if (hand) Menu.inventoryItems.Add(Item("Hand", ItemDictionary.item.hand));
+        }, () => ZPlayerPrefs.SetInt("FishItOut", 1));
+
+        Assert.Equal((true, false), (bubbles[0].activeSelf, bubbles[1].activeSelf));
+        DundeeController2D.dundee.NextBubbles();
+        Assert.Equal((false, true), (bubbles[0].activeSelf, bubbles[1].activeSelf));
+        MessageBox box = dundee.MessageBoxObject.GetComponent<MessageBox>();
+        if (!hand) Press(KeyCode.Space);
+        Assert.Equal("Blub.", Typed(box));
+        Press(KeyCode.Space);
+        Assert.Equal(said, Typed(box));
+        AssertNoErrors();
+    }
 }
