@@ -12,6 +12,7 @@ public class Move_Friendo_PaladinsMight : FriendlyEncounterMove
         healthTarget.gameObject.SetActive(true);
         healthTarget.GetComponent<PaladinsMight_HealthTarget>().Setup(this);
         healthTarget.GetComponent<PaladinsMight_HealthTarget>().healCount = 0;
+        healthTarget.GetComponent<PaladinsMight_HealthTarget>().SetHealthTarget(baseDamage);
         waitTimer = 0f;
     }
 

@@ -31,7 +31,7 @@ public class PaladinsMight_HealthTarget : MonoBehaviour
         transform.GetChild(0).GetChild(0).GetComponent<TextMesh>().text = ((char)targetKey).ToString().ToUpper();
     }
 
-    private void SetHealthTarget(int amount)
+    public void SetHealthTarget(int amount)
     {
         healAmount = amount;
     }

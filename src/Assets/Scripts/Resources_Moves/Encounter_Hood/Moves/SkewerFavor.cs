@@ -179,8 +179,11 @@ public class SkewerFavor : MonoBehaviour
             }
         }
 
-        EncounterController.currentEncounter.GetComponent<NPC>().InitiateDialouge(false, true);
-        EncounterController.narratorReading = true;
+        if (EncounterController.currentEncounter.GetComponent<NPC>().GetDialogue().Count > 0)
+        {
+            EncounterController.currentEncounter.GetComponent<NPC>().InitiateDialouge(false, true);
+            EncounterController.narratorReading = true;
+        }
     }
 
     private void Explode()

@@ -96,8 +96,6 @@ public class Move_Lloyd_PoetrySlam : FriendlyEncounterMove
 
         if (currentBox != null)
             Destroy(currentBox.gameObject);
-
-        EndMove();
     }
 
     public void Launch()

@@ -103,6 +103,7 @@ public class Move_TheBand_RazorRhythm : FriendlyEncounterMove
 
         startDelay = 0.75f;
         notesPlayed = 0;
+        totalDamage = 0;
 
         base.BeginMove();
     }
