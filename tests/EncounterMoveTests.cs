@@ -1,0 +1,64 @@
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+using static EncounterScene;
+using static EncounterMoveScene;
+
+public class EncounterMoveTests
+{
+    static FriendlyEncounterActor Punch()
+    {
+        return Turn(friendo: () => Friend("Friendo", 50, true, basic: "Friend Punch", basicType: typeof(Move_PlayerChoice)));
+    }
+
+    // W/S pick the target, Esc goes back to the menu, Space walks up to it and begins; the letter tapped at once is a
+    // critical hit (double); the member walks back and the turn passes to the enemies.
+    [Fact]
+    public void AMoveTargetsWalksUpPromptsHitsAndEndsTheTurn()
+    {
+        FriendlyEncounterActor friendo = Punch();
+        FriendlyEncounterMove punch = friendo.basicAttack;
+        EnemyEncounterActor groncho = Controller.enemyTeamFront[1], bonko = Controller.enemyTeamFront[0];
+        Tap(KeyCode.Space);
+        Assert.True(bonko.mySpotlightMask.activeSelf);
+        Tap(KeyCode.W);
+        Assert.True(groncho.mySpotlightMask.activeSelf);
+        Assert.False(bonko.mySpotlightMask.activeSelf);
+        Tap(KeyCode.Escape);
+        Assert.True(MenuOpen(friendo));
+        Assert.True(Use(punch, KeyCode.W));
+        Assert.Equal(groncho, Get<EnemyEncounterActor>(punch, "currentEnemyTarget"));
+        Assert.True(Holds(friendo.GetComponent<Animator>(), "move_friend punch_intro"));
+        Assert.True(friendo.transform.position.x > 1f);
+        Event(punch, "PerformPlayerEvent");
+        GameObject prompt = Get<GameObject>(punch, "buttonBox");
+        Tap(Key(prompt));
+        Assert.False(prompt.activeSelf);
+        Assert.True(Holds(friendo.GetComponent<Animator>(), "move_friend punch_succeed"));
+        Event(punch, "PerformDamage_PlayerChoice");
+        Assert.Equal(new[] { 0f, 20f }, Meters());
+        Event(punch, "EndMove_PlayerChoice");
+        Assert.True(Swings(bonko, seconds: 5f));
+        Assert.Equal(Controller.transform.GetChild(0).GetChild(0).position.x, friendo.transform.position.x);
+        NoErrors();
+    }
+
+    // The prompt tapped later hits for the base damage; a wrong key or no key in 1.75 s fails and does nothing.
+    [Theory]
+    [InlineData(20, false, "succeed", 10f)]
+    [InlineData(0, true, "fail", 0f)]
+    [InlineData(40, false, "fail", 0f)]
+    public void ThePromptHitsWhenTappedInTimeAndFailsOtherwise(int frames, bool wrongKey, string outcome, float damage)
+    {
+        FriendlyEncounterActor friendo = Punch();
+        Assert.True(Use(friendo.basicAttack));
+        Event(friendo.basicAttack, "PerformPlayerEvent");
+        KeyCode key = Key(Get<GameObject>(friendo.basicAttack, "buttonBox"));
+        Run(frames * Game.Frame);
+        Tap(wrongKey ? Wrong(key) : key);
+        Assert.True(Holds(friendo.GetComponent<Animator>(), "move_friend punch_" + outcome));
+        if (damage > 0) Event(friendo.basicAttack, "PerformDamage_PlayerChoice");
+        Assert.Equal(new[] { damage, 0f }, Meters());
+        NoErrors();
+    }
+}
