@@ -91,4 +91,83 @@ public class EncounterMemberMoveTests
         Assert.True(Get<bool>(eye, "goingBack"));
         NoErrors();
     }
+
+    static GameObject Projectile<T>(string name) where T : Component
+    {
+        GameObject g = Node(name, null, typeof(SphereCollider));
+        g.AddComponent<Rigidbody>().useGravity = false;
+        g.AddComponent<T>();
+        return g;
+    }
+
+    static AudioClip[] Clips(int n) { return Enumerable.Range(0, n).Select(i => EncounterScene.Clip("Sound" + i)).ToArray(); }
+
+    static GameObject Bubble()
+    {
+        GameObject bubble = Projectile<ArborBubbleProjectile>("Bubble");
+        Set(bubble.GetComponent<ArborBubbleProjectile>(), "particlesPrefab", Node("Pop", null, typeof(ParticleSystem)));
+        return bubble;
+    }
+
+    // Bubble Blast: the key tapped at once blows a bubble that flies into Bonko for double damage (15 % Awkward Silence); the move
+    // ends a second later.
+    [Fact]
+    public void ArborsBubbleBlastHitsWithABubble()
+    {
+        FriendlyEncounterMove blast = Pick(Member<Move_Arbor_BubbleBlast>("Arbor", "Bubble Blast", 10, (g, m) =>
+        {
+            Set(m, "bubbleBlastProjectile", Bubble());
+            Set(m, "bubbleSpawnSrc", g.transform);
+            Set(m, "bubbleImpactParticles", Node("Splash", null, typeof(ParticleSystem)));
+            Set(m, "bubbleEmitter", Node("Bubbles", g.transform, typeof(ParticleSystem)).GetComponent<ParticleSystem>());
+            Set(m, "bubbleEmitterSounds", Clips(2));
+        }));
+        Event(blast, "PerformBubbleBlastEvent");
+        TapPrompt(blast);
+        Run(1f, () => Meters()[0] > 0);
+        Assert.Equal(new[] { 20f, 0f }, Meters());
+        Run(1.5f, () => Get<bool>(blast, "goingBack"));
+        Assert.True(Get<bool>(blast, "goingBack"));
+        NoErrors();
+    }
+
+    // Bubble Blitz: a bubble's key held till it pops sends a bubble at every enemy; four pops end the move, else 5 s do.
+    [Theory]
+    [InlineData(4)]
+    [InlineData(2)]
+    public void ArborsBubbleBlitzPopsHeldBubblesAtEveryEnemy(int pops)
+    {
+        FriendlyEncounterMove blitz = Pick(Member<Move_Arbor_BubbleBlitz>("Arbor", "Bubble Blitz", 5, (g, m) =>
+        {
+            GameObject bubble = Node("BlitzBubble", null, typeof(ObjectShaker));
+            Text("Key", bubble.transform);
+            Set(bubble.AddComponent<ArborBlitzBubble>(), "bubbleProjectilePrefab", Bubble());
+            Set(bubble.GetComponent<ArborBlitzBubble>(), "expandSpeed", 4f);
+            Set(bubble.GetComponent<ArborBlitzBubble>(), "particlesPrefab", Node("Pop", null, typeof(ParticleSystem)));
+            Set(m, "blitzBubblePrefab", bubble);
+            Transform spots = Node("BlitzSpots", g.transform).transform;
+            for (int i = 0; i < 4; i++) Node("Spot", spots).transform.localPosition = new Vector3(1f + 0.5f * i, 2f, 0f);
+            Set(m, "blitzTransformParent", spots);
+            Set(m, "bubbleEmitter", Node("Bubbles", g.transform, typeof(ParticleSystem)).GetComponent<ParticleSystem>());
+            Set(m, "holdText", Node("Hold", g.transform));
+            Set(m, "bubbleLoopSrc", Node("Loop", g.transform, typeof(AudioSource)).GetComponent<AudioSource>());
+            Set(m, "bubblePopSound", Clips(4));
+            Set(m, "bubbleImpactSound", Clips(4));
+        }, "Custom", false), true);
+        for (int i = 0; i < pops; i++)
+        {
+            Run(0.5f);
+            ArborBlitzBubble bubble = UnityEngine.Object.FindObjectsOfType<ArborBlitzBubble>().First();
+            KeyCode key = Key(bubble.gameObject);
+            Host.Press(key);
+            Run(1f, () => bubble == null);
+            Host.Release(key);
+        }
+        Assert.Equal(pops == 4, Get<bool>(blitz, "goingBack"));
+        Run(5f, () => Get<bool>(blitz, "goingBack"));
+        Assert.True(Get<bool>(blitz, "goingBack"));
+        Run(1f);
+        Assert.Equal(new[] { 5f * pops, 5f * pops }, Meters());
+        NoErrors();
+    }
 }
