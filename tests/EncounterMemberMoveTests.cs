@@ -170,4 +170,60 @@ public class EncounterMemberMoveTests
         Assert.Equal(new[] { 5f * pops, 5f * pops }, Meters());
         NoErrors();
     }
+
+    // Spew Shot: the key tapped, a geyser comes down on each enemy in turn and hits it (20 % Dumb & Dizzy); then the move ends.
+    [Fact]
+    public void TootsSpewShotDropsAGeyserOnEveryEnemy()
+    {
+        FriendlyEncounterMove spew = Pick(Member<Move_Toot_SpewShot>("Toot", "Spew Shot", 10, (g, m) =>
+        {
+            g.AddComponent<CharacterSpriteInterpolater>();
+            GameObject geyser = Node("Geyser", null, typeof(SpriteRenderer));
+            Sounds(geyser.AddComponent<SpewGeyserEnd>());
+            Set(m, "spewPrefab", geyser);
+        }));
+        Event(spew, "PerformSpewEvent");
+        Run(1f);
+        TapPrompt(spew);
+        Assert.True(Holds(Clip(spew), "move_spew shot_succeed"));
+        foreach (EnemyEncounterActor enemy in Controller.GetAllEnemyActors())
+        {
+            Assert.False(Holds(Clip(spew), "move_spew shot_end"));
+            Event(spew, "LaunchAtNext");
+            SpewGeyserEnd geyser = UnityEngine.Object.FindObjectsOfType<SpewGeyserEnd>().Last();
+            Assert.Equal(enemy.transform.position + enemy.transform.up * enemy.centerHeight, geyser.transform.position);
+            Event(geyser, "PerformDamage");
+            Event(spew, "CheckEnd");
+        }
+        Assert.Equal(new[] { 10f, 10f }, Meters());
+        Assert.True(Holds(Clip(spew), "move_spew shot_end"));
+        Event(spew, "EndSpewShot");
+        Assert.True(Get<bool>(spew, "goingBack"));
+        NoErrors();
+    }
+
+    // Cheers: Toot picks an ally (here Friendo, rested to 7 FP and Insecure), walks to him and the toast heals him 40 and lifts his debuffs.
+    [Fact]
+    public void TootsCheersHealsAnAllyAndLiftsHisDebuffs()
+    {
+        FriendlyEncounterActor toot = Turn(Member<Move_Toot_Cheers>("Toot", "Cheers", 10, (g, m) =>
+        {
+            Aim(m, "Friendly");
+            Set(m, "movePosition", FriendlyEncounterMove.MOVE_POSITION.Friendly);
+        }, basic: false), save: () => ZPlayerPrefs.SetInt("PartyMemberHealth_0", 2));
+        FriendlyEncounterActor friendo = Friends[0];
+        friendo.GetComponent<ModifierController>().ApplyModifier(Modifier.MODIFIER.Insecure);
+        FriendlyEncounterMove cheers = toot.specialAttack;
+        Assert.True(Use(cheers));
+        Assert.Equal(friendo, Get<FriendlyEncounterActor>(cheers, "currentFriendlyTarget"));
+        Event(cheers, "PerformCheersEvent");
+        TapPrompt(cheers);
+        Assert.True(Holds(Clip(cheers), "move_cheers_succeed"));
+        Event(cheers, "PerformHeal");
+        Assert.Equal(47f, friendo.GetHealth());
+        Assert.False(friendo.GetComponent<ModifierController>().CheckModifier(Modifier.MODIFIER.Insecure));
+        Event(cheers, "EndCheers");
+        Assert.True(Get<bool>(cheers, "goingBack"));
+        NoErrors();
+    }
 }
