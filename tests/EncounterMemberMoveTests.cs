@@ -226,4 +226,64 @@ public class EncounterMemberMoveTests
         Assert.True(Get<bool>(cheers, "goingBack"));
         NoErrors();
     }
+
+    static GameObject Bean()
+    {
+        GameObject bean = Node("BabyBean", null, typeof(SpriteRenderer), typeof(BoxCollider), typeof(CharacterSpriteInterpolater));
+        bean.AddComponent<Rigidbody>().useGravity = false;
+        bean.AddComponent<BabyBeanProjectile>();
+        return bean;
+    }
+
+    // Bean Bash: three prompts, each key tapped at once throws a bean that hits for double; the third ends the move.
+    [Fact]
+    public void BeansBashThrowsABeanAtEachOfThreeTaps()
+    {
+        FriendlyEncounterMove bash = Pick(Member<Move_Bean_BeanBash>("Bean", "Bean Bash", 5, (g, m) =>
+        {
+            g.AddComponent<CharacterSpriteInterpolater>();
+            Set(m, "beanProjectile", Bean());
+            Set(m, "beanStartTransform", Node("BeanStart", g.transform, typeof(SpriteRenderer), typeof(CharacterSpriteInterpolater)).transform);
+            Set(m, "runnerSrc", Node("Run", g.transform, typeof(AudioSource)).GetComponent<AudioSource>());
+        }));
+        for (int i = 0; i < 3; i++)
+        {
+            Assert.False(Get<bool>(bash, "goingBack"));
+            Event(bash, "InitiateBeanBashEvent");
+            TapPrompt(bash);
+            Run(1f, () => Meters()[0] == 10f * (i + 1));
+            Event(bash, "CheckEndBash");
+        }
+        Assert.Equal(new[] { 30f, 0f }, Meters());
+        Assert.True(Get<bool>(bash, "goingBack"));
+        NoErrors();
+    }
+
+    // Bean Mash: the beans roll in, then each tap of the key throws a bean at a random enemy, till 31 beans or 5 s.
+    [Theory]
+    [InlineData(31)]
+    [InlineData(10)]
+    public void BeansMashThrowsABeanAtEachTap(int taps)
+    {
+        FriendlyEncounterMove mash = Pick(Member<Move_Bean_BeanMash>("Bean", "Bean Mash", 2, (g, m) =>
+        {
+            g.AddComponent<CharacterSpriteInterpolater>();
+            GameObject beans = Node("Beans", g.transform);
+            beans.SetActive(false);
+            Set(m, "beanParticles", beans);
+            Set(m, "beanProjectilePrefab", Bean());
+            Set(m, "beanRumbleSrc", Node("Rumble", g.transform, typeof(AudioSource)).GetComponent<AudioSource>());
+            Set(m, "randomThrowSounds", Clips(3));
+        }, "Mash", false), true);
+        GameObject prompt = Get<GameObject>(mash, "buttonBox");
+        Run(2f, () => prompt.activeSelf);
+        KeyCode key = Key(prompt);
+        for (int i = 0; i < taps; i++) Tap(key);
+        Assert.Equal(taps < 31, prompt.activeSelf);
+        Run(5f, () => Get<bool>(mash, "goingBack"));
+        Assert.True(Get<bool>(mash, "goingBack"));
+        Run(1f);
+        Assert.Equal(2f * taps, Meters().Sum());
+        NoErrors();
+    }
 }
