@@ -286,4 +286,91 @@ public class EncounterMemberMoveTests
         Assert.Equal(2f * taps, Meters().Sum());
         NoErrors();
     }
+
+    static readonly string[] Ingredients = { "SALTY", "SPICE", "SWEET" };
+
+    // The dish each pair of stopped reels makes (salty, spicy, sweet on the first reel; then on the second).
+    static readonly string[,] Recipes =
+    {
+        { "CAULDRON'S SURPRISE", "STUFFED BELL PEPPERS", "MEATLOAF" },
+        { "STUFFED BELL PEPPERS", "SPICY CHICKEN CURRY", "EYEBALL SOUP" },
+        { "MEATLOAF", "EYEBALL SOUP", "RAFF PUDDING" },
+    };
+
+    // Mystery Meal: Cauldron picks an ally (Friendo); each reel spins up, shows a key and stops at it; the dish the two make is
+    // served: curry heals 15, the others give their modifier (told by the narrator, then the move ends).
+    [Fact]
+    public void CauldronsMysteryMealServesTheDishTheReelsMake()
+    {
+        FriendlyEncounterActor cauldron = Turn(Member<Move_Cauldron_MysteryMeal>("Cauldron", "Mystery Meal", 10, (g, m) =>
+        {
+            Aim(m, "Friendly");
+            Set(m, "movePosition", FriendlyEncounterMove.MOVE_POSITION.Friendly);
+            foreach (string b in new[] { "buttonA", "buttonB" })
+            {
+                GameObject button = Node(b, g.transform, typeof(SpriteRenderer));
+                Text("Key", button.transform);
+                button.SetActive(false);
+                Set(m, b, button);
+            }
+            GameObject cloud = Node("MysteryCloud", g.transform, typeof(AudioSource));
+            for (int r = 0; r < 2; r++)
+            {
+                Transform reel = Node("Reel", cloud.transform).transform;
+                for (int i = 0; i < 3; i++) Node(Ingredients[i], reel, typeof(SpriteRenderer)).transform.localPosition = new Vector3(0f, 0.65f * i, 0f);
+            }
+            MysteryCloud mystery = cloud.AddComponent<MysteryCloud>();
+            Sounds(mystery);
+            Set(mystery, "slotOneLoopSrc", cloud.GetComponent<AudioSource>());
+            Set(mystery, "slotTwoLoopSrc", cloud.GetComponent<AudioSource>());
+            mystery.src = m;
+            cloud.SetActive(false);
+            Set(m, "mysteryCloud", mystery);
+            GameObject recipe = Node("RecipeText", null, typeof(MeshRenderer));
+            recipe.AddComponent<TextMesh>();
+            recipe.AddComponent<RecipeText>();
+            Set(m, "recipeTextPrefab", recipe);
+            Set(m, "cauldronParticles", Node("Steam", null, typeof(ParticleSystem)));
+        }, "Custom", false), save: () => ZPlayerPrefs.SetInt("PartyMemberHealth_0", 20));
+        FriendlyEncounterMove meal = cauldron.specialAttack;
+        Assert.True(Use(meal));
+        Event(meal, "InitiateMyseryCloud");
+        MysteryCloud reels = Get<MysteryCloud>(meal, "mysteryCloud");
+        foreach (string b in new[] { "buttonA", "buttonB" })
+        {
+            GameObject button = Get<GameObject>(meal, b);
+            Run(2f, () => button.activeSelf);
+            Tap(Key(button));
+            Assert.False(button.activeSelf);
+        }
+        Run(4f, () => Holds(Clip(meal), "move_mystery meal_finish"));
+        Assert.False(reels.gameObject.activeSelf);
+        Event(meal, "ApplyRecipe");
+        string dish = Recipes[Convert.ToInt32(Get<object>(reels, "slotAIngredient")), Convert.ToInt32(Get<object>(reels, "slotBIngredient"))];
+        Assert.Contains(cauldron.GetComponentsInChildren<RecipeText>(), t => t.GetComponent<TextMesh>().text == dish);
+        FriendlyEncounterActor friendo = Friends[0];
+        if (dish == "SPICY CHICKEN CURRY") Assert.Equal(40f, friendo.GetHealth());
+        else Assert.NotEmpty(friendo.GetComponent<ModifierController>().appliedModifiers);
+        Event(meal, "EndMysteryMeal");
+        ReadAll();
+        Run(1f, () => Get<bool>(meal, "goingBack"));
+        Assert.True(Get<bool>(meal, "goingBack"));
+        NoErrors();
+    }
+
+    // Splash Zone: the key tapped at once bursts the bubble: a splash hits the target in full (double here; 15 % Butterflies)
+    // and up to two others for half the base damage.
+    [Fact]
+    public void CauldronsSplashZoneSplashesTheTargetAndOthers()
+    {
+        FriendlyEncounterMove splash = Pick(Member<Move_Cauldron_SplashZone>("Cauldron", "Splash Zone", 10, (g, m) =>
+            Set(m, "splashProjectile", Projectile<SplashZoneProjectile>("Splash"))));
+        Event(splash, "InitiateSplashZone");
+        TapPrompt(splash);
+        Run(1.5f, () => Meters().All(f => f > 0));
+        Assert.Equal(new[] { 20f, 5f }, Meters());
+        Event(splash, "EndSplashZone");
+        Assert.True(Get<bool>(splash, "goingBack"));
+        NoErrors();
+    }
 }
