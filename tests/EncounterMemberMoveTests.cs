@@ -131,7 +131,8 @@ public class EncounterMemberMoveTests
         NoErrors();
     }
 
-    // Bubble Blitz: a bubble's key held till it pops sends a bubble at every enemy; four pops end the move, else 5 s do.
+    // Bubble Blitz: a bubble's key held till it pops (any other bubble with that key too) sends a bubble at every enemy; four
+    // pops end the move, else 5 s do.
     [Theory]
     [InlineData(4)]
     [InlineData(2)]
@@ -154,7 +155,7 @@ public class EncounterMemberMoveTests
             Set(m, "bubblePopSound", Clips(4));
             Set(m, "bubbleImpactSound", Clips(4));
         }, "Custom", false), true);
-        for (int i = 0; i < pops; i++)
+        while (Get<int>(blitz, "popCount") < pops)
         {
             Run(0.5f);
             ArborBlitzBubble bubble = UnityEngine.Object.FindObjectsOfType<ArborBlitzBubble>().First();
@@ -163,11 +164,12 @@ public class EncounterMemberMoveTests
             Run(1f, () => bubble == null);
             Host.Release(key);
         }
-        Assert.Equal(pops == 4, Get<bool>(blitz, "goingBack"));
+        int popped = Get<int>(blitz, "popCount");
+        Assert.Equal(popped >= 4, Get<bool>(blitz, "goingBack"));
         Run(5f, () => Get<bool>(blitz, "goingBack"));
         Assert.True(Get<bool>(blitz, "goingBack"));
         Run(1f);
-        Assert.Equal(new[] { 5f * pops, 5f * pops }, Meters());
+        Assert.Equal(new[] { 5f * popped, 5f * popped }, Meters());
         NoErrors();
     }
 
@@ -371,6 +373,113 @@ public class EncounterMemberMoveTests
         Assert.Equal(new[] { 20f, 5f }, Meters());
         Event(splash, "EndSplashZone");
         Assert.True(Get<bool>(splash, "goingBack"));
+        NoErrors();
+    }
+
+    static GameObject Fist(string name)
+    {
+        GameObject fist = Projectile<RocketHandProjectile>(name);
+        fist.AddComponent<SpriteRenderer>();
+        fist.AddComponent<CharacterSpriteInterpolater>();
+        return fist;
+    }
+
+    // Anvil Rain: the key tapped, Rudy throws the anvil up and it comes down on a random enemy.
+    [Fact]
+    public void RudysAnvilRainDropsAnAnvilOnAnEnemy()
+    {
+        FriendlyEncounterMove rain = Pick(Member<Move_Rudy_AnvilRain>("Rudy", "Anvil Rain", 10, (g, m) =>
+        {
+            g.AddComponent<CharacterSpriteInterpolater>();
+            Set(m, "anvilOrigin", g.transform);
+            GameObject anvil = Projectile<AnvilProjectile>("Anvil");
+            anvil.AddComponent<SpriteRenderer>();
+            anvil.AddComponent<CharacterSpriteInterpolater>();
+            Set(m, "anvilProjectilPrefab", anvil);
+        }));
+        Event(rain, "AnvilShake");
+        Event(rain, "PerformAnvilEvent");
+        Run(1f);
+        TapPrompt(rain);
+        Run(4f, () => Meters().Sum() > 0);
+        Assert.Contains(10f, Meters());
+        Assert.Equal(10f, Meters().Sum());
+        Event(rain, "EndAnvilRain");
+        Assert.True(Get<bool>(rain, "goingBack"));
+        NoErrors();
+    }
+
+    // Rocket Hands: two prompts, a fist launched at each; the one whose key was missed flies off and hits nothing.
+    [Fact]
+    public void RudysRocketHandsLaunchTwoFists()
+    {
+        FriendlyEncounterMove hands = Pick(Member<Move_Rudy_RocketHands>("Rudy", "Rocket Hands", 10, (g, m) =>
+        {
+            g.AddComponent<CharacterSpriteInterpolater>();
+            Set(m, "LRocketHandPrefab", Fist("LeftFist"));
+            Set(m, "RRocketHandPrefab", Fist("RightFist"));
+            Set(m, "LHandOrigin", g.transform);
+            Set(m, "RHandOrigin", g.transform);
+        }));
+        Event(hands, "PerformRocketHandEvent");
+        TapPrompt(hands);
+        Run(1f, () => Meters()[0] > 0);
+        Event(hands, "PerformRocketHandEvent");
+        Tap(Wrong(Key(Get<GameObject>(hands, "buttonBox"))));
+        Run(1f);
+        Assert.Equal(2, Get<int>(hands, "launchCount"));
+        Assert.Equal(new[] { 10f, 0f }, Meters());
+        Event(hands, "EndRocketHands");
+        Assert.True(Get<bool>(hands, "goingBack"));
+        NoErrors();
+    }
+
+    // Head Butt: Scroobert sprints up and the prompt's key butts the target at once.
+    [Fact]
+    public void ScroobertsHeadButtHitsAtTheKey()
+    {
+        FriendlyEncounterMove butt = Pick(Member<Move_Scroobert_HeadButt>("Scroobert", "Head Cwush", 10));
+        Run(1f);
+        TapPrompt(butt);
+        Assert.Equal(new[] { 10f, 0f }, Meters());
+        Event(butt, "EndHeadButt");
+        Assert.True(Get<bool>(butt, "goingBack"));
+        NoErrors();
+    }
+
+    static GameObject Trailed(string name, Transform parent, params Type[] components)
+    {
+        GameObject g = Node(name, parent, components.Concat(new[] { typeof(SpriteRenderer) }).ToArray());
+        Node("Trail", g.transform, typeof(TrailRenderer));
+        return g;
+    }
+
+    // I'm a Staw: mashing the key charges Scroobert up; fully charged he launches, crashes into the target and walks back in;
+    // without mashing the 5 s run out and the move fails.
+    [Theory]
+    [InlineData(true, 10f)]
+    [InlineData(false, 0f)]
+    public void ScroobertsStawLaunchCrashesOnceFullyCharged(bool mash, float damage)
+    {
+        FriendlyEncounterMove staw = Pick(Member<Move_Scroobert_StawLaunch>("Scroobert", "I'm a Staw", 10, (g, m) =>
+        {
+            g.AddComponent<Rigidbody>().useGravity = false;
+            Set(m, "glowOrb", Trailed("GlowOrb", g.transform).GetComponent<SpriteRenderer>());
+            Transform stars = Node("Stars", g.transform).transform;
+            Trailed("Star", stars, typeof(ScroobertStar));
+            Set(m, "starParent", stars);
+            Set(m, "darkness", Node("Darkness", g.transform, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>());
+            Set(m, "impactLight", Node("ImpactLight", g.transform, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>());
+            Set(m, "ambienceSrc", Node("Ambience", g.transform, typeof(AudioSource)).GetComponent<AudioSource>());
+        }, "Mash", false), true);
+        KeyCode key = Key(Get<GameObject>(staw, "buttonBox"));
+        if (mash) for (int i = 0; i < 6 && !Get<bool>(staw, "launching"); i++) Tap(key);
+        else Run(5.5f);
+        Assert.Equal(mash, Get<bool>(staw, "launching"));
+        Assert.Equal(!mash, Holds(Clip(staw), "move_i'm a staw_fail"));
+        if (mash) Run(10f, () => !Get<bool>(staw, "performingMove"));
+        Assert.Equal(mash, !Get<bool>(staw, "performingMove"));
+        Assert.Equal(new[] { damage, 0f }, Meters());
         NoErrors();
     }
 }
