@@ -482,4 +482,115 @@ public class EncounterMemberMoveTests
         Assert.Equal(new[] { damage, 0f }, Meters());
         NoErrors();
     }
+
+    static GameObject Text3D(string name)
+    {
+        GameObject g = Node(name, null, typeof(MeshRenderer));
+        g.AddComponent<TextMesh>();
+        g.AddComponent<RecipeText>();
+        return g;
+    }
+
+    // The band (Dejobravisa) for Razor Rhythm: four players, each with its frame, its rising key and the zone it should be hit at.
+    static Func<GameObject> Band()
+    {
+        return Member<Move_TheBand_RazorRhythm>("Dejobravisa", "Razor Rhythm", 2, (g, m) =>
+        {
+            Transform band = Node("Band", g.transform).transform;
+            for (int i = 0; i < 4; i++)
+            {
+                Transform player = Node("Player" + i, band, typeof(SpriteRenderer)).transform;
+                player.localPosition = new Vector3(i, 0f, 0f);
+                Node("Frame", player, typeof(SpriteRenderer)).SetActive(false);
+                GameObject key = Node("Key", player, typeof(SpriteRenderer));
+                Text("Letter", key.transform);
+                Transform zone = Node("Zone", player).transform;
+                zone.localPosition = new Vector3(0f, 1.5f, 0f);
+                key.SetActive(false);
+                RazorRhythmKey rising = key.AddComponent<RazorRhythmKey>();
+                Set(rising, "src", m);
+                Set(rising, "targetTapZone", zone);
+            }
+            band.gameObject.SetActive(false);
+            Set(m, "band", band);
+            Set(m, "distanceFromFriendo", 2f);
+            Set(m, "pressResponseText", Text3D("Response"));
+            Set(m, "musicParticles", Node("Notes", null, typeof(ParticleSystem)));
+            Set(m, "musicSrc", Node("Music", g.transform, typeof(AudioSource)).GetComponent<AudioSource>());
+        });
+    }
+
+    // The next rising key, tapped when it is this high over its zone (beyond 1.5: let go by); what the band says of it.
+    static string Play(float at)
+    {
+        RazorRhythmKey key = null;
+        Run(3f, () => (key = UnityEngine.Object.FindObjectsOfType<RazorRhythmKey>().FirstOrDefault()) != null);
+        Transform zone = Get<Transform>(key, "targetTapZone");
+        Run(3f, () => key.transform.position.y - zone.position.y >= at || !key.gameObject.activeSelf);
+        if (key.gameObject.activeSelf) Tap(Key(key.gameObject));
+        return zone.GetComponentInChildren<TextMesh>().text;
+    }
+
+    // Razor Rhythm: four keys rise one by one and are judged PERFECT, EARLY, LATE or MISS; Space then hits every enemy for 2 and
+    // 2 more per perfect, and an ally gets Kudos (always after four perfects). Its next use starts again from 2.
+    [Fact]
+    public void TheBandsRazorRhythmJudgesEachKeyAndHitsEveryone()
+    {
+        FriendlyEncounterMove rhythm = Pick(Band());
+        Assert.Equal(new[] { "PERFECT", "PERFECT", "PERFECT", "PERFECT" }, new[] { 0f, 0f, 0f, 0f }.Select(Play));
+        Run(1f, () => Get<GameObject>(rhythm, "buttonBox").activeSelf);
+        Tap(KeyCode.Space);
+        Assert.Equal(new[] { 10f, 10f }, Meters());
+        Assert.True(Friends[0].GetComponent<ModifierController>().CheckModifier(Modifier.MODIFIER.Kudos));
+        Run(4f, Talking);
+        ReadAll();
+
+        foreach (EnemyEncounterActor enemy in Controller.GetAllEnemyActors())
+        {
+            Assert.True(Swings(enemy, seconds: 5f));
+            Hit(enemy);
+        }
+        Rest();
+        Assert.True(Use(rhythm));
+        Assert.Equal(new[] { "EARLY", "LATE", "MISS", "MISS" }, new[] { -1f, 0.5f, 2f, 2f }.Select(Play));
+        Run(1f, () => Get<GameObject>(rhythm, "buttonBox").activeSelf);
+        Tap(KeyCode.Space);
+        Assert.Equal(new[] { 12f, 12f }, Meters());
+        NoErrors();
+    }
+
+    // Tower of Tempo: four prompts, one instrument each: those whose key is tapped fly at the target and hit, a missed one drops.
+    [Fact]
+    public void TheBandsTowerOfTempoThrowsItsInstruments()
+    {
+        FriendlyEncounterMove tower = Pick(Member<Move_TheBand_TowerOfTemp>("Dejobravisa", "Tower of Tempo", 5, (g, m) =>
+        {
+            g.AddComponent<CharacterSpriteInterpolater>();
+            Transform instruments = Node("Instruments", g.transform).transform;
+            foreach (string name in new[] { "drum", "trumpet", "bass", "tuba" })
+            {
+                Node(name, instruments, typeof(SpriteRenderer)).SetActive(false);
+                GameObject thrown = Projectile<TowerTempProjectile>(name + "Projectile");
+                thrown.AddComponent<SpriteRenderer>();
+                thrown.AddComponent<CharacterSpriteInterpolater>();
+                Set(thrown.GetComponent<TowerTempProjectile>(), "musicNoteParticle", Node("Notes", null, typeof(ParticleSystem)));
+                Set(m, name + "Projectile", thrown);
+            }
+            instruments.gameObject.SetActive(false);
+            Set(m, "instruments", instruments);
+            Set(m, "buttonYIndices", new[] { 1f, 1.5f, 2f, 2.5f });
+            Set(m, "impactSounds", Clips(4));
+        }));
+        GameObject prompt = Get<GameObject>(tower, "buttonBox");
+        for (int i = 0; i < 4; i++)
+        {
+            Run(1f, () => prompt.activeSelf);
+            KeyCode key = Key(prompt);
+            Tap(i < 3 ? key : Wrong(key));
+        }
+        Run(2f, () => Get<bool>(tower, "goingBack"));
+        Assert.True(Get<bool>(tower, "goingBack"));
+        Assert.Equal(new[] { 30f, 0f }, Meters());
+        NoErrors();
+    }
 }

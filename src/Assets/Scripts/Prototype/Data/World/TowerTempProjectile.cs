@@ -44,7 +44,7 @@ public class TowerTempProjectile : MonoBehaviour
     // When the projectile hits the target, spawn some particles and apply its damage
     private void OnCollisionEnter(Collision other)
     {
-        if (target == null)
+        if (target == null || failed)
             return;
 
         if (other.gameObject == target.gameObject)
