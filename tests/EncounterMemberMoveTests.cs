@@ -5,6 +5,7 @@ using UnityEngine.StandIn;
 using Xunit;
 using static EncounterScene;
 using static EncounterMoveScene;
+using MOD = Modifier.MODIFIER;
 
 // The members' own moves, each picked from the member's menu after Friendo rests, driven by its keys and its clip's events.
 public class EncounterMemberMoveTests
@@ -27,7 +28,7 @@ public class EncounterMemberMoveTests
         };
     }
 
-    static GameObject Line() { return Node("StareLine", null, typeof(LineRenderer)); }
+    static GameObject StareLine() { return Node("StareLine", null, typeof(LineRenderer)); }
 
     static FriendlyEncounterMove Pick(Func<GameObject> member, bool special = false)
     {
@@ -48,7 +49,7 @@ public class EncounterMemberMoveTests
         FriendlyEncounterMove likeUs = Pick(Member<Move_France_LikeUs>("France", "Like Us", 10, (g, m) =>
         {
             Set(m, "stareOrigin", g.transform);
-            Set(m, "stareLinePrefab", Line());
+            Set(m, "stareLinePrefab", StareLine());
         }));
         Event(likeUs, "PerformLikeUsEvent");
         TapPrompt(likeUs);
@@ -72,7 +73,7 @@ public class EncounterMemberMoveTests
             Set(m, "eyeSymbol", symbol);
             Set(m, "eyeBackground", Node("Background", g.transform, typeof(MeshRenderer)).GetComponent<MeshRenderer>());
             Set(m, "backgroundSrc", Node("Hum", g.transform, typeof(AudioSource)).GetComponent<AudioSource>());
-            Set(m, "stareLinePrefab", Line());
+            Set(m, "stareLinePrefab", StareLine());
             Set(m, "stareLineOrigin", g.transform);
         }, basic: false), true);
         Event(eye, "ActivateEye");
@@ -591,6 +592,123 @@ public class EncounterMemberMoveTests
         Run(2f, () => Get<bool>(tower, "goingBack"));
         Assert.True(Get<bool>(tower, "goingBack"));
         Assert.Equal(new[] { 30f, 0f }, Meters());
+        NoErrors();
+    }
+
+    // Kick Flip: Morton skates in for three jumps; the key shown at each is a kick flip (+5 on his 5; 20 % Dumb & Dizzy) and the
+    // last lands on the target.
+    [Fact]
+    public void MortonsKickFlipAddsFiveForEachFlip()
+    {
+        FriendlyEncounterMove flip = Pick(Member<Move_Morton_KickFlip>("Morton", "Kick Flip", 5, (g, m) =>
+        {
+            foreach (var (field, value) in new[] { ("skateSpeed", 12f), ("jumpSpeed", 2f), ("jump1Distance", 4f), ("jump1Height", 1f), ("jump2Distance", 2.5f),
+                ("jump2Height", 1.5f), ("jump3Distance", 1.5f), ("jump3Height", 2f) }) Set(m, field, value);
+            Set(m, "trailObject", Node("Trail", g.transform, typeof(TrailRenderer)));
+            Set(m, "kickParticles", Node("Kick", null, typeof(ParticleSystem)));
+            Set(m, "particleParent", g.transform);
+        }, "Tap_Single", false), true);
+        foreach (int jump in new[] { 2, 6, 10 })
+        {
+            Run(4f, () => Get<int>(flip, "moveState") == jump);
+            Event(flip, "ShowKickFlipButton");
+            TapPrompt(flip);
+            Run(2f, () => Get<int>(flip, "moveState") == jump + 1);
+            Event(flip, "IncreaseKickMoveState");
+        }
+        Run(2f, () => Meters()[0] > 0);
+        Assert.Equal(new[] { 20f, 0f }, Meters());
+        Run(6f, () => Get<bool>(flip, "goingBack"));
+        Assert.False(Get<bool>(flip, "performingMove"));
+        NoErrors();
+    }
+
+    // Move Me: the key tapped at once, Morton's jump hits for double.
+    [Fact]
+    public void MortonsMoveMeHitsAtTheKey()
+    {
+        FriendlyEncounterMove move = Pick(Member<Move_Morton_MoveMe>("Morton", "Move Me", 10));
+        Event(move, "PerformMoveMeEvent");
+        TapPrompt(move);
+        Event(move, "PerformMoveMeDamage");
+        Assert.Equal(new[] { 20f, 0f }, Meters());
+        Event(move, "EndMoveMe");
+        Assert.True(Get<bool>(move, "goingBack"));
+        NoErrors();
+    }
+
+    // Cord Slap: the cord aims at the target; the key tapped at once slaps it (for the base damage: the critical is set after the hit).
+    [Fact]
+    public void PhoneysCordSlapHitsAtTheKey()
+    {
+        FriendlyEncounterMove slap = Pick(Member<Move_Phoney_CordSlap>("Phoney", "Cord Slap", 10, (g, m) => Set(m, "cord", Node("Cord", g.transform).transform)));
+        Event(slap, "InitiateCordSlapEvent");
+        TapPrompt(slap);
+        Assert.Equal(new[] { 10f, 0f }, Meters());
+        Event(slap, "EndCableSlap");
+        Assert.True(Get<bool>(slap, "goingBack"));
+        NoErrors();
+    }
+
+    // Favor: four digits, each within 2.5 s; Phoney calls; Skewer drops in, says his line, hands out his gift (here each buff and
+    // debuff is already there, so nothing is told), then flies at an enemy and explodes on all of them;
+    // the turn then ends (the enemies, in Awkward Silence, pass theirs) and comes round to Friendo.
+    [Fact]
+    public void PhoneysFavorCallsSkewerWhoExplodesOnEveryEnemy()
+    {
+        FriendlyEncounterActor phoney = Turn(Member<Move_Phoney_Favor>("Phoney", "Favor", 5, (g, m) =>
+        {
+            Set(m, "movePosition", FriendlyEncounterMove.MOVE_POSITION.Custom);
+            for (int i = 1; i <= 4; i++)
+            {
+                GameObject button = Node("Digit" + i, g.transform, typeof(SpriteRenderer));
+                Text("Digit", button.transform);
+                button.SetActive(false);
+                Set(m, "button" + i, button);
+            }
+            Set(m, "phoneCallDialouge", new System.Collections.Generic.List<NPCMessage> { Line("Skewer? I need a favor.") });
+            Set(m, "phoneKeySounds", Clips(4));
+            GameObject skewer = Node("Skewer", null, typeof(SpriteRenderer), typeof(Animator), typeof(SphereCollider));
+            skewer.AddComponent<Rigidbody>().useGravity = false;
+            skewer.GetComponent<SphereCollider>().radius = 0.2f;
+            Speaker(skewer).ReplaceDialouge(new System.Collections.Generic.List<NPCMessage> { Line("Here's a gift.") });
+            SkewerFavor favor = skewer.AddComponent<SkewerFavor>();
+            Sounds(favor);
+            Set(favor, "gift", Node("Gift", skewer.transform, typeof(SpriteRenderer)));
+            Set(favor, "explosionPrefab", Node("Explosion", null, typeof(ParticleSystem)));
+            Set(m, "skewerPrefab", skewer);
+        }, "Custom", false));
+        foreach (FriendlyEncounterActor f in Friends)
+            foreach (MOD buff in new[] { MOD.Good_Vibes, MOD.Kudos, MOD.Muscle_Memory, MOD.Emotional_Barrier, MOD.Positive_Attitude })
+                f.GetComponent<ModifierController>().ApplyModifier(buff, 0, true);
+        foreach (EnemyEncounterActor e in Controller.GetAllEnemyActors())
+            foreach (MOD debuff in new[] { MOD.Existential_Crisis, MOD.Awkward_Silence, MOD.Unconditional_Love, MOD.Insecure, MOD.Butterflies, MOD.Dumb_And_Dizzy })
+            {
+                e.GetComponent<ModifierController>().ApplyModifier(debuff, 0, true);
+                Set(e.GetComponent<ModifierController>(), "lover", phoney);
+            }
+        FriendlyEncounterMove call = phoney.specialAttack;
+        Assert.True(Use(call));
+        for (int i = 1; i <= 4; i++)
+        {
+            GameObject digit = Get<GameObject>(call, "button" + i);
+            Run(1f, () => digit.activeSelf);
+            Tap(Key(digit));
+        }
+        Assert.True(phoney.GetComponent<NPC>().initiated);
+        ReadAll();
+        Run(4f, () => Talking());
+        SkewerFavor skewer = UnityEngine.Object.FindObjectOfType<SkewerFavor>();
+        Assert.True(skewer.GetComponent<NPC>().initiated);
+        ReadAll();
+        Run(10f, () => Meters()[0] > 0);
+        Assert.True(Meters()[0] > 0 && Meters()[0] == Meters()[1]);
+        for (int i = 0; i < 8 && !MenuOpen(Friends[0]); i++)
+        {
+            ReadAll();
+            Run(2f, () => Talking() || MenuOpen(Friends[0]));
+        }
+        Assert.True(MenuOpen(Friends[0]));
         NoErrors();
     }
 }
