@@ -711,4 +711,75 @@ public class EncounterMemberMoveTests
         Assert.True(MenuOpen(Friends[0]));
         NoErrors();
     }
+
+    // A list of one of Grin's events (their class is the game's own, not seen from here), its fields set.
+    static object Events(Type owner, string field, params (string, object)[] fields)
+    {
+        Type type = owner.GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).FieldType;
+        System.Collections.IList list = (System.Collections.IList)Activator.CreateInstance(type);
+        object e = Activator.CreateInstance(type.GetGenericArguments()[0]);
+        foreach (var (name, value) in fields) e.GetType().GetField(name).SetValue(e, value);
+        list.Add(e);
+        return list;
+    }
+
+    // Sweet Talk: Grin's line stops at its "*" while the move bar runs; its key stopped at BAD says the bad word (10, and the
+    // Insecure it gives makes it 15), at GOOD the good one (12), at PERFECT the perfect one (20); both of those also give
+    // Unconditional Love or Butterflies. The line then goes on and the move ends.
+    [Theory]
+    [InlineData(MoveBar.Section.BAD, "You look grumpy, truly.", 15f, MOD.Insecure)]
+    [InlineData(MoveBar.Section.GOOD, "You look nice, truly.", 12f, MOD.Butterflies)]
+    [InlineData(MoveBar.Section.PERFECT, "You look radiant, truly.", 20f, MOD.Butterflies)]
+    public void GrinsSweetTalkSaysTheWordTheBarStopsAt(MoveBar.Section section, string said, float damage, MOD given)
+    {
+        NPCMessage line = Line("You look *, truly.");
+        line.readSpeed = 0.1f;
+        FriendlyEncounterMove talk = Pick(Member<Move_Grin_SweetTalk>("Grin", "Sweet Talk", 10, (g, m) =>
+        {
+            Set(m, "complimentLines", Events(typeof(Move_Grin_SweetTalk), "complimentLines", ("compliment", new System.Collections.Generic.List<NPCMessage> { line }),
+                ("badWord", "grumpy"), ("goodWord", "nice"), ("perfectWord", "radiant")));
+            Set(m, "complimentMsgBox", g.GetComponent<NPC>().MessageBoxObject.GetComponent<MessageBox>());
+            GameObject bar = Node("MoveBar", g.transform, typeof(AudioSource));
+            Node("Line", bar.transform);
+            Set(bar.AddComponent<MoveBar>(), "lineSpeed", 2f);
+            Sounds(bar.GetComponent<MoveBar>());
+            bar.SetActive(false);
+            Set(m, "lineBar", bar);
+        }, "Custom"));
+        GameObject prompt = Get<GameObject>(talk, "buttonBox");
+        Run(5f, () => prompt.activeSelf);
+        MoveBar moveBar = Get<GameObject>(talk, "lineBar").GetComponent<MoveBar>();
+        Assert.True(moveBar.gameObject.activeSelf);
+        for (int i = 0; i < 2000 && moveBar.GetSection() != section; i++) Host.Step(0.005f);
+        Host.Press(Key(prompt));
+        Host.Step(0.0001f);
+        Host.Release(Key(prompt));
+        Assert.False(moveBar.gameObject.activeSelf);
+        MessageBox box = Get<MessageBox>(talk, "complimentMsgBox");
+        Run(5f, () => box.GetCurrentString() == said);
+        Assert.Equal(said, box.GetCurrentString());
+        ReadAll();
+        Assert.Equal(new[] { damage, 0f }, Meters());
+        ModifierController target = Controller.enemyTeamFront[0].GetComponent<ModifierController>();
+        Assert.True(target.CheckModifier(given) || section != MoveBar.Section.BAD && target.CheckModifier(MOD.Unconditional_Love));
+        Assert.True(Get<bool>(talk, "goingBack"));
+        NoErrors();
+    }
+
+    // Wingman: once Grin has said his line, the key tapped a second later hits for 5 to 13.
+    [Fact]
+    public void GrinsWingmanHitsForFiveToThirteen()
+    {
+        FriendlyEncounterMove wingman = Pick(Member<Move_Grin_Wingman>("Grin", "Wingman", 10, (g, m) =>
+            Set(m, "wingmanEvents", Events(typeof(Move_Grin_Wingman), "wingmanEvents", ("compliment", "[PLAYER] is great.")))));
+        Run(1f, () => Holds(Clip(wingman), "move_wingman_intro"));
+        Event(wingman, "PerformWingmanPlayerEvent");
+        Run(1f);
+        TapPrompt(wingman);
+        Assert.True(Holds(Clip(wingman), "move_wingman_succeed"));
+        Assert.InRange(Meters()[0], 5f, 13f);
+        Event(wingman, "EndWingman");
+        Assert.True(Get<bool>(wingman, "goingBack"));
+        NoErrors();
+    }
 }
