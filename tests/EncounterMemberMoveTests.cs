@@ -782,4 +782,69 @@ public class EncounterMemberMoveTests
         Assert.True(Get<bool>(wingman, "goingBack"));
         NoErrors();
     }
+
+    // Dead Gwandma: time slows, a letter shows over each enemy; typing them marks the enemies, and once all are marked grandma
+    // flies through each (15 % Insecure, which makes the hit 15); she comes back and the move ends.
+    [Fact]
+    public void LloydsDeadGwandmaHitsTheEnemiesWhoseLettersWereTyped()
+    {
+        FriendlyEncounterMove gwandma = Pick(Member<Move_Lloyd_DeadGwandma>("Lloyd", "Dead Gwandma", 10, (g, m) =>
+        {
+            Set(m, "gwandmaSpawnParent", g.transform);
+            GameObject grandma = Projectile<DeadGwandmaProjectile>("Gwandma");
+            grandma.AddComponent<SpriteRenderer>();
+            grandma.AddComponent<CharacterSpriteInterpolater>();
+            Sounds(grandma.GetComponent<DeadGwandmaProjectile>());
+            Set(m, "gwandmaProjectile", grandma);
+            GameObject button = Node("Letter", null, typeof(SpriteRenderer));
+            Text("Key", button.transform);
+            Set(m, "buttonPrefab", button);
+            Set(m, "blackBack", Node("Black", g.transform, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>());
+        }, "Custom"));
+        Event(gwandma, "LaunchGrandma");
+        Run(1f, () => Get<bool>(gwandma, "buttonsReady"));
+        Assert.True(Time.timeScale <= 0.25f);
+        foreach (GameObject letter in Get<System.Collections.Generic.Dictionary<GameObject, EnemyEncounterActor>>(gwandma, "buttonTargets").Keys.ToList())
+            if (letter != null) Tap(Key(letter));
+        Assert.True(Get<bool>(gwandma, "attacking"));
+        Run(4f, () => Holds(Clip(gwandma), "move_dead gwandma_end"));
+        Assert.True(Holds(Clip(gwandma), "move_dead gwandma_end"));
+        foreach (EnemyEncounterActor enemy in Controller.GetAllEnemyActors())
+            Assert.Equal(enemy.GetComponent<ModifierController>().CheckModifier(MOD.Insecure) ? 15f : 10f, enemy.GetHealth());
+        Assert.Equal(1f, Time.timeScale);
+        Event(gwandma, "EndDeadGwandma");
+        Assert.True(Get<bool>(gwandma, "goingBack"));
+        NoErrors();
+    }
+
+    // Poetry Slam: each verse box flies at the target when Lloyd's key (D) is pressed; three boxes end the move (once, even with
+    // Lloyd home at once), and the turn goes on to the enemies and back to Friendo.
+    [Fact]
+    public void LloydsPoetrySlamLaunchesThreeBoxesAndEndsTheTurnOnce()
+    {
+        FriendlyEncounterMove slam = Pick(Member<Move_Lloyd_PoetrySlam>("Lloyd", "Poetry Slam", 10, (g, m) =>
+        {
+            Set(m, "movePosition", FriendlyEncounterMove.MOVE_POSITION.Friendly);
+            Set(m, "poetryBoxParent", g.transform);
+            GameObject box = Node("PoetryBox", null, typeof(SpriteRenderer));
+            Text("Verse", box.transform);
+            Set(box.AddComponent<PoetrySlamBox>(), "verses", new[] { "Roses", "Violets", "Sugar" });
+            Set(m, "poetryBoxPrefab", box);
+        }, "Custom"));
+        for (int i = 0; i < 3; i++)
+        {
+            Run(1f, () => UnityEngine.Object.FindObjectsOfType<PoetrySlamBox>().Any(b => !Get<bool>(b, "launched")));
+            Tap(KeyCode.D);
+        }
+        Run(2f, () => Meters()[0] == 30f);
+        Assert.Equal(new[] { 30f, 0f }, Meters());
+        foreach (EnemyEncounterActor enemy in Controller.GetAllEnemyActors())
+        {
+            Assert.True(Swings(enemy, seconds: 5f));
+            Hit(enemy);
+        }
+        Run(4f, () => MenuOpen(Friends[0]));
+        Assert.True(MenuOpen(Friends[0]));
+        NoErrors();
+    }
 }
