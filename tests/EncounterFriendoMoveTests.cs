@@ -23,6 +23,7 @@ public class EncounterFriendoMoveTests
 
             Move_Friendo_WizardsMight wizard = (Move_Friendo_WizardsMight)Move(g, "Wizards Might", 5, typeof(Move_Friendo_WizardsMight));
             Kind(wizard, "Custom");
+            Set(wizard, "movePosition", FriendlyEncounterMove.MOVE_POSITION.Friendly);
             Set(wizard, "levitationSpeed", 2f);
             Set(wizard, "levitationParticles", Node("Levitation", g.transform, typeof(ParticleSystem)).GetComponent<ParticleSystem>());
             Set(wizard, "orbParent", Node("Orbs", g.transform).transform);
@@ -35,7 +36,7 @@ public class EncounterFriendoMoveTests
             Node("Ring", orb.transform);
             Node("Burst", orb.transform).SetActive(false);
             WizardMightOrb orbMove = orb.AddComponent<WizardMightOrb>();
-            Set(orbMove, "launchSpeed", 1f);
+            Set(orbMove, "launchSpeed", 3f);
             Set(orbMove, "idleSpeed", 1f);
             Set(orbMove, "burstedLayer", Node("Layer", orb.transform, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>());
             foreach (string p in new[] { "burstParticle", "dissolveParticle", "explodeParticle" }) Set(orbMove, p, Node(p, null, typeof(ParticleSystem)));
@@ -144,7 +145,7 @@ public class EncounterFriendoMoveTests
             KeyCode key = (KeyCode)char.ToLower(flying.GetComponentInChildren<TextMesh>().text[0]);
             Tap(orb < wrong ? Wrong(key) : key);
         }
-        Run(4f, () => Get<bool>(wizard, "goingBack"));
+        Run(6f, () => Get<bool>(wizard, "goingBack") && Object.FindObjectsOfType<WizardMightOrb>().Length == 0);
         Assert.Equal(new[] { damage, 0f }, Meters());
         Assert.Equal(crisis, Controller.enemyTeamFront[0].GetComponent<ModifierController>().CheckModifier(Modifier.MODIFIER.Existential_Crisis));
         NoErrors();

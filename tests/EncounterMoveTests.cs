@@ -3,6 +3,8 @@ using UnityEngine.StandIn;
 using Xunit;
 using static EncounterScene;
 using static EncounterMoveScene;
+using ITEM = EquipmentManager.EquipmentList;
+using MOD = Modifier.MODIFIER;
 
 public class EncounterMoveTests
 {
@@ -59,6 +61,35 @@ public class EncounterMoveTests
         Assert.True(Holds(friendo.GetComponent<Animator>(), "move_friend punch_" + outcome));
         if (damage > 0) Event(friendo.basicAttack, "PerformDamage_PlayerChoice");
         Assert.Equal(new[] { damage, 0f }, Meters());
+        NoErrors();
+    }
+
+    // What a plain hit (10, tapped late) comes to: the Sa adds 5, a Coin held 2, the Pear Cake doubles it, Kudos doubles it; an
+    // enemy Friendo is in love with is healed instead (30 to 20); an enemy with a Positive Attitude sends half back to Friendo.
+    [Theory]
+    [InlineData(ITEM.None, null, null, 0f, 10f, 50f)]
+    [InlineData(ITEM.Sa, null, null, 0f, 15f, 50f)]
+    [InlineData(ITEM.Coin, null, null, 0f, 12f, 50f)]
+    [InlineData(ITEM.PearCake, null, null, 0f, 20f, 50f)]
+    [InlineData(ITEM.None, MOD.Kudos, null, 0f, 20f, 50f)]
+    [InlineData(ITEM.None, MOD.Unconditional_Love, null, 30f, 20f, 50f)]
+    [InlineData(ITEM.None, null, MOD.Positive_Attitude, 0f, 10f, 45f)]
+    public void AHitCountsItemsAndModifiers(ITEM item, MOD? own, MOD? targets, float meter, float after, float fp)
+    {
+        FriendlyEncounterActor friendo = Turn(friendo: () => Friend("Friendo", 50, true, basic: "Friend Punch", basicType: typeof(Move_PlayerChoice)),
+            save: () => { if (item != ITEM.None) ZPlayerPrefs.SetString("PartyMemberEquip0", EquipmentManager.GetEquipmentName(item)); });
+        EnemyEncounterActor bonko = Controller.enemyTeamFront[0];
+        bonko.SetHealth(meter);
+        if (own != null) friendo.GetComponent<ModifierController>().ApplyModifier(own.Value, 0, true);
+        Set(friendo.GetComponent<ModifierController>(), "lover", bonko);
+        if (targets != null) bonko.GetComponent<ModifierController>().ApplyModifier(targets.Value, 0, true);
+        Assert.True(Use(friendo.basicAttack));
+        Event(friendo.basicAttack, "PerformPlayerEvent");
+        Run(1f);
+        Tap(Key(Get<GameObject>(friendo.basicAttack, "buttonBox")));
+        Event(friendo.basicAttack, "PerformDamage_PlayerChoice");
+        Assert.Equal(after, bonko.GetHealth());
+        Assert.Equal(fp, friendo.GetHealth());
         NoErrors();
     }
 }
