@@ -151,7 +151,8 @@ public class EncounterFriendoMoveTests
         NoErrors();
     }
 
-    // Paladins Might: three keys, one after another, each heals everyone by its 5; the special then waits 4 turns (saved).
+    // Paladins Might: three keys, one after another, each heals everyone by its 5; the special then waits 4 turns (saved): on
+    // Friendo's next turn the menu shows what is left and refuses it.
     [Fact]
     public void PaladinsMightHealsEveryoneAtEachKeyAndCoolsDown()
     {
@@ -165,7 +166,19 @@ public class EncounterFriendoMoveTests
             Tap(Key(target));
         }
         Assert.Equal(35f, friendo.GetHealth());
-        Assert.True(Swings(Controller.enemyTeamFront[0], seconds: 5f));
+        foreach (EnemyEncounterActor enemy in Controller.GetAllEnemyActors())
+        {
+            Assert.True(Swings(enemy, seconds: 5f));
+            Hit(enemy);
+        }
+        Run(4f, () => MenuOpen(friendo));
+        Transform cooldown = friendo.moveSelectionWindow.transform.GetChild(1).GetChild(2);
+        Assert.True(cooldown.gameObject.activeSelf);
+        Assert.Equal(ZPlayerPrefs.GetInt("0_cooldown").ToString(), cooldown.GetComponentInChildren<TextMesh>().text);
+        Tap(KeyCode.S);
+        Tap(KeyCode.Space);
+        Assert.True(MenuOpen(friendo));
+        Assert.True(Holds(friendo.moveSelectionWindow.GetComponent<Animator>(), "ShakeCooldown"));
         NoErrors();
     }
 }

@@ -361,6 +361,28 @@ public class EncounterMemberMoveTests
         NoErrors();
     }
 
+    // The recipe table: the dish each first reel's ingredient (salty, spicy, sweet) makes with each second one's.
+    [Fact]
+    public void EachPairOfIngredientsMakesItsDish()
+    {
+        Start();
+        MysteryCloud cloud = new GameObject("MysteryCloud").AddComponent<MysteryCloud>();
+        Type ingredient = typeof(MysteryCloud).GetNestedType("ingredient", System.Reflection.BindingFlags.NonPublic);
+        var dishes = new[,]
+        {
+            { MysteryCloud.recipes.CauldronsSurprise, MysteryCloud.recipes.StuffedBellPeppers, MysteryCloud.recipes.Meatloaf },
+            { MysteryCloud.recipes.StuffedBellPeppers, MysteryCloud.recipes.SpicyChickenCurry, MysteryCloud.recipes.EyeballSoup },
+            { MysteryCloud.recipes.Meatloaf, MysteryCloud.recipes.EyeballSoup, MysteryCloud.recipes.RaffPudding },
+        };
+        for (int a = 0; a < 3; a++)
+            for (int b = 0; b < 3; b++)
+            {
+                Set(cloud, "slotAIngredient", Enum.ToObject(ingredient, a));
+                Set(cloud, "slotBIngredient", Enum.ToObject(ingredient, b));
+                Assert.Equal(dishes[a, b], cloud.GetRecipe());
+            }
+    }
+
     // Splash Zone: the key tapped at once bursts the bubble: a splash hits the target in full (double here; 15 % Butterflies)
     // and up to two others for half the base damage.
     [Fact]
