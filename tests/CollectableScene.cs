@@ -180,13 +180,7 @@ public static class CollectableScene
         return dig;
     }
 
-    public static void Press(KeyCode key)
-    {
-        Host.Press(key);
-        Host.Step(Game.Frame);
-        Host.Release(key);
-        Host.Step(Game.Frame);
-    }
+    public static void Press(KeyCode key) { Game.Tap(key); }
 
     public static string Shown(MessageBox box) { return box.transform.GetChild(0).GetChild(0).GetComponent<TextMesh>().text; }
 

@@ -229,13 +229,7 @@ public static class DialogueScene
     }
 
     // Presses a key for one frame, as the player does.
-    public static void Press(KeyCode key)
-    {
-        Host.Press(key);
-        Host.Step(Game.Frame);
-        Host.Release(key);
-        Host.Step(Game.Frame);
-    }
+    public static void Press(KeyCode key) { Game.Tap(key); }
 
     // Steps until the box shows "..." under a line it has stopped typing, and gives the line typed.
     public static string Typed(MessageBox box, float seconds = 5f)

@@ -70,6 +70,24 @@ public static class Game
         for (float t = 0; t < seconds; t += Frame) Host.Step(Frame);
     }
 
+    // A key pressed for one frame, as a player taps it.
+    public static void Tap(KeyCode key)
+    {
+        Host.Press(key);
+        Host.Step(Frame);
+        Host.Release(key);
+        Host.Step(Frame);
+    }
+
+    // Holds a key for the given time, stepping frames, then lets it go.
+    public static void Hold(KeyCode key, float seconds)
+    {
+        Host.Press(key);
+        Run(seconds);
+        Host.Release(key);
+        Host.Step(Frame);
+    }
+
     public static InputField Focused() { return UnityEngine.Object.FindObjectsOfType<InputField>().FirstOrDefault(f => f.isFocused); }
 
     // Steps until the game waits for typed input and its lines have stopped printing.

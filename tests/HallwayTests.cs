@@ -36,13 +36,7 @@ public class HallwayTests
         return hallway;
     }
 
-    static void Hold(KeyCode key, float seconds)
-    {
-        Host.Press(key);
-        Game.Run(seconds);
-        Host.Release(key);
-        Host.Step(Game.Frame);
-    }
+    static void Hold(KeyCode key, float seconds) { Game.Hold(key, seconds); }
 
     // The player already in the hallway, once its NPC has had its say.
     static MayorHallwayGlitch InTheHallway(out NPC reset)

@@ -44,11 +44,5 @@ public static class OverworldScene
     }
 
     // Holds a key for the given time, stepping frames.
-    public static void Hold(KeyCode key, float seconds)
-    {
-        Host.Press(key);
-        Game.Run(seconds);
-        Host.Release(key);
-        Host.Step(Game.Frame);
-    }
+    public static void Hold(KeyCode key, float seconds) { Game.Hold(key, seconds); }
 }

@@ -425,19 +425,7 @@ public static class Player3DScene
     public static string Shown(GameObject box) { return box.transform.GetChild(0).GetChild(0).GetComponent<TextMesh>().text; }
 
     // A key pressed for one frame, as a player taps it.
-    public static void Tap(KeyCode key)
-    {
-        Host.Press(key);
-        Host.Step(Game.Frame);
-        Host.Release(key);
-        Host.Step(Game.Frame);
-    }
+    public static void Tap(KeyCode key) { Game.Tap(key); }
 
-    public static void Hold(KeyCode key, float seconds)
-    {
-        Host.Press(key);
-        Game.Run(seconds);
-        Host.Release(key);
-        Host.Step(Game.Frame);
-    }
+    public static void Hold(KeyCode key, float seconds) { Game.Hold(key, seconds); }
 }

@@ -297,11 +297,5 @@ public static class SaveScene
         for (float t = 0; t < seconds && !done(); t += Game.Frame) Host.Step(Game.Frame);
     }
 
-    public static void Tap(KeyCode key)
-    {
-        Host.Press(key);
-        Host.Step(Game.Frame);
-        Host.Release(key);
-        Host.Step(Game.Frame);
-    }
+    public static void Tap(KeyCode key) { Game.Tap(key); }
 }

@@ -61,13 +61,7 @@ public static class WorldScene
         return sprite;
     }
 
-    public static void Hold(KeyCode key, float seconds)
-    {
-        Host.Press(key);
-        Game.Run(seconds);
-        Host.Release(key);
-        Host.Step(Game.Frame);
-    }
+    public static void Hold(KeyCode key, float seconds) { Game.Hold(key, seconds); }
 
     // The room's darkness over the scene, its lantern (child 0, with its light) off.
     public static GameObject Darkness()
