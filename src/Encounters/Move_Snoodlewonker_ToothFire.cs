@@ -7,9 +7,9 @@ public class SnoodlewonkerTooth : MonoBehaviour{
     private FriendlyEncounterActor targetActor;
     [SerializeField] private AudioClip impactSound;
 
-    public void Setup(Move_Snoodlewonker_ToothFire src){
+    public void Setup(Move_Snoodlewonker_ToothFire src, FriendlyEncounterActor target){
         initiator = src;
-        targetActor = EncounterController.currentEncounter.friendlyTeam[UnityEngine.Random.Range(0, EncounterController.currentEncounter.friendlyTeam.Count)];
+        targetActor = target;
     }
 
     void Update(){

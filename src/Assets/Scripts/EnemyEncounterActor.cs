@@ -180,7 +180,7 @@ public class EnemyEncounterActor : EncounterActor
             if (extraAttacks.Length > 0) {
                 int selectedAttack = UnityEngine.Random.Range(0, extraAttacks.Length + 2);
 
-                if (selectedAttack == extraAttacks.Length + 1) {
+                if (selectedAttack == extraAttacks.Length + 1 || (selectedAttack == extraAttacks.Length && (specialAttack == null || specialAttack.curCoolDown > 0))) {
                     basicAttack.PrepareMove();
                 }
                 else if (selectedAttack == extraAttacks.Length) {

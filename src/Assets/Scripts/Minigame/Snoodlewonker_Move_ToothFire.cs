@@ -94,7 +94,7 @@ public class Move_Snoodlewonker_ToothFire : EnemyEncounterMove
         tooth.transform.position = teethSrcParent.GetChild(index).GetChild(0).position + teethSrcParent.GetChild(index).forward * -0.5f;
         tooth.transform.eulerAngles = teethSrcParent.GetChild(index).GetChild(0).eulerAngles;
         teethSrcParent.GetChild(index).gameObject.SetActive(false);
-        tooth.GetComponent<SnoodlewonkerTooth>().Setup(this);
+        tooth.GetComponent<SnoodlewonkerTooth>().Setup(this, characterTooth[index]);
     }
 
     private void PlaySparkleSound()

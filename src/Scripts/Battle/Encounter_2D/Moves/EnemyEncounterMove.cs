@@ -112,6 +112,7 @@ public class EnemyEncounterMove : MonoBehaviour
             }
         }
         SelectTarget();
+        if (GetComponent<EnemyEncounterActor>().specialAttack == this) curCoolDown = cooldown;
         preparingMove = true;
         startPositionVector = roundedVec(transform.position);
         switch(movePosition)
