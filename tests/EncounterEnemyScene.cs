@@ -1,0 +1,93 @@
+// The host's part of an enemy's move in a 2.5D battle (beside EncounterScene): Friendo and Grin against one enemy whose only move is
+// the one under test, its projectiles as prefabs with their serialized fields, and what a turn left behind.
+using System;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.StandIn;
+using static EncounterScene;
+using ID = FriendlyEncounterActorInfo.CharacterID;
+
+public static class EncounterEnemyScene
+{
+    public static void Members()
+    {
+        Start();
+        ZPlayerPrefs.SetInt("PartyMemberHealth_0", 50);
+        ZPlayerPrefs.SetInt("PartyMemberHealth_1", 40);
+        GameObject[] actors = { Friend("Friendo", 50, true), Friend("Grin", 40) };
+        foreach (GameObject a in actors)
+        {
+            a.GetComponent<BoxCollider>().center = Vector3.up;
+            a.GetComponent<BoxCollider>().size = new Vector3(1f, 2f, 1f);
+        }
+        Build(actors, ("Friendo", ID.FRIENDO, 50), ("Grin", ID.GRIN, 40), ("Nobody", ID.NONE, 20));
+    }
+
+    // A battle the enemy opens: its basic move is the one made by move (on the actor prefab, the enemy's meter half full);
+    // steps until the move has walked up and begun (true), or not.
+    public static EnemyEncounterActor Fight(string name, Func<GameObject, EnemyEncounterMove> move, params EnemyActorSetting[] others)
+    {
+        Members();
+        Begin(Initiator(name + "_1", Host.Prefab(() =>
+        {
+            GameObject g = Enemy(name, 200);
+            g.GetComponent<EnemyEncounterActor>().basicAttack = move(g);
+            Set(g.GetComponent<EnemyEncounterActor>(), "currentFriendshipPoints", 100f);
+            return g;
+        }), EnemyActorSetting.BATTLE_POSITION.Front_Middle, others), false);
+        return Controller.enemyTeamFront[1];
+    }
+
+    // An enemy move of the given class with its serialized fields (sounds blank), as the actor prefab holds it.
+    public static Func<GameObject, EnemyEncounterMove> Move<T>(string name, int damage, params (string field, object value)[] fields) where T : EnemyEncounterMove
+    {
+        return g =>
+        {
+            EnemyEncounterMove m = EnemyMove(g, name, damage, typeof(T));
+            foreach (var f in fields) Set(m, f.field, f.value is Func<GameObject, object> make ? make(g) : f.value);
+            return m;
+        };
+    }
+
+    // A projectile prefab: sprite, sound, a box with a rigidbody that floats, and its behaviour with its fields.
+    public static Func<GameObject, object> Projectile<T>(params (string field, object value)[] fields) where T : MonoBehaviour
+    {
+        return actor => Host.Prefab(() =>
+        {
+            GameObject g = Node(typeof(T).Name, null, typeof(SpriteRenderer), typeof(AudioSource), typeof(BoxCollider), typeof(Rigidbody), typeof(CharacterSpriteInterpolater));
+            g.GetComponent<SpriteRenderer>().sprite = Blank();
+            g.GetComponent<BoxCollider>().size = Vector3.one * 0.3f;
+            g.GetComponent<Rigidbody>().useGravity = false;
+            T t = g.AddComponent<T>();
+            Sounds(t);
+            foreach (var f in fields) Set(t, f.field, f.value);
+            return g;
+        });
+    }
+
+    // A child of the actor (a spot its move fires from, a viewer it shows) with these components.
+    public static Func<GameObject, object> Child(string name, params Type[] components)
+    {
+        return g => Node(name, g.transform, components);
+    }
+
+    // What the party lost of its 90 FP.
+    public static float Hurt() { return 90f - Friends.Sum(f => f.GetHealth()); }
+
+    // The move's clip events by name once the enemy's animator holds this trigger (false if it never did).
+    public static bool Play(EnemyEncounterActor enemy, string trigger, params string[] events)
+    {
+        Run(6f, () => Holds(enemy.GetComponent<Animator>(), trigger));
+        if (!Holds(enemy.GetComponent<Animator>(), trigger)) return false;
+        foreach (string e in events) Event(enemy.basicAttack, e);
+        return true;
+    }
+
+    // The enemy walked back and its turn ended (what the narrator or anyone says read on): the party's first menu opens.
+    public static bool TurnEnded()
+    {
+        for (float t = 0; t < 8f && !MenuOpen(Friends[0]); t += Game.Frame)
+            if (Talking()) Skip(); else Host.Step(Game.Frame);
+        return MenuOpen(Friends[0]);
+    }
+}
