@@ -30,4 +30,34 @@ public class EncounterEnemyMoveTests
         Assert.True(TurnEnded());
         NoErrors();
     }
+
+    // The Mage shows the Boomerang's path through every member, then throws it along it; her heal orbs fall on each member and
+    // heal her as much as they hurt.
+    [Theory]
+    [InlineData("BoomToss", 20f, 100f)]
+    [InlineData("Heal", 20f, 80f)]
+    public void TheMagesMoves(string name, float hurt, float meter)
+    {
+        EnemyEncounterActor mage = Fight("Mage", name == "BoomToss"
+            ? Move<Move_MMage_BoomToss>(name, 10, ("boomerangPrefab", Projectile<MageBoomerang>(("spinSpeed", 360f), ("tossSpeed", 12f))),
+                ("darknessViewer", Child("Darkness", typeof(SpriteRenderer))),
+                ("pathViewer", (System.Func<GameObject, GameObject>)(g => WithSounds(Child("Path", typeof(MagePathViewer))(g), 3))))
+            : Move<Move_MMage_Heal>(name, 10, ("healOrb", Projectile<MageHealOrb>(("ascendSpeed", 40f), ("descendSpeed", 20f))),
+                ("healOrbSpawnParent", Spot("OrbSpawn")),
+                ("orbParticlePrefab", Projectile<ParticleSystem>())));
+        if (name == "BoomToss")
+        {
+            Assert.True(Play(mage, "move_boomtoss_intro", "TossBoomerang"));
+            Assert.True(Play(mage, "move_boomtoss_succeed", "EndBoomerangMove"));
+        }
+        else
+        {
+            Assert.True(Play(mage, "move_heal_intro", "BeginFiringOrbs"));
+            Assert.True(Play(mage, "move_herbal medicine_end", "EndHerbalMedicine"));
+        }
+        Assert.Equal(hurt, Hurt());
+        Assert.Equal(meter, mage.GetHealth());
+        Assert.True(TurnEnded());
+        NoErrors();
+    }
 }

@@ -50,7 +50,7 @@ public static class EncounterEnemyScene
     }
 
     // A projectile prefab: sprite, sound, a box with a rigidbody that floats, and its behaviour with its fields.
-    public static Func<GameObject, object> Projectile<T>(params (string field, object value)[] fields) where T : MonoBehaviour
+    public static Func<GameObject, GameObject> Projectile<T>(params (string field, object value)[] fields) where T : Component
     {
         return actor => Host.Prefab(() =>
         {
@@ -59,16 +59,28 @@ public static class EncounterEnemyScene
             g.GetComponent<BoxCollider>().size = Vector3.one * 0.3f;
             g.GetComponent<Rigidbody>().useGravity = false;
             T t = g.AddComponent<T>();
-            Sounds(t);
+            if (t is MonoBehaviour) Sounds(t);
             foreach (var f in fields) Set(t, f.field, f.value);
             return g;
         });
     }
 
     // A child of the actor (a spot its move fires from, a viewer it shows) with these components.
-    public static Func<GameObject, object> Child(string name, params Type[] components)
+    public static Func<GameObject, GameObject> Child(string name, params Type[] components)
     {
         return g => Node(name, g.transform, components);
+    }
+
+    public static Func<GameObject, Transform> Spot(string name) { return g => Node(name, g.transform).transform; }
+
+    // Blank clips in each sound array the component's own class holds (count of them), and its single sounds.
+    public static GameObject WithSounds(GameObject child, int count)
+    {
+        Component c = child.GetComponents<MonoBehaviour>().Last();
+        EncounterScene.Sounds(c);
+        foreach (var f in c.GetType().GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Where(f => f.FieldType == typeof(AudioClip[])))
+            f.SetValue(c, Enumerable.Range(0, count).Select(i => Clip(f.Name + i)).ToArray());
+        return child;
     }
 
     // What the party lost of its 90 FP.
