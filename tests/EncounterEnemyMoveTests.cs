@@ -60,4 +60,40 @@ public class EncounterEnemyMoveTests
         Assert.True(TurnEnded());
         NoErrors();
     }
+
+    // Kelper's arm charges and whips its target; his kelping hand gives an ally GOOD VIBES; his sprouts run at each member three times.
+    [Theory]
+    [InlineData("Entangle", 10f)]
+    [InlineData("KelpingHand", 0f)]
+    [InlineData("SproutLauncher", 60f)]
+    public void KelpersMoves(string name, float hurt)
+    {
+        EnemyEncounterActor kelper = Fight("Kelper", name == "Entangle"
+            ? Move<Move_Kelper_Entangle>(name, 10, ("kelperArm", Child("Arm", typeof(SpriteRenderer), typeof(Animator))), ("darkness", (System.Func<GameObject, SpriteRenderer>)(g =>
+                {
+                    GameObject whip = Node("Whip", g.transform.Find("Arm"));
+                    Node("Sprite", whip.transform, typeof(SpriteRenderer));
+                    whip.SetActive(false);
+                    Sounds(whip.AddComponent<KelperWhipController>());
+                    Set(g.GetComponent<Move_Kelper_Entangle>(), "whipController", whip.GetComponent<KelperWhipController>());
+                    return Node("Darkness", null, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
+                })))
+            : name == "KelpingHand" ? Move<Move_Kelper_KelpingHand>(name, 0)
+            : Move<Move_Kelper_SproutLauncher>(name, 10, ("movePosition", FriendlyEncounterMove.MOVE_POSITION.Enemy), ("sproutPrefab", Projectile<KelperSprout>(("moveSpeed", 20f)))),
+            "Bonko");
+        EnemyEncounterActor bonko = Controller.enemyTeamFront[2];
+        if (name == "Entangle")
+        {
+            Transform arm = kelper.transform.Find("Arm");
+            Run(6f, () => Holds(arm.GetComponent<Animator>(), "whip"));
+            Assert.True(Holds(arm.GetComponent<Animator>(), "whip"));
+            arm.Find("Whip").gameObject.SetActive(true);
+        }
+        if (name == "KelpingHand") Assert.True(Play(kelper, "move_kelpinghand_intro", "PerformKelpingHand"));
+        if (name == "SproutLauncher") Run(20f, () => Get<bool>(kelper.basicAttack, "goingBack"));
+        Assert.Equal(name == "KelpingHand", bonko.GetComponent<ModifierController>().CheckModifier(MOD.Good_Vibes));
+        Assert.True(TurnEnded());
+        Assert.Equal(hurt, Hurt() - 10f);
+        NoErrors();
+    }
 }

@@ -17,15 +17,15 @@ public static class EncounterEnemyScene
         GameObject[] actors = { Friend("Friendo", 50, true), Friend("Grin", 40) };
         foreach (GameObject a in actors)
         {
-            a.GetComponent<BoxCollider>().center = Vector3.up;
-            a.GetComponent<BoxCollider>().size = new Vector3(1f, 2f, 1f);
+            a.GetComponent<BoxCollider>().center = new Vector3(0f, 0.5f, 0f);
+            a.GetComponent<BoxCollider>().size = new Vector3(1f, 3f, 1f);
         }
         Build(actors, ("Friendo", ID.FRIENDO, 50), ("Grin", ID.GRIN, 40), ("Nobody", ID.NONE, 20));
     }
 
-    // A battle the enemy opens: its basic move is the one made by move (on the actor prefab, the enemy's meter half full);
-    // steps until the move has walked up and begun (true), or not.
-    public static EnemyEncounterActor Fight(string name, Func<GameObject, EnemyEncounterMove> move, params EnemyActorSetting[] others)
+    // A battle the enemy opens (with a plain ally behind it, if named): its basic move is the one made by move (on the actor prefab),
+    // its meter half full.
+    public static EnemyEncounterActor Fight(string name, Func<GameObject, EnemyEncounterMove> move, string ally = null)
     {
         Members();
         Begin(Initiator(name + "_1", Host.Prefab(() =>
@@ -34,7 +34,8 @@ public static class EncounterEnemyScene
             g.GetComponent<EnemyEncounterActor>().basicAttack = move(g);
             Set(g.GetComponent<EnemyEncounterActor>(), "currentFriendshipPoints", 100f);
             return g;
-        }), EnemyActorSetting.BATTLE_POSITION.Front_Middle, others), false);
+        }), EnemyActorSetting.BATTLE_POSITION.Front_Middle,
+            ally == null ? new EnemyActorSetting[0] : new[] { Other(Enemy(ally, 50), EnemyActorSetting.BATTLE_POSITION.Front_Back) }), false);
         return Controller.enemyTeamFront[1];
     }
 
@@ -54,7 +55,7 @@ public static class EncounterEnemyScene
     {
         return actor => Host.Prefab(() =>
         {
-            GameObject g = Node(typeof(T).Name, null, typeof(SpriteRenderer), typeof(AudioSource), typeof(BoxCollider), typeof(Rigidbody), typeof(CharacterSpriteInterpolater));
+            GameObject g = Node(typeof(T).Name, null, typeof(SpriteRenderer), typeof(AudioSource), typeof(BoxCollider), typeof(Rigidbody), typeof(CharacterSpriteInterpolater), typeof(Animator));
             g.GetComponent<SpriteRenderer>().sprite = Blank();
             g.GetComponent<BoxCollider>().size = Vector3.one * 0.3f;
             g.GetComponent<Rigidbody>().useGravity = false;
@@ -95,11 +96,16 @@ public static class EncounterEnemyScene
         return true;
     }
 
-    // The enemy walked back and its turn ended (what the narrator or anyone says read on): the party's first menu opens.
+    // The enemy walked back and its turn ended (what the narrator or anyone says read on, any other enemy's plain move played):
+    // the party's first menu opens.
     public static bool TurnEnded()
     {
         for (float t = 0; t < 8f && !MenuOpen(Friends[0]); t += Game.Frame)
+        {
+            EnemyEncounterActor other = Controller.GetAllEnemyActors().FirstOrDefault(e => Holds(e.GetComponent<Animator>(), "move_shove_intro"));
+            if (other != null) EncounterScene.Hit(other);
             if (Talking()) Skip(); else Host.Step(Game.Frame);
+        }
         return MenuOpen(Friends[0]);
     }
 }
