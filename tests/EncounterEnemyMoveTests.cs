@@ -1,5 +1,6 @@
 using System.Linq;
 using UnityEngine;
+using UnityEngine.StandIn;
 using Xunit;
 using static EncounterScene;
 using static EncounterEnemyScene;
@@ -94,6 +95,75 @@ public class EncounterEnemyMoveTests
         Assert.Equal(name == "KelpingHand", bonko.GetComponent<ModifierController>().CheckModifier(MOD.Good_Vibes));
         Assert.True(TurnEnded());
         Assert.Equal(hurt, Hurt() - 10f);
+        NoErrors();
+    }
+
+    // Snoodlewonker roars four sound waves through the party; his teeth, each aimed at a member, fly at the one it aimed at.
+    [Theory]
+    [InlineData("Roar", 40f)]
+    [InlineData("ToothFire", 15f)]
+    public void SnoodlewonkersMoves(string name, float hurt)
+    {
+        EnemyEncounterActor snoodle = Fight("Snoodlewonker", g =>
+        {
+            Head(g, 300f, 300f, 300f);
+            GameObject tongue = Node("Wiggler", g.transform, typeof(Animator));
+            if (name == "Roar")
+                return WithSounds(Move<Move_Snoodlewonker_Roar>(name, 5, ("wiggler", tongue.AddComponent<SnoodlewonkerTongueWiggler>()),
+                    ("roarSoundPrefab", Projectile<SnoodlewonkerSoundWave>(("moveSpeed", 10f))), ("movePosition", FriendlyEncounterMove.MOVE_POSITION.Enemy))(g).gameObject, 2)
+                    .GetComponent<Move_Snoodlewonker_Roar>();
+            Transform teeth = Node("TeethSpots", g.transform).transform;
+            for (int i = 0; i < 3; i++) Node("Spot" + i, Node("Tooth" + i, teeth).transform);
+            teeth.gameObject.SetActive(false);
+            return Move<Move_Snoodlewonker_ToothFire>(name, 5, ("teethSrcParent", teeth), ("movePosition", FriendlyEncounterMove.MOVE_POSITION.Enemy),
+                ("toothProjectile", Projectile<SnoodlewonkerTooth>(("fireSpeed", 12f))))(g);
+        });
+        if (name == "ToothFire")
+        {
+            Assert.True(Play(snoodle, "move_toothfire_intro"));
+            snoodle.transform.Find("TeethSpots").gameObject.SetActive(true);
+            var aimed = Get<System.Collections.Generic.Dictionary<int, FriendlyEncounterActor>>(snoodle.basicAttack, "characterTooth");
+            for (int i = 0; i < 3; i++)
+            {
+                Event(snoodle.basicAttack, "FireTooth", i);
+                Assert.Same(aimed[i], Get<FriendlyEncounterActor>(snoodle.GetComponentsInChildren<SnoodlewonkerTooth>().Last(), "targetActor"));
+            }
+            Run(2f, () => snoodle.GetComponentsInChildren<SnoodlewonkerTooth>().Length == 0);
+            Event(snoodle.basicAttack, "EndToothFire");
+        }
+        else Run(8f, () => Get<bool>(snoodle.basicAttack, "goingBack"));
+        Assert.True(TurnEnded());
+        Assert.Equal(hurt, Hurt());
+        NoErrors();
+    }
+
+    // His meter passing each break point (or the line's event) loosens his jaw; the third tears it off, shows his tongue and gives him
+    // the second phase's moves; befriended, he earns OUR HERO.
+    [Fact]
+    public void SnoodlewonkersJawBreaksIntoHisSecondPhase()
+    {
+        EnemyEncounterActor snoodle = Fight("Snoodlewonker", g => { Head(g, 150f, 170f, 190f); return EnemyMove(g, "Shove", 10); });
+        SnoodlewonkerController_V2 head = snoodle.GetComponentInChildren<SnoodlewonkerController_V2>();
+        Assert.True(Swings(snoodle));
+        Hit(snoodle);
+        Assert.True(TurnEnded());
+        Set(snoodle, "currentFriendshipPoints", 155f);
+        Host.Step(Game.Frame);
+        Assert.Equal(1, Get<int>(head, "currentJawState"));
+        NPC box = Speaker(Node("Sign", null));
+        box.ReplaceDialouge(new System.Collections.Generic.List<NPCMessage> { Line("CRACK", On<Event_SnoodleJawBreak>(box.gameObject, ("targetSnoodle", head))) });
+        box.InitiateDialouge(false, true);
+        ReadAll();
+        Assert.Equal(2, Get<int>(head, "currentJawState"));
+        Assert.Empty(snoodle.extraAttacks);
+        Set(snoodle, "currentFriendshipPoints", 195f);
+        Host.Step(Game.Frame);
+        Assert.Equal(3, Get<int>(head, "currentJawState"));
+        Assert.True(Get<GameObject>(head, "tongue").activeSelf);
+        Assert.Equal(new[] { "Lick", "Bite", "Lick", "Bite" }, snoodle.extraAttacks.Select(m => m.GetMoveName()));
+        Assert.DoesNotContain(SteamAchievementUnlock.Achievement.OUR_HERO, SteamAchievementUnlock.unlocked);
+        Strike(Friends[0]);
+        Assert.Contains(SteamAchievementUnlock.Achievement.OUR_HERO, SteamAchievementUnlock.unlocked);
         NoErrors();
     }
 }

@@ -84,6 +84,27 @@ public static class EncounterEnemyScene
         return child;
     }
 
+    // Snoodlewonker's head as his actor holds it (its first child): jaw, bottom jaw, mandibles, the tongue shown once the jaw
+    // breaks, the jaw's break points on his meter and the two moves of his second phase; his Subway Smash plays its sounds.
+    public static void Head(GameObject snoodle, params float[] breaks)
+    {
+        GameObject head = Node("Head", snoodle.transform, typeof(SpriteRenderer));
+        head.transform.SetAsFirstSibling();
+        Transform jaw = Node("Jaw", head.transform, typeof(SpriteRenderer)).transform;
+        Transform bottom = Node("BottomJaw", head.transform, typeof(SpriteRenderer)).transform;
+        Node("Teeth", bottom, typeof(SpriteRenderer));
+        GameObject tongue = Node("Tongue", head.transform, typeof(SpriteRenderer), typeof(Animator));
+        tongue.SetActive(false);
+        SnoodlewonkerController_V2 c = head.AddComponent<SnoodlewonkerController_V2>();
+        Sounds(c);
+        foreach (var f in new (string, object)[] { ("jawTransform", jaw), ("bottomJawTransform", bottom), ("tongue", tongue),
+            ("mandableL", Node("MandibleL", head.transform).transform), ("mandableR", Node("MandibleR", head.transform).transform),
+            ("break1Health", breaks[0]), ("break2Health", breaks[1]), ("break3Health", breaks[2]), ("twitchSpeed", 30f), ("twitchWait", 0.1f),
+            ("phaseTwoMove1", EnemyMove(snoodle, "Lick", 5)), ("phaseTwoMove2", EnemyMove(snoodle, "Bite", 5)) })
+            Set(c, f.Item1, f.Item2);
+        EnemyMove(snoodle, "SubwaySmash", 10, typeof(Move_Snoodlewonker_SubwaySmash));
+    }
+
     // What the party lost of its 90 FP.
     public static float Hurt() { return 90f - Friends.Sum(f => f.GetHealth()); }
 
