@@ -166,4 +166,72 @@ public class EncounterEnemyMoveTests
         Assert.Contains(SteamAchievementUnlock.Achievement.OUR_HERO, SteamAchievementUnlock.unlocked);
         NoErrors();
     }
+
+    // Gluggy stumbles up and trips into his target; his taste-me blob goes up, hangs over the target and falls on it.
+    [Theory]
+    [InlineData("DizzyHaste")]
+    [InlineData("TasteMe")]
+    public void GluggysMoves(string name)
+    {
+        EnemyEncounterActor gluggy = Fight("Gluggy", name == "DizzyHaste"
+            ? Move<Move_Gluggy_DizzyHaste>(name, 10, ("walkSpeed", 4f), ("movePosition", FriendlyEncounterMove.MOVE_POSITION.Enemy),
+                ("tripIndicatorParent", Spot("TripSpot")), ("attackIndicator", Projectile<SpriteRenderer>()))
+            : Move<Move_Gluggy_TasteMe>(name, 10, ("projectileSpawnSrc", Spot("Mouth")), ("projectilePrefab", (System.Func<GameObject, GameObject>)(g =>
+                {
+                    GameObject blob = Projectile<GluggyProjectile>(("moveSpeed", 10f), ("burstPrefab", Projectile<ParticleSystem>()(g)))(g);
+                    Host.Prefab(() => Node("Trail", blob.transform, typeof(ParticleSystem)));
+                    return blob;
+                }))));
+        if (name == "DizzyHaste")
+        {
+            Assert.True(Play(gluggy, "move_dizzyhaste_trip", "ShowTripIndicator", "PlayTripSound", "AttemptTripDamage"));
+            Assert.True(Play(gluggy, "move_dizzyhaste_stand", "EndDizzyHate"));
+        }
+        else
+        {
+            Assert.True(Play(gluggy, "move_tasteme_intro", "LaunchTasteMeProjectile"));
+            Run(8f, () => gluggy.GetComponentInChildren<GluggyProjectile>() == null);
+        }
+        Assert.True(TurnEnded());
+        Assert.Equal(10f, Hurt());
+        NoErrors();
+    }
+
+    // Groncho runs at his target and kicks him sorry; he cries three tears, each at a member.
+    [Theory]
+    [InlineData("ImSoSorry")]
+    [InlineData("Take My Tears")]
+    public void GronchosMoves(string name)
+    {
+        EnemyEncounterActor groncho = Fight("Groncho", name == "ImSoSorry"
+            ? Move<Move_Groncho_ImSoSorry>(name, 10, ("movePosition", FriendlyEncounterMove.MOVE_POSITION.Custom))
+            : Move<Move_Groncho_TakeMyTears>(name, 10, ("tearProjectilePrefab", Projectile<TearProjectile>()), ("tearEmitter", (System.Func<GameObject, GameObject>)(g =>
+                {
+                    GameObject emitter = Child("Eyes", typeof(AudioSource))(g);
+                    emitter.transform.localPosition = Vector3.up;
+                    TearEmitter tears = emitter.AddComponent<TearEmitter>();
+                    foreach (var f in new (string, object)[] { ("tearPrefab", Projectile<Rigidbody>()(g)), ("emissionTime", 0.5f), ("tearCount", 1), ("tearForce", 50f) })
+                        Set(tears, f.Item1, f.Item2);
+                    emitter.SetActive(false);
+                    return emitter;
+                }))));
+        if (name == "ImSoSorry")
+        {
+            Assert.True(Play(groncho, "move_imsosorry_intro", "ImSorryAttack"));
+            Assert.True(Play(groncho, "move_imsosorry_succeed", "ImSorryEnd"));
+        }
+        else
+        {
+            Assert.True(Play(groncho, "move_take my tears_intro"));
+            for (int i = 0; i < 3; i++)
+            {
+                Assert.True(Play(groncho, "move_take my tears_fire", "LaunchTear"));
+                groncho.GetComponent<Animator>().ResetTrigger("move_take my tears_fire");
+            }
+            Run(4f, () => Object.FindObjectsOfType<TearProjectile>().Length == 0);
+        }
+        Assert.True(TurnEnded());
+        Assert.Equal(name == "ImSoSorry" ? 10f : 30f, Hurt());
+        NoErrors();
+    }
 }
