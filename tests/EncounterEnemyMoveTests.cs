@@ -234,4 +234,32 @@ public class EncounterEnemyMoveTests
         Assert.Equal(name == "ImSoSorry" ? 10f : 30f, Hurt());
         NoErrors();
     }
+
+    // Captain Chunk belches six chunks, each at a member; his piece of me bounces six pieces at the members in turn.
+    [Theory]
+    [InlineData("Indigestion")]
+    [InlineData("PieceOfMe")]
+    public void CaptainChunksMoves(string name)
+    {
+        EnemyEncounterActor chunk = Fight("CaptainChunk", g => WithSounds((name == "Indigestion"
+            ? Move<Move_CaptainChunk_Indigestion>(name, 5, ("launchSrc", Spot("Mouth")),
+                ("launchProjectilePrefab", Projectile<CaptainChunkProjectile>(("moveSpeed", 15f), ("burstPrefab", Projectile<ParticleSystem>()(g)))))
+            : Move<Move_CaptainChunk_PieceOfMe>(name, 5, ("walkSpeed", 6f), ("movePosition", FriendlyEncounterMove.MOVE_POSITION.Custom),
+                ("launchFace", Child("Face", typeof(Animator))), ("projectileSrc", Spot("Belly")),
+                ("bouncyProjectilePrefab", Projectile<CaptainChunkBounceProjectile>(("moveSpeed", 15f), ("rotSpeed", 90f), ("burstPrefab", Projectile<ParticleSystem>()(g))))))(g).gameObject, 2)
+            .GetComponents<EnemyEncounterMove>().Last());
+        if (name == "Indigestion")
+        {
+            Assert.True(Play(chunk, "move_indigestion_intro"));
+            for (int i = 0; i < 6; i++)
+            {
+                Assert.True(Play(chunk, "move_indigestion_launch", "LaunchProjectile"));
+                chunk.GetComponent<Animator>().ResetTrigger("move_indigestion_launch");
+            }
+        }
+        else Assert.True(Play(chunk, "move_pieceofme_intro", "StartFiring"));
+        Assert.True(TurnEnded());
+        Assert.Equal(30f, Hurt());
+        NoErrors();
+    }
 }
