@@ -262,4 +262,39 @@ public class EncounterEnemyMoveTests
         Assert.Equal(30f, Hurt());
         NoErrors();
     }
+
+    // Raff digs under his target and bursts up into him; his attack bites three times.
+    [Theory]
+    [InlineData("Dig", 5f)]
+    [InlineData("RaffAttack", 15f)]
+    public void RaffsMoves(string name, float hurt)
+    {
+        EnemyEncounterActor raff = Fight("Raff", name == "Dig"
+            ? Move<Move_Raff_Dig>(name, 5, ("digSpeed", 6f), ("launchSpeed", 40f), ("indicatorPrefab", Projectile<SpriteRenderer>()), ("digIndicatorParent", Spot("Hole")),
+                ("raffLauncher", (System.Func<GameObject, GameObject>)(g =>
+                {
+                    GameObject launch = Node("Launch", g.transform);
+                    launch.transform.localEulerAngles = new Vector3(0f, 0f, -90f);
+                    launch.SetActive(false);
+                    return Node("Launcher", launch.transform, typeof(SpriteRenderer));
+                })))
+            : Move<Move_Raff_RaffAttack>(name, 5, ("minBiteTimer", 0.3f), ("maxBiteTimer", 0.5f), ("attackIndicatorPrefab", Projectile<SpriteRenderer>()),
+                ("indicatorParent", Spot("Mouth"))));
+        if (name == "Dig")
+        {
+            Assert.True(Play(raff, "move_dig_intro", "BeginDigging"));
+            Assert.True(Play(raff, "move_dig_land", "EndRaffDig"));
+        }
+        else
+        {
+            for (int i = 0; i < 3; i++)
+            {
+                Assert.True(Play(raff, "raff_bite", "ShowBiteIndicator", "AttemptDamage"));
+                raff.GetComponent<Animator>().ResetTrigger("raff_bite");
+            }
+        }
+        Assert.True(TurnEnded());
+        Assert.Equal(hurt, Hurt());
+        NoErrors();
+    }
 }
