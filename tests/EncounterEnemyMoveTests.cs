@@ -297,4 +297,57 @@ public class EncounterEnemyMoveTests
         Assert.Equal(hurt, Hurt());
         NoErrors();
     }
+
+    // Rad Raff lifts his target and insults him by name before dropping him; his thumbs-up arm stretches through one member, then another.
+    [Theory]
+    [InlineData("Bully", 10f)]
+    [InlineData("Thumbs Up", 20f)]
+    public void RadRaffsMoves(string name, float hurt)
+    {
+        EnemyEncounterActor raff = Fight("RadRaff", name == "Bully"
+            ? Move<Move_RadRaff_Bully>(name, 10, ("indicatorPrefab", Projectile<SpriteRenderer>()), ("indicatorTransform", Spot("Sign")),
+                ("liftedNPC", Child("Lifted", typeof(SpriteRenderer))), ("insults", Enumerable.Range(0, 14).Select(i => "Loser " + i).ToArray()),
+                ("insultBox", (System.Func<GameObject, MessageBox>)(g => MessageBox("InsultBox", g.transform).GetComponent<MessageBox>())))
+            : Move<Move_RadRaff_ThumbsUp>(name, 10, ("armStartTransform", Spot("Shoulder")), ("stretchArmPrefab", (System.Func<GameObject, GameObject>)(g => Arm(Arm(null)))),
+                ("movePosition", FriendlyEncounterMove.MOVE_POSITION.Friendly)));
+        FriendlyEncounterActor target = null;
+        if (name == "Bully")
+        {
+            Assert.True(Play(raff, "move_bully_indicate", "ShowIndicator", "AttemptPickup"));
+            target = Get<FriendlyEncounterActor>(raff.basicAttack, "currentFriendlyTarget");
+            Assert.False(target.gameObject.activeSelf);
+            Assert.True(Play(raff, "move_bully_pickup", "SayInsult"));
+            string[] insults = Get<string[]>(raff.basicAttack, "insults");
+            string said = raff.GetComponent<NPC>().GetDialogue()[0].text;
+            Assert.Contains(said, insults);
+            Assert.Equal((target.name == "Friendo" ? "Ann" : target.name) + "? More like loser.", insults[12]);
+            ReadAll();
+            Assert.True(Play(raff, "move_bully_putdown", "PutDown", "EndBully"));
+            Assert.True(target.gameObject.activeSelf);
+        }
+        else
+        {
+            Assert.True(Play(raff, "move_thumbs up_intro", "BeginStretching"));
+            Assert.True(Play(raff, "move_thumbs up_end", "EndThumbsUp"));
+        }
+        Assert.True(TurnEnded());
+        Assert.Equal(hurt, Hurt());
+        NoErrors();
+    }
+
+    // Rad Raff's stretching arm (prefab) pointing left, its hand at its end, and the arm it makes for the next member.
+    static GameObject Arm(GameObject next)
+    {
+        return Host.Prefab(() =>
+        {
+            GameObject arm = Node("Arm", null, typeof(SpriteRenderer), typeof(CharacterSpriteInterpolater));
+            arm.transform.localEulerAngles = new Vector3(0f, 0f, 90f);
+            GameObject hand = Projectile<RadRaffHand>()(null);
+            hand.transform.SetParent(arm.transform, false);
+            RadRaffArm a = arm.AddComponent<RadRaffArm>();
+            Sounds(a);
+            foreach (var f in new (string, object)[] { ("growSpeed", 200f), ("returnSpeed", 400f), ("armPrefab", next) }) Set(a, f.Item1, f.Item2);
+            return arm;
+        });
+    }
 }

@@ -12,6 +12,7 @@ public static class EncounterEnemyScene
     public static void Members()
     {
         Start();
+        ZPlayerPrefs.SetString("Player_Name", "Ann");
         ZPlayerPrefs.SetInt("PartyMemberHealth_0", 50);
         ZPlayerPrefs.SetInt("PartyMemberHealth_1", 40);
         GameObject[] actors = { Friend("Friendo", 50, true), Friend("Grin", 40) };

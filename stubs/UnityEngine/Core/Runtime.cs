@@ -134,11 +134,21 @@ namespace UnityEngine
         }
 
         // ---- frame ----
+        // Start for each behaviour new since the last pass (as Unity, before its first physics step and its first Update).
+        static void StartFresh()
+        {
+            List<MonoBehaviour> fresh;
+            while ((fresh = Behaviours(false)).Count > 0)
+                foreach (MonoBehaviour b in fresh)
+                    if (!b.started && Runs(b)) { b.started = true; Call(b, "Start"); }
+        }
+
         internal static void Frame(float dt)
         {
             Time.Advance(dt);
             Input.BeginFrame();
             fixedTime += Time.deltaTime;
+            StartFresh();
             for (int n = 0; fixedTime >= Time.fixedDeltaTime && n < 20; n++)
             {
                 fixedTime -= Time.fixedDeltaTime;
@@ -147,10 +157,7 @@ namespace UnityEngine
                 StepPhysics();
                 Time.Fixed(false);
             }
-            List<MonoBehaviour> fresh;
-            while ((fresh = Behaviours(false)).Count > 0)
-                foreach (MonoBehaviour b in fresh)
-                    if (!b.started && Runs(b)) { b.started = true; Call(b, "Start"); }
+            StartFresh();
             Each("Update");
             StepBuiltins();
             RunInvokes();
