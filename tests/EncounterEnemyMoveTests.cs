@@ -350,4 +350,41 @@ public class EncounterEnemyMoveTests
             return arm;
         });
     }
+
+    // The Shape Gang's cone flies out and fires five cones at the members in turn; its cube smashes down on each member.
+    [Theory]
+    [InlineData("ConeSmack", 25f)]
+    [InlineData("CubeSmash", 10f)]
+    public void TheShapeGangsMoves(string name, float hurt)
+    {
+        EnemyEncounterActor gang = Fight("ShapeGang", g =>
+        {
+            GameObject shape = Node(name == "ConeSmack" ? "Cone" : "Cube", g.transform, typeof(SpriteRenderer), typeof(Animator), typeof(CharacterSpriteInterpolater));
+            Node("Muzzle", shape.transform).transform.localPosition = Vector3.left * 0.5f;
+            MonoBehaviour part = name == "ConeSmack" ? (MonoBehaviour)shape.AddComponent<ConeSmack>() : shape.AddComponent<CubeSmash>();
+            Sounds(part);
+            GameObject burst = Projectile<ParticleSystem>()(g);
+            foreach (var f in name == "ConeSmack"
+                ? new (string, object)[] { ("rotSpeed", 360f), ("moveSpeed", 10f), ("fireParticles", burst),
+                    ("coneProjectile", Projectile<ConeProjectile>(("launchSpeed", 15f), ("myParticles", burst))(g)) }
+                : new (string, object)[] { ("moveSpeed", 10f), ("myParticles", burst), ("indicatorObject", Projectile<SpriteRenderer>()(g)) })
+                Set(part, f.Item1, f.Item2);
+            return name == "ConeSmack" ? Move<Move_ShapeGang_ConeSmack>(name, 5, ("coneSmack", part), ("movePosition", FriendlyEncounterMove.MOVE_POSITION.Enemy))(g)
+                : Move<Move_ShapeGang_CubeSmash>(name, 5, ("cubeSmash", part), ("movePosition", FriendlyEncounterMove.MOVE_POSITION.Enemy))(g);
+        });
+        if (name == "CubeSmash")
+        {
+            CubeSmash cube = gang.GetComponentInChildren<CubeSmash>();
+            for (int i = 0; i < 2; i++)
+            {
+                Run(6f, () => Holds(cube.GetComponent<Animator>(), "smash"));
+                Assert.True(Holds(cube.GetComponent<Animator>(), "smash"));
+                cube.GetComponent<Animator>().ResetTrigger("smash");
+                Event(cube, "Smash");
+            }
+        }
+        Assert.True(TurnEnded());
+        Assert.Equal(hurt, Hurt());
+        NoErrors();
+    }
 }
