@@ -28,7 +28,6 @@ public class EncounterEnemyMoveTests
         Assert.Equal(hurt, Hurt());
         Assert.True(TurnEnded());
         Assert.Equal(name == "ToughSituation", warrior.GetComponent<ModifierController>().CheckModifier(MOD.Emotional_Barrier));
-        Assert.True(TurnEnded());
         NoErrors();
     }
 

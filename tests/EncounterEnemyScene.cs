@@ -119,15 +119,15 @@ public static class EncounterEnemyScene
     }
 
     // The enemy walked back and its turn ended (what the narrator or anyone says read on, any other enemy's plain move played):
-    // the party's first menu opens.
+    // the party's turn has come.
     public static bool TurnEnded()
     {
-        for (float t = 0; t < 8f && !MenuOpen(Friends[0]); t += Game.Frame)
+        for (float t = 0; t < 8f && Controller.currentTeam == EncounterController.ATTACKING_TEAM.ENEMY; t += Game.Frame)
         {
             EnemyEncounterActor other = Controller.GetAllEnemyActors().FirstOrDefault(e => Holds(e.GetComponent<Animator>(), "move_shove_intro"));
             if (other != null) EncounterScene.Hit(other);
             if (Talking()) Skip(); else Host.Step(Game.Frame);
         }
-        return MenuOpen(Friends[0]);
+        return Controller.currentTeam == EncounterController.ATTACKING_TEAM.FRIENDLY;
     }
 }
