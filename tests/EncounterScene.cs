@@ -345,7 +345,7 @@ public static class EncounterScene
         cam.SetActive(true);
     }
 
-    static FriendlyStatUpdater StatPanel(int i, Transform parent)
+    public static FriendlyStatUpdater StatPanel(int i, Transform parent)
     {
         GameObject panel = Node("Stats" + i, parent);
         GameObject portrait = Node("Portrait", panel.transform, typeof(SpriteRenderer), typeof(CharacterSpriteInterpolater));
