@@ -386,4 +386,30 @@ public class EncounterEnemyMoveTests
         Assert.Equal(hurt, Hurt());
         NoErrors();
     }
+
+    // Blugster flexes his arm off: it runs through his target and back, and he takes it back.
+    [Fact]
+    public void BlugstersWeirdFlex()
+    {
+        EnemyEncounterActor blugster = Fight("Blugster", Move<Move_Blugster_WeirdFlex>("Weird Flex", 10, ("arm", (System.Func<GameObject, GameObject>)(g =>
+        {
+            GameObject arm = Projectile<BlugsterArm>(("moveSpeed", 15f))(g);
+            GameObject child = Object.Instantiate(arm, g.transform);
+            child.SetActive(false);
+            return child;
+        }))));
+        Assert.True(Play(blugster, "move_weird flex_intro", "PopArm"));
+        BlugsterArm arm = blugster.GetComponentInChildren<BlugsterArm>();
+        Event(arm, "BeginRun");
+        Run(4f, () => Holds(arm.GetComponent<Animator>(), "return"));
+        Assert.True(Holds(arm.GetComponent<Animator>(), "return"));
+        Assert.True(arm.canApplyInsecure);
+        Event(arm, "Return");
+        Assert.False(arm.gameObject.activeSelf);
+        ReadAll();
+        Assert.True(Play(blugster, "move_weird flex_end", "EndWeirdFlex"));
+        Assert.True(TurnEnded());
+        Assert.Equal(10f, Hurt());
+        NoErrors();
+    }
 }
