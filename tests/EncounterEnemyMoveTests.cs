@@ -412,4 +412,29 @@ public class EncounterEnemyMoveTests
         Assert.Equal(10f, Hurt());
         NoErrors();
     }
+
+    // King Raff's hairs crash down over each member and strike him, then go back up.
+    [Fact]
+    public void KingRaffsHairDangle()
+    {
+        EnemyEncounterActor king = Fight("KingRaff", g =>
+        {
+            GameObject[] heads = Enumerable.Range(0, 3).Select(i => Child("HeadHair" + i, typeof(SpriteRenderer), typeof(Animator))(g)).ToArray();
+            GameObject crash = Projectile<ParticleSystem>()(g);
+            GameObject[] dangles = Enumerable.Range(0, 3).Select(i =>
+            {
+                GameObject hair = Object.Instantiate(Projectile<KingRaffHair>(("descendSpeed", 40f), ("attackSpeed", 30f), ("crashParticles", crash), ("myHairOrigin", heads[i]),
+                    ("isMiddle", i == 1))(g), g.transform);
+                hair.SetActive(false);
+                return hair;
+            }).ToArray();
+            return Move<Move_KingRaff_HairDangle>("Hair Dangle", 10, ("headHairs", heads), ("dangleHairs", dangles), ("crashParticles", crash))(g);
+        });
+        Assert.True(Play(king, "move_hair dangle_intro", "HairCrash", "InitiateDangle"));
+        Run(10f, () => Holds(king.GetComponent<Animator>(), "move_hair dangle_end"));
+        Assert.True(Play(king, "move_hair dangle_end", "EndHairDangle"));
+        Assert.True(TurnEnded());
+        Assert.Equal(20f, Hurt());
+        NoErrors();
+    }
 }
