@@ -437,4 +437,27 @@ public class EncounterEnemyMoveTests
         Assert.Equal(20f, Hurt());
         NoErrors();
     }
+
+    // Dunch takes his break: he says a line, then throws his sandwich's five parts at the members; five hits put him in a
+    // POSITIVE ATTITUDE.
+    [Fact]
+    public void DunchsBreak()
+    {
+        EnemyEncounterActor dunch = Fight("Dunch", Move<Move_Dunch_DunchBreak>("DunchBreak", 5, ("possibleResponses", new[] { "Lunch time." }), ("movePosition", FriendlyEncounterMove.MOVE_POSITION.Enemy),
+            ("sandwhichParent", (System.Func<GameObject, Transform>)(g =>
+            {
+                Transform sandwich = Node("Sandwich", g.transform).transform;
+                for (int i = 0; i < 5; i++) Object.Instantiate(Projectile<DunchFood>(("tossSpeed", 15f), ("rotSpeed", 90f))(g), sandwich).SetActive(false);
+                sandwich.gameObject.SetActive(false);
+                return sandwich;
+            }))));
+        Assert.True(Play(dunch, "move_dunchbreak_intro", "BuildSandwhich", "PerformDunchBreak"));
+        Assert.Equal("Lunch time.", dunch.GetComponent<NPC>().GetDialogue()[0].text);
+        ReadAll();
+        Run(6f, () => Controller.GetComponent<NPC>().initiated);
+        Assert.True(dunch.GetComponent<ModifierController>().CheckModifier(MOD.Positive_Attitude));
+        Assert.True(TurnEnded());
+        Assert.Equal(25f, Hurt());
+        NoErrors();
+    }
 }
