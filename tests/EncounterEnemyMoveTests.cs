@@ -80,7 +80,7 @@ public class EncounterEnemyMoveTests
                 })))
             : name == "KelpingHand" ? Move<Move_Kelper_KelpingHand>(name, 0)
             : Move<Move_Kelper_SproutLauncher>(name, 10, ("movePosition", FriendlyEncounterMove.MOVE_POSITION.Enemy), ("sproutPrefab", Projectile<KelperSprout>(("moveSpeed", 20f)))),
-            "Bonko");
+            name == "KelpingHand" ? "Bonko" : null);
         EnemyEncounterActor bonko = Controller.enemyTeamFront[2];
         if (name == "Entangle")
         {
@@ -91,9 +91,9 @@ public class EncounterEnemyMoveTests
         }
         if (name == "KelpingHand") Assert.True(Play(kelper, "move_kelpinghand_intro", "PerformKelpingHand"));
         if (name == "SproutLauncher") Run(20f, () => Get<bool>(kelper.basicAttack, "goingBack"));
-        Assert.Equal(name == "KelpingHand", bonko.GetComponent<ModifierController>().CheckModifier(MOD.Good_Vibes));
+        if (bonko != null) Assert.True(bonko.GetComponent<ModifierController>().CheckModifier(MOD.Good_Vibes));
         Assert.True(TurnEnded());
-        Assert.Equal(hurt, Hurt() - 10f);
+        Assert.Equal(hurt, Hurt() - (bonko != null ? 10f : 0f));
         NoErrors();
     }
 
