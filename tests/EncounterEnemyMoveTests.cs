@@ -460,4 +460,26 @@ public class EncounterEnemyMoveTests
         Assert.Equal(25f, Hurt());
         NoErrors();
     }
+
+    // Pupath's super gust blows six winds at the members in turn while the wind overlay blows across the screen.
+    [Fact]
+    public void PupathsSuperGust()
+    {
+        EnemyEncounterActor pupath = Fight("Pupath", Move<Move_Pupath_SuperGust>("Super Gust", 5, ("movePosition", FriendlyEncounterMove.MOVE_POSITION.Enemy),
+            ("windPrefab", Projectile<PupathProjectile>(("moveSpeed", 15f), ("rotSpeed", 90f))), ("windOverlay", (System.Func<GameObject, GameObject>)(g =>
+            {
+                GameObject overlay = Node("WindOverlay", g.transform, typeof(AudioSource));
+                Pupath_WindSpawner wind = overlay.AddComponent<Pupath_WindSpawner>();
+                foreach (var f in new (string, object)[] { ("windSprite", Blank()), ("yDistance", 1f), ("minSpawnTime", 0.1f), ("maxSpawnTime", 0.2f),
+                    ("minXLength", 1f), ("maxXLength", 2f), ("windSpeed", 10f), ("windBobSpeed", 1f), ("removeXPos", -20f) })
+                    Set(wind, f.Item1, f.Item2);
+                return overlay;
+            }))));
+        Assert.True(Play(pupath, "move_super gust_intro"));
+        for (int i = 0; i < 6; i++) { Event(pupath.basicAttack, "LaunchWind"); Run(0.2f); }
+        Assert.NotEmpty(Object.FindObjectOfType<Pupath_WindSpawner>().transform.Cast<Transform>());
+        Assert.True(TurnEnded());
+        Assert.Equal(30f, Hurt());
+        NoErrors();
+    }
 }
