@@ -1,0 +1,56 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+using static EncounterScene;
+using static EncounterEnemyScene;
+using MOD = Modifier.MODIFIER;
+
+// More enemies' moves from their turn (beside EncounterEnemyMoveTests): each runs from the turn, its hits land, the turn ends.
+public class EncounterEnemyMoreMoveTests
+{
+    // Skulk's three heads hark: each fires a lazer at a member. His omnivore: each head eats, its hat charges up and flies at a
+    // member and back; with one head left he harks instead.
+    [Theory]
+    [InlineData("Hark", 3, 15f)]
+    [InlineData("Omnivore", 3, 15f)]
+    [InlineData("Omnivore", 1, 5f)]
+    public void SkulksMoves(string name, int heads, float hurt)
+    {
+        EnemyEncounterActor skulk = Fight("Skulk", g =>
+        {
+            Transform group = Node("Heads", g.transform).transform;
+            group.SetAsFirstSibling();
+            for (int i = 0; i < heads; i++)
+            {
+                GameObject head = Node("Head" + i, group, typeof(SpriteRenderer), typeof(Animator));
+                head.transform.localPosition = Vector3.up * i;
+                GameObject fake = Node("FakeHat", head.transform, typeof(SpriteRenderer));
+                Node("Charge", head.transform).transform.localPosition = new Vector3(-1f, 2f, 0f);
+                Node("FireSpot", head.transform);
+                GameObject hat = Object.Instantiate(Projectile<SkulkHat>(("moveSpeed", 6f), ("launchSpeed", 15f), ("hatChargePosition", head.transform.Find("Charge")))(g), head.transform);
+                Node("Sparkles", hat.transform, typeof(ParticleSystem)).transform.SetAsFirstSibling();
+                hat.SetActive(false);
+                SkulkOmnivore eat = head.AddComponent<SkulkOmnivore>();
+                Set(eat, "myHat", hat.GetComponent<SkulkHat>());
+                Set(eat, "fakeHat", fake);
+            }
+            EnemyEncounterMove hark = Move<Move_Skulk_Hark>("Hark", 5, ("movePosition", FriendlyEncounterMove.MOVE_POSITION.Enemy), ("lazerPrefab", Projectile<SkulkLazer>(("lazerSpeed", 15f), ("fireSounds", new[] { Clip("zap") }))),
+                ("drumSounds", new[] { Clip("drum0"), Clip("drum1") }))(g);
+            return name == "Hark" ? hark : WithSounds(Move<Move_Skulk_Omnivore>(name, 5, ("movePosition", FriendlyEncounterMove.MOVE_POSITION.Enemy), ("hatAmbienceSrc", g.GetComponent<AudioSource>()),
+                ("launchSounds", new[] { Clip("toss") }))(g).gameObject, 1).GetComponent<Move_Skulk_Omnivore>();
+        });
+        if (name == "Omnivore" && heads > 1)
+            foreach (SkulkOmnivore eat in skulk.GetComponentsInChildren<SkulkOmnivore>())
+            {
+                Run(6f, () => Holds(eat.GetComponent<Animator>(), "move_omnivore_eat"));
+                Assert.True(Holds(eat.GetComponent<Animator>(), "move_omnivore_eat"));
+                Event(eat, "PlaySwallowFood");
+                Event(eat, "BeginLevitating");
+            }
+        Assert.True(TurnEnded());
+        Assert.Equal(hurt, Hurt());
+        Assert.True(skulk.GetComponentsInChildren<SkulkHat>().All(h => !h.GetComponent<SpriteRenderer>().enabled));
+        NoErrors();
+    }
+}
