@@ -53,4 +53,24 @@ public class EncounterEnemyMoreMoveTests
         Assert.True(skulk.GetComponentsInChildren<SkulkHat>().All(h => !h.GetComponent<SpriteRenderer>().enabled));
         NoErrors();
     }
+
+    // Dunch's supreme attack: he charges through his target and sinks, twice more surfaces in bubbles before a member and charges
+    // through him, then comes back up behind his spot.
+    [Fact]
+    public void DunchsSupremeAttack()
+    {
+        EnemyEncounterActor dunch = Fight("Dunch", g =>
+        {
+            g.AddComponent<Rigidbody>().useGravity = false;
+            return Move<Move_Dunch_SupremeAttack>("SupremeAttack", 10, ("movePosition", FriendlyEncounterMove.MOVE_POSITION.Custom),
+                ("speed_1", 10f), ("speed_2", 10f), ("speed_3", 10f), ("sinkXPosition", -12f), ("riseXPosition", -1f), ("startXPosition", 0f),
+                ("dunchBubbleParticles", Projectile<ParticleSystem>()))(g);
+        });
+        Assert.True(Play(dunch, "dunch_supremesmack_intro", "StartMoving"));
+        Run(10f, () => Holds(dunch.GetComponent<Animator>(), "dunch_supremesmack_end"));
+        Assert.True(Play(dunch, "dunch_supremesmack_end", "EndSupremeAttack"));
+        Assert.True(TurnEnded());
+        Assert.Equal(30f, Hurt());
+        NoErrors();
+    }
 }
