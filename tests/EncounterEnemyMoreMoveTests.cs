@@ -73,4 +73,52 @@ public class EncounterEnemyMoreMoveTests
         Assert.Equal(30f, Hurt());
         NoErrors();
     }
+
+    // The Shape Gang's cylinder takes in the cone, sphere and cube and fires each up to fall on a member and come back; its sphere
+    // rolls through one member and back at another, striking each member it touches (here, standing close, both each way).
+    [Theory]
+    [InlineData("CylinderFire", 15f)]
+    [InlineData("SphereRoll", 20f)]
+    public void TheShapeGangsOtherMoves(string name, float hurt)
+    {
+        EnemyEncounterActor gang = Fight("ShapeGang", g =>
+        {
+            GameObject burst = Projectile<ParticleSystem>()(g);
+            if (name == "SphereRoll")
+            {
+                GameObject sphere = Object.Instantiate(Projectile<SphereRoll>(("attackSpeed", 15f), ("myParticles", burst), ("loopSrc", null))(g), g.transform);
+                Node("Spinning", sphere.transform, typeof(SpriteRenderer)).transform.SetAsFirstSibling();
+                Set(sphere.GetComponent<SphereRoll>(), "loopSrc", sphere.GetComponent<AudioSource>());
+                return Move<Move_ShapeGang_SphereRoll>(name, 5, ("sphereRoll", sphere.GetComponent<SphereRoll>()), ("movePosition", FriendlyEncounterMove.MOVE_POSITION.Enemy))(g);
+            }
+            GameObject cylinder = Node("Cylinder", g.transform, typeof(SpriteRenderer), typeof(Animator));
+            Transform shapes = Node("Shapes", cylinder.transform).transform, fired = Node("Fired", cylinder.transform).transform;
+            CylinderProjectileLaunch launch = cylinder.AddComponent<CylinderProjectileLaunch>();
+            Sounds(launch);
+            foreach (string shape in new[] { "Cube", "Sphere", "Cone" })
+            {
+                GameObject small = Node(shape, shapes, typeof(SpriteRenderer));
+                small.SetActive(false);
+                GameObject projectile = Object.Instantiate(Projectile<CylinderProjectile>(("ascendSpeed", 40f), ("descendSpeed", 20f), ("myParticles", burst),
+                    ("originalTransform", small.transform))(g), fired);
+                Set(projectile.GetComponent<CylinderProjectile>(), "smallShape", Node("Small", projectile.transform, typeof(SpriteRenderer)));
+                projectile.SetActive(false);
+                Set(launch, shape.ToLower() + "Transform", Node(shape + "Member", g.transform, typeof(SpriteRenderer)).transform);
+                Set(launch, shape.ToLower() + "Particles", burst);
+            }
+            foreach (var f in new (string, object)[] { ("loadSpeed", 10f), ("shapeFirePosition", Node("Muzzle", cylinder.transform).transform) }) Set(launch, f.Item1, f.Item2);
+            return Move<Move_ShapeGang_CylinderFire>(name, 5, ("cylinderLaunch", launch), ("movePosition", FriendlyEncounterMove.MOVE_POSITION.Enemy))(g);
+        });
+        if (name == "CylinderFire")
+        {
+            CylinderProjectileLaunch launch = gang.GetComponentInChildren<CylinderProjectileLaunch>();
+            Run(6f, () => Holds(launch.GetComponent<Animator>(), "begin_firing"));
+            Assert.True(Holds(launch.GetComponent<Animator>(), "begin_firing"));
+            for (int i = 0; i < 3; i++) { Event(launch, "PlayFireSound"); Event(launch, "FireNextShape"); }
+            Assert.True(Holds(launch.GetComponent<Animator>(), "idle_spin"));
+        }
+        Assert.True(TurnEnded());
+        Assert.Equal(hurt, Hurt());
+        NoErrors();
+    }
 }
