@@ -121,4 +121,24 @@ public class EncounterEnemyMoreMoveTests
         Assert.Equal(hurt, Hurt());
         NoErrors();
     }
+
+    // Blugster curls up into his spinner, spins up and rolls through his target, comes back round from behind and uncurls.
+    [Fact]
+    public void BlugstersSpinnerachnid()
+    {
+        EnemyEncounterActor blugster = Fight("Blugster", g =>
+        {
+            g.AddComponent<Rigidbody>().useGravity = false;
+            GameObject spinner = Node("Spinner", g.transform, typeof(SpriteRenderer), typeof(AudioSource));
+            spinner.SetActive(false);
+            Sounds(spinner.AddComponent<BlugsterSpinner>());
+            return Move<Move_Blugster_Spinnerachnid>("Spinnerachnid", 10, ("spinner", spinner), ("launchSpeed", 15f), ("movePosition", FriendlyEncounterMove.MOVE_POSITION.Enemy))(g);
+        });
+        Assert.True(Play(blugster, "move_spinnerachnid_intro", "ShowSpinner"));
+        Assert.True(blugster.transform.Find("Spinner").gameObject.activeSelf);
+        Assert.True(TurnEnded());
+        Assert.False(blugster.transform.Find("Spinner").gameObject.activeSelf);
+        Assert.Equal(10f, Hurt());
+        NoErrors();
+    }
 }
