@@ -141,4 +141,23 @@ public class EncounterEnemyMoreMoveTests
         Assert.Equal(10f, Hurt());
         NoErrors();
     }
+
+    // Pupath's pupa missile: he flies up off the screen, teases over his target, his shadow on the ground, and dives onto him.
+    [Fact]
+    public void PupathsPupaMissile()
+    {
+        EnemyEncounterActor pupath = Fight("Pupath", g =>
+        {
+            g.AddComponent<Rigidbody>().useGravity = false;
+            return Move<Move_Pupath_PupaMissile>("PupaMissile", 10, ("movePosition", FriendlyEncounterMove.MOVE_POSITION.Enemy), ("pupathShadow", Child("Shadow", typeof(SpriteRenderer))),
+                ("upwardFlightSpeed", 30f), ("teaseSpeed", 40f), ("attackSpeed", 30f), ("rotateSpeed", 90f), ("shadowDamper", 1f), ("flapSrc", null))(g);
+        });
+        Assert.True(Play(pupath, "move_pupamissile_intro"));
+        Run(8f, () => Get<int>(pupath.basicAttack, "moveState") == 3);
+        Assert.True(pupath.transform.Find("Shadow").gameObject.activeSelf);
+        Assert.True(TurnEnded());
+        Assert.False(pupath.transform.Find("Shadow").gameObject.activeSelf);
+        Assert.Equal(10f, Hurt());
+        NoErrors();
+    }
 }
