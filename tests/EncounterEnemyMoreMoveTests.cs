@@ -160,4 +160,52 @@ public class EncounterEnemyMoreMoveTests
         Assert.Equal(10f, Hurt());
         NoErrors();
     }
+
+    // Snoodlewonker's head leaves, his body follows, and he rushes back through the whole party like a subway; his tongue sweeps
+    // up and down through the party five times, then curls back.
+    [Theory]
+    [InlineData("SubwaySmash", 20f)]
+    [InlineData("TongueAttack", 50f)]
+    public void SnoodlewonkersOtherMoves(string name, float hurt)
+    {
+        EnemyEncounterActor snoodle = Fight("Snoodlewonker", g =>
+        {
+            Head(g, 300f, 300f, 300f);
+            Transform head = g.transform.GetChild(0);
+            if (name == "SubwaySmash")
+            {
+                head.gameObject.AddComponent<Rigidbody>().useGravity = false;
+                BoxCollider box = head.gameObject.AddComponent<BoxCollider>();
+                box.size = new Vector3(4f, 4f, 8f);
+                box.center = new Vector3(0f, 0f, 3f);
+                box.enabled = false;
+                return Move<Move_Snoodlewonker_SubwaySmash>(name, 10, ("leaveSpeed", 40f), ("attackSpeed", 60f), ("bodyTransform", Spot("Body")),
+                    ("indicatorPrefab", Projectile<SpriteRenderer>()), ("movePosition", FriendlyEncounterMove.MOVE_POSITION.Enemy))(g);
+            }
+            GameObject tongue = Node("AttackingTongue", head, typeof(SpriteRenderer), typeof(Animator), typeof(Rigidbody));
+            tongue.GetComponent<Rigidbody>().useGravity = false;
+            tongue.transform.localEulerAngles = new Vector3(0f, 0f, 270f);
+            tongue.AddComponent<BoxCollider>().size = new Vector3(8f, 0.5f, 3f);
+            tongue.GetComponent<BoxCollider>().center = new Vector3(4f, 0f, 0f);
+            Sounds(tongue.AddComponent<SnoodlewonkerTongue>());
+            tongue.SetActive(false);
+            return WithSounds(Move<Move_Snoodlewonker_TongueAttack>(name, 5, ("OriginalTongue", head.Find("Tongue").gameObject), ("AttackingTongue", tongue),
+                ("straightTongue", Blank()), ("upMovingTongue", Blank()), ("downMovingTongue", Blank()), ("tongueJourneyTime", 2f), ("headJourneyTime", 2f),
+                ("maxTongueZRot", 250f), ("minTongueZRot", 110f), ("maxHeadZRot", 5f), ("minHeadZRot", -5f), ("movePosition", FriendlyEncounterMove.MOVE_POSITION.Enemy))(g).gameObject, 0)
+                .GetComponent<Move_Snoodlewonker_TongueAttack>();
+        });
+        if (name == "TongueAttack")
+        {
+            Transform tongue = snoodle.transform.GetChild(0).Find("AttackingTongue");
+            Run(8f, () => tongue.gameObject.activeSelf && Holds(tongue.GetComponent<Animator>(), "end"));
+            Assert.True(Holds(tongue.GetComponent<Animator>(), "end"));
+            Event(tongue.GetComponent<SnoodlewonkerTongue>(), "End");
+            Assert.False(tongue.gameObject.activeSelf);
+            Assert.True(snoodle.transform.GetChild(0).Find("Tongue").gameObject.activeSelf);
+        }
+        else Run(12f, () => Get<int>(snoodle.GetComponent<Move_Snoodlewonker_SubwaySmash>(), "moveState") == 3);
+        Assert.True(TurnEnded());
+        Assert.Equal(hurt, Hurt());
+        NoErrors();
+    }
 }
