@@ -208,4 +208,44 @@ public class EncounterEnemyMoreMoveTests
         Assert.Equal(hurt, Hurt());
         NoErrors();
     }
+
+    // King Raff's Raff Blast: his Raff walks into him as ammo, the room darkens, he charges and fires his lazer at a member, the Raff
+    // walks back to his spot and the room lightens (then the Raff's own turn shoves once); the lazer's sight keeps looking at its mark.
+    [Fact]
+    public void KingRaffsRaffBlast()
+    {
+        EnemyEncounterActor king = Fight("KingRaff", g =>
+        {
+            g.AddComponent<Rigidbody>().useGravity = false;
+            GameObject lazer = Node("Lazer", g.transform, typeof(SpriteRenderer));
+            Transform indicator = Node("IndicatorSpot", g.transform).transform;
+            indicator.localPosition = new Vector3(0f, 3f, 0f);
+            Set(Node("Sight", lazer.transform).AddComponent<KingRaffLazer>(), "target", indicator);
+            lazer.SetActive(false);
+            SpriteRenderer darkness = Node("LazerDarkness", null, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
+            darkness.color = new Color(0f, 0f, 0f, 0f);
+            return Move<Move_KingRaff_RaffBlast>("RaffBlast", 10, ("movePosition", FriendlyEncounterMove.MOVE_POSITION.Enemy), ("lazer", lazer),
+                ("lazerDarkness", darkness), ("indicatorSrc", indicator),
+                ("lazerParticlesSrc", Spot("Muzzle")), ("indicatorPrefab", Projectile<SpriteRenderer>()), ("lazerParticles", Projectile<ParticleSystem>()),
+                ("raffEnterSounds", new[] { Clip("enter1"), Clip("enter2") }))(g);
+        }, "Raff");
+        EnemyEncounterActor raff = Controller.enemyTeamFront[2];
+        Vector3 spot = raff.transform.position;
+        Assert.True(Play(king, "move_raffblast_intro"));
+        Run(6f, () => !raff.gameObject.activeSelf);
+        Assert.True(Holds(king.GetComponent<Animator>(), "move_raffblast_tier1"));
+        Transform lazer = king.transform.Find("Lazer");
+        Run(6f, () => lazer.gameObject.activeSelf);
+        FriendlyEncounterActor target = Get<FriendlyEncounterActor>(king.basicAttack, "currentFriendlyTarget");
+        Assert.Equal(10f, Hurt());
+        Assert.True(Vector3.Angle(lazer.forward, target.transform.position + target.transform.up * target.centerHeight - lazer.position) < 1f);
+        Transform sight = lazer.Find("Sight");
+        Host.Step(Game.Frame);
+        Assert.True(Vector3.Angle(sight.forward, king.transform.Find("IndicatorSpot").position - sight.position) < 1f);
+        Assert.True(TurnEnded());
+        Assert.True(raff.gameObject.activeSelf);
+        Assert.Equal(spot, raff.transform.position);
+        Assert.Equal(10f, Hurt() - 10f);
+        NoErrors();
+    }
 }

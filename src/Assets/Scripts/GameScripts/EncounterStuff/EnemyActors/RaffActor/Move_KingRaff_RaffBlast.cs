@@ -174,7 +174,7 @@ public class Move_KingRaff_RaffBlast : EnemyEncounterMove
                         GetComponent<SpriteRenderer>().sortingOrder = 0;
                         currentFriendlyTarget.GetComponent<SpriteRenderer>().sortingOrder = 0;
                         currentFriendlyTarget.GetBlockButton().GetComponent<SpriteRenderer>().sortingOrder = 0;
-                        currentFriendlyTarget.GetBlockButton().transform.GetChild(0).GetComponent<SpriteRenderer>().sortingOrder = 0;
+                        currentFriendlyTarget.GetBlockButton().transform.GetChild(0).GetComponent<Renderer>().sortingOrder = 0;
                         endingMove = false;
                         EndMove();
                     }
@@ -188,11 +188,11 @@ public class Move_KingRaff_RaffBlast : EnemyEncounterMove
     {
         currentFriendlyTarget.GetComponent<SpriteRenderer>().sortingOrder = 0;
         currentFriendlyTarget.GetBlockButton().GetComponent<SpriteRenderer>().sortingOrder = 0;
-        currentFriendlyTarget.GetBlockButton().transform.GetChild(0).GetComponent<SpriteRenderer>().sortingOrder = 0;
+        currentFriendlyTarget.GetBlockButton().transform.GetChild(0).GetComponent<Renderer>().sortingOrder = 0;
         SelectTarget();
         currentFriendlyTarget.GetComponent<SpriteRenderer>().sortingOrder = 2;
         currentFriendlyTarget.GetBlockButton().GetComponent<SpriteRenderer>().sortingOrder = 2;
-        currentFriendlyTarget.GetBlockButton().transform.GetChild(0).GetComponent<SpriteRenderer>().sortingOrder = 2;
+        currentFriendlyTarget.GetBlockButton().transform.GetChild(0).GetComponent<Renderer>().sortingOrder = 2;
         needsNewTarget = false;
     }
 
