@@ -259,8 +259,7 @@ public static class DialogueScene
     // Whether the Animator holds the trigger the code set (the stand-in's triggers, read as the animation would).
     public static bool Holds(Animator animator, string trigger)
     {
-        var triggers = (HashSet<string>)typeof(Animator).GetField("triggers", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(animator);
-        return triggers.Contains(trigger);
+        return Host.Triggered(animator, trigger);
     }
 
     // Fires an animation event: the named method of the component, called as the Animator calls it.

@@ -44,7 +44,7 @@ public static class EncounterScene
     }
 
     // Whether the code has set this trigger and nothing has reset it: the test then plays the clip's events by name.
-    public static bool Holds(Animator animator, string trigger) { return Get<HashSet<string>>(animator, "triggers").Contains(trigger); }
+    public static bool Holds(Animator animator, string trigger) { return Host.Triggered(animator, trigger); }
 
     // Calls an animation event (a method the clip names) as the Animator would.
     public static void Event(Component target, string method, params object[] args)

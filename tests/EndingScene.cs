@@ -222,7 +222,7 @@ public static class EndingScene
         return entries;
     }
 
-    public static bool Triggered(Animator animator, string trigger) { return Get<HashSet<string>>(animator, "triggers").Contains(trigger); }
+    public static bool Triggered(Animator animator, string trigger) { return Host.Triggered(animator, trigger); }
 
     // The colour palette the player's favourite colour picks.
     static void Palette(Color favourite, Color camera)

@@ -175,7 +175,7 @@ public class PartyTests
         Assert.InRange(grin.position.x, player.position.x - 1.5f, player.position.x - 0.5f);
         Assert.InRange(france.position.x, grin.position.x - 1.5f, grin.position.x - 0.5f);
         Assert.Equal(1f, grin.GetComponent<SpriteRenderer>().color.a);
-        Assert.Contains("grin_idler", (HashSet<string>)EditorToolScene.Get(grin.GetComponent<Animator>(), "triggers"));
+        Assert.True(Host.Triggered(grin.GetComponent<Animator>(), "grin_idler"));
         Assert.Empty(Host.Errors);
     }
 }

@@ -287,8 +287,7 @@ public static class SaveScene
     // The triggers an animator holds (its controller would play them).
     public static bool Triggered(Animator animator, string trigger)
     {
-        var triggers = typeof(Animator).GetField("triggers", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
-        return ((HashSet<string>)triggers.GetValue(animator)).Contains(trigger);
+        return Host.Triggered(animator, trigger);
     }
 
     // Steps until the condition holds (or the time is up).

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
@@ -85,8 +84,7 @@ public class TerminalJobTests
     // The triggers the camera's animator holds (its controller would play them).
     static bool Triggered(string trigger)
     {
-        FieldInfo triggers = typeof(Animator).GetField("triggers", BindingFlags.Instance | BindingFlags.NonPublic);
-        return ((HashSet<string>)triggers.GetValue(Camera.main.GetComponent<Animator>())).Contains(trigger);
+        return Host.Triggered(Camera.main.GetComponent<Animator>(), trigger);
     }
 
     static void AssertNear(Color expected, Color actual)
