@@ -26,15 +26,7 @@ public static class EditorToolScene
         return c;
     }
 
-    public static object Get(object target, string field)
-    {
-        for (Type t = target.GetType(); t != null; t = t.BaseType)
-        {
-            FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (f != null) return f.GetValue(target);
-        }
-        throw new MissingFieldException(target.GetType().Name, field);
-    }
+    public static object Get(object target, string field) { return Game.Get<object>(target, field); }
 
     // Ticks the toggle in the inspector; the tool does its job in the next frame and clears it.
     public static void Toggle(object tool, string toggle)

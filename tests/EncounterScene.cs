@@ -33,15 +33,7 @@ public static class EncounterScene
 
     public static void Set(object target, string field, object value) { BootScene.Set(target, field, value); }
 
-    public static T Get<T>(object target, string field)
-    {
-        for (Type t = target.GetType(); t != null; t = t.BaseType)
-        {
-            FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (f != null) return (T)f.GetValue(target);
-        }
-        throw new MissingFieldException(target.GetType().Name, field);
-    }
+    public static T Get<T>(object target, string field) { return Game.Get<T>(target, field); }
 
     // Whether the code has set this trigger and nothing has reset it: the test then plays the clip's events by name.
     public static bool Holds(Animator animator, string trigger) { return Host.Triggered(animator, trigger); }

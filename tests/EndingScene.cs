@@ -10,15 +10,7 @@ using UnityEngine.StandIn;
 public static class EndingScene
 {
     // Reads a serialized field as the scene file holds it, private ones included.
-    public static T Get<T>(object target, string field)
-    {
-        for (Type t = target.GetType(); t != null; t = t.BaseType)
-        {
-            FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (f != null) return (T)f.GetValue(target);
-        }
-        throw new MissingFieldException(target.GetType().Name, field);
-    }
+    public static T Get<T>(object target, string field) { return Game.Get<T>(target, field); }
 
     public static AudioClip Blank(string name = "Sound", float seconds = 0.5f) { return AudioClip.Create(name, (int)(44100 * seconds), 1, 44100, false); }
 

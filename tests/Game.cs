@@ -70,6 +70,17 @@ public static class Game
         for (float t = 0; t < seconds; t += Frame) Host.Step(Frame);
     }
 
+    // Reads a serialized field as the scene file holds it, private ones included.
+    public static T Get<T>(object target, string field)
+    {
+        for (Type t = target.GetType(); t != null; t = t.BaseType)
+        {
+            FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+            if (f != null) return (T)f.GetValue(target);
+        }
+        throw new MissingFieldException(target.GetType().Name, field);
+    }
+
     // A key pressed for one frame, as a player taps it.
     public static void Tap(KeyCode key)
     {
