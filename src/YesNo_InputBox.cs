@@ -39,6 +39,6 @@ public class YesNo_InputBox : InputBox {
         }
       }
     }
-    return System.Array.IndexOf(keyWords, string.Join(" ", words).Trim().ToLower()) >= 0;
+    return System.Array.Exists(keyWords, key => (" " + string.Join(" ", words).ToLower() + " ").Contains(" " + key + " "));
   }
 }

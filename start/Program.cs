@@ -1,7 +1,8 @@
 // The start: does the host's part for the game's real entry, Boot. Registers the boot scene, loads it and runs the frame
 // loop in real time; shows each finished line of text on the console and types each line read from standard input into
 // the focused input field, followed by Return; with no input field focused, a line of key names (w a s d space e return
-// escape tab) is pressed as keys, each held a moment. Ends when the game quits or standard input has ended.
+// escape tab) is pressed as keys, each held a moment. Ends when the game quits, standard input has ended or the game loads
+// a scene that no builder makes (the game's other scenes are Unity scene files, not part of this project).
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -10,6 +11,7 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 
@@ -49,6 +51,12 @@ public static class Program
             float now = (float)clock.Elapsed.TotalSeconds;
             Host.Step((float)(now - last));
             last = now;
+            Scene scene = SceneManager.GetActiveScene();
+            if (scene.name.Length == 0)
+            {
+                Console.WriteLine("[Scene " + scene.buildIndex + " is a Unity scene, not part of this project: the start ends here.]");
+                break;
+            }
             if (pressed > 0 && --pressed == 0) Host.Release(KeyCode.Return);
             if (held != KeyCode.None && now >= release) { Host.Release(held); held = KeyCode.None; }
             else if (held == KeyCode.None && keys.Count > 0) { Host.Press(held = keys.Dequeue()); release = now + Hold; }
@@ -97,6 +105,12 @@ public static class Program
             {
                 if (Console.IsInputRedirected) Console.WriteLine(line);
                 foreach (string name in names) keys.Enqueue((KeyCode)Enum.Parse(typeof(KeyCode), name, true));
+                line = null;
+            }
+            // In the bedroom no input field is ever focused: a line that is not key names is dropped there.
+            else if (field == null && line != null && GameObject.Find("TheVoid") != null)
+            {
+                Console.WriteLine("[Keys here: " + string.Join(" ", KeyNames) + "]");
                 line = null;
             }
 

@@ -119,6 +119,9 @@ public class ChoiceTests
     [InlineData("of course", "R0")]
     [InlineData("Not really...", "R1")]
     [InlineData("uh uh", "R1")]
+    [InlineData("i guess so", "R0")]
+    [InlineData("of course i do", "R0")]
+    [InlineData("not really, thanks", "R1")]
     public void YesNoAnswersPickYesNoOrOther(string typed, string response)
     {
         Assert.Equal(response, Response("YesNo", typed));

@@ -7,8 +7,7 @@ public class CreditsController : MonoBehaviour
     [SerializeField] Text creditsText;
     [SerializeField] float lineTime = 2f;
 
-    private static string[] lines = { "BUDDY SIMULATOR 1984", "LANTERN BOX GAMES", "Riley Stone - Programmer", "Sam Carter - Graphic Designer",
-        "Jordan Blake - Sound Designer", "Casey Moreno - Artist", "SPECIAL THANKS", "Taylor Quinn - Text Adventure Writer", "THANK YOU FOR PLAYING!" };
+    private static string[] lines = { "BUDDY SIMULATOR 1984", "THANK YOU FOR PLAYING!" };
     private int currentLine;
     private float timer;
 
