@@ -9,6 +9,7 @@ public class CharacterSpriteInterpolater : MonoBehaviour
     private float currentInterpolation = 1f;
 
     private Sprite curSprite;
+    private Sprite sourceSprite;
 
     [SerializeField] public bool useCustomPivot;
     [SerializeField] public Vector3 customPivot;
@@ -99,6 +100,9 @@ public class CharacterSpriteInterpolater : MonoBehaviour
 
         if (currentInterpolation != previousInterpolation)
         {
+            if (sourceSprite != null && GetComponent<SpriteRenderer>().sprite == curSprite) GetComponent<SpriteRenderer>().sprite = sourceSprite;
+            if (characterSprites != null)
+                foreach (Sprite cached in characterSprites.Values) { Destroy(cached.texture); Destroy(cached); }
             characterSprites = new Dictionary<string, Sprite>(); // Dump order sprites
         }
 
@@ -108,6 +112,7 @@ public class CharacterSpriteInterpolater : MonoBehaviour
 
         if (characterSprites.ContainsKey(GetComponent<SpriteRenderer>().sprite.name))
         {
+            sourceSprite = GetComponent<SpriteRenderer>().sprite;
             GetComponent<SpriteRenderer>().sprite = characterSprites[GetComponent<SpriteRenderer>().sprite.name];
             curSprite = GetComponent<SpriteRenderer>().sprite;
         }
@@ -143,12 +148,14 @@ public class CharacterSpriteInterpolater : MonoBehaviour
             }
 
             Sprite newSprite = Sprite.Create(tex2D, texSprite.rect, finalPivot, texSprite.pixelsPerUnit, 1, SpriteMeshType.FullRect, texSprite.border);
+            Destroy(texSprite);
 
             tex2D.SetPixels(pixels);
             tex2D.Apply();
 
             GetComponent<SpriteRenderer>().sprite = newSprite;
             curSprite = GetComponent<SpriteRenderer>().sprite;
+            sourceSprite = original;
 
             if (characterSprites.ContainsKey(original.name))
             {
