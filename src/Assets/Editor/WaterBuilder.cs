@@ -18,6 +18,11 @@ public class WaterBuilder : MonoBehaviour
 
     private float flatBuildOffset = 1.75f;
 
+    private static bool IsYaw(Transform t, float angle)
+    {
+        return Mathf.Abs(Mathf.DeltaAngle(t.localEulerAngles.y, angle)) < 1f;
+    }
+
     private void Update()
     {
         if(fill)
@@ -66,7 +71,7 @@ public class WaterBuilder : MonoBehaviour
 
         if(lastObj.name.Contains("FLAT"))
         {
-            if(lastObj.localEulerAngles.y == 0)
+            if(IsYaw(lastObj, 0))
             {
                 // build new prefab and position
                 GameObject newObj = Instantiate(flatWaterPrefab, transform);
@@ -75,7 +80,7 @@ public class WaterBuilder : MonoBehaviour
                 newObj.transform.localScale = lastObj.localScale;
                 newObj.name = "FLAT WATER";
             }
-            else if (lastObj.localEulerAngles.y == 90)
+            else if (IsYaw(lastObj, 90))
             {
                 // build new prefab and position
                 GameObject newObj = Instantiate(flatWaterPrefab, transform);
@@ -84,7 +89,7 @@ public class WaterBuilder : MonoBehaviour
                 newObj.transform.localScale = lastObj.localScale;
                 newObj.name = "FLAT WATER";
             }
-            else if (lastObj.localEulerAngles.y == 270)
+            else if (IsYaw(lastObj, 270))
             {
                 // build new prefab and position
                 GameObject newObj = Instantiate(flatWaterPrefab, transform);
@@ -93,7 +98,7 @@ public class WaterBuilder : MonoBehaviour
                 newObj.transform.localScale = lastObj.localScale;
                 newObj.name = "FLAT WATER";
             }
-            else if (lastObj.localEulerAngles.y == 180)
+            else if (IsYaw(lastObj, 180))
             {
                 // build new prefab and position
                 GameObject newObj = Instantiate(flatWaterPrefab, transform);
@@ -105,7 +110,7 @@ public class WaterBuilder : MonoBehaviour
         }
         else if(lastObj.name.Contains("INSIDE"))
         {
-            if (lastObj.localEulerAngles.y == 0)
+            if (IsYaw(lastObj, 0))
             {
                 // build new prefab and position
                 GameObject newObj = Instantiate(flatWaterPrefab, transform);
@@ -113,7 +118,7 @@ public class WaterBuilder : MonoBehaviour
                 newObj.transform.localEulerAngles = new Vector3(90, 0, 0);
                 newObj.name = "FLAT WATER";
             }
-            else if (lastObj.localEulerAngles.y == 90)
+            else if (IsYaw(lastObj, 90))
             {
                 // build new prefab and position
                 GameObject newObj = Instantiate(flatWaterPrefab, transform);
@@ -121,7 +126,7 @@ public class WaterBuilder : MonoBehaviour
                 newObj.transform.localEulerAngles = new Vector3(90, 90, 0);
                 newObj.name = "FLAT WATER";
             }
-            else if (lastObj.localEulerAngles.y == 270)
+            else if (IsYaw(lastObj, 270))
             {
                 // build new prefab and position
                 GameObject newObj = Instantiate(flatWaterPrefab, transform);
@@ -129,7 +134,7 @@ public class WaterBuilder : MonoBehaviour
                 newObj.transform.localEulerAngles = new Vector3(90, -90, 0);
                 newObj.name = "FLAT WATER";
             }
-            else if (lastObj.localEulerAngles.y == 180)
+            else if (IsYaw(lastObj, 180))
             {
                 // build new prefab and position
                 GameObject newObj = Instantiate(flatWaterPrefab, transform);
@@ -140,7 +145,7 @@ public class WaterBuilder : MonoBehaviour
         }
         else if(lastObj.name.Contains("OUTSIDE"))
         {
-            if (lastObj.localEulerAngles.y == 0)
+            if (IsYaw(lastObj, 0))
             {
                 // build new prefab and position
                 GameObject newObj = Instantiate(flatWaterPrefab, transform);
@@ -148,7 +153,7 @@ public class WaterBuilder : MonoBehaviour
                 newObj.transform.localEulerAngles = new Vector3(90, 180, 0);
                 newObj.name = "FLAT WATER";
             }
-            else if (lastObj.localEulerAngles.y == 90)
+            else if (IsYaw(lastObj, 90))
             {
                 // build new prefab and position
                 GameObject newObj = Instantiate(flatWaterPrefab, transform);
@@ -156,7 +161,7 @@ public class WaterBuilder : MonoBehaviour
                 newObj.transform.localEulerAngles = new Vector3(90, -90, 0);
                 newObj.name = "FLAT WATER";
             }
-            else if (lastObj.localEulerAngles.y == 270)
+            else if (IsYaw(lastObj, 270))
             {
                 // build new prefab and position
                 GameObject newObj = Instantiate(flatWaterPrefab, transform);
@@ -164,7 +169,7 @@ public class WaterBuilder : MonoBehaviour
                 newObj.transform.localEulerAngles = new Vector3(90, 90, 0);
                 newObj.name = "FLAT WATER";
             }
-            else if (lastObj.localEulerAngles.y == 180)
+            else if (IsYaw(lastObj, 180))
             {
                 // build new prefab and position
                 GameObject newObj = Instantiate(flatWaterPrefab, transform);
@@ -181,7 +186,7 @@ public class WaterBuilder : MonoBehaviour
 
         if (lastObj.name.Contains("FLAT"))
         {
-            if (lastObj.localEulerAngles.y == 0)
+            if (IsYaw(lastObj, 0))
             {
                 // build new prefab and position
                 GameObject newObj = Instantiate(insideCornerPrefab, transform);
@@ -189,7 +194,7 @@ public class WaterBuilder : MonoBehaviour
                 newObj.transform.localEulerAngles = new Vector3(90, 270, 0);
                 newObj.name = "INSIDE CORNER";
             }
-            else if (lastObj.localEulerAngles.y == 90)
+            else if (IsYaw(lastObj, 90))
             {
                 // build new prefab and position
                 GameObject newObj = Instantiate(insideCornerPrefab, transform);
@@ -197,7 +202,7 @@ public class WaterBuilder : MonoBehaviour
                 newObj.transform.localEulerAngles = new Vector3(90, 0, 0);
                 newObj.name = "INSIDE CORNER";
             }
-            else if (lastObj.localEulerAngles.y == 270)
+            else if (IsYaw(lastObj, 270))
             {
                 // build new prefab and position
                 GameObject newObj = Instantiate(insideCornerPrefab, transform);
@@ -205,7 +210,7 @@ public class WaterBuilder : MonoBehaviour
                 newObj.transform.localEulerAngles = new Vector3(90, 180, 0);
                 newObj.name = "INSIDE CORNER";
             }
-            else if (lastObj.localEulerAngles.y == 180)
+            else if (IsYaw(lastObj, 180))
             {
                 // build new prefab and position
                 GameObject newObj = Instantiate(insideCornerPrefab, transform);
@@ -216,7 +221,7 @@ public class WaterBuilder : MonoBehaviour
         }
         else if (lastObj.name.Contains("INSIDE"))
         {
-            if (lastObj.localEulerAngles.y == 0)
+            if (IsYaw(lastObj, 0))
             {
                 // build new prefab and position
                 GameObject newObj = Instantiate(insideCornerPrefab, transform);
@@ -224,7 +229,7 @@ public class WaterBuilder : MonoBehaviour
                 newObj.transform.localEulerAngles = new Vector3(90, -90, 0);
                 newObj.name = "INSIDE CORNER";
             }
-            else if (lastObj.localEulerAngles.y == 90)
+            else if (IsYaw(lastObj, 90))
             {
                 // build new prefab and position
                 GameObject newObj = Instantiate(insideCornerPrefab, transform);
@@ -232,7 +237,7 @@ public class WaterBuilder : MonoBehaviour
                 newObj.transform.localEulerAngles = new Vector3(90, 0, 0);
                 newObj.name = "INSIDE CORNER";
             }
-            else if (lastObj.localEulerAngles.y == 270)
+            else if (IsYaw(lastObj, 270))
             {
                 // build new prefab and position
                 GameObject newObj = Instantiate(insideCornerPrefab, transform);
@@ -240,7 +245,7 @@ public class WaterBuilder : MonoBehaviour
                 newObj.transform.localEulerAngles = new Vector3(90, 180, 0);
                 newObj.name = "INSIDE CORNER";
             }
-            else if (lastObj.localEulerAngles.y == 180)
+            else if (IsYaw(lastObj, 180))
             {
                 // build new prefab and position
                 GameObject newObj = Instantiate(insideCornerPrefab, transform);
@@ -251,7 +256,7 @@ public class WaterBuilder : MonoBehaviour
         }
         else if (lastObj.name.Contains("OUTSIDE"))
         {
-            if (lastObj.localEulerAngles.y == 0)
+            if (IsYaw(lastObj, 0))
             {
                 // build new prefab and position
                 GameObject newObj = Instantiate(insideCornerPrefab, transform);
@@ -259,7 +264,7 @@ public class WaterBuilder : MonoBehaviour
                 newObj.transform.localEulerAngles = new Vector3(90, 90, 0);
                 newObj.name = "INSIDE CORNER";
             }
-            else if (lastObj.localEulerAngles.y == 90)
+            else if (IsYaw(lastObj, 90))
             {
                 // build new prefab and position
                 GameObject newObj = Instantiate(insideCornerPrefab, transform);
@@ -267,7 +272,7 @@ public class WaterBuilder : MonoBehaviour
                 newObj.transform.localEulerAngles = new Vector3(90, 180, 0);
                 newObj.name = "INSIDE CORNER";
             }
-            else if (lastObj.localEulerAngles.y == 270)
+            else if (IsYaw(lastObj, 270))
             {
                 // build new prefab and position
                 GameObject newObj = Instantiate(insideCornerPrefab, transform);
@@ -275,7 +280,7 @@ public class WaterBuilder : MonoBehaviour
                 newObj.transform.localEulerAngles = new Vector3(90, 0, 0);
                 newObj.name = "INSIDE CORNER";
             }
-            else if (lastObj.localEulerAngles.y == 180)
+            else if (IsYaw(lastObj, 180))
             {
                 // build new prefab and position
                 GameObject newObj = Instantiate(insideCornerPrefab, transform);
@@ -292,7 +297,7 @@ public class WaterBuilder : MonoBehaviour
 
         if (lastObj.name.Contains("FLAT"))
         {
-            if (lastObj.localEulerAngles.y == 0)
+            if (IsYaw(lastObj, 0))
             {
                 // build new prefab and position
                 GameObject newObj = Instantiate(outsideCornerPrefab, transform);
@@ -300,7 +305,7 @@ public class WaterBuilder : MonoBehaviour
                 newObj.transform.localEulerAngles = new Vector3(90, -90, 0);
                 newObj.name = "OUTSIDE CORNER";
             }
-            else if (lastObj.localEulerAngles.y == 90)
+            else if (IsYaw(lastObj, 90))
             {
                 // build new prefab and position
                 GameObject newObj = Instantiate(outsideCornerPrefab, transform);
@@ -308,7 +313,7 @@ public class WaterBuilder : MonoBehaviour
                 newObj.transform.localEulerAngles = new Vector3(90, 0, 0);
                 newObj.name = "OUTSIDE CORNER";
             }
-            else if (lastObj.localEulerAngles.y == 270)
+            else if (IsYaw(lastObj, 270))
             {
                 // build new prefab and position
                 GameObject newObj = Instantiate(outsideCornerPrefab, transform);
@@ -316,7 +321,7 @@ public class WaterBuilder : MonoBehaviour
                 newObj.transform.localEulerAngles = new Vector3(90, -180, 0);
                 newObj.name = "OUTSIDE CORNER";
             }
-            else if (lastObj.localEulerAngles.y == 180)
+            else if (IsYaw(lastObj, 180))
             {
                 // build new prefab and position
                 GameObject newObj = Instantiate(outsideCornerPrefab, transform);
@@ -327,7 +332,7 @@ public class WaterBuilder : MonoBehaviour
         }
         else if (lastObj.name.Contains("INSIDE"))
         {
-            if (lastObj.localEulerAngles.y == 0)
+            if (IsYaw(lastObj, 0))
             {
                 // build new prefab and position
                 GameObject newObj = Instantiate(outsideCornerPrefab, transform);
@@ -335,7 +340,7 @@ public class WaterBuilder : MonoBehaviour
                 newObj.transform.localEulerAngles = new Vector3(90, -90, 0);
                 newObj.name = "OUTSIDE CORNER";
             }
-            else if (lastObj.localEulerAngles.y == 90)
+            else if (IsYaw(lastObj, 90))
             {
                 // build new prefab and position
                 GameObject newObj = Instantiate(outsideCornerPrefab, transform);
@@ -343,15 +348,15 @@ public class WaterBuilder : MonoBehaviour
                 newObj.transform.localEulerAngles = new Vector3(90, 0, 0);
                 newObj.name = "OUTSIDE CORNER";
             }
-            else if (lastObj.localEulerAngles.y == 270)
+            else if (IsYaw(lastObj, 270))
             {
                 // build new prefab and position
                 GameObject newObj = Instantiate(outsideCornerPrefab, transform);
-                newObj.transform.localPosition = lastObj.localPosition + new Vector3(-0.25f, 0, 2.125f);
+                newObj.transform.localPosition = lastObj.localPosition + new Vector3(0.25f, 0, 2.125f);
                 newObj.transform.localEulerAngles = new Vector3(90, 180, 0);
                 newObj.name = "OUTSIDE CORNER";
             }
-            else if (lastObj.localEulerAngles.y == 180)
+            else if (IsYaw(lastObj, 180))
             {
                 // build new prefab and position
                 GameObject newObj = Instantiate(outsideCornerPrefab, transform);
@@ -362,7 +367,7 @@ public class WaterBuilder : MonoBehaviour
         }
         else if (lastObj.name.Contains("OUTSIDE"))
         {
-            if (lastObj.localEulerAngles.y == 0)
+            if (IsYaw(lastObj, 0))
             {
                 // build new prefab and position
                 GameObject newObj = Instantiate(outsideCornerPrefab, transform);
@@ -370,7 +375,7 @@ public class WaterBuilder : MonoBehaviour
                 newObj.transform.localEulerAngles = new Vector3(90, 90, 0);
                 newObj.name = "OUTSIDE CORNER";
             }
-            else if (lastObj.localEulerAngles.y == 90)
+            else if (IsYaw(lastObj, 90))
             {
                 // build new prefab and position
                 GameObject newObj = Instantiate(outsideCornerPrefab, transform);
@@ -378,7 +383,7 @@ public class WaterBuilder : MonoBehaviour
                 newObj.transform.localEulerAngles = new Vector3(90, 180, 0);
                 newObj.name = "OUTSIDE CORNER";
             }
-            else if (lastObj.localEulerAngles.y == 270)
+            else if (IsYaw(lastObj, 270))
             {
                 // build new prefab and position
                 GameObject newObj = Instantiate(outsideCornerPrefab, transform);
@@ -386,7 +391,7 @@ public class WaterBuilder : MonoBehaviour
                 newObj.transform.localEulerAngles = new Vector3(90, 0, 0);
                 newObj.name = "OUTSIDE CORNER";
             }
-            else if (lastObj.localEulerAngles.y == 180)
+            else if (IsYaw(lastObj, 180))
             {
                 // build new prefab and position
                 GameObject newObj = Instantiate(outsideCornerPrefab, transform);
