@@ -9,6 +9,8 @@ public class CopySpriteToTexture : MonoBehaviour
     [SerializeField]
     bool everyFrame;
 
+    Texture2D lastTexture;
+
 
 
 
@@ -32,7 +34,12 @@ public class CopySpriteToTexture : MonoBehaviour
     {
         if (everyFrame)
         {
-            targetMat.mainTexture = textureFromSprite(GetComponent<SpriteRenderer>().sprite);
+            Sprite sprite = GetComponent<SpriteRenderer>().sprite;
+            Texture2D tex = textureFromSprite(sprite);
+            if (lastTexture != null)
+                Destroy(lastTexture);
+            lastTexture = tex != sprite.texture ? tex : null;
+            targetMat.mainTexture = tex;
         }
     }
 
