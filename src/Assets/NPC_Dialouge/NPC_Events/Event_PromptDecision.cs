@@ -151,7 +151,7 @@ public class Event_PromptDecision : NPC_Event
             returnVal += currentWord;
             charCount += currentWord.Length;
 
-            if (charCount > GetComponent<NPC>().MessageBoxObject.GetComponent<MessageBox>().GetMax())
+            if (charCount > GetComponent<NPC>().MessageBoxObject.GetComponent<MessageBox>().GetMax() && charCount > currentWord.Length)
             {
                 i--;
                 returnVal = returnVal.Remove(returnVal.LastIndexOf(" "));
