@@ -88,9 +88,13 @@ public class Event_UnfreezePlayer : NPC_Event
             }
         }else if(Player3D.player != null)
         {
-            if(setting == Setting.UnFreeze)
+            if(setting == Setting.UnFreeze || setting == Setting.UnlockInteraction || setting == Setting.UnInitiate)
             {
                 Player3D.UnFreeze();
+                if (setting == Setting.UnInitiate)
+                {
+                    GetComponent<NPC>().initiated = false;
+                }
             }else
             {
                 Player3D.Freeze();
