@@ -3,6 +3,8 @@ using UnityEngine;
 public class PlayerOutlineFixer : MonoBehaviour
 {
     private Sprite curSprite;
+    private Sprite outlineSprite;
+    private Texture2D outlineTexture;
     // Start is called before the first frame update
     void Start()
     {
@@ -25,6 +27,7 @@ public class PlayerOutlineFixer : MonoBehaviour
             1, SpriteMeshType.Tight, transform.parent.GetComponent<SpriteRenderer>().sprite.border);
 
         Color[] pixels = playerBlankSpriteCopy.texture.GetPixels();
+        Destroy(playerBlankSpriteCopy);
 
         for (int j = 0; j < pixels.Length; j++)
         {
@@ -34,6 +37,9 @@ public class PlayerOutlineFixer : MonoBehaviour
             }
         }
 
+        if (outlineSprite != null) Destroy(outlineSprite);
+        if (outlineTexture != null) Destroy(outlineTexture);
+
         Texture2D newText = new Texture2D(curSprite.texture.width, curSprite.texture.height);
 
         newText.filterMode = FilterMode.Point;
@@ -41,6 +47,8 @@ public class PlayerOutlineFixer : MonoBehaviour
 
         GetComponent<SpriteRenderer>().sprite = Sprite.Create(newText, curSprite.rect, new Vector2(0.5f, 0.5f), curSprite.pixelsPerUnit, 1,
             SpriteMeshType.Tight, curSprite.border);
+        outlineSprite = GetComponent<SpriteRenderer>().sprite;
+        outlineTexture = newText;
 
         GetComponent<SpriteRenderer>().sprite.texture.SetPixels(pixels);
         GetComponent<SpriteRenderer>().sprite.texture.Apply();
