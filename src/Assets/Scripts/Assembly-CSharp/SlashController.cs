@@ -41,7 +41,7 @@ public class SlashController : MonoBehaviour
     {
         controller.GetComponent<AudioSource>().PlayOneShot(sound);
     }
-    private void FixedUpdate()
+    private void Update()
     {
         GetComponent<AudioSource>().volume = SoundVolumeManager.GeneralWorldVolume;
 
