@@ -84,7 +84,7 @@ public class SkulkHat : MonoBehaviour
             }
             hit = true;
             initiator.AttemptDamage(target);
-            moveState += 1;
+            moveState = 3;
         }
     }
 }
