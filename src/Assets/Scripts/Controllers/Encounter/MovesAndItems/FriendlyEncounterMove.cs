@@ -854,13 +854,17 @@ public class FriendlyEncounterMove : MonoBehaviour
             return;
         }
         currentRow = 0;
-        if (enemySelectionIndex == 0 && EncounterController.currentEncounter.enemyTeamBack[enemySelectionIndex] == null)
+        if (enemySelectionIndex == 0 && EncounterController.currentEncounter.enemyTeamFront[enemySelectionIndex] == null)
         {
             enemySelectionIndex = 1;
         }
-        else if (enemySelectionIndex == 1 && EncounterController.currentEncounter.enemyTeamBack[enemySelectionIndex] == null)
+        else if (enemySelectionIndex == 1 && EncounterController.currentEncounter.enemyTeamFront[enemySelectionIndex] == null)
         {
             enemySelectionIndex = 0;
+        }
+        if (EncounterController.currentEncounter.enemyTeamFront[enemySelectionIndex] == null)
+        {
+            enemySelectionIndex = 2;
         }
         EncounterController.currentEncounter.GetComponent<AudioSource>().PlayOneShot(EncounterController.currentEncounter.GetComponent<EncounterSoundManager>().GetUIMoveSound());
         HighlightEnemy(currentRow, enemySelectionIndex);
