@@ -75,7 +75,7 @@ public class DockRotater : MonoBehaviour {
         {
             if (freezing)
             {
-                if (transform.localEulerAngles.y == enabledRot)
+                if (transform.localRotation == Quaternion.Euler(0, enabledRot, 0))
                 {
                     if (!ignoreFreeze)
                     {
@@ -90,7 +90,7 @@ public class DockRotater : MonoBehaviour {
         {
             if (freezing)
             {
-                if (transform.localEulerAngles.y == disabledRot)
+                if (transform.localRotation == Quaternion.Euler(0, disabledRot, 0))
                 {
                     if (!ignoreFreeze)
                     {
