@@ -271,7 +271,10 @@ public class ModifierController : MonoBehaviour
                     }
                 }
 
-                appliedModifiers.Add(toApply);
+                if (loaded || toApply.buffType != Modifier.MODIFIER_TYPE.DEBUFF || ContainsModifier(Modifier.MODIFIER.Decently_Healthy) == null)
+                {
+                    appliedModifiers.Add(toApply);
+                }
             }
         }
         else
