@@ -43,6 +43,11 @@ public class ModifierIcon : MonoBehaviour
                 currentMod = 0;
             }
 
+            if (currentMod >= myController.appliedModifiers.Count)
+            {
+                currentMod = 0;
+            }
+
             if (mType != myController.appliedModifiers[currentMod].modifier)
             {
                 curFrameIndex = 0;
