@@ -41,7 +41,8 @@ public class ChangelogPrinter : MonoBehaviour
         if(curTimer <= 0)
         {
             curTimer = characterTime;
-            mTextMesh.text += curLine[curCharacter];
+            if (curCharacter < curLine.Length)
+                mTextMesh.text += curLine[curCharacter];
             ++curCharacter;
 
             if (!GetComponent<AudioSource>().isPlaying)
