@@ -176,7 +176,7 @@ public class LeverFlipper : MonoBehaviour
 
     public void Reset()
     {
-        if (currentDirection != originalDirection)
+        while (currentDirection != originalDirection && (includeNeutral || originalDirection != LeverDirection.Neutral))
         {
             Flip(false);
         }
