@@ -583,6 +583,7 @@ public class PartyManager : MonoBehaviour
 
 
         //Destroy the original party member
+        oldPartyMember.transform.SetParent(null);
         Destroy(oldPartyMember.gameObject);
 
 
@@ -591,7 +592,7 @@ public class PartyManager : MonoBehaviour
         if (slot == 1)
         {
             transform.GetChild(0).GetComponent<PartyFollower>().SetPreviousListener(newPartyMember.GetComponent<PartyFollower>());
-            transform.GetChild(3).GetComponent<PartyFollower>().SetNextListener(newPartyMember.GetComponent<PartyFollower>());
+            transform.GetChild(2).GetComponent<PartyFollower>().SetNextListener(newPartyMember.GetComponent<PartyFollower>());
 
             ZPlayerPrefs.SetInt("PartyMember1", (int)charID);
         }
