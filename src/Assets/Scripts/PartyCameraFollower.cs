@@ -72,6 +72,6 @@ public class PartyCameraFollower : MonoBehaviour {
         }
 
         transform.localPosition = Vector3.Lerp(transform.localPosition, targetPos, 1.75f * Time.deltaTime);
-        transform.eulerAngles = Vector3.Lerp(transform.eulerAngles, new Vector3(30, 0, 0), Time.deltaTime * 2);
+        transform.rotation = Quaternion.Slerp(transform.rotation, Quaternion.Euler(30, 0, 0), Time.deltaTime * 2);
     }
 }
