@@ -25,6 +25,7 @@ public class Blinker : MonoBehaviour
 	void Start ()
     {
         hasBlinked = false;
+        canBlink = true;
         openTime = Random.Range(minTime, maxTime);
 	}
 	
