@@ -73,12 +73,14 @@ public class SkewerFavor : MonoBehaviour
         }
         else if (skewerState == 3)
         {
+            float prevZ = transform.localEulerAngles.z;
             transform.Rotate(Vector3.forward * Time.deltaTime * -250);
 
-            if(transform.localEulerAngles.z >= 280)
+            if(prevZ >= 280 && transform.localEulerAngles.z <= prevZ)
             {
                 if (transform.localEulerAngles.z <= 285)
                 {
+                    transform.localEulerAngles = new Vector3(transform.localEulerAngles.x, transform.localEulerAngles.y, Mathf.Max(transform.localEulerAngles.z, 280f));
                     GetComponent<Animator>().SetTrigger("skewer_launch");
                     targetActor = EncounterController.currentEncounter.GetRandomEnemyActor();
                     Vector3 target = targetActor.transform.position + (targetActor.transform.up * targetActor.centerHeight);
