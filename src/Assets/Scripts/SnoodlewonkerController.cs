@@ -33,7 +33,7 @@ public class Snoodlewonker_BodyMover : MonoBehaviour
         // Moving in - direction on local axis
         else
         {
-            if (this.transform.localPosition.x > 4.8f - this.offset)
+            if (this.transform.localPosition.x > -4.8f - this.offset)
             {
                 this.transform.localPosition -= new Vector3(this.moveSpeed * Time.deltaTime, 0, 0);
             }
