@@ -22,7 +22,7 @@ public class SpriteFaller : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        transform.Translate(Vector3.up * Time.deltaTime * fallSpeed);
+        transform.Translate(Vector3.up * Time.deltaTime * fallSpeed, Space.World);
 
         if (transform.position.y >= Player3D.player.transform.position.y + 60)
         {
