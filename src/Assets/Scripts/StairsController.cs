@@ -35,7 +35,11 @@ public class StairsController : MonoBehaviour {
     {
         if (other.tag == "Player")
         {
-            Player2_5D.player.transform.localPosition = new Vector3(Player2_5D.player.transform.localPosition.x, startY, Player2_5D.player.transform.localPosition.z);
+            float a = useXAxis
+                ? (Player2_5D.player.transform.localPosition.x - endX) / (startX - endX)
+                : (Player2_5D.player.transform.localPosition.z - endZ) / (startZ - endZ);
+            float y = a < 0.5f ? endY : startY;
+            Player2_5D.player.transform.localPosition = new Vector3(Player2_5D.player.transform.localPosition.x, y, Player2_5D.player.transform.localPosition.z);
         }
     }
 }
