@@ -432,13 +432,13 @@ public class MessageBox : MonoBehaviour
             }
             if (containsHouse)
             {
-                string[] splitString = targetString.Replace(".", string.Empty).Split();
+                string[] splitString = targetString.Split(' ', '\n');
                 string houseString = string.Empty;
                 foreach (string a in splitString)
                 {
-                    if (a == "house")
+                    if (a.Replace(".", string.Empty) == "house")
                     {
-                        houseString += "house";
+                        houseString += a.Replace('.', ' ');
                     }
                     else
                     {
@@ -447,7 +447,10 @@ public class MessageBox : MonoBehaviour
                             houseString += " ";
                         }
                     }
-                    houseString += " ";
+                    if (houseString.Length < targetString.Length)
+                    {
+                        houseString += targetString[houseString.Length];
+                    }
                 }
                 mHouseTextMesh.text = houseString.Substring(0, currentLetter);
             }
