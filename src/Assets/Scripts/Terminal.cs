@@ -117,6 +117,7 @@ public class Terminal : MonoBehaviour
         canChangeLine = true;
         wrongLetters = new List<char>();
         correctLetters = new List<char>();
+        fwWords = new List<string>();
         scroller.GetComponent<ScrollRectFixed>().outputParent = out_parent;
         inputList = new List<string>();
         loadingCredits = false;
