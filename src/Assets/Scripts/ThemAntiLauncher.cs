@@ -5,6 +5,7 @@ public class ThemAntiLauncher : MonoBehaviour
     bool collidingPlayer;
     private void OnEnable()
     {
+        collidingPlayer = false;
         GetComponent<BoxCollider>().isTrigger = true;
         Invoke("CheckColliding", 0.25f);
     }
