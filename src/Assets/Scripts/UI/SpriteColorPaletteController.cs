@@ -63,6 +63,8 @@ public class SpriteColorPaletteController : MonoBehaviour
 	//for calculations
 	private Dictionary<SEASON, SeasonColor> seasonColors;
 	private bool animated;
+	private Sprite coloredSprite;
+	private Texture2D coloredTexture;
 
 	// Use this for initialization
 	void Start()
@@ -237,6 +239,7 @@ public class SpriteColorPaletteController : MonoBehaviour
 	{
 		Sprite orig = Sprite.Create(origSprite.texture, origSprite.rect, origSprite.pivot, origSprite.pixelsPerUnit, 1, SpriteMeshType.Tight, origSprite.border);
 		Color[] pixels = orig.texture.GetPixels();
+		Destroy(orig);
 		for (int i = 0; i < pixels.Length; i++)
 		{
 			//check for a color swap, go if we find one
@@ -249,10 +252,14 @@ public class SpriteColorPaletteController : MonoBehaviour
 			}
 		}
 
+		if (coloredSprite != null) Destroy(coloredSprite);
+		if (coloredTexture != null) Destroy(coloredTexture);
 		Texture2D copy = new Texture2D(origSprite.texture.width, origSprite.texture.height);
+		coloredTexture = copy;
 		copy.filterMode = FilterMode.Point;
 		copy.wrapMode = TextureWrapMode.Clamp;
-		GetComponent<SpriteRenderer>().sprite = Sprite.Create(copy, origSprite.rect, new Vector2(0.5f, 0.5f), origSprite.pixelsPerUnit, 1, SpriteMeshType.Tight, origSprite.border);
+		coloredSprite = Sprite.Create(copy, origSprite.rect, new Vector2(0.5f, 0.5f), origSprite.pixelsPerUnit, 1, SpriteMeshType.Tight, origSprite.border);
+		GetComponent<SpriteRenderer>().sprite = coloredSprite;
 		copy.SetPixels(pixels);
 		copy.Apply();
 
