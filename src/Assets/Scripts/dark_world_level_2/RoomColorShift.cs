@@ -50,11 +50,13 @@ public class RoomColorShift : MonoBehaviour
     public void ShiftToBW()
     {
         transitioningToBW = true;
+        transitionTimer = 0.5f;
     }
 
     public void ShiftToColor()
     {
         transitioningToColor = true;
+        transitionTimer = 0.5f;
     }
 
     public void EnableBW()
