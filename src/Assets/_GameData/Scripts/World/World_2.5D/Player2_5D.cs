@@ -49,6 +49,9 @@ public class Player2_5D : MonoBehaviour
 
     private bool canInteract = true;
 
+    private bool interactPressed;
+    private int lastFixedFrame = -1;
+
     public bool interactEnabled = true;
 
     private bool canOpenInventory;
@@ -219,6 +222,9 @@ public class Player2_5D : MonoBehaviour
         {
             GetComponent<AudioSource>().volume = SoundVolumeManager.GeneralWorldVolume;
 
+            // A press in a frame without a physics step is left to the next step
+            interactPressed |= lastFixedFrame != Time.frameCount && canInteract && !PauseController_2D.paused && (Input.GetKeyDown(KeyCode.Space) || Input.GetKeyDown(KeyCode.Return) || Input.GetMouseButtonDown(0) || Input.GetKeyDown(KeyCode.E));
+
             //Re-lock UI if in sequence
             if(ZPlayerPrefs.GetInt("SnoodlewonkerFight") == 1)
             {
@@ -372,7 +378,7 @@ public class Player2_5D : MonoBehaviour
                     canInteract = true;
                 }
 
-                if (Input.GetKeyDown(KeyCode.Space) || Input.GetKeyDown(KeyCode.Return) || Input.GetMouseButtonDown(0) || Input.GetKeyDown(KeyCode.E))
+                if (interactPressed || lastFixedFrame != Time.frameCount && (Input.GetKeyDown(KeyCode.Space) || Input.GetKeyDown(KeyCode.Return) || Input.GetMouseButtonDown(0) || Input.GetKeyDown(KeyCode.E)))
                 {
                     Interact();
                 }
@@ -397,6 +403,8 @@ public class Player2_5D : MonoBehaviour
             }
 
             prevPosition = transform.position;
+            interactPressed = false;
+            lastFixedFrame = Time.frameCount;
         }
     }
 
