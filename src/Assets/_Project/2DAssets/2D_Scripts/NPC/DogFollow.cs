@@ -252,11 +252,12 @@ public class DogFollow : MonoBehaviour
                 RandomizeDogCheckDistance();
                 isReset = true;
                 canSit = true;
+                isGoingSomewhere = false;
                 return;
             }
         }
     
-        if (Vector2.Distance(transform.position, Player2D.player.transform.position) < idleTriggerDistance && Player2D.player.gameObject.activeInHierarchy == true)
+        if (!isGoingSomewhere && Vector2.Distance(transform.position, Player2D.player.transform.position) < idleTriggerDistance && Player2D.player.gameObject.activeInHierarchy == true)
         {
             isReturningToPlayer = false;
             idleWalkTime = Random.Range(1f, 3f);
@@ -265,7 +266,7 @@ public class DogFollow : MonoBehaviour
             isReset = true;
             return;
         }
-        GetComponent<AIPathController>().SetTarget(player.transform.position);
+        GetComponent<AIPathController>().SetTarget(isGoingSomewhere ? targetPos : player.transform.position);
         if (pathNodes.Count == 0 || isReset)
         {
             isReset = false;
