@@ -164,7 +164,7 @@ public static class EncounterScene
     }
 
     // A party member's battle actor (prefab): the menu it opens on its turn, its block key sign and its moves.
-    // basic, special: names of plain tap moves (the menu takes no move from a member without a special); other moves are added with Move.
+    // basic, special: names of plain tap moves; other moves are added with Move.
     public static GameObject Friend(string name, float fp, bool friendo = false, int baseDamage = 10, string basic = "Bonk", string special = "Kick",
         Type basicType = null)
     {

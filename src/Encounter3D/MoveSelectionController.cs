@@ -204,7 +204,7 @@ public class MoveSelectionController : MonoBehaviour {
         }
         else
         {
-            if ((currentSelection == 1 && EncounterController.currentEncounter.specialLocked) || myFriendlyActor.specialAttack == null)
+            if (currentSelection == 1 && (EncounterController.currentEncounter.specialLocked || myFriendlyActor.specialAttack == null))
             {
                 return;
             }
