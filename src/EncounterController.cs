@@ -910,15 +910,15 @@ public class EncounterController : MonoBehaviour
             }
             else
             {
+                if (currentTurnNumber < enemyTeamFront.Count && enemyTeamFront[currentTurnNumber] == null) {
+                    currentTurnNumber++;
+                }
+
+                if (currentTurnNumber < enemyTeamFront.Count && enemyTeamFront[currentTurnNumber] == null) {
+                    currentTurnNumber++;
+                }
+
                 if(currentTurnNumber < enemyTeamFront.Count) {
-                    if (enemyTeamFront[currentTurnNumber] == null) {
-                        currentTurnNumber++;
-                    }
-
-                    if (enemyTeamFront[currentTurnNumber] == null) {
-                        currentTurnNumber++;
-                    }
-
                     currentActor = enemyTeamFront[currentTurnNumber];
 
                     if (enemyTeamFront[currentTurnNumber] != null) {
@@ -929,8 +929,9 @@ public class EncounterController : MonoBehaviour
                         currentActor = enemyTeamBack[currentTurnNumber - 3];
                         enemyTeamBack[currentTurnNumber - 3].InitiateTurn();
                     } else {
-                        currentActor = enemyTeamBack[currentTurnNumber - 2];
-                        enemyTeamBack[currentTurnNumber - 2].InitiateTurn();
+                        currentTurnNumber++;
+                        currentActor = enemyTeamBack[currentTurnNumber - 3];
+                        enemyTeamBack[currentTurnNumber - 3].InitiateTurn();
                     }
                 }
             }
