@@ -356,6 +356,7 @@ public class EquipmentManager : MonoBehaviour {
       string[] inp = ZPlayerPrefs.GetString("RecipeName").Split();
       string final = string.Empty;
       foreach (string s in inp) {
+        if (s.Length == 0) continue;
         final += s.ToCharArray()[0].ToString().ToUpper() + s.Substring(1);
         final += " ";
       }
