@@ -25,6 +25,9 @@ public class Follower3D : MonoBehaviour
             myPuddle.color = GetComponent<SpriteRenderer>().color;
         }
 
+        if (myFollowTarget == null)
+            return;
+
         float myDist = Vector3.Distance(new Vector3(transform.position.x, 0f, transform.position.z), new Vector3(myFollowTarget.transform.position.x, 0f, myFollowTarget.transform.position.z));
 
         if (myDist < 30f)
