@@ -261,6 +261,7 @@ public class PartyMenu_ModifierDescription : MonoBehaviour
             if (count > 3) newModTag.gameObject.SetActive(false);
         }
 
+        currentSelection = 0;
         UpdateDescription();
 
         if (count > 3)
