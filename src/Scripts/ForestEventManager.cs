@@ -259,7 +259,7 @@ public class ForestEventManager : MonoBehaviour
         float signX = Random.Range(-1f, 1f);
         float signZ = Random.Range(-1f, 1f);
         float addValue = Random.Range(30f, 40f);
-        obj.transform.position = Player3D.player.transform.position + (new Vector3(signZ, 0f, signX) * addValue);
+        obj.transform.position = Player3D.player.transform.position + (new Vector3(signZ, 0f, signX).normalized * addValue);
         obj.transform.localPosition = new Vector3(obj.transform.localPosition.x, 0.15f, obj.transform.localPosition.z);
     }
 }
