@@ -39,6 +39,8 @@ public class Player2D : MonoBehaviour
     private float dogDelay = 0.1f;
 
     private float interactionCheckDistance = 0.2f;
+    private bool interactPressed;
+    private int lastFixedFrame = -1;
 
     private void Awake()
     {
@@ -113,6 +115,9 @@ public class Player2D : MonoBehaviour
             return;
 
         collisionBoxCenter = transform.position;
+        bool interactRequested = interactPressed || lastFixedFrame != Time.frameCount && (Input.GetKeyDown(KeyCode.Space) || Input.GetKeyDown(KeyCode.Return) || Input.GetMouseButtonDown(0) || Input.GetKeyDown(KeyCode.E));
+        interactPressed = false;
+        lastFixedFrame = Time.frameCount;
         if (isFrozen == false && !PauseController_2D.paused)
         {
 
@@ -147,7 +152,7 @@ public class Player2D : MonoBehaviour
                 canInteract = true;
             }
 
-            if (Input.GetKeyDown(KeyCode.Space) || Input.GetKeyDown(KeyCode.Return) || Input.GetMouseButtonDown(0) || Input.GetKeyDown(KeyCode.E))
+            if (interactRequested)
             {
                 if(CanInteract())
                 {
@@ -185,6 +190,9 @@ public class Player2D : MonoBehaviour
     {
         if (isLocked)
             return;
+        // A press in a frame without a physics step is left to the next step
+        if (lastFixedFrame != Time.frameCount && canInteract && !PauseController_2D.paused && (Input.GetKeyDown(KeyCode.Space) || Input.GetKeyDown(KeyCode.Return) || Input.GetMouseButtonDown(0) || Input.GetKeyDown(KeyCode.E)))
+            interactPressed = true;
         if((Camera.main.GetComponent<Camera2D>() != null && !Camera.main.GetComponent<Camera2D>().enabled) ||
                 (Camera.main.GetComponent<Camera2D>() != null && !Camera.main.GetComponent<Camera2D>().activateFollow) &&
                 Camera.main.gameObject.GetComponent<ObjectShaker>() != null && !Camera.main.gameObject.GetComponent<ObjectShaker>().isShaking)
