@@ -699,6 +699,10 @@ public class FriendlyEncounterActor : EncounterActor
                 GetComponent<ModifierController>().RemoveModifier(Modifier.MODIFIER.Emotional_Barrier);
                 characterStats.DisableBarrier();
             }
+            else
+            {
+                amount = 0;
+            }
         }
         currentFriendshipPoints -= amount;
         if (currentFriendshipPoints < 1)
