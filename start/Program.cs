@@ -114,6 +114,9 @@ public static class Program
                 line = null;
             }
 
+            // In the bedroom no field is ever focused: there the start ends once input has ended and the last keys and lines are done.
+            if (field == null && line == null && typed.IsCompleted && keys.Count == 0 && held == KeyCode.None && waiting.Count == 0
+                && GameObject.Find("TheVoid") != null && now >= release + Settle && shown.Values.All(v => now - v.changed >= Settle)) break;
             // Typing waits until every line the game printed so far has been shown.
             if (field == null || waiting.Count > 0) continue;
             if (prompted.Add(field)) Console.Write(field.text);
