@@ -670,7 +670,7 @@ public class MessageBox : MonoBehaviour
             string currentWord = splitString[i];
             resultString += currentWord;
             lineLength += currentWord.Length;
-            if (lineLength > maxLineCount)
+            if (lineLength > maxLineCount && lineLength > currentWord.Length)
             {
                 i--;
                 resultString = resultString.Remove(resultString.LastIndexOf(" "));
