@@ -7,6 +7,7 @@ public class ThingBoxController : MonoBehaviour {
     [SerializeField]
     private GameObject boxSprite2;
     private bool grabbed;
+    private bool playerInside;
 
     // Update is called once per frame
     void Update () {
@@ -21,15 +22,22 @@ public class ThingBoxController : MonoBehaviour {
                 transform.GetChild(0).gameObject.SetActive(true);
             }
         }
-    }
-
-    private void OnTriggerStay2D(Collider2D other) {
-        if (other.tag == "Player" && Input.GetKeyDown(KeyCode.Space) && !grabbed) {
+        if (playerInside && Input.GetKeyDown(KeyCode.Space) && !grabbed) {
             transform.GetChild(0).gameObject.SetActive(false);
             GetComponent<BoxCollider2D>().enabled = false;
             GetComponent<NPC>().InitiateDialouge(false, true);
             Player2D.player.FreezePlayer(null);
             grabbed = true;
+        }
+    }
+
+    private void FixedUpdate() {
+        playerInside = false;
+    }
+
+    private void OnTriggerStay2D(Collider2D other) {
+        if (other.tag == "Player") {
+            playerInside = true;
         }
     }
 }
