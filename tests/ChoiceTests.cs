@@ -235,6 +235,22 @@ public class ChoiceTests
         AssertNoErrors();
     }
 
+    // Two spaces typed inside the recipe's name are kept, and the equipment's name still takes each word capitalized.
+    [Fact]
+    public void ARecipeNamedWithTwoSpacesStillNamesTheEquipment()
+    {
+        NPC npc = null;
+        Load25D(() =>
+        {
+            new GameObject("EquipmentManager", typeof(EquipmentManager));
+            Say(npc = Npc("Cauldron"), Naming(npc, "RecipeName", 8));
+        });
+        Talk(npc);
+        Answer("bean  stew");
+        Assert.Equal("Bean Stew", EquipmentManager.GetEquipmentName(EquipmentManager.EquipmentList.CauldronRecipe));
+        AssertNoErrors();
+    }
+
     // A leading "the" is dropped from the legendary name only when a name follows it.
     [Theory]
     [InlineData("Big Slam", "BIG SLAM", "BIG SLAM")]

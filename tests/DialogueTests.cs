@@ -46,6 +46,30 @@ public class DialogueTests
         Assert.Equal(shown, Typed(npc.MessageBoxObject.GetComponent<MessageBox>()));
     }
 
+    // A word longer than a line stands alone on its own line.
+    [Fact]
+    public void AWordLongerThanALineStandsAloneOnItsLine()
+    {
+        NPC npc = null;
+        Load(() => Say(npc = Npc(), Line("Look: supercalifragilisticexpialidocious-ish!")));
+        Press(KeyCode.Space);
+        Assert.Equal("Look:\nsupercalifragilisticexpialidocious-ish!", Typed(npc.MessageBoxObject.GetComponent<MessageBox>()));
+        AssertNoErrors();
+    }
+
+    // Space pressed in a frame too short for a physics step still talks to the NPC faced.
+    [Fact]
+    public void SpaceInAFrameWithoutAPhysicsStepStillTalks()
+    {
+        NPC npc = null;
+        Load(() => Say(npc = Npc(), Line("Hello.")));
+        Host.Press(KeyCode.Space);
+        Host.Step(0.001f);
+        Host.Release(KeyCode.Space);
+        Host.Step(Game.Frame);
+        Assert.Equal("Hello.", Typed(npc.MessageBoxObject.GetComponent<MessageBox>()));
+    }
+
     // A timed line goes on by itself while the player walks free; a frozen player pages it. Empty lines always go on alone.
     [Theory]
     [InlineData(true)]

@@ -45,6 +45,15 @@ public class EncounterMoveTests
         NoErrors();
     }
 
+    // A member without a special still takes the basic move from its menu.
+    [Fact]
+    public void AMemberWithoutASpecialTakesItsBasicMove()
+    {
+        FriendlyEncounterActor grin = Turn(() => Friend("Grin", 40, special: null));
+        Assert.True(Use(grin.basicAttack));
+        NoErrors();
+    }
+
     // The prompt tapped later hits for the base damage; a wrong key or no key in 1.75 s fails and does nothing.
     [Theory]
     [InlineData(20, false, "succeed", 10f)]

@@ -151,6 +151,24 @@ public class EncounterTests
         NoErrors();
     }
 
+    // An enemy in the back row's second spot, behind a front with empty slots, acts once after the front, then the party.
+    [Theory]
+    [InlineData(POS.Front_Front)]
+    [InlineData(POS.Front_Back)]
+    public void AnEnemyInTheSecondBackSpotActsOnceAfterTheFront(POS front)
+    {
+        Members();
+        Begin(Initiator("Groncho_1", Enemy("Groncho", 30), front, Other(Enemy("Bonko", 20), POS.Back_Back)), false);
+        EnemyEncounterActor groncho = Controller.enemyTeamFront[(int)front], bonko = Controller.enemyTeamBack[1];
+        Assert.True(Swings(groncho));
+        Hit(groncho);
+        Assert.True(Swings(bonko, seconds: 4f));
+        Hit(bonko);
+        Run(4f, () => MenuOpen(Friends[0]));
+        Assert.True(MenuOpen(Friends[0]));
+        NoErrors();
+    }
+
     // Groncho's meter fills: he says his exit line and walks off, Bonko moves up from the back row; the last one befriended
     // ends the battle: the map party is back, the encounter is saved as won, the passer-by speaks and nobody was hurt.
     [Fact]
