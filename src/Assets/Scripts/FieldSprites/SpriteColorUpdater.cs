@@ -118,6 +118,10 @@ public class SpriteColorUpdater : MonoBehaviour
         {
             newPivot = new Vector2(0.5f, 0.5f);
         }
+        else if (pivot == PivotPoint.BottomRight)
+        {
+            newPivot = new Vector2(0, 0);
+        }
         else
         {
             newPivot = customPivot;
