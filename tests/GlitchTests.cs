@@ -250,8 +250,10 @@ public class GlitchTests
         Assert.All(values, v => Assert.InRange(v, 0.6f, 1f));
     }
 
-    [Fact]
-    public void TheChangelogIsTypedThenHiddenWithAColourDrift()
+    [Theory]
+    [InlineData(new[] { "v1.1", "Fixed" }, "v1.1\nFixed\n")]
+    [InlineData(new[] { "v1.1", "", "Fixed" }, "v1.1\n\nFixed\n")]
+    public void TheChangelogIsTypedThenHiddenWithAColourDrift(string[] lines, string shown)
     {
         Game.Start();
         Camera cam = EndingScene.MainCamera();
@@ -260,7 +262,7 @@ public class GlitchTests
         TextMesh text = g.AddComponent<TextMesh>();
         g.AddComponent<AudioSource>();
         ChangelogPrinter printer = g.AddComponent<ChangelogPrinter>();
-        BootScene.Set(printer, "changeLines", new List<string> { "v1.1", "Fixed" });
+        BootScene.Set(printer, "changeLines", lines.ToList());
         BootScene.Set(printer, "textSound", EndingScene.Blank("Type", 0.05f));
         BootScene.Set(printer, "characterTime", 0.05f);
         g.SetActive(true);
@@ -269,7 +271,7 @@ public class GlitchTests
         Assert.Equal("v", text.text);
         Assert.True(g.GetComponent<AudioSource>().isPlaying);
         EndingScene.Until(() => !log.activeSelf, 2f);
-        Assert.Equal("v1.1\nFixed\n", text.text);
+        Assert.Equal(shown, text.text);
         Assert.Equal(0.25f, cam.GetComponent<Kino.AnalogGlitch>().colorDrift);
         Assert.Equal(0f, cam.GetComponent<Kino.AnalogGlitch>().scanLineJitter);
     }
