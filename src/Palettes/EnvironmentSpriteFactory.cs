@@ -88,6 +88,8 @@ public class EnvironmentSpriteFactory : MonoBehaviour
         Vector2 defaultCenterPivot;
         if (pivot == SpriteColorUpdater.PivotPoint.Bottom)
             defaultCenterPivot = new Vector2(0.5f, 0);
+        else if (pivot == SpriteColorUpdater.PivotPoint.BottomRight)
+            defaultCenterPivot = new Vector2(0, 0);
         else
             defaultCenterPivot = new Vector2(0.5f, 0.5f);
         Sprite returnSprite = Sprite.Create(newTexture, baseSprite.rect, defaultCenterPivot, baseSprite.pixelsPerUnit, 1, SpriteMeshType.FullRect, baseSprite.border);
@@ -349,6 +351,8 @@ public class EnvironmentSpriteFactory : MonoBehaviour
         Vector2 defaultCenterPivot;
         if (pivot == SpriteColorUpdater.PivotPoint.Bottom)
             defaultCenterPivot = new Vector2(0.5f, 0);
+        else if (pivot == SpriteColorUpdater.PivotPoint.BottomRight)
+            defaultCenterPivot = new Vector2(0, 0);
         else
             defaultCenterPivot = new Vector2(0.5f, 0.5f);
         Sprite returnSprite = Sprite.Create(newTexture, baseSprite.rect, defaultCenterPivot, baseSprite.pixelsPerUnit, 1, SpriteMeshType.FullRect, baseSprite.border);
