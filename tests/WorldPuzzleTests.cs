@@ -241,6 +241,21 @@ public class WorldPuzzleTests
         Assert.Empty(Host.Errors);
     }
 
+    // A dock set to turn to a negative angle frees the player once it is there.
+    [Fact]
+    public void ADockTurnedToANegativeAngleFreesThePlayer()
+    {
+        Enter();
+        GameObject dock = Thing("Dock", new Vector3(0f, 0f, 5f));
+        DockRotater rotater = Add<DockRotater>(dock, "enabledRot", -90f, "disabledRot", 0f);
+        Game.Run(1f);
+        rotater.Toggle();
+        Assert.True(Player.Frozen());
+        Game.Run(1.5f);
+        Assert.Equal(270f, dock.transform.localEulerAngles.y, 2);
+        Assert.False(Player.Frozen());
+    }
+
     [Fact]
     public void TenSqueakyLeversRightLetLeviEscapeAndSolveTheSqueakyPuzzle()
     {
