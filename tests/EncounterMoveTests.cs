@@ -5,6 +5,8 @@ using static EncounterScene;
 using static EncounterMoveScene;
 using ITEM = EquipmentManager.EquipmentList;
 using MOD = Modifier.MODIFIER;
+using ID = FriendlyEncounterActorInfo.CharacterID;
+using POS = EnemyActorSetting.BATTLE_POSITION;
 
 public class EncounterMoveTests
 {
@@ -42,6 +44,25 @@ public class EncounterMoveTests
         Event(punch, "EndMove_PlayerChoice");
         Assert.True(Swings(bonko, seconds: 5f));
         Assert.Equal(Controller.transform.GetChild(0).GetChild(0).position.x, friendo.transform.position.x);
+        NoErrors();
+    }
+
+    // A thrown move picks from both rows: D steps to the back row, A back to the front, past its empty first spot.
+    [Fact]
+    public void AThrownMoveStepsBackToTheFrontRowPastAnEmptySpot()
+    {
+        Start();
+        Build(new[] { Friend("Friendo", 50, true) }, ("Friendo", ID.FRIENDO, 50), ("Nobody", ID.NONE, 20), ("Nobody", ID.NONE, 20));
+        Begin(Initiator("Groncho_1", Enemy("Groncho", 100), POS.Front_Middle, Other(Enemy("Bonko", 100), POS.Back_Front)), true);
+        ReadAll();
+        FriendlyEncounterActor friendo = Friends[0];
+        Aim(friendo.basicAttack, "Projectile");
+        Run(3f, () => MenuOpen(friendo));
+        Tap(KeyCode.Space);
+        Tap(KeyCode.D);
+        Assert.True(Controller.enemyTeamBack[0].mySpotlightMask.activeSelf);
+        Tap(KeyCode.A);
+        Assert.True(Controller.enemyTeamFront[1].mySpotlightMask.activeSelf);
         NoErrors();
     }
 
