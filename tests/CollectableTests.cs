@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -97,6 +98,43 @@ public class CollectableTests
         Assert.Equal("Nothing here. ", CollectableScene.Shown(BoxOf("DigController")));
         Assert.NotNull(GameObject.Find("DigSpot"));
         Assert.Equal(0, ZPlayerPrefs.GetInt("Unlocked_4"));
+    }
+
+    // The spot's mound is coloured by its grabber before the spot starts; the spot still shows it saturated.
+    [Fact]
+    public void TheSpotsMoundIsSaturatedAfterItsGrabberColouredIt()
+    {
+        Game.Start();
+        SecureSaveSetup.Unlock();
+        ZPlayerPrefs.SetString("Player_Color", "red");
+        Color dirt = new Color(0.5f, 0.25f, 0f), red = new Color(0.5f, 0.4f, 0.3f);
+        Texture2D texture = new Texture2D(1, 1);
+        texture.SetPixels(new[] { dirt });
+        Sprite sprite = Sprite.Create(texture, new Rect(0, 0, 1, 1), new Vector2(0.5f, 0.5f), 16);
+        sprite.name = "Mound";
+        SpriteRenderer shown = null;
+        Host.RegisterScene(6, "Level 3", () =>
+        {
+            BootScene.Set(new GameObject("Palettes").AddComponent<EnvironmentSpriteFactory>(), "environmentPalettes", new List<SpritePaletteData>
+            {
+                new SpritePaletteData { colorName = "red", Colors = new List<ColorSwapPair> { new ColorSwapPair { originalColor = dirt, newColor = red } } },
+                new SpritePaletteData { colorName = "blackwhite", Colors = new List<ColorSwapPair>() },
+            });
+            GameObject mound = new GameObject("Mound");
+            GameObject spot = new GameObject("DigSpot");
+            mound.transform.SetParent(spot.transform);
+            shown = mound.AddComponent<SpriteRenderer>();
+            shown.sprite = sprite;
+            mound.AddComponent<EnvironmentSpriteGrabber>();
+            spot.AddComponent<DigSpot>().fileID = Event_UnlockCollectable.Collectable.Milo;
+        });
+        Host.LoadScene(6);
+        Host.Step(Game.Frame);
+
+        Color expected = EnvironmentSpriteFactory.ChangeSaturation(red, 2.5f), pixel = shown.sprite.texture.GetPixels()[0];
+        Assert.Equal(expected.r, pixel.r, 0.01);
+        Assert.Equal(expected.g, pixel.g, 0.01);
+        Assert.Equal(expected.b, pixel.b, 0.01);
     }
 
     // A 2D scene (The Hub, build index 1): the player with the inventory the save holds, the digging NPC, a shovel whose line digs, and Milo's spot.

@@ -109,9 +109,10 @@ public class EnvironmentSpriteFactory : MonoBehaviour
         {
             return null;
         }
-        if (environmentSprites.ContainsKey(baseSprite.name))
+        string spriteKey = saturationLevel == 1 ? baseSprite.name : baseSprite.name + "_" + saturationLevel;
+        if (environmentSprites.ContainsKey(spriteKey))
         {
-            return environmentSprites[baseSprite.name];
+            return environmentSprites[spriteKey];
         }
 
         Sprite newSprite = Sprite.Create(baseSprite.texture, baseSprite.rect, baseSprite.pivot, baseSprite.pixelsPerUnit, 1, SpriteMeshType.FullRect, baseSprite.border);
@@ -155,7 +156,7 @@ public class EnvironmentSpriteFactory : MonoBehaviour
         newTexture.Apply();
         if (!ignoreEnvironmentAdd)
         {
-            environmentSprites.Add(baseSprite.name, returnSprite);
+            environmentSprites.Add(spriteKey, returnSprite);
         }
 
         return returnSprite;
