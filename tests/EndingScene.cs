@@ -14,7 +14,7 @@ public static class EndingScene
 
     public static AudioClip Blank(string name = "Sound", float seconds = 0.5f) { return AudioClip.Create(name, (int)(44100 * seconds), 1, 44100, false); }
 
-    public static Sprite BlankSprite() { return Sprite.Create(new Texture2D(2, 2), new Rect(0, 0, 2, 2), new Vector2(1, 1), 100); }
+    public static Sprite BlankSprite() { return Sprite.Create(new Texture2D(2, 2), new Rect(0, 0, 2, 2), new Vector2(0.5f, 0.5f), 100); }
 
     // An object built inactive, so that its components wake with their serialized fields already set (call SetActive(true) after).
     public static GameObject Sleeping(string name, Transform parent = null)
